@@ -1,0 +1,22 @@
+using VeldaVia.IO.Base;
+using OSGeo.GDAL;
+using System.Runtime.CompilerServices;
+using WW.Cad.Model;
+
+namespace VeldaVia.IO.Format
+{
+    /// <summary>
+    /// IMGファイルのモデル
+    /// </summary>
+    public partial class ImgFormatModel : RasterFormatModel
+    {
+        /// <summary>
+        /// 既定の出力フォーマット
+        /// </summary>
+        public override FileFormatModel DefaultOutputFormat
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return FileFormatModel.GetFormat(Constants.IMG); }
+        }
+    }
+}

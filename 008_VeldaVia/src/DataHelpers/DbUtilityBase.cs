@@ -1,0 +1,9 @@
+namespace DataHelpers
+{
+    /// <summary>
+    /// Has no members; it holds no state and defines no behaviour.
+    /// </summary>
+    internal class DbUtilityBase
+    {
+    }
+}

@@ -1,0 +1,16 @@
+using VeldaVia.Coord;
+using WW.Cad.Model;
+
+namespace VeldaVia.IO.Format
+{
+    public class ImgFormatModel : RasterFormatModel
+    {
+        public override FileFormatModel DefaultOutputFormat
+        {
+            get
+            {
+                return FileFormatModel.GetFormat(typeof(TifFormatModel).Name);
+            }
+        }
+    }
+}
