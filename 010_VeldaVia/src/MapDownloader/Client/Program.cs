@@ -1,0 +1,19 @@
+using System;
+using System.Windows.Forms;
+
+namespace VeldaVia.MapDownloader.Client
+{
+    /// <summary>
+    /// 程序入口
+    /// </summary>
+    static class Program
+    {
+        [STAThread]
+        static void Main()
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(new MainForm());
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using VeldaVia.IO.Base;
+using Xunit;
+
+namespace VeldaVia.Tests.Base
+{
+    public class CmdHelperTests
+    {
+        [Fact]
+        public void RunCmd_ReturnsTheProcessOutput()
+        {
+            Assert.Equal("hello world\n", CmdHelper.RunCmd("/bin/echo", "hello world"));
+        }
+
+        [Fact]
+        public void RunCmd_ReturnsErrorTextOnlyWhenOutputIsBlank()
+        {
+            Assert.Equal("oops\n", CmdHelper.RunCmd("/bin/sh", "-c \"echo oops 1>&2\""));
+            Assert.Equal("out\n", CmdHelper.RunCmd("/bin/sh", "-c \"echo out; echo oops 1>&2\""));
+            Assert.Equal("", CmdHelper.RunCmd("/bin/true", ""));
+        }
+    }
+}
