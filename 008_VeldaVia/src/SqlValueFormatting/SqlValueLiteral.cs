@@ -20,9 +20,7 @@ namespace SqlValueFormatting
             ProviderType = spt;
         }
 
-        public string QuotedName
-        {
-            get
+        public string QuotedName()
             {
                 string header = m_FdHeader ?? string.Empty;
                 if (ProviderType == SqlProviderType.MySqlClient)
@@ -38,7 +36,6 @@ namespace SqlValueFormatting
                     return string.Format("[{0}]", header.Replace("]", "]]"));
                 }
             }
-        }
 
         public string FdHeader
         {
@@ -48,9 +45,7 @@ namespace SqlValueFormatting
             }
         }
 
-        public string SqlLiteral
-        {
-            get
+        public string SqlLiteral()
             {
                 if(m_Value is string)
                 {
@@ -109,14 +104,13 @@ namespace SqlValueFormatting
 
                 return m_Value.ToString();
             }
-        }
 
         public string ComparisonSql()
         {
-            if (SqlLiteral == null)
-                return string.Format("{0} IS NULL", QuotedName);
+            if (SqlLiteral() == null)
+                return string.Format("{0} IS NULL", QuotedName());
             else
-                return string.Format("{0}={1}", QuotedName, SqlLiteral);
+                return string.Format("{0}={1}", QuotedName(), SqlLiteral());
         }
     }
 }

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
-using System.Data.SQLite; 
 using System.Runtime.CompilerServices;
 using VeldaVia.IO.DataBase;
 namespace SqliteProvider
@@ -49,9 +48,9 @@ namespace SqliteProvider
             // already there from an earlier run.
             keyFieldByTable = new Dictionary<string, string>();
             tableNameMap = new Dictionary<string, string>();
-            string sql = @"select Name from sqlite_master where type='table' order by Name";
+            string sql = @"select Name from sqlite_master where type='table'";
             if (!string.IsNullOrWhiteSpace(column))
-                sql += string.Format(" where Name='{0}'", column.Replace("'", "''"));
+                sql += string.Format(" and Name='{0}'", column.Replace("'", "''"));
 
 
             // One connection serves the table list and the per-table lookups below.
@@ -61,7 +60,7 @@ namespace SqliteProvider
             {
                 foreach (DataRow row in dt.Rows)
                 {
-                    string table = row["TableName"].ToString();
+                    string table = row["Name"].ToString();
                     tableNameMap.Add(table, table);
 
                     #region 
@@ -101,7 +100,7 @@ namespace SqliteProvider
             {
                 foreach (DataRow row in dt.Rows)
                 {
-                    string table = row["TableName"].ToString();
+                    string table = row["Name"].ToString();
                     tablesList.Add(table);
                 }
             }
@@ -129,12 +128,10 @@ namespace SqliteProvider
                 {
                     Column column = new Column
                     {
-                        ColumnName = row["ColumnName"].ToString(), //字段名
-                        TableName = row["TableName"].ToString(), //表名
-                        TypeName = row["TypeName"].ToString(), //类型名
-                        Precision = int.Parse(row["Precision"].ToString()), //长度
-                        Scale = byte.Parse(row["Scale"].ToString()), //小数位数
-                        IsNull = bool.Parse(row["IsNull"].ToString()), //是否为空
+                        ColumnName = row["name"].ToString(), //字段名
+                        TableName = table, //表名
+                        TypeName = row["type"].ToString(), //类型名
+                        IsNull = row["notnull"].ToString() == "0", //是否为空
                     };
                     // The ContainsKey guard covers tables that ValidateTable has not recorded, so
                     // those columns are simply not marked as keys.
@@ -165,7 +162,7 @@ namespace SqliteProvider
             string tableName = QuoteIdentifier(queryFilter.TableName);
             // The count uses the same filter as the data query but no paging, so TotalCount is the
             // full number of matching rows.
-            string str_sql_count = @" SELECT COUNT(1) from " + tableName + "  " + str_where;
+            string str_sql_count = @" SELECT COUNT(1) from " + tableName + " where " + str_where;
             string str_sql = string.Empty;
             if (queryFilter.IsPage)
             {//有页码条件分页查询
@@ -178,11 +175,11 @@ namespace SqliteProvider
                 // order and excludes them. The outer query then applies the same filter and order
                 // and takes PageSize rows.
                 str_sql += @"select " + str_cols + " from (select * from " + tableName
-                    + " where rowid not in (select rowid from " + tableName + "  " + str_where + str_orderby
-                    + " limit " + skip.ToString() + ")) t " + str_where + " " + str_orderby + " limit " + queryFilter.PageSize.ToString();
+                    + " where rowid not in (select rowid from " + tableName + " where " + str_where + str_orderby
+                    + " limit " + skip.ToString() + ")) t where " + str_where + " " + str_orderby + " limit " + queryFilter.PageSize.ToString();
             }
             else
-                str_sql += "select " + str_cols + " from " + tableName + "  "
+                str_sql += "select " + str_cols + " from " + tableName + " where "
                     + str_where + str_orderby;
 
             DbConnection dbConnection = DBClassHelper.OpenConnect(CurrConnectionString, SqlHelperFactory.GetSqlPrividerTypeName(CurrProviderType));

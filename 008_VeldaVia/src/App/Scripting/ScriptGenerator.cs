@@ -117,7 +117,7 @@ namespace App.Scripting
         public string BuildAlterTableScript()
         {
             StringBuilder m = new StringBuilder();
-            m.Append(@" DELETE FROM ");
+            m.Append(@" REPLACE INTO ");
             if (providerType == SqlProviderType.MySqlClient)
                 m.Append(@"`" + tableName + @"`");
             else if (providerType == SqlProviderType.PostgreSqlClient)
@@ -127,9 +127,9 @@ namespace App.Scripting
             m.Append(" ");
 
             StringBuilder n = new StringBuilder();
-            n.Append(@" FROM ");
+            n.Append(@"(");
             StringBuilder o = new StringBuilder();
-            o.Append(@" WHERE ");
+            o.Append(@" VALUES (");
             // The key column is skipped in the loop and added last, so its name and value end both
             // lists.
             foreach (SqlValueFormatting.SqlValueLiteral by in columns)
@@ -139,15 +139,12 @@ namespace App.Scripting
                 n.Append(@"");
                 n.Append(by.QuotedName());
                 n.Append(@", ");
-                // Only "=" and the literal are written, with no column name, so the WHERE part
-                // pairs no names with values.
-                o.Append("=");
                 // A literal that formats to null is written as the SQL keyword NULL.
                 if (by.SqlLiteral() != null)
                     o.Append(by.SqlLiteral());
                 else
                     o.Append("NULL");
-                o.Append(@" AND ");
+                o.Append(@", ");
             }
 
             if (keyColumn != null)
@@ -155,20 +152,18 @@ namespace App.Scripting
                 n.Append(@"");
                 n.Append(keyColumn.QuotedName());
                 n.Append(@", ");
-                o.Append("=");
                 if (keyColumn.SqlLiteral() != null)
                     o.Append(keyColumn.SqlLiteral());
                 else
                     o.Append("NULL");
-                o.Append(@" AND ");
+                o.Append(@", ");
             }
-            // Each Remove takes off one character only, the trailing space of ", " or " AND ",
-            // leaving a comma and "AND" in place.
-            n.Remove(n.Length - 1, 1);
-            o.Remove(o.Length - 1, 1);
+            // Each Remove takes off the trailing ", " of its list.
+            n.Remove(n.Length - 2, 2);
+            o.Remove(o.Length - 2, 2);
+            n.Append(@")");
             n.Append(@" ");
-            n.Append(@" ");
-            o.Append(@" ");
+            o.Append(@")");
             m.Append(n.ToString());
             m.Append(@"");
             m.Append(o.ToString());

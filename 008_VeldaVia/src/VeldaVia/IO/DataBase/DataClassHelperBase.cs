@@ -915,6 +915,24 @@ namespace VeldaVia.IO.DataBase
             return GetTableNameList();
         }
 
+        /// <summary>
+        /// 获取数据库名称列表: here the connection's own database
+        /// </summary>
+        public virtual List<string> GetDBNames()
+        {
+            DbConnection conn = DBClassHelper.OpenConnect(CurrConnectionString, SqlHelperFactory.GetSqlPrividerTypeName(CurrProviderType));
+            List<string> names = new List<string> { conn.Database };
+            conn.Close();
+            return names;
+        }
+
+        /// <summary>
+        /// 批量更新: the SQL Server helper does it; the others update nothing
+        /// </summary>
+        public virtual void BatchUpdate(string tableName, List<Column> cols, Dictionary<string, object>[] datas)
+        {
+        }
+
 
         /// <summary>
         /// 通过表名和列名获取该表的列集合

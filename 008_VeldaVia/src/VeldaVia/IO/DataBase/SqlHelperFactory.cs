@@ -33,7 +33,7 @@ namespace VeldaVia.IO.DataBase
                 case SqlProviderType.OracleClient:
                     // Each case passes the same two arguments, so every helper starts from the
                     // same connection string and model namespace.
-                    sqlDataClassHelper = new ewRa4BZkhrGt43gdtP.OracleDataClassHelper(constr, modelNameSpace);
+                    sqlDataClassHelper = new OracleDataClassHelper(constr, modelNameSpace);
                     break;
                 case SqlProviderType.Sqlite:
                     sqlDataClassHelper = new SqliteDataClassHelper(constr, modelNameSpace);
@@ -73,7 +73,7 @@ namespace VeldaVia.IO.DataBase
                     sqlDataClassHelper = new SqlClientDataAccess(constr, modelNameSpace, dataBaseKyFieldTableDic, tableToTableNameDic);
                     break;
                 case SqlProviderType.OracleClient:
-                    sqlDataClassHelper = new ewRa4BZkhrGt43gdtP.OracleDataClassHelper(constr, modelNameSpace, dataBaseKyFieldTableDic, tableToTableNameDic);
+                    sqlDataClassHelper = new OracleDataClassHelper(constr, modelNameSpace, dataBaseKyFieldTableDic, tableToTableNameDic);
                     break;
                 case SqlProviderType.Sqlite:
                     sqlDataClassHelper = new SqliteDataClassHelper(constr, modelNameSpace, dataBaseKyFieldTableDic, tableToTableNameDic);
