@@ -85,5 +85,38 @@ namespace VeldaVia.Tests.DataBase
             Assert.Equal(6, result.TotalCount);
             Assert.Null(result.Result);
         }
+
+        [Fact]
+        public void GetQueryResultDic_JoinsLikeInAndGroupedFilters()
+        {
+            helper.UpdateObjects(new object[]
+            {
+                new DbRoad { Id = 1, Name = "O'Neil Street", Length = 1 },
+                new DbRoad { Id = 2, Name = "Bridge", Length = 2 },
+                new DbRoad { Id = 3, Name = "Ring", Length = 5 },
+                new DbRoad { Id = 4, Name = "Ring'", Length = 6 }
+            });
+            QueryPageFilter filter = QueryPageFilter.Create("DbRoad");
+            filter.Filters = new QueryFilterBase[]
+            {
+                new QueryFilter { FieldName = "Name", Sign = SQLSign.NotIn, Value = "Bridge;Ring'" },
+                new AndOrQueryFilter
+                {
+                    FilterAndOrType = SQLAndOr.Or,
+                    Filters = new QueryFilterBase[]
+                    {
+                        new QueryFilter { FieldName = "Name", Sign = SQLSign.Like, Value = "'Neil" },
+                        new QueryFilter { FieldName = "Length", Sign = SQLSign.MoreEqualThan, Value = 5 }
+                    }
+                }
+            };
+            filter.ReturnFieldNames = new[] { "Id" };
+            filter.OrderFieldNames = new[] { "Id" };
+
+            QueryFilterResultDic result = helper.GetQueryResultDic(filter);
+
+            Assert.Equal(2, result.TotalCount);
+            Assert.Equal(new object[] { 1L, 3L }, result.Result.Select(r => r["Id"]));
+        }
     }
 }
