@@ -7,9 +7,15 @@ namespace Transformation
 	/// Four-parameter plane transform: q = (Dx, Dy) + [[K, -T], [T, K]] * p, where K and T are
 	/// scale times cosine and sine of the rotation.
 	/// </summary>
-	internal class HelmertTransform : pU7jDK1N1tdZjYgvK2.TransformationBase
+	internal class HelmertTransform : ICoordTrans
 	{
 		private FourParameter parameters;
+
+		public CoordTransParamBase Param
+		{
+			get { return GetParameters(); }
+			set { SetParameters(value); }
+		}
 
 		private double dx;
 

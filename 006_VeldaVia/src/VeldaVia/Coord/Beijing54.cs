@@ -46,13 +46,13 @@ namespace VeldaVia.Coord
         /// <summary>
         /// 地理坐标系信息
         /// </summary> 
-        public override GeoAPI.CoordinateSystems.IInfo Info
+        public override ProjNet.CoordinateSystems.IInfo Info
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 // The WKT is parsed again on every read, so each call returns a new object.
-                return ProjNet.Converters.WellKnownText.CoordinateSystemWktReader.Parse(Resource.GCS_Beijing_1954);
+                return ProjNet.IO.CoordinateSystems.CoordinateSystemWktReader.Parse(Resource.GCS_Beijing_1954);
             }
         }
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using GeoAPI.CoordinateSystems;
-using ProjNet.Converters.WellKnownText;
+using ProjNet.CoordinateSystems;
+using ProjNet.IO.CoordinateSystems;
 using System.Runtime.CompilerServices;
 
 namespace VeldaVia.Coord
@@ -102,7 +102,7 @@ namespace VeldaVia.Coord
                 // The template takes, in order, the name, the zone number (empty when none is
                 // used), the meridian and the projection name.
                 str_WKT = string.Format(Resource.CGCS_2000_GK, str_projType, str_ProjNO, Meridian.Value, "Gauss_Kruger");
-                return ProjNet.Converters.WellKnownText.CoordinateSystemWktReader.Parse(str_WKT);
+                return ProjNet.IO.CoordinateSystems.CoordinateSystemWktReader.Parse(str_WKT);
             }
         }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GeoAPI.Geometries;
+using NetTopologySuite.Geometries;
 using System.Diagnostics;
 
 namespace VeldaVia.Coord
@@ -402,9 +402,9 @@ namespace VeldaVia.Coord
         /// </summary>
         /// <param name="geometry"></param>
         /// <returns></returns>
-        public IGeometry TransGeometry(IGeometry geometry)
+        public Geometry TransGeometry(Geometry geometry)
         {
-            IGeometry transGeometry = null;
+            Geometry transGeometry = null;
             // Null or empty input, and any type other than these six, returns null rather than
             // throwing.
             if (geometry != null && !geometry.IsEmpty)
@@ -412,22 +412,22 @@ namespace VeldaVia.Coord
                 switch (geometry.OgcGeometryType)
                 {
                     case OgcGeometryType.Point:
-                        transGeometry = this.TransPoint(geometry as IPoint);
+                        transGeometry = this.TransPoint(geometry as NetTopologySuite.Geometries.Point);
                         break;
                     case OgcGeometryType.MultiPoint:
-                        transGeometry = this.TransMultiPoint(geometry as IMultiPoint);
+                        transGeometry = this.TransMultiPoint(geometry as MultiPoint);
                         break;
                     case OgcGeometryType.LineString:
-                        transGeometry = this.TransLineString(geometry as ILineString);
+                        transGeometry = this.TransLineString(geometry as LineString);
                         break;
                     case OgcGeometryType.MultiLineString:
-                        transGeometry = this.TransMultiLineString(geometry as IMultiLineString);
+                        transGeometry = this.TransMultiLineString(geometry as MultiLineString);
                         break;
                     case OgcGeometryType.Polygon:
-                        transGeometry = this.TransPolygon(geometry as IPolygon);
+                        transGeometry = this.TransPolygon(geometry as Polygon);
                         break;
                     case OgcGeometryType.MultiPolygon:
-                        transGeometry = this.TransMultiPolygon(geometry as IMultiPolygon);
+                        transGeometry = this.TransMultiPolygon(geometry as MultiPolygon);
                         break;
                 }
             }
@@ -439,11 +439,11 @@ namespace VeldaVia.Coord
         /// </summary>
         /// <param name="multiPolygon">多面对象</param>
         /// <returns>转换后的多面对象</returns>
-        private IMultiPolygon TransMultiPolygon(IMultiPolygon multiPolygon)
+        private MultiPolygon TransMultiPolygon(MultiPolygon multiPolygon)
         {
-            List<IPolygon> polygons = new List<IPolygon>();
+            List<Polygon> polygons = new List<Polygon>();
             // A polygon that fails the ring check in TransPolygon is added as null.
-            foreach (IPolygon polygon in multiPolygon.Geometries)
+            foreach (Polygon polygon in multiPolygon.Geometries)
             {
                 polygons.Add(this.TransPolygon(polygon));
             }
@@ -455,7 +455,7 @@ namespace VeldaVia.Coord
         /// </summary>
         /// <param name="polygon">面对象</param>
         /// <returns>转换后的面对象</returns>
-        private IPolygon TransPolygon(IPolygon polygon)
+        private Polygon TransPolygon(Polygon polygon)
         {
             List<Coordinate> coordinates = new List<Coordinate>();
             // Empty coordinates are dropped before the ring check, so a shell made valid only by
@@ -476,8 +476,8 @@ namespace VeldaVia.Coord
                 return null;
             var shell = new NetTopologySuite.Geometries.LinearRing(array);
 
-            var holes = new List<ILinearRing>();
-            foreach (ILinearRing line in polygon.Holes)
+            var holes = new List<LinearRing>();
+            foreach (LinearRing line in polygon.Holes)
             {
                 coordinates = new List<Coordinate>();
                 foreach (Coordinate coordinate in line.Coordinates)
@@ -500,12 +500,12 @@ namespace VeldaVia.Coord
         /// </summary>
         /// <param name="multiLineString">多线对象</param>
         /// <returns>转换后的多线对象</returns>
-        private IMultiLineString TransMultiLineString(IMultiLineString multiLineString)
+        private MultiLineString TransMultiLineString(MultiLineString multiLineString)
         {
-            List<ILineString> lineStrings = new List<ILineString>();
+            List<LineString> lineStrings = new List<LineString>();
             // A line with fewer than two usable points comes back null from TransLineString and is
             // added as null.
-            foreach (ILineString lineString in multiLineString.Geometries)
+            foreach (LineString lineString in multiLineString.Geometries)
             {
                 lineStrings.Add(this.TransLineString(lineString));
             }
@@ -517,7 +517,7 @@ namespace VeldaVia.Coord
         /// </summary>
         /// <param name="lineString">线对象</param>
         /// <returns>转换后的线对象</returns>
-        private ILineString TransLineString(ILineString lineString)
+        private LineString TransLineString(LineString lineString)
         {
             List<Coordinate> coordinates = new List<Coordinate>();
             foreach (var coordinate in lineString.Coordinates)
@@ -539,10 +539,10 @@ namespace VeldaVia.Coord
         /// </summary>
         /// <param name="multiPoint">多点对象</param>
         /// <returns>转换后的多点对象</returns>
-        private IMultiPoint TransMultiPoint(IMultiPoint multiPoint)
+        private MultiPoint TransMultiPoint(MultiPoint multiPoint)
         {
-            List<IPoint> points = new List<IPoint>();
-            foreach (IPoint point in multiPoint.Geometries)
+            List<NetTopologySuite.Geometries.Point> points = new List<NetTopologySuite.Geometries.Point>();
+            foreach (NetTopologySuite.Geometries.Point point in multiPoint.Geometries)
             {
                 points.Add(this.TransPoint(point));
             }
@@ -554,7 +554,7 @@ namespace VeldaVia.Coord
         /// </summary>
         /// <param name="point">点对象</param>
         /// <returns>转换后的点对象</returns>
-        private IPoint TransPoint(IPoint point)
+        private NetTopologySuite.Geometries.Point TransPoint(NetTopologySuite.Geometries.Point point)
         {
             Coordinate coordinate = this.TransCoordinate(point.Coordinate);
             NetTopologySuite.Geometries.Point p = new NetTopologySuite.Geometries.Point(coordinate);
@@ -579,7 +579,7 @@ namespace VeldaVia.Coord
             // Every ordinate is transformed alone through the public path, so swapping XY and
             // zone-number handling also apply to geometry coordinates.
             this.TransCoord(p.X, p.Y, p.Z, out x2, out y2, out z2);
-            return new Coordinate(x2, y2, z2);
+            return new CoordinateZ(x2, y2, z2);
         }
 
         /// <summary>

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics;
-using GeoAPI.CoordinateSystems;
-using ProjNet.Converters.WellKnownText;
+using ProjNet.CoordinateSystems;
+using ProjNet.IO.CoordinateSystems;
 using System.Runtime.CompilerServices;
 
 namespace VeldaVia.Coord

@@ -100,7 +100,11 @@ namespace VeldaVia.Coord
         /// <summary>
         /// WGS84坐标系投影
         /// </summary>
-        WGS84Proj
+        WGS84Proj,
+        /// <summary>
+        /// WGS84坐标系UTM投影第1带（北）
+        /// </summary>
+        WGS84UTMZone1N
     }
     /// <summary>
     /// 坐标系类型

@@ -80,8 +80,8 @@ namespace VeldaVia.Coord
                 var targetProjectedCoordinateSystem = TargetCS as ProjectedCoordinateSystem;
                 // 1、椭球体相等 //              2、两个椭球体一个是WGS84另一个是CGCS2000           //
                 if (Ellipsoid.IsEqual(targetProjectedCoordinateSystem.GeographicCoordinate.Ellipsoid) ||
-                    (Ellipsoid is WGS84 && targetProjectedCoordinateSystem.GeographicCoordinate.Ellipsoid is CGCS2000) ||
-                    (Ellipsoid is CGCS2000 && targetProjectedCoordinateSystem.GeographicCoordinate.Ellipsoid is WGS84))
+                    (Ellipsoid is Coord.Ellipsoid.WGS84 && targetProjectedCoordinateSystem.GeographicCoordinate.Ellipsoid is Coord.Ellipsoid.CGCS2000) ||
+                    (Ellipsoid is Coord.Ellipsoid.CGCS2000 && targetProjectedCoordinateSystem.GeographicCoordinate.Ellipsoid is Coord.Ellipsoid.WGS84))
                 {
                     (Ellipsoid as GaussProject).GaussPrjCalculate(Point.X, Point.Y, out var x, out var y, targetProjectedCoordinateSystem.ZoneWide, targetProjectedCoordinateSystem.Meridian);
                     var point_xy = new Point(x, y, Point.Z);

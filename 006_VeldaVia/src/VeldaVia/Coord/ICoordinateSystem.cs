@@ -1,4 +1,4 @@
-using GeoAPI.CoordinateSystems;
+using ProjNet.CoordinateSystems;
 using System.Collections.Generic;
 
 namespace VeldaVia.Coord

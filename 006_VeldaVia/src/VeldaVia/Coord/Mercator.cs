@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using GeoAPI.CoordinateSystems;
-using ProjNet.Converters.WellKnownText;
+using ProjNet.CoordinateSystems;
+using ProjNet.IO.CoordinateSystems;
 using System.Runtime.CompilerServices;
 
 namespace VeldaVia.Coord
@@ -77,7 +77,7 @@ namespace VeldaVia.Coord
             {
                 // The same world Mercator text is returned whatever geographic system the instance
                 // was built on, BD09 and GCJ02 included.
-                return ProjNet.Converters.WellKnownText.CoordinateSystemWktReader.Parse(Resource.WGS_1984_World_Mercator);
+                return ProjNet.IO.CoordinateSystems.CoordinateSystemWktReader.Parse(Resource.WGS_1984_World_Mercator);
             }
         }
 

@@ -1,5 +1,5 @@
-using GeoAPI.CoordinateSystems;
-using ProjNet.Converters.WellKnownText;
+using ProjNet.CoordinateSystems;
+using ProjNet.IO.CoordinateSystems;
 
 namespace VeldaVia.Coord
 {

@@ -35,6 +35,25 @@ namespace VeldaVia.Coord
         /// <summary>包含经度度数省略符，自动判断中央子午线</summary>
         public bool IsContianProjNO { get; set; }
 
+        /// <summary>
+        /// 由高斯-克吕格投影的WKT模板生成空间参考，模板参数依次为名称、带号（不含带号时为空）、中央子午线、投影名；
+        /// 带号与名称的取法同CGCS2000Proj.Info，无中央子午线时为null
+        /// </summary>
+        protected ProjNet.CoordinateSystems.IInfo GaussKrugerInfo(string wktTemplate)
+        {
+            if (!Meridian.HasValue) return null;
+            string projNO = string.Empty;
+            string projType = "GK_" + ZoneWide.ToString() + "Degree_";
+            if (IsContianProjNO)
+            {
+                projNO = GaussProject.GetProjNO(ZoneWide, ZoneWide == 6.0 ? Meridian.Value + 3.0 : Meridian.Value).ToString();
+                projType += projNO;
+            }
+            else
+                projType += Meridian.ToString();
+            return ProjNet.IO.CoordinateSystems.CoordinateSystemWktReader.Parse(string.Format(wktTemplate, projType, projNO, Meridian.Value, "Gauss_Kruger"));
+        }
+
         public override CoordinateSystemType CoordinateSystemType
         {
             get { return CoordinateSystemType.Projected; }
@@ -60,8 +79,8 @@ namespace VeldaVia.Coord
                 var targetGeographicCoordinateSystem = TargetCS as GeographicCoordinateSystem;
                 // 1、椭球体相等 //              2、两个椭球体一个是WGS84另一个是CGCS2000           //
                 if (GeographicCoordinate.Ellipsoid.IsEqual(targetGeographicCoordinateSystem.Ellipsoid) ||
-                    (GeographicCoordinate.Ellipsoid is WGS84 && targetGeographicCoordinateSystem.Ellipsoid is CGCS2000) ||
-                    (GeographicCoordinate.Ellipsoid is CGCS2000 && targetGeographicCoordinateSystem.Ellipsoid is WGS84))
+                    (GeographicCoordinate.Ellipsoid is Coord.Ellipsoid.WGS84 && targetGeographicCoordinateSystem.Ellipsoid is Coord.Ellipsoid.CGCS2000) ||
+                    (GeographicCoordinate.Ellipsoid is Coord.Ellipsoid.CGCS2000 && targetGeographicCoordinateSystem.Ellipsoid is Coord.Ellipsoid.WGS84))
                 {
                     return GaussPrjInvCalculate(Point);
                 }
@@ -238,7 +257,7 @@ namespace VeldaVia.Coord
         {
             (GeographicCoordinate.Ellipsoid as GaussProject).GaussPrjInvCalculate(Point.X, Point.Y, out var Lat, out var Lon, ZoneWide, Meridian);
             (GeographicCoordinate.Ellipsoid as GaussProject).GaussPrjCalculate(Lat, Lon, out var Gauss_X, out var Gauss_Y, TargetZoneWide, TargetMeridian);
-            var point = new Point(Gauss_X, Gauss_Y);
+            var point = new Point(Gauss_X, Gauss_Y, Point.Z);
 
             // The shallow clone shares GeographicCoordinate and cached transform state with this
             // instance. Only ZoneWide is updated; Meridian keeps the source value.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using GeoAPI.CoordinateSystems;
-using ProjNet.Converters.WellKnownText;
+using ProjNet.CoordinateSystems;
+using ProjNet.IO.CoordinateSystems;
 using System.Runtime.CompilerServices;
 
 namespace VeldaVia.Coord

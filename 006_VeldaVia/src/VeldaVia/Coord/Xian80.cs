@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using GeoAPI.CoordinateSystems;
-using ProjNet.Converters.WellKnownText;
+using ProjNet.CoordinateSystems;
+using ProjNet.IO.CoordinateSystems;
 using System.Runtime.CompilerServices;
 
 namespace VeldaVia.Coord
@@ -51,7 +51,7 @@ namespace VeldaVia.Coord
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return ProjNet.Converters.WellKnownText.CoordinateSystemWktReader.Parse(Resource.GCS_Xian_1980);
+                return ProjNet.IO.CoordinateSystems.CoordinateSystemWktReader.Parse(Resource.GCS_Xian_1980);
             }
         }
 

@@ -1,51 +1,50 @@
 using System.Collections.Generic;
 using System.Text;
-using VeldaVia.Coord;
-using ProjNet.Converters.WellKnownText;
-using Utilities;
+using ProjNet.IO.CoordinateSystems;
+using adc1mrcdlTA3ZhXBpg5;
 
-namespace WktCoordinates
+namespace VeldaVia.Coord
 {
     /// <summary>
     /// 开源的坐标转换类
     /// </summary>
-    internal class WktGeodeticCoordinateSystem : GeodeticCoordinateSystem
+    internal class WGS84 : GeographicCoordinateSystem
     {
         /// <summary>
         /// 构造函数
         /// </summary>
-        public WktGeodeticCoordinateSystem()
+        public WGS84()
         {
             this.Name = MessageResources.GetString(2724);
-            this.SetEllipsoid(CoordinateSystemFactory.CreateEllipsoid(EllipsoidType.CGCS2000));
+            this.Ellipsoid = CoordinateSystemFactory.CreateEllipsoid(EllipsoidType.CGCS2000);
         }
 
         /// <summary>
         /// 构造函数
         /// </summary>
         /// <param name="c">坐标转换参数</param>
-        public WktGeodeticCoordinateSystem(CoordTransParamBase c) : this()
+        public WGS84(CoordTransParamBase c) : this()
         {
-            this.ctp = c;
+            this._coordTransParam = c;
         }
 
         /// <summary>
         /// 构造函数
         /// </summary>
         /// <param name="SamePoints">同名点</param>
-        public WktGeodeticCoordinateSystem(Dictionary<Point, Point> SamePoints) : this()
+        public WGS84(Dictionary<Point, Point> SamePoints) : this()
         {
-            this.SamePoints = SamePoints;
+            this._samePoints = SamePoints;
         }
 
         /// <summary>
         /// 坐标系信息
         /// </summary>
-        public override GeoAPI.CoordinateSystems.IInfo Info
+        public override ProjNet.CoordinateSystems.IInfo Info
         {
             get
             {
-                return CoordinateSystemWktReader.Parse(WktDefinitions.GetWkt());
+                return CoordinateSystemWktReader.Parse(Resource.GCS_WGS_1984);
             }
         }
 
@@ -62,8 +61,8 @@ namespace WktCoordinates
         /// <returns>目标坐标系对应点</returns>
         public override Point TransCoord(ICoordinateSystem c, Point f)
         {
-            //目标为WGS84坐标系时直接返回
-            if (c is Wgs84CoordinateSystem)
+            //目标为WGS84坐标系时直接返回（GCJ02、BD09派生自WGS84，按名称判断）
+            if (c.CoordinateSystemName == CoordinateSystemName.WGS84)
                 return f;
 
             //当前坐标点是否交换了XY
@@ -72,20 +71,20 @@ namespace WktCoordinates
             if (!VeldaVia.Coord.CoordTrans.IsChinaGeographicCoordinate(f.X, f.Y) && VeldaVia.Coord.CoordTrans.IsChinaGeographicCoordinate(f.Y, f.X)) {
                 // The swap, and the offset assignments below, modify the caller's point in place
                 // instead of working on a copy.
-                CoordinateHelpers.SwapXY(f);
+                Common.SwapXY(f);
                 BeHuTransform = true;
             }
 
             //转换为百度或国测局坐标
-            if (c is Bd09CoordinateSystem)
+            if (c is BD09)
             {
-                Point Tmp45 = ChinaCoordinateConverter.Wgs84ToBd09(f.X, f.Y);
+                Point Tmp45 = PositionUtil.Gps84_To_bd09(f.X, f.Y);
                 f.X = Tmp45.X;
                 f.Y = Tmp45.Y;
             }
-            else if (c is GcjCoordinateSystem)
+            else if (c is GCJ02)
             {
-                Point Tmp54 = ChinaCoordinateConverter.Wgs84ToGcj02(f.X, f.Y);
+                Point Tmp54 = PositionUtil.gps84_To_Gcj02(f.X, f.Y);
                 f.X = Tmp54.X;
                 f.Y = Tmp54.Y;
             }
@@ -95,7 +94,7 @@ namespace WktCoordinates
             }
 
             if (BeHuTransform)
-                CoordinateHelpers.SwapXY(f);
+                Common.SwapXY(f);
 
             return f;
         }
