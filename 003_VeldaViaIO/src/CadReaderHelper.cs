@@ -9,12 +9,11 @@ using WW.Collections.Generic;
 using WW.Drawing;
 using WW.Math;
 using WW.Math.Geometry;
-using GeoAPI.Geometries;
-using NetTopologySuite.Features;
-using GeoAPI.CoordinateSystems.Transformations;
 using NetTopologySuite.Geometries;
-using ProjNet.CoordinateSystems;
+using Point = NetTopologySuite.Geometries.Point;
+using NetTopologySuite.Features;
 using ProjNet.CoordinateSystems.Transformations;
+using ProjNet.CoordinateSystems;
 using VeldaVia.Coord;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,7 +43,7 @@ namespace VeldaVia.IO
             {
                 var entities = model.Entities.Where(m => m.Layer == layer);
 
-                _logs.Add(new Log(layer.Name, null, "Begin read layer: " + layer.Name + ", entity count: " + entities.Count(), LogLevel.NORMAL));
+                _logs.Add(new Log(layer.Name, null, "Begin read layer: " + layer.Name + ", entity count: " + entities.Count(), LogLevel.Info));
                 var features = ReadEntities(entities);
                 // Features are grouped by geometry type. A layer with a single type keeps its
                 // name; with mixed types each output layer gets the type as a suffix.
@@ -68,7 +67,7 @@ namespace VeldaVia.IO
                     ret.FeatureLayers.Add(fl);
                 }
 
-                _logs.AddLog(layer.Name, null, "End read layer: " + layer.Name + ", entity count: " + features.Count, LogLevel.NORMAL);
+                _logs.AddLog(layer.Name, null, "End read layer: " + layer.Name + ", entity count: " + features.Count, LogLevel.Info);
             }
 
             return ret;
@@ -95,7 +94,7 @@ namespace VeldaVia.IO
                     }
                     catch(Exception ex)
                     {
-                        _logs.AddLog(entity.Layer.Name, entity.Handle.ToString(), "Handle block fault!", ex, LogLevel.ERROR);
+                        _logs.AddLog(entity.Layer.Name, entity.Handle.ToString(), "Handle block fault!", ex, LogLevel.Error);
                         // A block that cannot be read is skipped entirely, not just in part.
                         continue;
                     }
@@ -107,7 +106,7 @@ namespace VeldaVia.IO
                     }
                     catch (Exception ex)
                     {
-                        _logs.AddLog(entity.Layer.Name, entity.Handle.ToString(), "Read block's extended data fault!", ex, LogLevel.ERROR);
+                        _logs.AddLog(entity.Layer.Name, entity.Handle.ToString(), "Read block's extended data fault!", ex, LogLevel.Error);
                     }
                     
                     if (blockFeatures != null)
@@ -122,7 +121,7 @@ namespace VeldaVia.IO
                                 if(f.Attributes.Exists(name))
                                     f.Attributes[name] = atts[name];
                                 else
-                                    f.Attributes.AddAttribute(name, atts[name]);
+                                    f.Attributes.Add(name, atts[name]);
                             }
                         }
                         ret.AddRange(blockFeatures);
@@ -142,20 +141,20 @@ namespace VeldaVia.IO
 
         private List<Feature> ReadEntity(DxfEntity entity)
         {
-            List<IGeometry> geos = null;
+            List<Geometry> geos = null;
             try
             {
                 geos = ReadGeometries(entity);
             }
             catch(Exception ex)
             {
-                _logs.AddLog(entity.Layer.Name, entity.Handle.ToString(), "Read entity " + entity.EntityType + " fault!", ex, LogLevel.ERROR);
+                _logs.AddLog(entity.Layer.Name, entity.Handle.ToString(), "Read entity " + entity.EntityType + " fault!", ex, LogLevel.Error);
                 return null;
             }
 
             if (geos == null || geos.Count == 0)
             {
-                _logs.AddLog(entity.Layer.Name, entity.Handle.ToString(), "Read none geometry from entity " + entity.EntityType + ", maybe it is unsupported entity!", LogLevel.WARNING);
+                _logs.AddLog(entity.Layer.Name, entity.Handle.ToString(), "Read none geometry from entity " + entity.EntityType + ", maybe it is unsupported entity!", LogLevel.Warning);
                 return null;
             }
             
@@ -166,7 +165,7 @@ namespace VeldaVia.IO
             }
             catch(Exception ex)
             {
-                _logs.AddLog(entity.Layer.Name, entity.Handle.ToString(), "Read entity " + entity.EntityType + ", the attribute table fault!", ex, LogLevel.ERROR);
+                _logs.AddLog(entity.Layer.Name, entity.Handle.ToString(), "Read entity " + entity.EntityType + ", the attribute table fault!", ex, LogLevel.Error);
             }
 
             var features = new List<Feature>();
@@ -176,9 +175,9 @@ namespace VeldaVia.IO
             return features;
         }
 
-        private List<IGeometry> ReadGeometries(ActiveList<DxfEntity> entities)
+        private List<Geometry> ReadGeometries(ActiveList<DxfEntity> entities)
         {
-            List<IGeometry> ret = new List<IGeometry>();
+            List<Geometry> ret = new List<Geometry>();
 
             foreach (DxfEntity entity in entities)
                 ret.AddRange(ReadGeometries(entity));
@@ -186,11 +185,11 @@ namespace VeldaVia.IO
             return ret;
         }
 
-        private List<IGeometry> ReadGeometries(DxfEntity entity)
+        private List<Geometry> ReadGeometries(DxfEntity entity)
         {
-            var ret = new List<IGeometry>();
-            IGeometry geo = null;
-            List<IGeometry> geos = null;
+            var ret = new List<Geometry>();
+            Geometry geo = null;
+            List<Geometry> geos = null;
             if (entity is DxfPoint) 
                 geo = ReadPoint(entity as DxfPoint);
             else if (entity is DxfLine) 
@@ -268,7 +267,7 @@ namespace VeldaVia.IO
                     {
                         value = ParseExtendedData(extendedDataApplication.Values[0]);
                         if (value != null && extendedDataApplication.AppId != null)
-                            ret.AddAttribute(extendedDataApplication.AppId.Name, value);
+                            ret.Add(extendedDataApplication.AppId.Name, value);
                     }
                 }
             }
@@ -278,11 +277,11 @@ namespace VeldaVia.IO
             if (!ret.Exists(name))
             {
                 if (entity is DxfText)
-                    ret.AddAttribute(name, ((DxfText)entity).Text);
+                    ret.Add(name, ((DxfText)entity).Text);
                 else if (entity is DxfMText)
-                    ret.AddAttribute(name, ((DxfMText)entity).Text);
+                    ret.Add(name, ((DxfMText)entity).Text);
                 else if (entity is DxfAttribute)
-                    ret.AddAttribute(name, ((DxfAttribute)entity).Text);
+                    ret.Add(name, ((DxfAttribute)entity).Text);
             }
 
             if (entity is DxfLwPolyline)
@@ -291,10 +290,10 @@ namespace VeldaVia.IO
                 string elevationName = "h";
                 if (!string.IsNullOrWhiteSpace(Settings.Default.ElevationFieldName))
                     elevationName = Settings.Default.ElevationFieldName;
-                ret.AddAttribute(elevationName, ((DxfLwPolyline)entity).Elevation);
+                ret.Add(elevationName, ((DxfLwPolyline)entity).Elevation);
             }
 
-            ret.AddAttribute("layer", entity.Layer.Name);
+            ret.Add("layer", entity.Layer.Name);
             
             return ret;
         }
@@ -315,63 +314,63 @@ namespace VeldaVia.IO
                 return null;
         }
 
-        private IPoint ReadPoint(DxfPoint point)
+        private Point ReadPoint(DxfPoint point)
         {
             return new Point(point.Position.X, point.Position.Y, point.Position.Z);
         }
 
-        private ILineString ReadLine(DxfLine line)
+        private LineString ReadLine(DxfLine line)
         {
             var coords = new List<Coordinate>();
-            coords.Add(new Coordinate(line.Start.X, line.Start.Y, line.Start.Z));
-            coords.Add(new Coordinate(line.End.X, line.End.Y, line.End.Z));
+            coords.Add(new CoordinateZ(line.Start.X, line.Start.Y, line.Start.Z));
+            coords.Add(new CoordinateZ(line.End.X, line.End.Y, line.End.Z));
             return new LineString(coords.ToArray());
         }
 
-        private ILineString ReadXLine(DxfXLine xline)
+        private LineString ReadXLine(DxfXLine xline)
         {
             var coords = new List<Coordinate>();
-            coords.Add(new Coordinate(xline.StartPoint.X, xline.StartPoint.Y, xline.StartPoint.Z));
-            coords.Add(new Coordinate(xline.Direction.X, xline.Direction.Y, xline.Direction.Z));
+            coords.Add(new CoordinateZ(xline.StartPoint.X, xline.StartPoint.Y, xline.StartPoint.Z));
+            coords.Add(new CoordinateZ(xline.Direction.X, xline.Direction.Y, xline.Direction.Z));
             return new LineString(coords.ToArray());
         }
 
-        private ILineString ReadRay(DxfRay ray)
+        private LineString ReadRay(DxfRay ray)
         {
             var coords = new List<Coordinate>();
-            coords.Add(new Coordinate(ray.StartPoint.X, ray.StartPoint.Y, ray.StartPoint.Z));
-            coords.Add(new Coordinate(ray.Direction.X, ray.Direction.Y, ray.Direction.Z));
+            coords.Add(new CoordinateZ(ray.StartPoint.X, ray.StartPoint.Y, ray.StartPoint.Z));
+            coords.Add(new CoordinateZ(ray.Direction.X, ray.Direction.Y, ray.Direction.Z));
             return new LineString(coords.ToArray());
         }
 
-        private IGeometry ReadMLine(DxfMLine mline)
+        private Geometry ReadMLine(DxfMLine mline)
         {
             var coords = new List<Coordinate>();
             foreach (var xyz in mline.Segments)
             {
-                coords.Add(new Coordinate(xyz.Position.X, xyz.Position.Y, xyz.Position.Z));
+                coords.Add(new CoordinateZ(xyz.Position.X, xyz.Position.Y, xyz.Position.Z));
             }
             if (coords.Count > 2 && mline.Closed)
             {
-                coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+                coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
                 return new Polygon(new LinearRing(coords.ToArray()));
             }
             else
                 return new LineString(coords.ToArray());
         }
 
-        private ILineString ReadLeader(DxfLeader leader)
+        private LineString ReadLeader(DxfLeader leader)
         {
             var coords = new List<Coordinate>();
             foreach (var point in leader.Vertices)
             {
-                coords.Add(new Coordinate(point.X, point.Y, point.Z));
+                coords.Add(new CoordinateZ(point.X, point.Y, point.Z));
             }
             return new LineString(coords.ToArray());
         }
 
 
-        private IPolygon ReadCircle(DxfCircle circle, int precision = 360)
+        private Polygon ReadCircle(DxfCircle circle, int precision = 360)
         {
             // Precision is the number of segments; it is clamped to at least 36, i.e. 10 degrees
             // per segment.
@@ -387,11 +386,11 @@ namespace VeldaVia.IO
                 double x = circle.Radius * Math.Sin(Math.PI / 2 + dist * i);
                 double y = circle.Radius * Math.Cos(Math.PI / 2 + dist * i);
 
-                coords.Add(new Coordinate(y + circle.Center.X, x + circle.Center.Y, 0));
+                coords.Add(new CoordinateZ(y + circle.Center.X, x + circle.Center.Y, 0));
             }
 
             //closed it
-            coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+            coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
             var simplifiedCoords = Simplify(coords);
             // The same 36-point floor as in ReadArc: a simplified ring smaller than that falls
             // back to the full sampling.
@@ -403,7 +402,7 @@ namespace VeldaVia.IO
                 return null;
         }
 
-        private IGeometry ReadEllipse(DxfEllipse ellipse, int? precision = null)
+        private Geometry ReadEllipse(DxfEllipse ellipse, int? precision = null)
         {
             var coords = new List<Coordinate>();
             // Parameters are truncated to whole degrees, so fractional parts are lost. Swapping
@@ -424,13 +423,13 @@ namespace VeldaVia.IO
             for (double i = start; i < end; i += step)
             {
                 var point = ellipse.GetPoint(i * (System.Math.PI / 180));
-                coords.Add(new Coordinate(point.X, point.Y, point.Z));
+                coords.Add(new CoordinateZ(point.X, point.Y, point.Z));
             }
             if (coords.Count > 1)
             {
                 //close it
                 if (angle == 360)
-                    coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+                    coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
                 var simplifiedCoords = Simplify(coords);
                 if (simplifiedCoords == null || simplifiedCoords.Length < 36)
                     simplifiedCoords = coords.ToArray();
@@ -614,7 +613,7 @@ namespace VeldaVia.IO
             return new LineString(coords);
         }
 
-        private IGeometry ReadPolyline2D(DxfPolyline2D polyline2D)
+        private Geometry ReadPolyline2D(DxfPolyline2D polyline2D)
         {
             var lwpolyline = new DxfLwPolyline();
             lwpolyline.Closed = polyline2D.Closed;
@@ -627,7 +626,7 @@ namespace VeldaVia.IO
             return ReadLwPolyline(lwpolyline);
         }
 
-        private IGeometry ReadPolyline2DSpline(DxfPolyline2DSpline polyline)
+        private Geometry ReadPolyline2DSpline(DxfPolyline2DSpline polyline)
         {
             var lwpolyline = new DxfLwPolyline();
             lwpolyline.Closed = polyline.Closed;
@@ -640,43 +639,43 @@ namespace VeldaVia.IO
             return ReadLwPolyline(lwpolyline);
         }
 
-        private IGeometry ReadPolyline3D(DxfPolyline3D polyline3D)
+        private Geometry ReadPolyline3D(DxfPolyline3D polyline3D)
         {
             var coords = new List<Coordinate>();
 
             foreach (WW.Cad.Model.Entities.DxfVertex3D vertex3D in polyline3D.Vertices)
             {
-                coords.Add(new Coordinate(vertex3D.X, vertex3D.Y, vertex3D.Z));
+                coords.Add(new CoordinateZ(vertex3D.X, vertex3D.Y, vertex3D.Z));
             }
 
             if (coords.Count > 2 && polyline3D.Closed)
             {
-                coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+                coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
                 return new Polygon(new LinearRing(coords.ToArray()));
             }
             else
                 return new LineString(coords.ToArray());
         }
 
-        private IGeometry ReadPolyline3DSpline(DxfPolyline3DSpline polyline)
+        private Geometry ReadPolyline3DSpline(DxfPolyline3DSpline polyline)
         {
             var coords = new List<Coordinate>();
 
             foreach (WW.Cad.Model.Entities.DxfVertex3D vertex3D in polyline.ApproximationPoints)
             {
-                coords.Add(new Coordinate(vertex3D.X, vertex3D.Y, vertex3D.Z));
+                coords.Add(new CoordinateZ(vertex3D.X, vertex3D.Y, vertex3D.Z));
             }
 
             if (coords.Count > 2 && polyline.Closed)
             {
-                coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+                coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
                 return new Polygon(new LinearRing(coords.ToArray()));
             }
             else
                 return new LineString(coords.ToArray());
         }
 
-        public IGeometry ReadLwPolyline(DxfLwPolyline lwPolyline)
+        public Geometry ReadLwPolyline(DxfLwPolyline lwPolyline)
         {
             var coords = new List<Coordinate>();
 
@@ -715,14 +714,14 @@ namespace VeldaVia.IO
             // than three distinct points cannot form a ring, so those stay a line.
             if (coords.Count > 2 && lwPolyline.Closed)
             {
-                coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+                coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
                 return new Polygon(new LinearRing(coords.ToArray()));
             }
             else
                 return new LineString(coords.ToArray());
         }
 
-        private IGeometry ReadSpline(DxfSpline spline)
+        private Geometry ReadSpline(DxfSpline spline)
         {
             var vertexes = new System.Collections.Generic.List<NurbsVertex>();
             if (spline.FitPoints != null)
@@ -762,7 +761,7 @@ namespace VeldaVia.IO
             // used only for open curves.
             if (simplifiedCoords.Length > 2 && spline.Closed)
             {
-                coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+                coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
                 return new Polygon(new LinearRing(coords.ToArray()));
             }
             else
@@ -833,15 +832,15 @@ namespace VeldaVia.IO
             return ret;
         }
 
-        private IPoint ReadInsertAsPoint(DxfInsert insert)
+        private Point ReadInsertAsPoint(DxfInsert insert)
         {
             return new Point(insert.InsertionPoint.X, insert.InsertionPoint.Y, insert.InsertionPoint.Z);
         }
 
-        private IGeometry ReadHatch(DxfHatch hatch)
+        private Geometry ReadHatch(DxfHatch hatch)
         {
-            var external = new List<ILinearRing>();
-            var internals = new List<ILinearRing>();
+            var external = new List<LinearRing>();
+            var internals = new List<LinearRing>();
             foreach (DxfHatch.BoundaryPath path in hatch.BoundaryPaths)
             {
                 Coordinate[] coords = ReadBoundaryPath(path, hatch.Associative);
@@ -850,19 +849,19 @@ namespace VeldaVia.IO
                 {
                     if (path.IsExternal)
                     {
-                        ILinearRing ring = new LinearRing(coords);
+                        LinearRing ring = new LinearRing(coords);
                         // Outer rings are forced clockwise and inner rings counterclockwise. Only
                         // paths marked external give shells; outermost paths give holes; others
                         // are ignored.
                         if (ring.IsCCW)
-                            ring = ring.Reverse() as ILinearRing;
+                            ring = ring.Reverse() as LinearRing;
                         external.Add(ring);
                     }
                     else if (path.IsOutermost)
                     {
-                        ILinearRing ring = new LinearRing(coords);
+                        LinearRing ring = new LinearRing(coords);
                         if (!ring.IsCCW)
-                            internals.Add(ring.Reverse() as ILinearRing);
+                            internals.Add(ring.Reverse() as LinearRing);
                         else
                             internals.Add(ring);
                     }
@@ -878,7 +877,7 @@ namespace VeldaVia.IO
             }
             if (external.Count > 1)
             {
-                List<IPolygon> polygons = new List<IPolygon>();
+                List<Polygon> polygons = new List<Polygon>();
                 foreach (var ex in external)
                 {
                     polygons.Add(new Polygon(ex));
@@ -887,7 +886,7 @@ namespace VeldaVia.IO
                 {
                     polygons.Add(new Polygon(i));
                 }
-                IMultiPolygon polygon = new MultiPolygon(polygons.ToArray());
+                MultiPolygon polygon = new MultiPolygon(polygons.ToArray());
                 return polygon;
             }
 
@@ -909,7 +908,7 @@ namespace VeldaVia.IO
             // The ring is closed only when it has at least three points and its ends differ, so an
             // already closed path is not closed twice.
             if (coordinates.Count >= 3 && !coordinates[0].Equals(coordinates[coordinates.Count - 1]))
-                coordinates.Add(new Coordinate(coordinates[0].X, coordinates[0].Y, coordinates[0].Z));
+                coordinates.Add(new CoordinateZ(coordinates[0].X, coordinates[0].Y, coordinates[0].Z));
 
             return Simplify(coordinates);
         }
@@ -917,7 +916,7 @@ namespace VeldaVia.IO
         private List<Coordinate> ReadBoundaryObjects(DxfHatch.BoundaryPath boundaryPath)
         {
             var ret = new List<Coordinate>();
-            List<IGeometry> geos = ReadGeometries(boundaryPath.BoundaryObjects);
+            List<Geometry> geos = ReadGeometries(boundaryPath.BoundaryObjects);
 
             if (geos != null)
             {
@@ -1071,7 +1070,7 @@ namespace VeldaVia.IO
                 {
                     if (edge != null)
                     {
-                        IGeometry geo = null;
+                        Geometry geo = null;
                         if (edge is DxfHatch.BoundaryPath.ArcEdge)
                         {
                             var arcEdge = edge as DxfHatch.BoundaryPath.ArcEdge;
@@ -1179,12 +1178,12 @@ namespace VeldaVia.IO
             return ret;
         }
 
-        private IPolygon ReadSolid(DxfSolid solid)
+        private Polygon ReadSolid(DxfSolid solid)
         {
             var coords = new List<Coordinate>();
             foreach (WW.Math.Point3D point in solid.Points)
             {
-                coords.Add(new Coordinate(point.X, point.Y, point.Z));
+                coords.Add(new CoordinateZ(point.X, point.Y, point.Z));
             }
 
             // Fewer than three points cannot form a ring; otherwise the ring is closed if needed.
@@ -1193,17 +1192,17 @@ namespace VeldaVia.IO
                 return null;
 
             if (!coords[0].Equals(coords[coords.Count - 1]))
-                coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+                coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
 
             return new Polygon(new LinearRing(coords.ToArray()));
         }
 
-        private IPolygon Read3DFace(Dxf3DFace face)
+        private Polygon Read3DFace(Dxf3DFace face)
         {
             var coords = new List<Coordinate>();
             foreach (WW.Math.Point3D point in face.Points)
             {
-                coords.Add(new Coordinate(point.X, point.Y, point.Z));
+                coords.Add(new CoordinateZ(point.X, point.Y, point.Z));
             }
 
 
@@ -1211,29 +1210,29 @@ namespace VeldaVia.IO
                 return null;
 
             if (!coords[0].Equals(coords[coords.Count - 1]))
-                coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+                coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
 
             return new Polygon(new LinearRing(coords.ToArray()));
         }
 
-        private IPolygon ReadPolyfaceMesh(DxfPolyfaceMesh polyfaceMesh)
+        private Polygon ReadPolyfaceMesh(DxfPolyfaceMesh polyfaceMesh)
         {
             var coords = new List<Coordinate>();
             foreach (WW.Cad.Model.Entities.DxfVertex3D vertex3D in polyfaceMesh.Vertices)
             {
-                coords.Add(new Coordinate(vertex3D.X, vertex3D.Y, vertex3D.Z));
+                coords.Add(new CoordinateZ(vertex3D.X, vertex3D.Y, vertex3D.Z));
             }
 
             if (coords.Count < 3)
                 return null;
 
             if (!coords[0].Equals(coords[coords.Count - 1]))
-                coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+                coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
 
             return new Polygon(new LinearRing(coords.ToArray()));
         }
 
-        private IPolygon ReadPolygonMesh(DxfPolygonMesh polygonMesh)
+        private Polygon ReadPolygonMesh(DxfPolygonMesh polygonMesh)
         {
             var coords = new List<Coordinate>();
 
@@ -1246,7 +1245,7 @@ namespace VeldaVia.IO
                 for (int n = cadVertex3Ds.GetLowerBound(1); n <= upperBoundN; n++)
                 {
                     WW.Cad.Model.Entities.DxfVertex3D cadVertex3D = cadVertex3Ds[m, n];
-                    coords.Add(new Coordinate(cadVertex3D.X, cadVertex3D.Y, cadVertex3D.Z));
+                    coords.Add(new CoordinateZ(cadVertex3D.X, cadVertex3D.Y, cadVertex3D.Z));
                 }
             }
 
@@ -1254,19 +1253,19 @@ namespace VeldaVia.IO
                 return null;
 
             if (!coords[0].Equals(coords[coords.Count - 1]))
-                coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+                coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
 
             return new Polygon(new LinearRing(coords.ToArray()));
         }
 
 
-        private IPoint ReadText(DxfText text)
+        private Point ReadText(DxfText text)
         {
             // Texts are placed at AlignmentPoint1, not at the insertion point.
             return new Point(text.AlignmentPoint1.X, text.AlignmentPoint1.Y, text.AlignmentPoint1.Z);
         }
 
-        private IPoint ReadMText(DxfMText mText)
+        private Point ReadMText(DxfMText mText)
         {
             return new Point(mText.InsertionPoint.X, mText.InsertionPoint.Y, mText.InsertionPoint.Z);
         }
@@ -1304,7 +1303,7 @@ namespace VeldaVia.IO
         private double GetLength(List<WW.Math.Point3D> points)
         {
             var coords = new List<Coordinate>();
-            points.ForEach(p => coords.Add(new Coordinate(p.X, p.Y, p.Z)));
+            points.ForEach(p => coords.Add(new CoordinateZ(p.X, p.Y, p.Z)));
             var line = new LineString(coords.ToArray());
             return line.Length;
         }

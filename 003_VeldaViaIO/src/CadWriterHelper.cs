@@ -1,7 +1,7 @@
-using GeoAPI.Geometries;
+using NetTopologySuite.Geometries;
+using Point = NetTopologySuite.Geometries.Point;
 using VeldaVia.Coord;
 using VeldaVia.IO.DataBase;
-using NetTopologySuite.Geometries;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -68,7 +68,7 @@ namespace VeldaVia.IO
                 // was not counted in the progress total either.
                 if ((featureLayer.Features.Length > 0 && !featureLayer.GeometryType.HasValue))
                 {
-                    _logs.AddLog(layerName, null, "无法获取图层类型", LogLevel.System);
+                    _logs.AddLog(layerName, null, "无法获取图层类型", LogLevel.Info);
                     continue;
                 }
 
@@ -97,7 +97,7 @@ namespace VeldaVia.IO
                         // empty string when it has no attributes.
                         string fig = GetFeatureID(feature);
 
-                        _logs.AddLog(layerName, fig, "输出 " + feature.Geometry.OgcGeometryType.ToString() + " 失败", ex, LogLevel.System);
+                        _logs.AddLog(layerName, fig, "输出 " + feature.Geometry.OgcGeometryType.ToString() + " 失败", ex, LogLevel.Info);
                         continue;
                     }
                     // If attaching attributes throws partway, the entities are still added below,
@@ -121,7 +121,7 @@ namespace VeldaVia.IO
                         {
                             string fig = GetFeatureID(feature);
 
-                            _logs.AddLog(layerName, fig, "输出 属性 失败", ex, LogLevel.System);
+                            _logs.AddLog(layerName, fig, "输出 属性 失败", ex, LogLevel.Info);
                         }
 
                         dxfEntities.AddRange(entities);
@@ -272,7 +272,7 @@ namespace VeldaVia.IO
                     // a point; an empty text yields nothing at all, not a point.
                     if (feature.Attributes.Exists(fieldname))
                     {
-                        entity = WriteText(feature.Geometry as IPoint, feature.Attributes[fieldname].ToString());
+                        entity = WriteText(feature.Geometry as Point, feature.Attributes[fieldname].ToString());
 
                         if (entity != null)
                             result.Add(entity);
@@ -333,19 +333,19 @@ namespace VeldaVia.IO
 
         private DxfEntity WritePoint(NetTopologySuite.Features.IFeature feature)
         {
-            return WritePoint(feature.Geometry as IPoint);
+            return WritePoint(feature.Geometry as Point);
         }
 
         private List<DxfEntity> WriteMultiPoint(NetTopologySuite.Features.IFeature feature)
         {
-            IMultiPoint multiPoint = feature.Geometry as IMultiPoint;
+            MultiPoint multiPoint = feature.Geometry as MultiPoint;
 
             if (multiPoint == null)
                 return null;
 
             List<DxfEntity> result = new List<DxfEntity>();
 
-            foreach (IPoint point in multiPoint.Geometries)
+            foreach (Point point in multiPoint.Geometries)
             {
                 DxfEntity entity = WritePoint(point);
 
@@ -356,7 +356,7 @@ namespace VeldaVia.IO
             return result;
         }
 
-        private DxfEntity WritePoint(IPoint point)
+        private DxfEntity WritePoint(Point point)
         {
             if (point == null)
                 return null;
@@ -367,7 +367,7 @@ namespace VeldaVia.IO
             return new DxfPoint(point.X, point.Y, point.Z);
         }
 
-        private DxfEntity WriteText(IPoint point, string textString)
+        private DxfEntity WriteText(Point point, string textString)
         {
             if (point == null || string.IsNullOrEmpty(textString))
                 return null;
@@ -393,7 +393,7 @@ namespace VeldaVia.IO
         private DxfEntity WriteLineString(NetTopologySuite.Features.IFeature feature)
         {
             double? elevation = GetElevation(feature);
-            return WriteLineString(feature.Geometry as ILineString, elevation);
+            return WriteLineString(feature.Geometry as LineString, elevation);
         }
 
         /// <summary>
@@ -420,7 +420,7 @@ namespace VeldaVia.IO
 
         private List<DxfEntity> WriteMultiLineString(NetTopologySuite.Features.IFeature feature)
         {
-            IMultiLineString multiLineString = feature.Geometry as IMultiLineString;
+            MultiLineString multiLineString = feature.Geometry as MultiLineString;
 
             if (multiLineString == null)
                 return null;
@@ -428,7 +428,7 @@ namespace VeldaVia.IO
             double? elevation = GetElevation(feature);
 
             List<DxfEntity> result = new List<DxfEntity>();
-            foreach (ILineString lineString in multiLineString.Geometries)
+            foreach (LineString lineString in multiLineString.Geometries)
             {
                 DxfEntity entity = WriteLineString(lineString, elevation);
 
@@ -443,7 +443,7 @@ namespace VeldaVia.IO
         /// A lightweight polyline has one elevation for all vertices; a field value wins, otherwise
         /// the first vertex's Z is used when it is a real non-zero number.
         /// </summary>
-        private DxfEntity WriteLineString(ILineString lineString, double? elevation = null)
+        private DxfEntity WriteLineString(LineString lineString, double? elevation = null)
         {
             if (lineString == null)
                 return null;
@@ -471,12 +471,12 @@ namespace VeldaVia.IO
         private List<DxfEntity> WritePolygon(NetTopologySuite.Features.IFeature feature)
         {
             double? elevation = GetElevation(feature);
-            return WritePolygon(feature.Geometry as IPolygon, elevation);
+            return WritePolygon(feature.Geometry as Polygon, elevation);
         }
 
         private List<DxfEntity> WriteMultiPolygon(NetTopologySuite.Features.IFeature feature)
         {
-            IMultiPolygon multiPolygon = feature.Geometry as IMultiPolygon;
+            MultiPolygon multiPolygon = feature.Geometry as MultiPolygon;
 
             if (multiPolygon == null)
                 return null;
@@ -501,7 +501,7 @@ namespace VeldaVia.IO
         /// Shell and each hole become separate closed polylines, so holes are not linked to their
         /// shell in the output.
         /// </summary>
-        private List<DxfEntity> WritePolygon(IPolygon polygon, double? elevation=null)
+        private List<DxfEntity> WritePolygon(Polygon polygon, double? elevation=null)
         {
             if (polygon == null)
                 return null;

@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using GeoAPI.Geometries;
+using NetTopologySuite.Geometries;
 using VeldaVia.IO.DataBase;
 using NetTopologySuite.Features;
 using NetTopologySuite.IO;
@@ -436,7 +436,7 @@ namespace VeldaVia.IO
 				{
 					if (logs != null)
 					{
-						logs.AddLog(eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(13630), exception, LogLevel.WARN);
+						logs.AddLog(eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(13630), exception, LogLevel.Warning);
 					}
 				}
 				try
@@ -456,7 +456,7 @@ namespace VeldaVia.IO
 				{
 					if (logs != null)
 					{
-						logs.AddLog(eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(13650), exception2, LogLevel.WARN);
+						logs.AddLog(eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(13650), exception2, LogLevel.Warning);
 					}
 				}
 			}
@@ -577,7 +577,7 @@ namespace VeldaVia.IO
 							}
 							attributesTable.DeleteAttribute(name);
 							name = name + eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(13676) + text.Substring(0, 3);
-							attributesTable.AddAttribute(name, obj);
+							attributesTable.Add(name, obj);
 							if (!featureLayer.Fields.Any((DbaseFieldDescriptor m) => m.Name.Equals(name)))
 							{
 								try

@@ -1,8 +1,7 @@
-using GeoAPI.Geometries;
+using NetTopologySuite.Geometries;
 using VeldaVia.Coord;
 using VeldaVia.IO.Base;
 using NetTopologySuite.Features;
-using NetTopologySuite.Geometries;
 using NetTopologySuite.IO;
 using System;
 using System.Collections.Generic;
@@ -74,7 +73,7 @@ namespace VeldaVia.IO
                         // A missing or unparsable height leaves z at 0 rather than rejecting the
                         // row.
                         double.TryParse(contents[4], out z);
-                        NetTopologySuite.Geometries.Point point = new NetTopologySuite.Geometries.Point(NO, x, y, z);
+                        NetTopologySuite.Geometries.Point point = new NetTopologySuite.Geometries.Point(x, y, z) { NO = NO };
                         points.Add(point);
                     }
                     else
@@ -93,7 +92,7 @@ namespace VeldaVia.IO
                     foreach (var p in points)
                     {
                         AttributesTable attributesTable = new AttributesTable();
-                        attributesTable.AddAttribute("No", p.NO);
+                        attributesTable.Add("No", p.NO);
                         featureLayer.AddFeature(new Feature(p, attributesTable));
                     }
                 }
@@ -104,8 +103,8 @@ namespace VeldaVia.IO
                     if (points.Count > 1)
                     {
                         List<Coordinate> coords = new List<Coordinate>();
-                        points.ForEach(p => coords.Add(new Coordinate(p.X, p.Y, p.Z)));
-                        ILineString line = new LineString(coords.ToArray());
+                        points.ForEach(p => coords.Add(new CoordinateZ(p.X, p.Y, p.Z)));
+                        LineString line = new LineString(coords.ToArray());
                         featureLayer.AddFeature(new Feature(line, new AttributesTable()));
                     }
                     else
@@ -117,7 +116,7 @@ namespace VeldaVia.IO
                     if (points.Count > 2)
                     {
                         List<Coordinate> coords = new List<Coordinate>();
-                        points.ForEach(p => coords.Add(new Coordinate(p.X, p.Y, p.Z)));
+                        points.ForEach(p => coords.Add(new CoordinateZ(p.X, p.Y, p.Z)));
                         ///如果第一个点和最后一个点不是同一个点，就闭合这个多边形
                         if (!coords[0].Equals(coords[coords.Count - 1]))
                             coords.Add(coords[0]);

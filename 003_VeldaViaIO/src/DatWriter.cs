@@ -3,9 +3,9 @@ using System.IO;
 using System.Text;
 using VeldaVia.Coord;
 using VeldaVia.IO.Base;
-using GeoAPI.Geometries;
-using NetTopologySuite.Features;
 using NetTopologySuite.Geometries;
+using Point = NetTopologySuite.Geometries.Point;
+using NetTopologySuite.Features;
 
 namespace VeldaVia.IO
 {/// <summary>
@@ -24,7 +24,7 @@ namespace VeldaVia.IO
             {
                 if (!string.IsNullOrWhiteSpace(featureLayerCollection.Name))
                 {
-                    filePath = filePath + "\\" + featureLayerCollection.Name;
+                    filePath = filePath + Path.DirectorySeparatorChar + featureLayerCollection.Name;
                     if (!Directory.Exists(filePath))
                         Directory.CreateDirectory(filePath);
                 }
@@ -53,7 +53,7 @@ namespace VeldaVia.IO
                 string eachFilePath = null;
                 if (Directory.Exists(filePath))
                 {
-                    eachFilePath = filePath + "\\" + layerName + ".dat";
+                    eachFilePath = filePath + Path.DirectorySeparatorChar + layerName + ".dat";
                 }
                 else
                 {
@@ -77,7 +77,7 @@ namespace VeldaVia.IO
                                 case OgcGeometryType.Point:
                                     // The running feature count is the fallback number for a point
                                     // that carries no own number.
-                                    WritePoint(sw, feature.Geometry as IPoint, pointCount.ToString());
+                                    WritePoint(sw, feature.Geometry as Point, pointCount.ToString());
                                     break;
                                 case OgcGeometryType.MultiPoint:
                                     WriteMultiPoint(sw, feature);
@@ -89,7 +89,7 @@ namespace VeldaVia.IO
                                         AddEmptyLine(sw);
                                     break;
                                 case OgcGeometryType.LineString:
-                                    WriteLineString(sw, feature.Geometry as ILineString);
+                                    WriteLineString(sw, feature.Geometry as LineString);
                                     if (layer.Features.Length != pointCount)
                                         AddEmptyLine(sw);
                                     break;
@@ -99,7 +99,7 @@ namespace VeldaVia.IO
                                         AddEmptyLine(sw);
                                     break;
                                 case OgcGeometryType.Polygon:
-                                    WritePolygon(sw, feature.Geometry as IPolygon);
+                                    WritePolygon(sw, feature.Geometry as Polygon);
                                     if (layer.Features.Length != pointCount)
                                         AddEmptyLine(sw);
                                     break;
@@ -129,7 +129,7 @@ namespace VeldaVia.IO
         /// <summary>
         /// 写点
         /// </summary>
-        private void WritePoint(StreamWriter sw, IPoint point, string pointNO)
+        private void WritePoint(StreamWriter sw, Point point, string pointNO)
         {
             if (point == null)
                 return;
@@ -152,11 +152,11 @@ namespace VeldaVia.IO
         /// </summary>
         private void WriteMultiPoint(StreamWriter sw, IFeature feature)
         {
-            var multiPoint = feature.Geometry as IMultiPoint;
+            var multiPoint = feature.Geometry as MultiPoint;
             if (multiPoint == null)
                 return;
             var index = 0;
-            foreach (IPoint point in multiPoint.Geometries)
+            foreach (Point point in multiPoint.Geometries)
             {
                 // Numbering restarts at 1 for every multipoint, so numbers repeat across features.
                 index++;
@@ -166,7 +166,7 @@ namespace VeldaVia.IO
         /// <summary>
         /// 写LineString
         /// </summary>
-        private void WriteLineString(StreamWriter sw, ILineString lineString)
+        private void WriteLineString(StreamWriter sw, LineString lineString)
         {
             if (lineString == null)
                 return;
@@ -187,11 +187,11 @@ namespace VeldaVia.IO
         /// </summary>
         private void WriteMultiLineString(StreamWriter sw, IFeature feature)
         {
-            var multiLineString = feature.Geometry as IMultiLineString;
+            var multiLineString = feature.Geometry as MultiLineString;
             if (multiLineString == null)
                 return;
             // Parts of one multiline are written back to back with no blank line between them.
-            foreach (ILineString lineString in multiLineString.Geometries)
+            foreach (LineString lineString in multiLineString.Geometries)
             {
                 WriteLineString(sw, lineString);
             }
@@ -199,7 +199,7 @@ namespace VeldaVia.IO
         /// <summary>
         /// 写Polygon
         /// </summary>
-        private void WritePolygon(StreamWriter sw, IPolygon polygon)
+        private void WritePolygon(StreamWriter sw, Polygon polygon)
         {
             if (polygon == null)
                 return;
@@ -219,7 +219,7 @@ namespace VeldaVia.IO
         /// </summary>
         private void WriteMultiPolygon(StreamWriter sw, IFeature feature)
         {
-            var multiPolygon = feature.Geometry as IMultiPolygon;
+            var multiPolygon = feature.Geometry as MultiPolygon;
             if (multiPolygon == null)
                 return;
             // Each part is cast to the concrete Polygon type, so a part of another polygon

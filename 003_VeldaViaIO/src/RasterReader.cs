@@ -40,7 +40,7 @@ namespace VeldaVia.IO
                 Dataset ds = Gdal.Open(filePath, Access.GA_ReadOnly);
                 var prj = ds.GetProjection();
                 if (!string.IsNullOrWhiteSpace(prj))
-                    _info = ProjNet.Converters.WellKnownText.CoordinateSystemWktReader.Parse(prj);
+                    _info = ProjNet.IO.CoordinateSystems.CoordinateSystemWktReader.Parse(prj);
             }
             catch (Exception ex)
             {

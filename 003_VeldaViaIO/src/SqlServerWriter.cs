@@ -47,7 +47,7 @@ namespace VeldaVia.IO
                 // A null geometry type marks a layer with no features; no table is created for it.
                 if (featureLayer.GeometryType == null)
                 {
-                    _logs.AddLog("图层 " + featureLayer.LayerName + " 没有要素，已跳过", LogLevel.Warn);
+                    _logs.AddLog("图层 " + featureLayer.LayerName + " 没有要素，已跳过", LogLevel.Warning);
                     continue;
                 }
 
@@ -83,7 +83,7 @@ namespace VeldaVia.IO
                 }
                 catch (Exception ex)
                 {
-                    _logs.AddLog(featureLayer.LayerName, null, "创建表出错，已跳过：" + featureLayer.LayerName, ex, LogLevel.Warn);
+                    _logs.AddLog(featureLayer.LayerName, null, "创建表出错，已跳过：" + featureLayer.LayerName, ex, LogLevel.Warning);
                     continue;
                 }
 
@@ -126,7 +126,7 @@ namespace VeldaVia.IO
                     catch (Exception ex)
                     {
                         string fid = GetFeatureID(feature);
-                        _logs.AddLog(featureLayer.LayerName, fid, "保存要素时出错，已跳过该要素", ex, LogLevel.Warn);
+                        _logs.AddLog(featureLayer.LayerName, fid, "保存要素时出错，已跳过该要素", ex, LogLevel.Warning);
                     }
                 }
                 // All rows of a layer go in one batch after the loop; an empty layer still calls

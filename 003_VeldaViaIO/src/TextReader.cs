@@ -1,4 +1,5 @@
 using NetTopologySuite.Geometries;
+using Point = NetTopologySuite.Geometries.Point;
 using NetTopologySuite.Features;
 using NetTopologySuite.IO;
 using System;
@@ -6,7 +7,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using GeoAPI.Geometries;
 using VeldaVia.Coord;
 
 namespace VeldaVia.IO
@@ -76,19 +76,19 @@ namespace VeldaVia.IO
                             {
                                 if (DegreesTransfer.IsContainDegrees(items[0])) x = DegreesTransfer.ConvertDegreesToDigital(items[0]);
                                 if (DegreesTransfer.IsContainDegrees(items[1])) y = DegreesTransfer.ConvertDegreesToDigital(items[1]);
-                                Point point = new Point(id, x, y, z);
+                                Point point = new Point(x, y, z) { NO = id };
                                 pointlist.Add(point);
                             }
                             catch
                             {
                                 // Errors on line 1 are never logged, so a header line is skipped
                                 // silently.
-                                if (count > 1) _logs.AddLog(string.Format("第{0}行转换时发生错误，请确认坐标分隔符是否正确，已跳过该行", count), LogLevel.Warn);
+                                if (count > 1) _logs.AddLog(string.Format("第{0}行转换时发生错误，请确认坐标分隔符是否正确，已跳过该行", count), LogLevel.Warning);
                             }
                         }
                         else
                         {
-                            if (count > 1) _logs.AddLog(string.Format("第{0}行不包含正确的坐标数值，已跳过该行", count), LogLevel.Warn);
+                            if (count > 1) _logs.AddLog(string.Format("第{0}行不包含正确的坐标数值，已跳过该行", count), LogLevel.Warning);
                         }
                     }
                     else if (items.Length == 3 || items.Length == 4)
@@ -136,23 +136,23 @@ namespace VeldaVia.IO
                                 // z is read only when it exists: third item when the line has no
                                 // number, fourth otherwise; a failed parse leaves z at 0.
                                 if (items.Length == 3 && zindex == 2 || items.Length == 4) double.TryParse(items[zindex], out z);
-                                Point point = new Point(id, x, y, z);
+                                Point point = new Point(x, y, z) { NO = id };
                                 pointlist.Add(point);
                             }
                             catch
                             {
-                                if (count > 1) _logs.AddLog(string.Format("第{0}行转换时发生错误，请确认坐标分隔符是否正确，已跳过该行", count), LogLevel.Warn);
+                                if (count > 1) _logs.AddLog(string.Format("第{0}行转换时发生错误，请确认坐标分隔符是否正确，已跳过该行", count), LogLevel.Warning);
                             }
                         }
                         else
                         {
-                            if (count > 1) _logs.AddLog(string.Format("第{0}行不包含正确的坐标数值，已跳过该行", count), LogLevel.Warn);
+                            if (count > 1) _logs.AddLog(string.Format("第{0}行不包含正确的坐标数值，已跳过该行", count), LogLevel.Warning);
                         }
                     }
                     else
                     {
                         // Lines of one or five or more items, including blank lines, are skipped.
-                        if (count > 1) _logs.AddLog(string.Format("第{0}行不包含正确的坐标数值，已跳过该行", count), LogLevel.Warn);
+                        if (count > 1) _logs.AddLog(string.Format("第{0}行不包含正确的坐标数值，已跳过该行", count), LogLevel.Warning);
                     }
 
                 }
@@ -169,7 +169,7 @@ namespace VeldaVia.IO
                     {
                         var attr = new AttributesTable();
                         // NO is the number from the file or the line number.
-                        attr.AddAttribute("NO", pot.NO);
+                        attr.Add("NO", pot.NO);
                         NetTopologySuite.Features.Feature newFeature = new NetTopologySuite.Features.Feature(pot, attr);
                         featureLayer.AddFeature(newFeature);
                     }
@@ -180,11 +180,11 @@ namespace VeldaVia.IO
                     if (pointlist.Count > 1)
                     {
                         List<Coordinate> coords = new List<Coordinate>();
-                        pointlist.ForEach(p => coords.Add(new Coordinate(p.X, p.Y, p.Z)));
-                        ILineString line = new NetTopologySuite.Geometries.LineString(coords.ToArray());
+                        pointlist.ForEach(p => coords.Add(new CoordinateZ(p.X, p.Y, p.Z)));
+                        LineString line = new NetTopologySuite.Geometries.LineString(coords.ToArray());
                         featureLayer.AddFeature(new NetTopologySuite.Features.Feature(line, new AttributesTable()));
                     }
-                    else _logs.AddLog("点数量必须大于1个才可以生成线对象，已跳过", LogLevel.Warn);
+                    else _logs.AddLog("点数量必须大于1个才可以生成线对象，已跳过", LogLevel.Warning);
                 }
                 else if (Settings.Default.CoordListConvertType.Equals("单面类型", StringComparison.OrdinalIgnoreCase))
                 {
@@ -193,14 +193,14 @@ namespace VeldaVia.IO
                     if (pointlist.Count > 2)
                     {
                         List<Coordinate> coords = new List<Coordinate>();
-                        pointlist.ForEach(p => coords.Add(new Coordinate(p.X, p.Y, p.Z)));
+                        pointlist.ForEach(p => coords.Add(new CoordinateZ(p.X, p.Y, p.Z)));
                         // Equals on Coordinate compares X and Y only, so a last point differing
                         // just in Z counts as closing.
                         if (!coords[0].Equals(coords[coords.Count - 1])) coords.Add(coords[0]);
                         Polygon surface = new Polygon(new LinearRing(coords.ToArray()));
                         featureLayer.AddFeature(new NetTopologySuite.Features.Feature(surface, new AttributesTable()));
                     }
-                    else _logs.AddLog("点数量必须大于2个才可以生成面对象，已跳过", LogLevel.Warn);
+                    else _logs.AddLog("点数量必须大于2个才可以生成面对象，已跳过", LogLevel.Warning);
                 }
 
                 FeatureLayerCollection featureLayerCollection = new FeatureLayerCollection()

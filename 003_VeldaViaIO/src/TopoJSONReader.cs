@@ -1,7 +1,6 @@
 using NetTopologySuite.Features;
 using NetTopologySuite.Geometries;
 using NetTopologySuite.IO;
-using NetTopologySuite.IO.GeoTools;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -33,7 +32,7 @@ namespace VeldaVia.IO
             NetTopologySuite.Features.FeatureCollection featureCollection = reader.Read<NetTopologySuite.Features.FeatureCollection>(File.ReadAllText(filePath));
             // If parsing gives no collection, the empty layer named after the file is kept, so the
             // result always holds exactly one layer.
-            if (featureCollection != null) layer = Common.CreateFeatureLayer(layerName, featureCollection.Features, _logs);
+            if (featureCollection != null) layer = Common.CreateFeatureLayer(layerName, featureCollection, _logs);
             FeatureLayerCollection layerCollection = new FeatureLayerCollection()
             {
                 FeatureLayers = new List<FeatureLayer>() { layer },

@@ -7,7 +7,6 @@ using WW.Cad.IO;
 using WW.Cad.Model;
 using CadCoordinateTransform;
 using Conversion;
-using Utilities2;
 
 namespace VeldaVia.IO
 {
@@ -81,7 +80,7 @@ namespace VeldaVia.IO
             var chars = new char[] { '<', '>', '/', '\\', '"', ':', ';', '?', '*', '|', ',', '=', '`' };
             // Layer names become CAD layer names, so characters that are not allowed there are
             // stripped first.
-            GisDataUtilities.SanitizeLayerNames(featureLayerCollection, chars);
+            Common.DealSpecialChar(featureLayerCollection, chars);
 
             FeatureLayerDxfExporter convertor = new FeatureLayerDxfExporter();
             convertor.Progress += new ProgressEventHandler(ConvertProgress);
@@ -138,7 +137,7 @@ namespace VeldaVia.IO
                 // The caller's model filename is reused with this writer's extension, e.g. "a.dwg"
                 // written to a folder as DXF becomes "a.dxf".
                 filePath = Path.Combine(filePath, Path.GetFileNameWithoutExtension(model.Filename) + _fileExtension);
-                filePath = GisDataUtilities.GetUniqueFilePath(filePath);
+                filePath = Common.GetUniqueFilePath(filePath);
             }
             _logs.AddLog("Start Writing Cad Model Data : " + filePath, LogLevel.Info);
 

@@ -4,11 +4,10 @@ using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Runtime.CompilerServices;
-using GeoAPI.Geometries;
+using NetTopologySuite.Geometries;
 using VeldaVia.Coord;
 using VeldaVia.IO;
 using NetTopologySuite.Features;
-using NetTopologySuite.Geometries;
 using NetTopologySuite.IO;
 
 namespace VeldaVia.IO
@@ -199,13 +198,13 @@ namespace VeldaVia.IO
 				foreach (Point point in list)
 				{
 					AttributesTable attributesTable = new AttributesTable();
-					attributesTable.AddAttribute("No", point.NO);
+					attributesTable.Add("No", point.NO);
 					if (dataTable.Columns.Count > 4)
 					{
 						int index = list.IndexOf(point);
 						for (int j = 4; j < dataTable.Columns.Count; j++)
 						{
-							attributesTable.AddAttribute(dataTable.Columns[j].ColumnName, dataTable.Rows[index][j]);
+							attributesTable.Add(dataTable.Columns[j].ColumnName, dataTable.Rows[index][j]);
 						}
 					}
 					featureLayer.AddFeature(new Feature(point, attributesTable));
@@ -218,9 +217,9 @@ namespace VeldaVia.IO
 					List<Coordinate> coords = new List<Coordinate>();
 					list.ForEach(delegate(Point p)
 					{
-						coords.Add(new Coordinate(p.X, p.Y, p.Z));
+						coords.Add(new CoordinateZ(p.X, p.Y, p.Z));
 					});
-					ILineString lineString = new LineString(coords.ToArray());
+					LineString lineString = new LineString(coords.ToArray());
 					featureLayer.AddFeature(new Feature(lineString, new AttributesTable()));
 				}
 				else
@@ -235,7 +234,7 @@ namespace VeldaVia.IO
 					List<Coordinate> coords2 = new List<Coordinate>();
 					list.ForEach(delegate(Point p)
 					{
-						coords2.Add(new Coordinate(p.X, p.Y, p.Z));
+						coords2.Add(new CoordinateZ(p.X, p.Y, p.Z));
 					});
 					if (!coords2[0].Equals(coords2[coords2.Count - 1]))
 					{

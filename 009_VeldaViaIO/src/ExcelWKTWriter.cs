@@ -1,7 +1,6 @@
-using GeoAPI.Geometries;
+using NetTopologySuite.Geometries;
 using VeldaVia.Coord;
 using NetTopologySuite.Features;
-using NetTopologySuite.Geometries;
 using NetTopologySuite.IO;
 using System;
 using System.Collections.Generic;
@@ -62,7 +61,7 @@ namespace VeldaVia.IO
                 num++;
                 if (featureLayer.GeometryType == null)
                 {
-                    _logs.AddLog("Invalid NetTopologySuite.Geometries.Geometry of " + featureLayer.LayerName + " skip it.", LogLevel.Warn);
+                    _logs.AddLog("Invalid NetTopologySuite.Geometries.Geometry of " + featureLayer.LayerName + " skip it.", LogLevel.Warning);
                     continue;
                 }
 

@@ -5,9 +5,8 @@ using System.IO;
 using System.Linq;
 using NetTopologySuite.IO;
 using NetTopologySuite.Features;
-using GeoAPI.Geometries;
-using System.Data.OleDb;
 using NetTopologySuite.Geometries;
+using System.Data.OleDb;
 using VeldaVia.Coord;
 
 namespace VeldaVia.IO
@@ -85,7 +84,7 @@ namespace VeldaVia.IO
                 layer_index++;
                 if (!layer.GeometryType.HasValue)
                 {
-                    _logs.AddLog("层" + layer.LayerName + "无法读取", LogLevel.Warn);
+                    _logs.AddLog("层" + layer.LayerName + "无法读取", LogLevel.Warning);
                     continue;
                 }
                 string currentName = layer.LayerName;
@@ -142,7 +141,7 @@ namespace VeldaVia.IO
                         case OgcGeometryType.Point:
                             // A single point is numbered with the running feature count, for
                             // example "7", unless the point carries its own NO.
-                            WithPoint(table, item.Geometry as IPoint, current.ToString(), item, layer.Fields);
+                            WithPoint(table, item.Geometry as Point, current.ToString(), item, layer.Fields);
                             break;
                         case OgcGeometryType.MultiPoint:
                             WithMultiPoint(table, item, layer.Fields);
@@ -152,7 +151,7 @@ namespace VeldaVia.IO
                                 WithEmpty(table);
                             break;
                         case OgcGeometryType.LineString:
-                            WithLineString(table, item.Geometry as ILineString, item, layer.Fields);
+                            WithLineString(table, item.Geometry as LineString, item, layer.Fields);
                             if (layer.Features.Length != current)
                                 WithEmpty(table);
                             break;
@@ -163,7 +162,7 @@ namespace VeldaVia.IO
                             WithEmpty(table);
                             break;
                         case OgcGeometryType.Polygon:
-                            WithPolygon(table, item.Geometry as IPolygon, item, layer.Fields);
+                            WithPolygon(table, item.Geometry as Polygon, item, layer.Fields);
                             if (layer.Features.Length != current)
                                 WithEmpty(table);
                             break;
@@ -177,7 +176,7 @@ namespace VeldaVia.IO
                     catch (Exception ex)
                     {
                         string eID = GetFeatureID(item);                        
-                        _logs.AddLog(layer.LayerName,eID,"转换出错", ex,LogLevel.Warn);
+                        _logs.AddLog(layer.LayerName,eID,"转换出错", ex,LogLevel.Warning);
                     }
                 }
                 layer.SavePath = file_path;
@@ -197,7 +196,7 @@ namespace VeldaVia.IO
         /// <summary>
         /// 点要素输出表格
         /// </summary>
-        private void WithPoint(DataTable table, IPoint geometry, string no, IFeature attr, NetTopologySuite.IO.DbaseFieldDescriptor[] fields)
+        private void WithPoint(DataTable table, Point geometry, string no, IFeature attr, NetTopologySuite.IO.DbaseFieldDescriptor[] fields)
         {
             if (geometry == null) return;
 
@@ -222,18 +221,18 @@ namespace VeldaVia.IO
         private void WithMultiPoint(DataTable table, IFeature geometry, NetTopologySuite.IO.DbaseFieldDescriptor[] fields)
         {
             //属于MultiPoint 点集
-            IMultiPoint mpts = geometry.Geometry as IMultiPoint;
+            MultiPoint mpts = geometry.Geometry as MultiPoint;
             //要素的唯一ID
             int ptNo = 0;
             // Numbering restarts at 1 for each multi-point feature.
             if (mpts == null) return;
-            foreach (IPoint p in mpts.Geometries)
+            foreach (Point p in mpts.Geometries)
             {
                 ptNo++;
                 WithPoint(table, p, ptNo.ToString(), geometry, fields);
             }
         }
-        private void WithLineString(DataTable table, ILineString geometry, IFeature item, NetTopologySuite.IO.DbaseFieldDescriptor[] fields)
+        private void WithLineString(DataTable table, LineString geometry, IFeature item, NetTopologySuite.IO.DbaseFieldDescriptor[] fields)
         {
             if (geometry == null) return;
             //线节点号
@@ -251,15 +250,15 @@ namespace VeldaVia.IO
         private void WithMultiLineString(DataTable table, IFeature geometry, NetTopologySuite.IO.DbaseFieldDescriptor[] fields)
         {
             //属于MultiLineString 线集
-            IMultiLineString mlis = geometry.Geometry as IMultiLineString;
+            MultiLineString mlis = geometry.Geometry as MultiLineString;
             if (mlis == null) return;
-            foreach (ILineString line in mlis.Geometries)
+            foreach (LineString line in mlis.Geometries)
             {
                 // Vertex numbering restarts at 1 for each part line.
                 WithLineString(table, line, geometry, fields);
             }
         }
-        private void WithPolygon(DataTable table, IPolygon geometry, IFeature item, NetTopologySuite.IO.DbaseFieldDescriptor[] fields)
+        private void WithPolygon(DataTable table, Polygon geometry, IFeature item, NetTopologySuite.IO.DbaseFieldDescriptor[] fields)
         {
             if (geometry == null) return;
             int ptNo = 0;
@@ -279,9 +278,9 @@ namespace VeldaVia.IO
         private void WithMultiPolygon(DataTable table, IFeature geometry, NetTopologySuite.IO.DbaseFieldDescriptor[] fields)
         {
             //属于MultiPolygon 面集
-            IMultiPolygon mpgs = geometry.Geometry as IMultiPolygon;
+            MultiPolygon mpgs = geometry.Geometry as MultiPolygon;
             if (mpgs == null) return;
-            foreach (IPolygon polygon in mpgs.Geometries)
+            foreach (Polygon polygon in mpgs.Geometries)
             {
                 WithPolygon(table, polygon, geometry, fields);
             }
@@ -306,7 +305,7 @@ namespace VeldaVia.IO
         /// <summary>
         /// 点转为表格
         /// </summary>
-        private void WithAttributes(DataTable table, IPoint geometry, string no, IAttributesTable atts)
+        private void WithAttributes(DataTable table, Point geometry, string no, IAttributesTable atts)
         {
             Dictionary<string, object> parms = new Dictionary<string, object>();
             parms.Add("NO", no);

@@ -7,10 +7,9 @@ using System.Data;
 
 using VeldaVia.Coord;
 
-using GeoAPI.Geometries;
+using NetTopologySuite.Geometries;
 
 using NetTopologySuite.IO;
-using NetTopologySuite.Geometries;
 using NetTopologySuite.Features;
 
 using DotSpatial.Data;
@@ -298,12 +297,12 @@ namespace VeldaVia.IO
         }
 
         /// <summary>
-        /// ILineString projection conversion
+        /// LineString projection conversion
         /// </summary>
         /// <param name="lineString">The line to convert.</param>
         /// <param name="trans">The coordinate transformation.</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private ILineString ExportILineString(ILineString lineString, CoordTrans trans)
+        private LineString ExportILineString(LineString lineString, CoordTrans trans)
         {
             List<Coordinate> listCoordinate = new List<Coordinate>();
             foreach (Coordinate coor in lineString.Coordinates)
@@ -319,12 +318,12 @@ namespace VeldaVia.IO
                 return null;
         }
         /// <summary>
-        /// IPolygon projection conversion
+        /// Polygon projection conversion
         /// </summary>
         /// <param name="polygon">The polygon to convert.</param>
         /// <param name="trans">The coordinate transformation.</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private IPolygon ExportIPolygon(IPolygon polygon, CoordTrans trans)
+        private Polygon ExportIPolygon(Polygon polygon, CoordTrans trans)
         {
             List<Coordinate> listCoordinate = new List<Coordinate>();
             foreach (Coordinate coor in polygon.Shell.Coordinates)
@@ -338,8 +337,8 @@ namespace VeldaVia.IO
             if (!CoordinateArrays.IsRing(arrayCoordinate))
                 return null;
             LinearRing shell = new LinearRing(arrayCoordinate);
-            List<ILinearRing> holes = new List<ILinearRing>();
-            foreach (ILinearRing ring in polygon.Holes)
+            List<LinearRing> holes = new List<LinearRing>();
+            foreach (LinearRing ring in polygon.Holes)
             {
                 listCoordinate = new List<Coordinate>();
                 foreach (Coordinate coor in ring.Coordinates)
@@ -368,8 +367,8 @@ namespace VeldaVia.IO
             double z = 0;
             // The transformation writes its result into x, y and z. The zeros are only starting
             // values.
-            trans.TransCoord(coordinate.X, coordinate.Y, coordinate.Z, ref x, ref y, ref z);
-            return new Coordinate(x, y, z);
+            trans.TransCoord(coordinate.X, coordinate.Y, coordinate.Z, out x, out y, out z);
+            return new CoordinateZ(x, y, z);
         }
 
         /// <summary>
@@ -426,7 +425,7 @@ namespace VeldaVia.IO
                     // refused.
                     foreach (DataColumn c in fs.DataTable.Columns)
                     {
-                        atts.AddAttribute(c.ColumnName, feature.DataRow[c]);
+                        atts.Add(c.ColumnName, feature.DataRow[c]);
                     }
                     // AddFeature enforces the layer's geometry kind, so a feature set that mixes
                     // kinds makes this conversion throw.

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using NetTopologySuite.Geometries;
 
 namespace VeldaVia.IO
 {
@@ -106,7 +107,7 @@ namespace VeldaVia.IO
         /// <summary>
         /// 获取 第一个 坐标点
         /// </summary>
-        public GeoAPI.Geometries.Coordinate FirstCoord
+        public NetTopologySuite.Geometries.Coordinate FirstCoord
         {
             get
             {
@@ -126,46 +127,46 @@ namespace VeldaVia.IO
                         {
                             switch (feature.Geometry.OgcGeometryType)
                             {
-                                case GeoAPI.Geometries.OgcGeometryType.Point:
-                                    return (feature.Geometry as GeoAPI.Geometries.IPoint).Coordinate;
-                                case GeoAPI.Geometries.OgcGeometryType.MultiPoint:
-                                    var multiPoints = feature.Geometry as GeoAPI.Geometries.IMultiPoint;
+                                case NetTopologySuite.Geometries.OgcGeometryType.Point:
+                                    return (feature.Geometry as NetTopologySuite.Geometries.Point).Coordinate;
+                                case NetTopologySuite.Geometries.OgcGeometryType.MultiPoint:
+                                    var multiPoints = feature.Geometry as NetTopologySuite.Geometries.MultiPoint;
                                     // Only the first member of a multi geometry is checked. If it
                                     // yields nothing, the search goes to the next feature, not the
                                     // next member.
                                     if (multiPoints.Geometries.Length > 0)
                                     {
-                                        var point = multiPoints.Geometries[0] as GeoAPI.Geometries.IPoint;
+                                        var point = multiPoints.Geometries[0] as NetTopologySuite.Geometries.Point;
                                         if (point != null) return point.Coordinate;
                                     }
                                     break;
-                                case GeoAPI.Geometries.OgcGeometryType.LineString:
-                                    var lineString = feature.Geometry as GeoAPI.Geometries.ILineString;
+                                case NetTopologySuite.Geometries.OgcGeometryType.LineString:
+                                    var lineString = feature.Geometry as NetTopologySuite.Geometries.LineString;
                                     if (lineString.Coordinates.Length > 0) return lineString.Coordinates[0];
                                     break;
-                                case GeoAPI.Geometries.OgcGeometryType.MultiLineString:
-                                    var multiLineString = feature.Geometry as GeoAPI.Geometries.IMultiLineString;
+                                case NetTopologySuite.Geometries.OgcGeometryType.MultiLineString:
+                                    var multiLineString = feature.Geometry as NetTopologySuite.Geometries.MultiLineString;
                                     if (multiLineString != null && multiLineString.Geometries != null && multiLineString.Geometries.Length > 0)
                                     {
-                                        var subLineString = multiLineString.Geometries[0] as GeoAPI.Geometries.ILineString;
+                                        var subLineString = multiLineString.Geometries[0] as NetTopologySuite.Geometries.LineString;
                                         if (subLineString != null)
                                         {
                                             if (subLineString.Coordinates.Length > 0) return subLineString.Coordinates[0];
                                         }
                                     }
                                     break;
-                                case GeoAPI.Geometries.OgcGeometryType.Polygon:
-                                    var polygon = feature.Geometry as GeoAPI.Geometries.IPolygon;
+                                case NetTopologySuite.Geometries.OgcGeometryType.Polygon:
+                                    var polygon = feature.Geometry as NetTopologySuite.Geometries.Polygon;
                                     if (polygon != null && polygon.Shell != null)
                                     {
                                         if (polygon.Shell.Coordinates.Length > 0) return polygon.Shell.Coordinates[0];
                                     }
                                     break;
-                                case GeoAPI.Geometries.OgcGeometryType.MultiPolygon:
-                                    var multiPolygon = feature.Geometry as GeoAPI.Geometries.IMultiPolygon;
+                                case NetTopologySuite.Geometries.OgcGeometryType.MultiPolygon:
+                                    var multiPolygon = feature.Geometry as NetTopologySuite.Geometries.MultiPolygon;
                                     if (multiPolygon != null && multiPolygon.Geometries != null && multiPolygon.Geometries.Length > 0)
                                     {
-                                        var subPolygon = multiPolygon.Geometries[0] as GeoAPI.Geometries.IPolygon;
+                                        var subPolygon = multiPolygon.Geometries[0] as NetTopologySuite.Geometries.Polygon;
                                         if (subPolygon != null && subPolygon.Shell != null)
                                         {
                                             if (subPolygon.Shell.Coordinates.Length > 0) return subPolygon.Shell.Coordinates[0];
@@ -314,29 +315,29 @@ namespace VeldaVia.IO
                     {
                         if (feature == null) continue;
 
-                        GeoAPI.Geometries.IGeometry geometry = null;
+                        NetTopologySuite.Geometries.Geometry geometry = null;
 
                         if (feature.Geometry != null && !feature.Geometry.IsEmpty)
                         {
                             switch (feature.Geometry.OgcGeometryType)
                             {
-                                case GeoAPI.Geometries.OgcGeometryType.Point:
-                                    geometry = Transform(feature.Geometry as GeoAPI.Geometries.IPoint, coordTrans);
+                                case NetTopologySuite.Geometries.OgcGeometryType.Point:
+                                    geometry = Transform(feature.Geometry as NetTopologySuite.Geometries.Point, coordTrans);
                                     break;
-                                case GeoAPI.Geometries.OgcGeometryType.MultiPoint:
-                                    geometry = Transform(feature.Geometry as GeoAPI.Geometries.IMultiPoint, coordTrans);
+                                case NetTopologySuite.Geometries.OgcGeometryType.MultiPoint:
+                                    geometry = Transform(feature.Geometry as NetTopologySuite.Geometries.MultiPoint, coordTrans);
                                     break;
-                                case GeoAPI.Geometries.OgcGeometryType.LineString:
-                                    geometry = Transform(feature.Geometry as GeoAPI.Geometries.ILineString, coordTrans);
+                                case NetTopologySuite.Geometries.OgcGeometryType.LineString:
+                                    geometry = Transform(feature.Geometry as NetTopologySuite.Geometries.LineString, coordTrans);
                                     break;
-                                case GeoAPI.Geometries.OgcGeometryType.MultiLineString:
-                                    geometry = Transform(feature.Geometry as GeoAPI.Geometries.IMultiLineString, coordTrans);
+                                case NetTopologySuite.Geometries.OgcGeometryType.MultiLineString:
+                                    geometry = Transform(feature.Geometry as NetTopologySuite.Geometries.MultiLineString, coordTrans);
                                     break;
-                                case GeoAPI.Geometries.OgcGeometryType.Polygon:
-                                    geometry = Transform(feature.Geometry as GeoAPI.Geometries.IPolygon, coordTrans);
+                                case NetTopologySuite.Geometries.OgcGeometryType.Polygon:
+                                    geometry = Transform(feature.Geometry as NetTopologySuite.Geometries.Polygon, coordTrans);
                                     break;
-                                case GeoAPI.Geometries.OgcGeometryType.MultiPolygon:
-                                    geometry = Transform(feature.Geometry as GeoAPI.Geometries.IMultiPolygon, coordTrans);
+                                case NetTopologySuite.Geometries.OgcGeometryType.MultiPolygon:
+                                    geometry = Transform(feature.Geometry as NetTopologySuite.Geometries.MultiPolygon, coordTrans);
                                     break;
                                 default:
                                     break;
@@ -375,29 +376,29 @@ namespace VeldaVia.IO
             {
                 if (feature == null) continue;
 
-                GeoAPI.Geometries.IGeometry geometry = null;
+                NetTopologySuite.Geometries.Geometry geometry = null;
 
                 if (feature.Geometry != null && !feature.Geometry.IsEmpty)
                 {
                     switch (feature.Geometry.OgcGeometryType)
                     {
-                        case GeoAPI.Geometries.OgcGeometryType.Point:
-                            geometry = Transform(feature.Geometry as GeoAPI.Geometries.IPoint, coordTrans);
+                        case NetTopologySuite.Geometries.OgcGeometryType.Point:
+                            geometry = Transform(feature.Geometry as NetTopologySuite.Geometries.Point, coordTrans);
                             break;
-                        case GeoAPI.Geometries.OgcGeometryType.MultiPoint:
-                            geometry = Transform(feature.Geometry as GeoAPI.Geometries.IMultiPoint, coordTrans);
+                        case NetTopologySuite.Geometries.OgcGeometryType.MultiPoint:
+                            geometry = Transform(feature.Geometry as NetTopologySuite.Geometries.MultiPoint, coordTrans);
                             break;
-                        case GeoAPI.Geometries.OgcGeometryType.LineString:
-                            geometry = Transform(feature.Geometry as GeoAPI.Geometries.ILineString, coordTrans);
+                        case NetTopologySuite.Geometries.OgcGeometryType.LineString:
+                            geometry = Transform(feature.Geometry as NetTopologySuite.Geometries.LineString, coordTrans);
                             break;
-                        case GeoAPI.Geometries.OgcGeometryType.MultiLineString:
-                            geometry = Transform(feature.Geometry as GeoAPI.Geometries.IMultiLineString, coordTrans);
+                        case NetTopologySuite.Geometries.OgcGeometryType.MultiLineString:
+                            geometry = Transform(feature.Geometry as NetTopologySuite.Geometries.MultiLineString, coordTrans);
                             break;
-                        case GeoAPI.Geometries.OgcGeometryType.Polygon:
-                            geometry = Transform(feature.Geometry as GeoAPI.Geometries.IPolygon, coordTrans);
+                        case NetTopologySuite.Geometries.OgcGeometryType.Polygon:
+                            geometry = Transform(feature.Geometry as NetTopologySuite.Geometries.Polygon, coordTrans);
                             break;
-                        case GeoAPI.Geometries.OgcGeometryType.MultiPolygon:
-                            geometry = Transform(feature.Geometry as GeoAPI.Geometries.IMultiPolygon, coordTrans);
+                        case NetTopologySuite.Geometries.OgcGeometryType.MultiPolygon:
+                            geometry = Transform(feature.Geometry as NetTopologySuite.Geometries.MultiPolygon, coordTrans);
                             break;
                         default:
                             break;
@@ -417,12 +418,12 @@ namespace VeldaVia.IO
             removeItems.ForEach(f => featureSet.Features.Remove(f));
         }
 
-        private GeoAPI.Geometries.IMultiPolygon Transform(GeoAPI.Geometries.IMultiPolygon geometry, Coord.CoordTrans coordTrans)
+        private NetTopologySuite.Geometries.MultiPolygon Transform(NetTopologySuite.Geometries.MultiPolygon geometry, Coord.CoordTrans coordTrans)
         {
-            var geometries = new List<GeoAPI.Geometries.IPolygon>();
+            var geometries = new List<NetTopologySuite.Geometries.Polygon>();
 
             // Each member is converted on its own, and the results are gathered in the same order.
-            foreach (GeoAPI.Geometries.IPolygon polygon in geometry.Geometries)
+            foreach (NetTopologySuite.Geometries.Polygon polygon in geometry.Geometries)
             {
                 geometries.Add(Transform(polygon, coordTrans));
             }
@@ -432,9 +433,9 @@ namespace VeldaVia.IO
             return new NetTopologySuite.Geometries.MultiPolygon(geometries.ToArray());
         }
 
-        private GeoAPI.Geometries.IPolygon Transform(GeoAPI.Geometries.IPolygon geometry, Coord.CoordTrans coordTrans)
+        private NetTopologySuite.Geometries.Polygon Transform(NetTopologySuite.Geometries.Polygon geometry, Coord.CoordTrans coordTrans)
         {
-            var coords = new List<GeoAPI.Geometries.Coordinate>();
+            var coords = new List<NetTopologySuite.Geometries.Coordinate>();
 
             #region 外环处理
             foreach (var coord in geometry.Shell.Coordinates)
@@ -458,11 +459,11 @@ namespace VeldaVia.IO
 
             #region 内环
 
-            var holes = new List<GeoAPI.Geometries.ILinearRing>();
+            var holes = new List<NetTopologySuite.Geometries.LinearRing>();
 
             foreach (var hole in geometry.Holes)
             {
-                coords = new List<GeoAPI.Geometries.Coordinate>();
+                coords = new List<NetTopologySuite.Geometries.Coordinate>();
 
                 foreach (var coord in hole.Coordinates)
                 {
@@ -484,11 +485,11 @@ namespace VeldaVia.IO
             return new NetTopologySuite.Geometries.Polygon(Shell, holes.ToArray());
         }
 
-        private GeoAPI.Geometries.IMultiLineString Transform(GeoAPI.Geometries.IMultiLineString geometry, Coord.CoordTrans coordTrans)
+        private NetTopologySuite.Geometries.MultiLineString Transform(NetTopologySuite.Geometries.MultiLineString geometry, Coord.CoordTrans coordTrans)
         {
-            var geometries = new List<GeoAPI.Geometries.ILineString>();
+            var geometries = new List<NetTopologySuite.Geometries.LineString>();
 
-            foreach (GeoAPI.Geometries.ILineString lineString in geometry.Geometries)
+            foreach (NetTopologySuite.Geometries.LineString lineString in geometry.Geometries)
             {
                 geometries.Add(Transform(lineString, coordTrans));
             }
@@ -496,9 +497,9 @@ namespace VeldaVia.IO
             return new NetTopologySuite.Geometries.MultiLineString(geometries.ToArray());
         }
 
-        private GeoAPI.Geometries.ILineString Transform(GeoAPI.Geometries.ILineString geometry, Coord.CoordTrans coordTrans)
+        private NetTopologySuite.Geometries.LineString Transform(NetTopologySuite.Geometries.LineString geometry, Coord.CoordTrans coordTrans)
         {
-            var coords = new List<GeoAPI.Geometries.Coordinate>();
+            var coords = new List<NetTopologySuite.Geometries.Coordinate>();
 
             foreach (var coord in geometry.Coordinates)
             {
@@ -515,11 +516,11 @@ namespace VeldaVia.IO
             else return null;
         }
 
-        private GeoAPI.Geometries.IMultiPoint Transform(GeoAPI.Geometries.IMultiPoint geometry, Coord.CoordTrans coordTrans)
+        private NetTopologySuite.Geometries.MultiPoint Transform(NetTopologySuite.Geometries.MultiPoint geometry, Coord.CoordTrans coordTrans)
         {
-            var geometries = new List<GeoAPI.Geometries.IPoint>();
+            var geometries = new List<NetTopologySuite.Geometries.Point>();
 
-            foreach (GeoAPI.Geometries.IPoint point in geometry.Geometries)
+            foreach (NetTopologySuite.Geometries.Point point in geometry.Geometries)
             {
                 geometries.Add(Transform(point, coordTrans));
             }
@@ -527,7 +528,7 @@ namespace VeldaVia.IO
             return new NetTopologySuite.Geometries.MultiPoint(geometries.ToArray());
         }
 
-        private GeoAPI.Geometries.IPoint Transform(GeoAPI.Geometries.IPoint geometry, Coord.CoordTrans coordTrans)
+        private NetTopologySuite.Geometries.Point Transform(NetTopologySuite.Geometries.Point geometry, Coord.CoordTrans coordTrans)
         {
             // Only the point's single coordinate is converted, and a new point is built from the
             // result.
@@ -546,15 +547,15 @@ namespace VeldaVia.IO
             return point;
         }
 
-        private GeoAPI.Geometries.Coordinate Transform(GeoAPI.Geometries.Coordinate coord, Coord.CoordTrans coordTrans)
+        private NetTopologySuite.Geometries.Coordinate Transform(NetTopologySuite.Geometries.Coordinate coord, Coord.CoordTrans coordTrans)
         {
             // The transform writes its results into these through ref, and the zero start values
             // are replaced by that call.
             double x = 0, y = 0, z = 0;
-            coordTrans.TransCoord(coord.X, coord.Y, coord.Z, ref x, ref y, ref z);
+            coordTrans.TransCoord(coord.X, coord.Y, coord.Z, out x, out y, out z);
             // Z is passed through the transform as well, so heights are converted along with X and
             // Y.
-            return new GeoAPI.Geometries.Coordinate(x, y, z);
+            return new NetTopologySuite.Geometries.CoordinateZ(x, y, z);
         }
     }
 }

@@ -1,4 +1,4 @@
-using GeoAPI.Geometries;
+using NetTopologySuite.Geometries;
 using NetTopologySuite.Features;
 using System;
 using System.Collections.Generic;
@@ -26,7 +26,7 @@ namespace VeldaVia.IO
         /// <summary>
         /// 几何形状
         /// </summary>
-        public IGeometry Geom { get; set; }
+        public Geometry Geom { get; set; }
 
         /// <summary>
         /// 几何类型

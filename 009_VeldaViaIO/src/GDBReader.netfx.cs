@@ -4,13 +4,12 @@ using System.Data;
 using System.Data.OleDb;
 using System.IO;
 using System.Linq;
-using GeoAPI.CoordinateSystems;
-using GeoAPI.Geometries;
+using ProjNet.CoordinateSystems;
+using NetTopologySuite.Geometries;
 using Microsoft.SqlServer.Types;
 using NetTopologySuite.Features;
 using NetTopologySuite.IO;
 using NetTopologySuite.Operation.Union;
-using Utilities2;
 
 namespace VeldaVia.IO
 {
@@ -149,7 +148,7 @@ namespace VeldaVia.IO
                             // of infinity or NaN rather than an exception.
                             Progress?.Invoke(filePath, new ProgressEventArgs(currentCount / allCount));
 
-                            IGeometry geometry = null;
+                            Geometry geometry = null;
                             try
                             {
                                 var objs = reader_feature[shapeField];
@@ -159,8 +158,8 @@ namespace VeldaVia.IO
                                     // Each row's shape column is stored as a byte array and
                                     // decoded by the NetTopologySuite GDB reader.
                                     geometry = reader.Read(bytes);
-                                    if (geometry is IMultiPolygon && isShapeType && geometry != null)
-                                        geometry = ((geometry as IPolygon).Centroid);
+                                    if (geometry is MultiPolygon && isShapeType && geometry != null)
+                                        geometry = ((geometry as Polygon).Centroid);
                                 }
                             }
                             catch (Exception exp)
@@ -191,7 +190,7 @@ namespace VeldaVia.IO
                                 {
                                     // A field that fails to read is logged and left out of this
                                     // feature only, and the feature is still added.
-                                    attributes.AddAttribute(fd.Name, reader_feature[fd.Name]);
+                                    attributes.Add(fd.Name, reader_feature[fd.Name]);
                                 }
                                 catch (Exception exp)
                                 {
@@ -328,13 +327,13 @@ namespace VeldaVia.IO
                     var sqlEsri = obj.ToString();
                     try
                     {
-                        sqlEsri = GisDataUtilities.NormalizeQueryText(sqlEsri);
+                        sqlEsri = Common.DealWKT(sqlEsri);
                         // A null result from normalizing means the text cannot be parsed, and the
                         // file gets no coordinate system.
                         if (sqlEsri == null) return null;
                         // A parse failure is logged and null is returned instead of ending the
                         // read.
-                        return ProjNet.Converters.WellKnownText.CoordinateSystemWktReader.Parse(sqlEsri) as GeoAPI.CoordinateSystems.IInfo;
+                        return ProjNet.Converters.WellKnownText.CoordinateSystemWktReader.Parse(sqlEsri) as ProjNet.CoordinateSystems.IInfo;
                     }
                     catch (Exception exp)
                     {

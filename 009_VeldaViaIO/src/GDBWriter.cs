@@ -46,7 +46,7 @@ namespace VeldaVia.IO
             featureLayerCollection.SavePath = filePath;
             // Layer names are sanitized before any table is created because they are put into SQL
             // inside [ ] without further escaping.
-            Utilities2.GisDataUtilities.SanitizeLayerNames(featureLayerCollection, forbiddenWord);
+            Common.DealSpecialChar(featureLayerCollection, forbiddenWord);
             // FileMode.Create overwrites any existing file at this path, so earlier contents are
             // lost before the connection opens.
             createMDB(filePath);
@@ -566,20 +566,20 @@ namespace VeldaVia.IO
         /// </summary>
         /// <param name="type">几何类型</param>
         /// <returns></returns>
-        private int getGeometryType(GeoAPI.Geometries.OgcGeometryType type)
+        private int getGeometryType(NetTopologySuite.Geometries.OgcGeometryType type)
         {
             // Single and multi variants share a code. Other types, such as GeometryCollection,
             // give -1.
             switch (type)
             {
-                case GeoAPI.Geometries.OgcGeometryType.Point:
-                case GeoAPI.Geometries.OgcGeometryType.MultiPoint:
+                case NetTopologySuite.Geometries.OgcGeometryType.Point:
+                case NetTopologySuite.Geometries.OgcGeometryType.MultiPoint:
                     return 1;
-                case GeoAPI.Geometries.OgcGeometryType.LineString:
-                case GeoAPI.Geometries.OgcGeometryType.MultiLineString:
+                case NetTopologySuite.Geometries.OgcGeometryType.LineString:
+                case NetTopologySuite.Geometries.OgcGeometryType.MultiLineString:
                     return 3;
-                case GeoAPI.Geometries.OgcGeometryType.Polygon:
-                case GeoAPI.Geometries.OgcGeometryType.MultiPolygon:
+                case NetTopologySuite.Geometries.OgcGeometryType.Polygon:
+                case NetTopologySuite.Geometries.OgcGeometryType.MultiPolygon:
                     return 4;
                 default:
                     return -1;

@@ -65,7 +65,7 @@ namespace VeldaVia.IO
             {
                 if (!string.IsNullOrWhiteSpace(featureLayerCollection.Name))
                 {
-                    filePath = filePath + "\\" + featureLayerCollection.Name;
+                    filePath = filePath + Path.DirectorySeparatorChar + featureLayerCollection.Name;
                     if (!Directory.Exists(filePath))
                         Directory.CreateDirectory(filePath);
                 }
@@ -96,7 +96,7 @@ namespace VeldaVia.IO
                 // so each layer overwrites the one before.
                 if (Directory.Exists(filePath))
                 {
-                    layerPath = filePath + "\\" + feaLayer.LayerName;
+                    layerPath = filePath + Path.DirectorySeparatorChar + feaLayer.LayerName;
                     if (_isGeoJson)
                         _path = layerPath + ".Geojson";
                     else
@@ -104,9 +104,9 @@ namespace VeldaVia.IO
                 }
                 else
                 {
-                    // This assumes filePath contains a backslash. Without one, LastIndexOf returns
-                    // -1 and Remove throws.
-                    layerPath = filePath.Remove(filePath.LastIndexOf(@"\"));
+                    // This assumes filePath contains a directory separator. Without one,
+                    // LastIndexOf returns -1 and Remove throws.
+                    layerPath = filePath.Remove(filePath.LastIndexOf(Path.DirectorySeparatorChar));
                     _path = filePath;
                 }
 
@@ -138,6 +138,24 @@ namespace VeldaVia.IO
             }
 
             return featureLayerCollection;
+        }
+
+        /// <summary>
+        /// 将每个图层写为GeoJSON文本（键为图层名称）
+        /// </summary>
+        public Dictionary<string, string> Write(FeatureLayerCollection featureLayerCollection)
+        {
+            GeoJsonWriter geoJsonWriter = new GeoJsonWriter();
+
+            Dictionary<string, string> result = new Dictionary<string, string>();
+
+            foreach (var item in featureLayerCollection.FeatureLayers)
+            {
+                FeatureCollection featureCollection = new FeatureCollection(new Collection<IFeature>(item.Features));
+                result.Add(item.LayerName, geoJsonWriter.Write(featureCollection));
+            }
+
+            return result;
         }
     }
 }

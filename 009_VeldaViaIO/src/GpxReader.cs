@@ -1,12 +1,10 @@
 using Gpx;
-using GeoAPI.Geometries;
-using NetTopologySuite.Features;
 using NetTopologySuite.Geometries;
+using NetTopologySuite.Features;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Utilities2;
 
 namespace VeldaVia.IO
 {
@@ -89,7 +87,7 @@ namespace VeldaVia.IO
             // Waypoints and lines carry different attribute sets, and each feature only gets the
             // attributes present in its source, so attributes are aligned across the collection
             // before it is returned.
-            GisDataUtilities.SyncLayerAttributes(shapeFile);
+            Common.ParseField(shapeFile);
             return shapeFile;
         }
 
@@ -135,7 +133,7 @@ namespace VeldaVia.IO
             return new Feature(geo, attribs);
         }
 
-        private ILineString GetLineString(IEnumerable<GpxPoint> points)
+        private LineString GetLineString(IEnumerable<GpxPoint> points)
         {
             var coords = new List<Coordinate>();
             foreach (var point in points)
@@ -159,67 +157,67 @@ namespace VeldaVia.IO
             var attribs = new AttributesTable();
 
             if (wShapePoint.Elevation.HasValue)
-                attribs.AddAttribute("Elevaz.", wShapePoint.Elevation.Value);
+                attribs.Add("Elevaz.", wShapePoint.Elevation.Value);
 
             // Times are stored as 14-digit text, e.g. 2 March 2020 at 14:05:09 becomes
             // "20200302140509".
             if (wShapePoint.Time.HasValue)
-                attribs.AddAttribute("Relazione", ConvertDatetime(wShapePoint.Time.Value));
+                attribs.Add("Relazione", ConvertDatetime(wShapePoint.Time.Value));
 
             if (wShapePoint.MagneticVar.HasValue)
-                attribs.AddAttribute("Vmagnetica", wShapePoint.MagneticVar.Value);
+                attribs.Add("Vmagnetica", wShapePoint.MagneticVar.Value);
 
             if (wShapePoint.GeoidHeight.HasValue)
-                attribs.AddAttribute("GeoidH", wShapePoint.GeoidHeight.Value);
+                attribs.Add("GeoidH", wShapePoint.GeoidHeight.Value);
 
             if (wShapePoint.Name != null)
-                attribs.AddAttribute("Nome", wShapePoint.Name);
+                attribs.Add("Nome", wShapePoint.Name);
 
             if (wShapePoint.Comment != null)
-                attribs.AddAttribute("Commento", wShapePoint.Comment);
+                attribs.Add("Commento", wShapePoint.Comment);
 
             if (wShapePoint.Description != null)
-                attribs.AddAttribute("Descrizione", wShapePoint.Description);
+                attribs.Add("Descrizione", wShapePoint.Description);
 
             if (wShapePoint.Source != null)
-                attribs.AddAttribute("Sorgente", wShapePoint.Source);
+                attribs.Add("Sorgente", wShapePoint.Source);
 
             // Repeated values get numbered names: the first is "Link", then "Link1", "Link2" and
             // so on. Categories, phones and aliases below follow the same scheme.
             for (int i = 0; i < wShapePoint.Links.Count; i++)
             {
                 var link = wShapePoint.Links[i];
-                attribs.AddAttribute("Link" + (i == 0 ? "" : i.ToString()),
+                attribs.Add("Link" + (i == 0 ? "" : i.ToString()),
                     link.Href);
             }
 
             if (wShapePoint.Symbol != null)
-                attribs.AddAttribute("Simbolo", wShapePoint.Symbol);
+                attribs.Add("Simbolo", wShapePoint.Symbol);
 
             if (wShapePoint.Type != null)
-                attribs.AddAttribute("TipoT", wShapePoint.Type);
+                attribs.Add("TipoT", wShapePoint.Type);
 
             if (wShapePoint.FixType != null)
-                attribs.AddAttribute("TipoFissato", wShapePoint.FixType);
+                attribs.Add("TipoFissato", wShapePoint.FixType);
 
             if (wShapePoint.Satelites.HasValue)
-                attribs.AddAttribute("Satelliti", wShapePoint.Satelites.Value);
+                attribs.Add("Satelliti", wShapePoint.Satelites.Value);
 
             if (wShapePoint.Hdop.HasValue)
-                attribs.AddAttribute("Hdop", wShapePoint.Hdop.Value);
+                attribs.Add("Hdop", wShapePoint.Hdop.Value);
 
 
             if (wShapePoint.Vdop.HasValue)
-                attribs.AddAttribute("Vdop", wShapePoint.Vdop.Value);
+                attribs.Add("Vdop", wShapePoint.Vdop.Value);
 
             if (wShapePoint.Pdop.HasValue)
-                attribs.AddAttribute("Pdop", wShapePoint.Pdop.Value);
+                attribs.Add("Pdop", wShapePoint.Pdop.Value);
 
             if (wShapePoint.AgeOfData.HasValue)
-                attribs.AddAttribute("EtaDati", wShapePoint.AgeOfData.Value);
+                attribs.Add("EtaDati", wShapePoint.AgeOfData.Value);
 
             if (wShapePoint.DgpsId.HasValue)
-                attribs.AddAttribute("DGPS", wShapePoint.DgpsId.Value);
+                attribs.Add("DGPS", wShapePoint.DgpsId.Value);
 
             if (wShapePoint.HasExtensions)
             {
@@ -228,23 +226,23 @@ namespace VeldaVia.IO
                 if (wShapePoint.HasGarminExtensions || wShapePoint.HasGarminWaypointExtensions)
                 {
                     if (wShapePoint.Proximity.HasValue)
-                        attribs.AddAttribute("Prossimita", wShapePoint.Proximity.Value);
+                        attribs.Add("Prossimita", wShapePoint.Proximity.Value);
 
                     if (wShapePoint.Temperature.HasValue)
-                        attribs.AddAttribute("Temperatura", wShapePoint.Temperature.Value);
+                        attribs.Add("Temperatura", wShapePoint.Temperature.Value);
 
                     if (wShapePoint.Depth.HasValue)
-                        attribs.AddAttribute("Profondita", wShapePoint.Depth.Value);
+                        attribs.Add("Profondita", wShapePoint.Depth.Value);
 
                     if (wShapePoint.DisplayMode != null)
-                        attribs.AddAttribute("ModoDisplay", wShapePoint.DisplayMode);
+                        attribs.Add("ModoDisplay", wShapePoint.DisplayMode);
 
                     if (wShapePoint.Categories.Count > 0)
                     {
                         for (int i = 0; i < wShapePoint.Categories.Count; i++)
                         {
                             var cat = wShapePoint.Categories[i];
-                            attribs.AddAttribute("Categoria" + (i == 0 ? "" : i.ToString()),
+                            attribs.Add("Categoria" + (i == 0 ? "" : i.ToString()),
                                 cat);
                         }
                     }
@@ -254,22 +252,22 @@ namespace VeldaVia.IO
                         // The address parts are joined with no separator, and only the postal code
                         // is set off by a space.
                         var addr = wShapePoint.Address.Country + wShapePoint.Address.State + wShapePoint.Address.City + wShapePoint.Address.StreetAddress + " " + wShapePoint.Address.PostalCode;
-                        attribs.AddAttribute("Indirizzo", addr);
+                        attribs.Add("Indirizzo", addr);
                     }
 
 
                     for (int i = 0; i < wShapePoint.Phones.Count; i++)
                     {
                         var phone = wShapePoint.Phones[i];
-                        attribs.AddAttribute("Telefono" + (i == 0 ? "" : i.ToString()),
+                        attribs.Add("Telefono" + (i == 0 ? "" : i.ToString()),
                             phone.Category + (string.IsNullOrWhiteSpace(phone.Category) ? "" : ":") + phone.Number);
                     }
 
                     if (wShapePoint.Samples.HasValue)
-                        attribs.AddAttribute("Campioni", wShapePoint.Samples.Value);
+                        attribs.Add("Campioni", wShapePoint.Samples.Value);
 
                     if (wShapePoint.Expiration.HasValue)
-                        attribs.AddAttribute("Scadenza", ConvertDatetime(wShapePoint.Expiration.Value));
+                        attribs.Add("Scadenza", ConvertDatetime(wShapePoint.Expiration.Value));
                 }
 
                 if (wShapePoint.Aliases.Count > 0)
@@ -277,14 +275,14 @@ namespace VeldaVia.IO
                     for (int i = 0; i < wShapePoint.Aliases.Count; i++)
                     {
                         var alias = wShapePoint.Aliases[i];
-                        attribs.AddAttribute("Alias" + (i == 0 ? "" : i.ToString()),
+                        attribs.Add("Alias" + (i == 0 ? "" : i.ToString()),
                             alias);
                     }
                 }
 
                 if (wShapePoint.Level.HasValue)
                 {
-                    attribs.AddAttribute("Livello", wShapePoint.Level.Value);
+                    attribs.Add("Livello", wShapePoint.Level.Value);
                 }
             }
 
@@ -295,28 +293,28 @@ namespace VeldaVia.IO
         {
             var attribs = new AttributesTable();
             if (wShapeLine.Name != null)
-                attribs.AddAttribute("Nome", wShapeLine.Name);
+                attribs.Add("Nome", wShapeLine.Name);
 
             if (wShapeLine.Comment != null)
-                attribs.AddAttribute("Commento", wShapeLine.Comment);
+                attribs.Add("Commento", wShapeLine.Comment);
 
             if (wShapeLine.Description != null)
-                attribs.AddAttribute("Descrizione", wShapeLine.Description);
+                attribs.Add("Descrizione", wShapeLine.Description);
 
             if (wShapeLine.Source != null)
-                attribs.AddAttribute("Sorgente", wShapeLine.Source);
+                attribs.Add("Sorgente", wShapeLine.Source);
 
             for (int i = 0; i < wShapeLine.Links.Count; i++)
             {
                 var link = wShapeLine.Links[i];
-                attribs.AddAttribute("Link" + (i == 0 ? "" : i.ToString()),
+                attribs.Add("Link" + (i == 0 ? "" : i.ToString()),
                     link.Href);
             }
 
             // Lines store their type as "Tipo" while waypoints use "TipoT", so the two never share
             // this column.
             if (wShapeLine.Type != null)
-                attribs.AddAttribute("Tipo", wShapeLine.Type);
+                attribs.Add("Tipo", wShapeLine.Type);
 
             return attribs;
         }

@@ -4,7 +4,7 @@ using NetTopologySuite.IO;
 using System.IO;
 using NetTopologySuite.Features;
 using Gpx;
-using GeoAPI.Geometries;
+using NetTopologySuite.Geometries;
 using VeldaVia.Coord;
 
 namespace VeldaVia.IO
@@ -98,7 +98,7 @@ namespace VeldaVia.IO
                                     // Single polygons go straight to PolygonToTrack, so their
                                     // attributes are not copied onto the track.
                                     // GeometryToTrackForPolygon would copy them.
-                                    writer.WriteTrack(PolygonToTrack(feature.Geometry as IPolygon));
+                                    writer.WriteTrack(PolygonToTrack(feature.Geometry as Polygon));
                                     break;
                                 case OgcGeometryType.MultiPolygon:
                                     GeometryToTracksForPolygon(feature).ForEach(route => writer.WriteTrack(route));
@@ -132,7 +132,7 @@ namespace VeldaVia.IO
         /// </summary>
         private GpxWayPoint GeometryToWayPoint(IFeature polyline)
         {
-            var geom = polyline.Geometry as IPoint;
+            var geom = polyline.Geometry as Point;
             if (geom == null)
             {
                 return null;
@@ -149,7 +149,7 @@ namespace VeldaVia.IO
 
         private List<GpxWayPoint> GeometryToWayPoints(IFeature polyline)
         {
-            var geom = polyline.Geometry as IMultiPoint;
+            var geom = polyline.Geometry as MultiPoint;
             if (geom == null)
             {
                 return null;
@@ -159,9 +159,9 @@ namespace VeldaVia.IO
             // the feature's attributes.
             foreach (var line in geom)
             {
-                if (line is IPoint)
+                if (line is Point)
                 {
-                    var pt = line as IPoint;
+                    var pt = line as Point;
                     var wayPoint = GeometryToWayPoint(pt);
 
                     if (polyline.Attributes != null)
@@ -178,7 +178,7 @@ namespace VeldaVia.IO
 
         private GpxTrack GeometryToTrack(IFeature polyline)
         {
-            var geom = polyline.Geometry as ILineString;
+            var geom = polyline.Geometry as LineString;
             if (geom == null)
             {
                 return null;
@@ -193,7 +193,7 @@ namespace VeldaVia.IO
 
         private List<GpxTrack> GeometryToTracks(IFeature polyline)
         {
-            var geom = polyline.Geometry as IMultiLineString;
+            var geom = polyline.Geometry as MultiLineString;
             if (geom == null)
             {
                 return null;
@@ -203,9 +203,9 @@ namespace VeldaVia.IO
             // feature's attributes.
             foreach (var line in geom)
             {
-                if (line is ILineString)
+                if (line is LineString)
                 {
-                    var lstr = line as ILineString;
+                    var lstr = line as LineString;
                     var track = GeometryToTrack(lstr);
 
                     if (polyline.Attributes != null)
@@ -220,7 +220,7 @@ namespace VeldaVia.IO
 
         private GpxTrack GeometryToTrackForPolygon(IFeature polyline)
         {
-            var geom = polyline.Geometry as IPolygon;
+            var geom = polyline.Geometry as Polygon;
             if (geom == null)
             {
                 return null;
@@ -235,7 +235,7 @@ namespace VeldaVia.IO
 
         private List<GpxTrack> GeometryToTracksForPolygon(IFeature polyline)
         {
-            var geom = polyline.Geometry as IMultiPolygon;
+            var geom = polyline.Geometry as MultiPolygon;
             if (geom == null)
             {
                 return null;
@@ -243,9 +243,9 @@ namespace VeldaVia.IO
             var tracks = new List<GpxTrack>();
             foreach (var line in geom)
             {
-                if (line is IPolygon)
+                if (line is Polygon)
                 {
-                    var poly = line as IPolygon;
+                    var poly = line as Polygon;
                     var track = PolygonToTrack(poly);
 
                     if (polyline.Attributes != null)
@@ -258,7 +258,7 @@ namespace VeldaVia.IO
             return tracks;
         }
 
-        private GpxWayPoint GeometryToWayPoint(IPoint pt)
+        private GpxWayPoint GeometryToWayPoint(Point pt)
         {
             // X is written as longitude and Y as latitude, so coordinates must already be in
             // longitude/latitude order.
@@ -275,7 +275,7 @@ namespace VeldaVia.IO
         /// <summary>
         /// The whole line becomes one segment in a new track.
         /// </summary>
-        private GpxTrack GeometryToTrack(ILineString polyline)
+        private GpxTrack GeometryToTrack(LineString polyline)
         {
 
             var ts = new GpxTrackSegment();
@@ -293,7 +293,7 @@ namespace VeldaVia.IO
             return route;
         }
 
-        private GpxTrack PolygonToTrack(IPolygon polyline)
+        private GpxTrack PolygonToTrack(Polygon polyline)
         {
 
             var ts = new GpxTrackSegment();

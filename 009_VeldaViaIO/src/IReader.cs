@@ -1,4 +1,4 @@
-using GeoAPI.CoordinateSystems;
+using ProjNet.CoordinateSystems;
 using VeldaVia.Coord;
 using OSGeo.GDAL;
 using System;

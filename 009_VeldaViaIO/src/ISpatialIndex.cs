@@ -1,4 +1,4 @@
-using GeoAPI.Geometries;
+using NetTopologySuite.Geometries;
 using System.Collections.Generic;
 
 namespace VeldaVia.IO

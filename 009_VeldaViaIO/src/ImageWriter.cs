@@ -1,9 +1,8 @@
 namespace VeldaVia.IO
 {
     using Conversion;
-    using GeoAPI.Geometries;
+    using NetTopologySuite.Geometries;
     using VeldaVia.Coord;
-    using Logs;
     using NetTopologySuite.Features;
     using System;
     using System.Drawing;
@@ -85,7 +84,7 @@ namespace VeldaVia.IO
                 // The extension is always .jpg here, whatever ImageFormat is set to.
                 filePath = Path.Combine(filePath, Path.GetFileNameWithoutExtension(model.Filename) + ".jpg");
                 // A unique name is picked so an existing image in that folder is not overwritten.
-                filePath = Utilities2.GisDataUtilities.GetUniqueFilePath(filePath);
+                filePath = Common.GetUniqueFilePath(filePath);
             }
             _logs.AddLog("开始写入dxf文件，路径为：" + filePath, LogLevel.Info);
             Progress?.Invoke(filePath, new ProgressEventArgs(1));
@@ -116,7 +115,7 @@ namespace VeldaVia.IO
             // pixel image.
             Size imageSize = new Size(paperSize.Width, paperSize.Height);
 
-            Bitmap bitmap = ImageExporter.CreateAutoSizedBitmap(model, Graphics, Matrix4D.Identity, Color.White, imageSize);
+            Bitmap bitmap = ImageExporter.CreateAutoSizedBitmap(model, Graphics, Matrix4D.Identity, System.Drawing.Color.White, imageSize);
 
             // File.Create truncates any existing file at this path.
             using (FileStream fileStream = File.Create(filePath))

@@ -1,6 +1,5 @@
-using GeoAPI.Geometries;
-using NetTopologySuite.Features;
 using NetTopologySuite.Geometries;
+using NetTopologySuite.Features;
 using SharpKml.Base;
 using SharpKml.Dom;
 using SharpKml.Engine;
@@ -8,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using Utilities2;
 
 namespace VeldaVia.IO
 {
@@ -107,7 +105,7 @@ namespace VeldaVia.IO
                     var geos = loadGeometry(pm);
                     if (geos.Count > 0)
                     {
-                        var feaLayer = GisDataUtilities.BuildFeatureLayer(pm.Name, geos, _logs);
+                        var feaLayer = Common.CreateFeatureLayer(pm.Name, geos, _logs);
                         _layers.FeatureLayers.Add(feaLayer);
                     }
                 }
@@ -263,7 +261,7 @@ namespace VeldaVia.IO
                     string name = string.Empty;
                     if (count == 1) name = a.Name;
                     else name = a.Name + "-" + sl.FirstOrDefault().Geometry.OgcGeometryType.ToString();
-                    var feaLayer = GisDataUtilities.BuildFeatureLayer(name, sl, _logs);
+                    var feaLayer = Common.CreateFeatureLayer(name, sl, _logs);
                     _layers.FeatureLayers.Add(feaLayer);
                 }
             }
@@ -315,14 +313,14 @@ namespace VeldaVia.IO
                 // all other placemarks store it under the fixed name field. Extended data entries
                 // are added by their own names after the name and description.
                 if (pm.Geometry is SharpKml.Dom.Point) { nameField = VeldaVia.Coord.Properties.Settings.Default.TextStringFieldName; }
-                att.AddAttribute(nameField, pm.Name);
+                att.Add(nameField, pm.Name);
             }
-            if (pm.Description != null && pm.Description.Text != null) att.AddAttribute("描述".Tips3_8_0(10), pm.Description.Text);
+            if (pm.Description != null && pm.Description.Text != null) att.Add("描述".Tips3_8_0(10), pm.Description.Text);
             if (pm.ExtendedData != null)
             {
                 foreach (var exdata in pm.ExtendedData.Data)
                 {
-                    att.AddAttribute(exdata.Name, exdata.Value);
+                    att.Add(exdata.Name, exdata.Value);
                 }
             }
             return att;
@@ -332,7 +330,7 @@ namespace VeldaVia.IO
         /// 加载基元几何对象.
         /// </summary>
         /// <param name="geometry">基元几何对象.</param>
-        private IGeometry loadSharpGeometry(SharpKml.Dom.Geometry geometry)
+        private Geometry loadSharpGeometry(SharpKml.Dom.Geometry geometry)
         {
             if (geometry is SharpKml.Dom.Point)
             {
@@ -357,7 +355,7 @@ namespace VeldaVia.IO
                         {
                             double alt = 0;
                             if (c.Altitude.HasValue) alt = c.Altitude.Value;
-                            coords.Add(new Coordinate(c.Longitude, c.Latitude, alt));
+                            coords.Add(new CoordinateZ(c.Longitude, c.Latitude, alt));
                         }
                     }
                     // Lines and tracks with fewer than two usable coordinates yield null, and the
@@ -377,7 +375,7 @@ namespace VeldaVia.IO
                         {
                             double alt = 0;
                             if (c.Altitude.HasValue) alt = c.Altitude.Value;
-                            coords.Add(new Coordinate(c.Longitude, c.Latitude, alt));
+                            coords.Add(new CoordinateZ(c.Longitude, c.Latitude, alt));
                         }
                     }
                     // An outer boundary with two or fewer usable coordinates cannot form a ring,
@@ -408,7 +406,7 @@ namespace VeldaVia.IO
                                     {
                                         double alt = 0;
                                         if (c.Altitude.HasValue) alt = c.Altitude.Value;
-                                        coords.Add(new Coordinate(c.Longitude, c.Latitude, alt));
+                                        coords.Add(new CoordinateZ(c.Longitude, c.Latitude, alt));
                                     }
                                 }
                                 if (coords.Count <= 2) continue;
@@ -433,7 +431,7 @@ namespace VeldaVia.IO
                         {
                             double alt = 0;
                             if (c.Altitude.HasValue) alt = c.Altitude.Value;
-                            coords.Add(new Coordinate(c.Longitude, c.Latitude, alt));
+                            coords.Add(new CoordinateZ(c.Longitude, c.Latitude, alt));
                         }
                     }
                     if (coords.Count >= 2) return new NetTopologySuite.Geometries.LineString(coords.ToArray());
@@ -447,14 +445,14 @@ namespace VeldaVia.IO
         /// <summary>
         /// 加载多级几何对象.
         /// </summary>
-        private List<IGeometry> getMultipleGeometry(MultipleGeometry geometry)
+        private List<Geometry> getMultipleGeometry(MultipleGeometry geometry)
         {
-            var geos = new List<IGeometry>();
+            var geos = new List<Geometry>();
             if (geometry != null)
             {
                 foreach (var m in geometry.Geometry)
                 {
-                    IGeometry g = loadSharpGeometry(m);
+                    Geometry g = loadSharpGeometry(m);
                     if (g != null) geos.Add(g);
                 }
             }
@@ -464,9 +462,9 @@ namespace VeldaVia.IO
         /// <summary>
         /// 加载线串多级几何对象.
         /// </summary>
-        private List<IGeometry> getMultipleTrackGeometry(SharpKml.Dom.GX.MultipleTrack geometry)
+        private List<Geometry> getMultipleTrackGeometry(SharpKml.Dom.GX.MultipleTrack geometry)
         {
-            var geos = new List<IGeometry>();
+            var geos = new List<Geometry>();
             if (geometry != null)
             {
                 foreach (var geo in geometry.Tracks)
@@ -480,7 +478,7 @@ namespace VeldaVia.IO
                             {
                                 double alt = 0;
                                 if (c.Altitude.HasValue) alt = c.Altitude.Value;
-                                coords.Add(new Coordinate(c.Longitude, c.Latitude, alt));
+                                coords.Add(new CoordinateZ(c.Longitude, c.Latitude, alt));
                             }
                         }
                         // Each track in the multi-track becomes its own LineString, so one

@@ -1,6 +1,6 @@
 namespace VeldaVia.IO
 {
-    using GeoAPI.Geometries;
+    using NetTopologySuite.Geometries;
     using VeldaVia.Coord;
     using Logs;
     using NetTopologySuite.Features;
@@ -143,19 +143,19 @@ namespace VeldaVia.IO
                                 var titleField = Settings.Default.TextStringFieldName;
                                 if (feature.Attributes.Exists(titleField) && feature.Attributes[titleField] != null)
                                     pointName = feature.Attributes[titleField].ToString();
-                                DrawPoint(folder, feature.Geometry as IPoint, pointName, featureDescrption, extendedData);
+                                DrawPoint(folder, feature.Geometry as Point, pointName, featureDescrption, extendedData);
                                 break;
                             case OgcGeometryType.MultiPoint:
                                 DrawMultiPoint(folder, feature, featureDescrption, extendedData);
                                 break;
                             case OgcGeometryType.LineString:
-                                DrawLineString(folder, feature.Geometry as ILineString, featureDescrption, extendedData);
+                                DrawLineString(folder, feature.Geometry as LineString, featureDescrption, extendedData);
                                 break;
                             case OgcGeometryType.MultiLineString:
                                 DrawMultiLineString(folder, feature, featureDescrption, extendedData);
                                 break;
                             case OgcGeometryType.Polygon:
-                                DrawPolygon(folder, feature.Geometry as IPolygon, featureDescrption, extendedData);
+                                DrawPolygon(folder, feature.Geometry as Polygon, featureDescrption, extendedData);
                                 break;
                             case OgcGeometryType.MultiPolygon:
                                 DrawMultiPolygon(folder, feature, featureDescrption, extendedData);
@@ -210,7 +210,7 @@ namespace VeldaVia.IO
         /// <param name="name"></param>
         /// <param name="desc"></param>
         /// <param name="extendedData"></param>
-        private void DrawPoint(Folder folder, IPoint point, string name = null, string desc = null, ExtendedData extendedData = null)
+        private void DrawPoint(Folder folder, Point point, string name = null, string desc = null, ExtendedData extendedData = null)
         {
             if (point == null)
                 return;
@@ -249,11 +249,11 @@ namespace VeldaVia.IO
         /// <param name="extendedData"></param>
         private void DrawMultiPoint(Folder folder, IFeature feature, string desc = null, ExtendedData extendedData = null)
         {
-            IMultiPoint multiPoint = feature.Geometry as IMultiPoint;
+            MultiPoint multiPoint = feature.Geometry as MultiPoint;
             if (multiPoint == null)
                 return;
             //遍历几何要素点
-            foreach (IPoint geomPoint in multiPoint.Geometries)
+            foreach (Point geomPoint in multiPoint.Geometries)
             {
                 // Every part gets its own placemark sharing the same description and ExtendedData
                 // instance.
@@ -268,7 +268,7 @@ namespace VeldaVia.IO
         /// <param name="lineString"></param>
         /// <param name="desc"></param>
         /// <param name="extendedData"></param>
-        private void DrawLineString(Folder folder, ILineString lineString, string desc = null, ExtendedData extendedData = null)
+        private void DrawLineString(Folder folder, LineString lineString, string desc = null, ExtendedData extendedData = null)
         {
             if (lineString == null)
                 return;
@@ -306,10 +306,10 @@ namespace VeldaVia.IO
         /// <param name="extendedData"></param>
         private void DrawMultiLineString(Folder folder, IFeature feature, string desc = null, ExtendedData extendedData = null)
         {
-            IMultiLineString mutileLine = feature.Geometry as IMultiLineString;
+            MultiLineString mutileLine = feature.Geometry as MultiLineString;
             if (mutileLine == null)
                 return;
-            foreach (ILineString line in mutileLine.Geometries)
+            foreach (LineString line in mutileLine.Geometries)
             {
                 DrawLineString(folder, line, desc, extendedData);
             }
@@ -322,7 +322,7 @@ namespace VeldaVia.IO
         /// <param name="polygon"></param>
         /// <param name="desc"></param>
         /// <param name="extendedData"></param>
-        private void DrawPolygon(Folder folder, IPolygon polygon, string desc = null, ExtendedData extendedData = null)
+        private void DrawPolygon(Folder folder, Polygon polygon, string desc = null, ExtendedData extendedData = null)
         {
             if (polygon == null)
                 return;
@@ -369,10 +369,10 @@ namespace VeldaVia.IO
         /// <param name="extendedData"></param>
         private void DrawMultiPolygon(Folder folder, IFeature feature, string desc = null, ExtendedData extendedData = null)
         {
-            IMultiPolygon multiPolygon = feature.Geometry as IMultiPolygon;
+            MultiPolygon multiPolygon = feature.Geometry as MultiPolygon;
             if (multiPolygon == null)
                 return;
-            foreach (IPolygon polygon in multiPolygon.Geometries)
+            foreach (Polygon polygon in multiPolygon.Geometries)
             {
                 // Each polygon part becomes a separate placemark rather than one MultiGeometry.
                 DrawPolygon(folder, polygon, desc, extendedData);

@@ -1,12 +1,10 @@
-using GeoAPI.Geometries;
+using NetTopologySuite.Geometries;
 using VeldaVia.IO.DataBase;
 using NetTopologySuite.Features;
-using NetTopologySuite.Geometries;
 using NetTopologySuite.IO;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Utilities2;
 
 namespace VeldaVia.IO
 {
@@ -52,7 +50,7 @@ namespace VeldaVia.IO
                     List<Column> cs = sqlDataClassHelper.GetColumnsFromTable(tableName);
                     // Columns are fetched again in the second pass, so a schema change between
                     // passes can make the progress fraction pass 1.
-                    if (cs.Any(m => m.TypeName == "geometry") || GisDataUtilities.TryFindCoordinateColumns(cs, out xColumn, out yColumn))
+                    if (cs.Any(m => m.TypeName == "geometry") || Common.IsGeometryLayer(cs, out xColumn, out yColumn))
                     {
                         QueryPageFilter queryFilter = QueryPageFilter.Create(tableName);
                         queryFilter.IsReturnCount = true;
@@ -68,7 +66,7 @@ namespace VeldaVia.IO
             {
                 if (tableNames.Contains(tableName))
                 {
-                    _logs.AddLog("开始读取图层：" + tableName, LogLevel.Trace);
+                    _logs.AddLog("开始读取图层：" + tableName, LogLevel.Debug);
                     try
                     {
                         List<Column> cs = sqlDataClassHelper.GetColumnsFromTable(tableName);
@@ -83,7 +81,7 @@ namespace VeldaVia.IO
 
                         // Also runs when a geometry column exists; the geometry column then takes
                         // precedence per record, and X/Y is used only when the row lacks it.
-                        bool hasXY = GisDataUtilities.TryFindCoordinateColumns(cs, out xColumn, out yColumn);
+                        bool hasXY = Common.IsGeometryLayer(cs, out xColumn, out yColumn);
 
                         if (geomColumn != null || hasXY)
                         {
@@ -109,7 +107,7 @@ namespace VeldaVia.IO
                                         // A column whose type cannot be mapped throws here after
                                         // its name was already added to the select list, so it is
                                         // queried but has no field.
-                                        DbaseFieldDescriptor descripter = DbaseFieldDescriptor.GetDbaseField(column.ColumnName, Type.GetType(GisDataUtilities.MapTypeNameToDbType(column.TypeName)));
+                                        DbaseFieldDescriptor descripter = DbaseFieldDescriptor.GetDbaseField(column.ColumnName, Type.GetType(Common.ChangeToCSharpType(column.TypeName)));
                                         descripter.IsPrimaryKey = column.IsPrimaryKey;
                                         fl.AddField(descripter);
                                     }
@@ -132,7 +130,7 @@ namespace VeldaVia.IO
                                 step++;
                                 if (Progress != null) Progress(tableName, new ProgressEventArgs(step / allStep, 0, 0, null));
 
-                                IGeometry geo = null;
+                                Geometry geo = null;
 
                                 if (geomColumn != null && recordDic.ContainsKey(geomColumn.ColumnName))
                                 {
@@ -168,7 +166,7 @@ namespace VeldaVia.IO
                                         // Looks up by field name; a name the descriptor shortened
                                         // or altered will not match the record key and is logged
                                         // instead.
-                                        table.AddAttribute(f.Name, recordDic[f.Name]);
+                                        table.Add(f.Name, recordDic[f.Name]);
                                     }
                                     catch (Exception ex)
                                     {
@@ -198,7 +196,7 @@ namespace VeldaVia.IO
                         // the remaining tables continue.
                         _logs.AddLog("要素类" + tableName + "读取出现异常", ex, LogLevel.Info);
                     }
-                    _logs.AddLog("读取图层结束：" + tableName, LogLevel.Trace);
+                    _logs.AddLog("读取图层结束：" + tableName, LogLevel.Debug);
                 }
 
             }
@@ -276,7 +274,7 @@ namespace VeldaVia.IO
                         {
                             // No catch here: invalid WKT in the first row throws out of the whole
                             // method.
-                            IGeometry geo = reader.Read(recordDic[wktColumn.ColumnName].ToString());
+                            Geometry geo = reader.Read(recordDic[wktColumn.ColumnName].ToString());
 
                             if (geo != null)
                             {

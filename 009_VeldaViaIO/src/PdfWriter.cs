@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Utilities2;
 using VeldaVia.Coord;
 
 using Conversion;
@@ -71,14 +70,14 @@ namespace VeldaVia.IO
             {
                 filePath = Path.Combine(filePath, Path.GetFileNameWithoutExtension(model.Filename) + StringTable.StringTable.sKFWnlqMFu(22306));
                 // Picks a free name so a file already in the directory is not replaced.
-                filePath = GisDataUtilities.GetUniqueFilePath(filePath);
+                filePath = Common.GetUniqueFilePath(filePath);
             }
 
-            _logs.AddLog(StringTable.StringTable.sKFWnlqMFu(22318) + filePath, LogLevel.Message);
+            _logs.AddLog(StringTable.StringTable.sKFWnlqMFu(22318) + filePath, LogLevel.Info);
             // Progress is reported once, before the export runs.
             if (Progress != null) Progress(filePath, new ProgressEventArgs(1f, 0, 0, null));
             Exportfile(model, filePath);
-            _logs.AddLog(StringTable.StringTable.sKFWnlqMFu(22334) + filePath, LogLevel.Message);
+            _logs.AddLog(StringTable.StringTable.sKFWnlqMFu(22334) + filePath, LogLevel.Info);
         }
 
         private void Exportfile(DxfModel dxfModel, string filePath)

@@ -1,13 +1,11 @@
 using VeldaVia.IO.DataBase;
-using GeoAPI.Geometries;
+using NetTopologySuite.Geometries;
 using NetTopologySuite.Features;
 using NetTopologySuite.IO;
-using NetTopologySuite.Geometries;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
-using Utilities2;
 
 namespace VeldaVia.IO
 {
@@ -77,7 +75,7 @@ namespace VeldaVia.IO
                 if (tableNames.Contains(curLayerName))
                 {
                     var columns = db.GetColumnsFromTable(curLayerName);
-                    if (columns.Any(m => m.TypeName == "geometry") || GisDataUtilities.TryFindCoordinateColumns(columns, out string xColName, out string yColName))
+                    if (columns.Any(m => m.TypeName == "geometry") || Common.IsGeometryLayer(columns, out string xColName, out string yColName))
                     {
                         QueryPageFilter qf = QueryPageFilter.Create(curLayerName);
                         qf.IsReturnCount = true;
@@ -111,7 +109,7 @@ namespace VeldaVia.IO
                         if (geomCol == null)
                             geomCol = columns.FirstOrDefault(m => m.TypeName == "geometry");
                         //获取表格的XY坐标字段
-                        bool isXY = GisDataUtilities.TryFindCoordinateColumns(columns, out var xCol, out var yCol);
+                        bool isXY = Common.IsGeometryLayer(columns, out var xCol, out var yCol);
                         if (geomCol != null || isXY)
                         {
                             List<string> readCols = new List<string>();
@@ -139,7 +137,7 @@ namespace VeldaVia.IO
                                     // The mapped type name is resolved with Type.GetType. An
                                     // unknown type throws here and the column is only logged at
                                     // Debug level.
-                                    DbaseFieldDescriptor field = DbaseFieldDescriptor.GetDbaseField(curCol.ColumnName, Type.GetType(GisDataUtilities.MapTypeNameToDbType(curCol.TypeName)));
+                                    DbaseFieldDescriptor field = DbaseFieldDescriptor.GetDbaseField(curCol.ColumnName, Type.GetType(Common.ChangeToCSharpType(curCol.TypeName)));
                                     field.IsPrimaryKey = curCol.IsPrimaryKey;
                                     layer.AddField(field);
                                 }
@@ -162,7 +160,7 @@ namespace VeldaVia.IO
                                 if (Progress != null)
                                     Progress(curLayerName, new ProgressEventArgs(curCount / totalCount, 0, 0, null));
 
-                                IGeometry geo = null;
+                                Geometry geo = null;
                                 // Geometry takes precedence: X/Y columns are used only when no
                                 // geometry column exists. A WKT value that cannot be parsed leaves
                                 // geo null and the row is dropped silently.
@@ -197,7 +195,7 @@ namespace VeldaVia.IO
                                         // A field missing from the record throws and is only
                                         // logged, so that attribute is absent and the feature is
                                         // still added.
-                                        table.AddAttribute(curFie.Name, record[curFie.Name]);
+                                        table.Add(curFie.Name, record[curFie.Name]);
                                     }
                                     catch (Exception ex)
                                     {

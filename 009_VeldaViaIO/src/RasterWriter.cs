@@ -1152,7 +1152,7 @@ namespace VeldaVia.IO
             double x = 0;
             double y = 0;
             double z = 0;
-            coordTrans.TransCoord(srcPoint.X, srcPoint.Y, srcPoint.Z, ref x, ref y, ref z);
+            coordTrans.TransCoord(srcPoint.X, srcPoint.Y, srcPoint.Z, out x, out y, out z);
 
             var point = new Point(x, y, z);
 

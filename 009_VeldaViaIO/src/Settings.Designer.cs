@@ -123,5 +123,49 @@ namespace VeldaVia.IO
                 return ((bool)(this["IsCutNoData"]));
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("空图层，不支持输出")]
+        public string UnspportedEmtpyFeatureLayerError
+        {
+            get
+            {
+                return ((string)(this["UnspportedEmtpyFeatureLayerError"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("不支持的要素类型：")]
+        public string UnspportedFeatureError1
+        {
+            get
+            {
+                return ((string)(this["UnspportedFeatureError1"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("，已跳过该要素")]
+        public string UnspportedFeatureError2
+        {
+            get
+            {
+                return ((string)(this["UnspportedFeatureError2"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("设置要素属性出错")]
+        public string SetAttributeError
+        {
+            get
+            {
+                return ((string)(this["SetAttributeError"]));
+            }
+        }
     }
 }

@@ -6,7 +6,6 @@ using System.Text;
 
 using NetTopologySuite.IO;
 
-using GeoAPI.Geometries;
 using NetTopologySuite.Geometries;
 
 using NetTopologySuite.Features;

@@ -1,8 +1,7 @@
 using System;
 using System.IO;
-using GeoAPI.Geometries;
+using NetTopologySuite.Geometries;
 using VeldaVia.Coord;
-using Utilities2;
 
 namespace VeldaVia.IO
 {
@@ -36,7 +35,7 @@ namespace VeldaVia.IO
             char[] ans = { '<', '>', '/', '\\', '"', ':', '?', '*', '|' };
             // These characters are not allowed in Windows file names, and derived writers use
             // layer names as file names.
-            GisDataUtilities.SanitizeLayerNames(featureLayerCollection, ans);
+            Common.DealSpecialChar(featureLayerCollection, ans);
             return featureLayerCollection;
         }
     }

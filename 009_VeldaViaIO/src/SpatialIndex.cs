@@ -1,4 +1,4 @@
-using GeoAPI.Geometries;
+using NetTopologySuite.Geometries;
 using NetTopologySuite.Simplify;
 using System;
 using System.Collections.Generic;
@@ -69,7 +69,7 @@ namespace VeldaVia.IO
                 // The geometry is simplified with a tolerance of 0.001 map units only to test
                 // validity. A feature whose simplified shape is invalid is left out of the extent.
                 // The extent itself is taken from the unsimplified geometry.
-                IGeometry tempmap = DouglasPeuckerSimplifier.Simplify(item.Geom, 0.001);
+                Geometry tempmap = DouglasPeuckerSimplifier.Simplify(item.Geom, 0.001);
                 var d =tempmap.IsValid;
                 if (!d)
                 {

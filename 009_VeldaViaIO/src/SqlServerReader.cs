@@ -6,13 +6,11 @@ using System.Collections.Generic;
 using System.Data.Common;
 using System.Data.SqlClient;
 using System.Linq;
-using GeoAPI.Geometries;
 using NetTopologySuite.Geometries;
 using NetTopologySuite.Features;
 using System.IO;
 using System.Text;
 using NetTopologySuite.IO;
-using Utilities2;
 
 namespace VeldaVia.IO
 {
@@ -41,7 +39,7 @@ namespace VeldaVia.IO
                 {
                     List<Column> columns = helper.GetColumnsFromTable(layerName);
                     if (columns.Any(m => m.TypeName == "geometry")
-                     || GisDataUtilities.TryFindCoordinateColumns(columns, out var XColName, out var YColName))
+                     || Common.IsGeometryLayer(columns, out var XColName, out var YColName))
                     {
                         var AFilter = QueryPageFilter.Create(layerName);//创建查询对象
                         AFilter.IsReturnCount = true;
@@ -56,7 +54,7 @@ namespace VeldaVia.IO
             {
                 if (tableNames.Contains(layerName))//当图层名存在时
                 {
-                    _logs.AddLog("要素集:" + layerName);
+                    _logs.AddLog("要素集:" + layerName, LogLevel.Info);
                     try
                     {
                         List<Column> columns = helper.GetColumnsFromTable(layerName);
@@ -70,7 +68,7 @@ namespace VeldaVia.IO
 
                         // A table can have both a geometry column and X/Y columns. In that case
                         // the geometry column wins, because the X/Y branch below is only an else.
-                        bool xyCol = GisDataUtilities.TryFindCoordinateColumns(columns, out var XColName, out var YColName);
+                        bool xyCol = Common.IsGeometryLayer(columns, out var XColName, out var YColName);
 
                         if (geoCol != null || xyCol)
                         {
@@ -88,7 +86,7 @@ namespace VeldaVia.IO
                                     // If a column's type cannot be mapped, only a warning is
                                     // logged. The column is then left out of fl.Fields, so its
                                     // values are never copied into attributes.
-                                    DbaseFieldDescriptor field = DbaseFieldDescriptor.GetDbaseField(cl.ColumnName, Type.GetType(GisDataUtilities.MapTypeNameToDbType(cl.TypeName)));
+                                    DbaseFieldDescriptor field = DbaseFieldDescriptor.GetDbaseField(cl.ColumnName, Type.GetType(Common.ChangeToCSharpType(cl.TypeName)));
                                     field.IsPrimaryKey = cl.IsPrimaryKey;
                                     fl.AddField(field);
                                 }
@@ -111,7 +109,7 @@ namespace VeldaVia.IO
                                     if (this.Progress != null)
                                         this.Progress(layerName, new ProgressEventArgs(count / amount, 0, 0, null));
 
-                                    IGeometry geo = null;
+                                    Geometry geo = null;
 
                                     if (geoCol != null && row.ContainsKey(geoCol.ColumnName))
                                     {
@@ -150,7 +148,7 @@ namespace VeldaVia.IO
                                         {
                                             // A missing or failing value is logged, and only that
                                             // attribute is left out. The feature is still added.
-                                            attr.AddAttribute(df.Name, row[df.Name]);
+                                            attr.Add(df.Name, row[df.Name]);
                                         }
                                         catch (Exception ex)
                                         {
@@ -182,7 +180,7 @@ namespace VeldaVia.IO
                         // features already read. The completion log below is still written.
                         _logs.AddLog("读取要素集失败:" + layerName + "，请确认点线面字段类型。", ex, LogLevel.Warning);
                     }
-                    _logs.AddLog("图层读取完成:" + layerName);
+                    _logs.AddLog("图层读取完成:" + layerName, LogLevel.Info);
                 }
             }
             return result;

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Text;
 
-using GeoAPI.Geometries;
 using NetTopologySuite.Geometries;
 
 using NetTopologySuite.IO;
@@ -52,7 +51,7 @@ namespace VeldaVia.IO
             {
                 if (!string.IsNullOrWhiteSpace(featureLayerCollection.Name))
                 {
-                    filePath += @"\" + featureLayerCollection.Name;
+                    filePath += Path.DirectorySeparatorChar + featureLayerCollection.Name;
                     if (!Directory.Exists(filePath)) Directory.CreateDirectory(filePath);
                 }
             }
@@ -82,8 +81,8 @@ namespace VeldaVia.IO
                 string fileName = null;
                 if (Directory.Exists(filePath))
                 {
-                    fileName = filePath + @"\" + no + ".txt";
-                    if (this.isCSV) fileName = filePath + @"\" + no + ".csv";
+                    fileName = filePath + Path.DirectorySeparatorChar + no + ".txt";
+                    if (this.isCSV) fileName = filePath + Path.DirectorySeparatorChar + no + ".csv";
                 }
                 else
                 {
@@ -113,7 +112,7 @@ namespace VeldaVia.IO
                             switch (feature.Geometry.OgcGeometryType)
                             {
                                 case OgcGeometryType.Point:
-                                    this.WritePoint(sw, feature.Geometry as IPoint, itemNo.ToString(), fields);
+                                    this.WritePoint(sw, feature.Geometry as Point, itemNo.ToString(), fields);
                                     break;
                                 case OgcGeometryType.MultiPoint:
                                     this.WriteMultiPoint(sw, feature, itemNo.ToString(), fields);
@@ -122,7 +121,7 @@ namespace VeldaVia.IO
                                     if (layer.Features.Length != itemNo) sw.WriteLine();
                                     break;
                                 case OgcGeometryType.LineString:
-                                    this.WriteLineString(sw, feature.Geometry as ILineString, fields);
+                                    this.WriteLineString(sw, feature.Geometry as LineString, fields);
                                     if (layer.Features.Length != itemNo) sw.WriteLine();
                                     break;
                                 case OgcGeometryType.MultiLineString:
@@ -130,7 +129,7 @@ namespace VeldaVia.IO
                                     if (layer.Features.Length != itemNo) sw.WriteLine();
                                     break;
                                 case OgcGeometryType.Polygon:
-                                    this.WritePolygon(sw, feature.Geometry as IPolygon, fields);
+                                    this.WritePolygon(sw, feature.Geometry as Polygon, fields);
                                     if (layer.Features.Length != itemNo) sw.WriteLine();
                                     break;
                                 case OgcGeometryType.MultiPolygon:
@@ -169,7 +168,7 @@ namespace VeldaVia.IO
             return sb.ToString();
         }
 
-        void WritePoint(StreamWriter sw, IPoint point, string no, string fields)
+        void WritePoint(StreamWriter sw, Point point, string no, string fields)
         {
             if (point == null) return;
             // Missing Z is written as 0; this changes the source geometry itself, not a copy.
@@ -187,16 +186,16 @@ namespace VeldaVia.IO
 
         void WriteMultiPoint(StreamWriter sw, IFeature feature, string no, string fields)
         {
-            var multiPoint = feature.Geometry as IMultiPoint;
+            var multiPoint = feature.Geometry as MultiPoint;
             if (multiPoint == null) return;
 
-            foreach (IPoint point in multiPoint.Geometries)
+            foreach (Point point in multiPoint.Geometries)
             {
                 this.WritePoint(sw, point, no, fields);
             }
         }
 
-        void WriteLineString(StreamWriter sw, ILineString line, string fields)
+        void WriteLineString(StreamWriter sw, LineString line, string fields)
         {
             if (line == null) return;
             int itemNo = 0;
@@ -212,16 +211,16 @@ namespace VeldaVia.IO
 
         void WriteMultiLineString(StreamWriter sw, IFeature feature, string fields)
         {
-            var multiLine = feature.Geometry as IMultiLineString;
+            var multiLine = feature.Geometry as MultiLineString;
             if (multiLine == null) return;
 
-            foreach (ILineString line in multiLine.Geometries)
+            foreach (LineString line in multiLine.Geometries)
             {
                 this.WriteLineString(sw, line, fields);
             }
         }
 
-        void WritePolygon(StreamWriter sw, IPolygon polygon, string fields)
+        void WritePolygon(StreamWriter sw, Polygon polygon, string fields)
         {
             if (polygon == null) return;
             int itemNo = 0;
@@ -237,10 +236,10 @@ namespace VeldaVia.IO
 
         void WriteMultiPolygon(StreamWriter sw, IFeature feature, string fields)
         {
-            var multiPolygon = feature.Geometry as IMultiPolygon;
+            var multiPolygon = feature.Geometry as MultiPolygon;
             if (multiPolygon == null) return;
 
-            // The foreach cast throws if a member is an IPolygon but not the concrete Polygon.
+            // The foreach cast throws if a member is an Polygon but not the concrete Polygon.
             foreach (Polygon polygon in multiPolygon.Geometries)
             {
                 this.WritePolygon(sw, polygon, fields);

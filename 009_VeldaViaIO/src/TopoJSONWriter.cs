@@ -39,7 +39,7 @@ namespace VeldaVia.IO
             {
                 if (!string.IsNullOrWhiteSpace(featureLayerCollection.Name))
                 {
-                    filePath += @"\" + featureLayerCollection.Name;
+                    filePath += Path.DirectorySeparatorChar + featureLayerCollection.Name;
                     if (!Directory.Exists(filePath)) Directory.CreateDirectory(filePath);
                 }
             }
@@ -62,7 +62,7 @@ namespace VeldaVia.IO
                 string fileName = null;
                 if (Directory.Exists(filePath))
                 {
-                    fileName = filePath + @"\" + fl.LayerName;
+                    fileName = filePath + Path.DirectorySeparatorChar + fl.LayerName;
                     this.progressFileName = fileName + ".json";
                 }
                 else

@@ -6,9 +6,8 @@ using WW.Cad.Model;
 using WW.Cad.Model.Tables;
 using WW.Cad.Model.Entities;
 using WW.Collections.Generic;
-using GeoAPI.Geometries;
-using NetTopologySuite.Features;
 using NetTopologySuite.Geometries;
+using NetTopologySuite.Features;
 using NetTopologySuite.Simplify;
 using WW.Math;
 using WW.Math.Geometry;
@@ -166,7 +165,7 @@ namespace DxfFeatureConversion
                                 continue;
                             }
                             else
-                                item.Attributes.AddAttribute(fieldName, pAtts[att]);
+                                item.Attributes.Add(fieldName, pAtts[att]);
                         }
                     }
                     // 添加块要素
@@ -195,7 +194,7 @@ namespace DxfFeatureConversion
         {
             // Geometry errors are logged as errors and empty results as warnings, and both return
             // null so the caller skips the entity.
-            List<IGeometry> geometries = null;
+            List<Geometry> geometries = null;
             try
             {
                 geometries = this.GetGeometry(dxfEntity);
@@ -224,7 +223,7 @@ namespace DxfFeatureConversion
             List<Feature> features = new List<Feature>();
             // All geometries from one entity, such as the boundary paths of a hatch, share the
             // same attribute table instance.
-            geometries.ForEach(delegate (IGeometry geo)
+            geometries.ForEach(delegate (Geometry geo)
             {
                 features.Add(new Feature(geo, pAtts));
             });
@@ -238,11 +237,11 @@ namespace DxfFeatureConversion
         /// <param name="entities">实体集合</param>
         /// <returns>几何模型集合</returns>
 		[global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private List<IGeometry> GetGeometries(ActiveList<DxfEntity> entities)
+        private List<Geometry> GetGeometries(ActiveList<DxfEntity> entities)
         {
             // Used for hatch boundary objects. Unlike ConvertEntity, an exception here is not
             // caught and propagates to the caller.
-            List<IGeometry> geometries = new List<IGeometry>();
+            List<Geometry> geometries = new List<Geometry>();
             foreach (var entity in entities)
             {
                 geometries.AddRange(this.GetGeometry(entity));
@@ -256,12 +255,12 @@ namespace DxfFeatureConversion
         /// <param name="entity">实体对象</param>
         /// <returns>几何模型集合</returns>
 		[global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private List<IGeometry> GetGeometry(DxfEntity entity)
+        private List<Geometry> GetGeometry(DxfEntity entity)
         {
             // Types not listed, such as attribute definitions, dimensions or inserts, give an
             // empty list. ConvertEntity then logs that entity as a warning. Each branch adds
             // exactly one geometry, except hatches, which add one per boundary path.
-            List<IGeometry> geometries = new List<IGeometry>();
+            List<Geometry> geometries = new List<Geometry>();
             if (entity is DxfPoint)
             {
                 geometries.Add(this.ConvertPoint(entity as DxfPoint));
@@ -376,7 +375,7 @@ namespace DxfFeatureConversion
                         obj2 = this.GetExtendedDataValue(data.Values[0]);
                         if (obj2 != null)
                         {
-                            pAtts.AddAttribute(data.AppId.Name, obj2);
+                            pAtts.Add(data.AppId.Name, obj2);
                         }
                     }
                 }
@@ -387,22 +386,22 @@ namespace DxfFeatureConversion
             {
                 if (entity is DxfText)
                 {
-                    pAtts.AddAttribute("TEXT", (entity as DxfText).Text);
+                    pAtts.Add("TEXT", (entity as DxfText).Text);
                 }
                 else if (entity is DxfMText)
                 {
-                    pAtts.AddAttribute("TEXT", (entity as DxfMText).Text);
+                    pAtts.Add("TEXT", (entity as DxfMText).Text);
                 }
                 else if (entity is DxfAttribute)
                 {
-                    pAtts.AddAttribute("TEXT", (entity as DxfAttribute as DxfText).Text);
+                    pAtts.Add("TEXT", (entity as DxfAttribute as DxfText).Text);
                 }
             }
 
             // LAYER is filled from the entity layer only when extended data did not already supply
             // it.
             if (!pAtts.Exists("LAYER"))
-                pAtts.AddAttribute("LAYER", entity.Layer.Name);
+                pAtts.Add("LAYER", entity.Layer.Name);
             return pAtts;
         }
 
@@ -445,8 +444,8 @@ namespace DxfFeatureConversion
         {
             // A line keeps its Z values, while leaders, circles and arcs are flattened to 2D.
             List<Coordinate> coords = new List<Coordinate>();
-            coords.Add(new Coordinate(dxfObj.Start.X, dxfObj.Start.Y, dxfObj.Start.Z));
-            coords.Add(new Coordinate(dxfObj.End.X, dxfObj.End.Y, dxfObj.End.Z));
+            coords.Add(new CoordinateZ(dxfObj.Start.X, dxfObj.Start.Y, dxfObj.Start.Z));
+            coords.Add(new CoordinateZ(dxfObj.End.X, dxfObj.End.Y, dxfObj.End.Z));
             return new LineString(coords.ToArray());
         }
 
@@ -455,8 +454,8 @@ namespace DxfFeatureConversion
         {
             List<Coordinate> coords = new List<Coordinate>();
             // The second coordinate is the direction vector itself, not a point along it.
-            coords.Add(new Coordinate(dxfObj.StartPoint.X, dxfObj.StartPoint.Y, dxfObj.StartPoint.Z));
-            coords.Add(new Coordinate(dxfObj.Direction.X, dxfObj.Direction.Y, dxfObj.Direction.Z));
+            coords.Add(new CoordinateZ(dxfObj.StartPoint.X, dxfObj.StartPoint.Y, dxfObj.StartPoint.Z));
+            coords.Add(new CoordinateZ(dxfObj.Direction.X, dxfObj.Direction.Y, dxfObj.Direction.Z));
             return new LineString(coords.ToArray());
         }
 
@@ -464,24 +463,24 @@ namespace DxfFeatureConversion
         private LineString ConvertRay(DxfRay dxfObj)
         {
             List<Coordinate> coords = new List<Coordinate>();
-            coords.Add(new Coordinate(dxfObj.StartPoint.X, dxfObj.StartPoint.Y, dxfObj.StartPoint.Z));
-            coords.Add(new Coordinate(dxfObj.Direction.X, dxfObj.Direction.Y, dxfObj.Direction.Z));
+            coords.Add(new CoordinateZ(dxfObj.StartPoint.X, dxfObj.StartPoint.Y, dxfObj.StartPoint.Z));
+            coords.Add(new CoordinateZ(dxfObj.Direction.X, dxfObj.Direction.Y, dxfObj.Direction.Z));
             return new LineString(coords.ToArray());
         }
 
 		[global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private IGeometry ConvertMLine(DxfMLine dxfObj)
+        private Geometry ConvertMLine(DxfMLine dxfObj)
         {
             List<Coordinate> coords = new List<Coordinate>();
             foreach (var seg in dxfObj.Segments)
             {
-                coords.Add(new Coordinate(seg.Position.X, seg.Position.Y, seg.Position.Z));
+                coords.Add(new CoordinateZ(seg.Position.X, seg.Position.Y, seg.Position.Z));
             }
             // A ring needs the closing point added to at least three vertices, giving four or more
             // coordinates. Closed inputs with two vertices or fewer stay lines.
             if (coords.Count > 2 && dxfObj.Closed)
             {
-                coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+                coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
                 return new Polygon(new LinearRing(coords.ToArray()));
             }
             return new LineString(coords.ToArray());
@@ -525,7 +524,7 @@ namespace DxfFeatureConversion
         }
 
 		[global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private IGeometry ConvertEllipse(DxfEllipse dxfObj, int? precision = null)
+        private Geometry ConvertEllipse(DxfEllipse dxfObj, int? precision = null)
         {
             var pts = new List<Coordinate>();
 
@@ -648,7 +647,7 @@ namespace DxfFeatureConversion
         }
 
 		[global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private IGeometry ConvertPolyline2D(DxfPolyline2D dxfObj)
+        private Geometry ConvertPolyline2D(DxfPolyline2D dxfObj)
         {
             List<Coordinate> coords = new List<Coordinate>();
             foreach (DxfVertex2D v in dxfObj.Vertices)
@@ -657,14 +656,14 @@ namespace DxfFeatureConversion
             }
             if (coords.Count > 2 && dxfObj.Closed)
             {
-                coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+                coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
                 return new Polygon(new LinearRing(coords.ToArray()));
             }
             return new LineString(coords.ToArray());
         }
 
 		[global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private IGeometry ConvertPolyline2DSpline(DxfPolyline2DSpline dxfObj)
+        private Geometry ConvertPolyline2DSpline(DxfPolyline2DSpline dxfObj)
         {
             List<Coordinate> coords = new List<Coordinate>();
             // Uses the approximation points, meaning the curve as already fitted, rather than the
@@ -675,30 +674,30 @@ namespace DxfFeatureConversion
             }
             if (coords.Count > 2 && dxfObj.Closed)
             {
-                coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+                coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
                 return new Polygon(new LinearRing(coords.ToArray()));
             }
             return new LineString(coords.ToArray());
         }
 
 		[global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private IGeometry ConvertPolyline3D(DxfPolyline3D dxfObj)
+        private Geometry ConvertPolyline3D(DxfPolyline3D dxfObj)
         {
             List<Coordinate> pathPoints = new List<Coordinate>();
             foreach (DxfVertex3D v in dxfObj.Vertices)
             {
-                pathPoints.Add(new Coordinate(v.X, v.Y, v.Z));
+                pathPoints.Add(new CoordinateZ(v.X, v.Y, v.Z));
             }
             if (pathPoints.Count > 2 && dxfObj.Closed)
             {
-                pathPoints.Add(new Coordinate(pathPoints[0].X, pathPoints[0].Y, pathPoints[0].Z));
+                pathPoints.Add(new CoordinateZ(pathPoints[0].X, pathPoints[0].Y, pathPoints[0].Z));
                 return new Polygon(new LinearRing(pathPoints.ToArray()));
             }
             return new LineString(pathPoints.ToArray());
         }
 
 		[global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private IGeometry ConvertPolyline3DSpline(DxfPolyline3DSpline dxfObj)
+        private Geometry ConvertPolyline3DSpline(DxfPolyline3DSpline dxfObj)
         {
             List<Coordinate> pathPoints = new List<Coordinate>();
             foreach (DxfVertex3D v in dxfObj.ApproximationPoints)
@@ -708,14 +707,14 @@ namespace DxfFeatureConversion
             }
             if (pathPoints.Count > 2 && dxfObj.Closed)
             {
-                pathPoints.Add(new Coordinate(pathPoints[0].X, pathPoints[0].Y, pathPoints[0].Z));
+                pathPoints.Add(new CoordinateZ(pathPoints[0].X, pathPoints[0].Y, pathPoints[0].Z));
                 return new Polygon(new LinearRing(pathPoints.ToArray()));
             }
             return new LineString(pathPoints.ToArray());
         }
 
 		[global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private IGeometry ConvertLwPolyline(DxfLwPolyline dxfObj)
+        private Geometry ConvertLwPolyline(DxfLwPolyline dxfObj)
         {
             List<Coordinate> pathPoints = new List<Coordinate>();
             // The polyline is rebuilt from its exploded lines and arcs in order. Shared endpoints
@@ -748,7 +747,7 @@ namespace DxfFeatureConversion
             }
             if (pathPoints.Count > 2 && dxfObj.Closed)
             {
-                pathPoints.Add(new Coordinate(pathPoints[0].X, pathPoints[0].Y, pathPoints[0].Z));
+                pathPoints.Add(new CoordinateZ(pathPoints[0].X, pathPoints[0].Y, pathPoints[0].Z));
                 return new Polygon(new LinearRing(pathPoints.ToArray()));
             }
             return new LineString(pathPoints.ToArray());
@@ -818,9 +817,9 @@ namespace DxfFeatureConversion
         }
 
 		[global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private List<IGeometry> ConvertHatch(DxfHatch dxfObj)
+		private List<Geometry> ConvertHatch(DxfHatch dxfObj)
         {
-            var geometies = new List<IGeometry>();
+            var geometies = new List<Geometry>();
             // Each boundary path gives one geometry. A path with several objects is unioned, and
             // all coordinates of the union are joined, in the union's order, into one ring closed
             // by repeating the first coordinate.
@@ -831,13 +830,13 @@ namespace DxfFeatureConversion
                 {
                     if (geos.Count > 1)
                     {
-                        IGeometry geo = geos[0];
+                        Geometry geo = geos[0];
                         for (int i = 1; i < geos.Count; i++)
                         {
                             geo = geo.Union(geos[i]);
                         }
                         var coords = new List<Coordinate>(geo.Coordinates);
-                        coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+                        coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
                         var lineLoop = new LinearRing(coords.ToArray());
                         geometies.Add(new Polygon(lineLoop));
                     }
@@ -858,7 +857,7 @@ namespace DxfFeatureConversion
             var pts = new List<Coordinate>();
             foreach (var p in dxfObj.Points)
             {
-                pts.Add(new Coordinate(p.X, p.Y, p.Z));
+                pts.Add(new CoordinateZ(p.X, p.Y, p.Z));
             }
             // Fewer than three points give null instead of a polygon.
             if (pts.Count < 3)
@@ -879,7 +878,7 @@ namespace DxfFeatureConversion
             var coords = new List<Coordinate>();
             foreach (var p in dxf3DFace.Points)
             {
-                coords.Add(new Coordinate(p.X, p.Y, p.Z));
+                coords.Add(new CoordinateZ(p.X, p.Y, p.Z));
             }
             if (coords.Count < 3)
                 return null;
@@ -897,7 +896,7 @@ namespace DxfFeatureConversion
             var coords = new List<Coordinate>();
             foreach (DxfVertex3D p in dxfObj.Vertices)
             {
-                coords.Add(new Coordinate(p.X, p.Y, p.Z));
+                coords.Add(new CoordinateZ(p.X, p.Y, p.Z));
             }
             if (coords.Count < 3)
                 return null;
@@ -923,7 +922,7 @@ namespace DxfFeatureConversion
                 for (var j = vs.GetLowerBound(1); j <= dim2; j++)
                 {
                     var vertex = vs[i, j];
-                    coords.Add(new Coordinate(vertex.X, vertex.Y, vertex.Z));
+                    coords.Add(new CoordinateZ(vertex.X, vertex.Y, vertex.Z));
                 }
             }
             if (coords.Count < 3)
@@ -1023,7 +1022,7 @@ namespace DxfFeatureConversion
             var coords = new List<Coordinate>();
             points.ForEach(delegate(Point3D p)
             {
-                coords.Add(new Coordinate(p.X, p.Y, p.Z));
+                coords.Add(new CoordinateZ(p.X, p.Y, p.Z));
             });
             return new LineString(coords.ToArray()).Length;
         }

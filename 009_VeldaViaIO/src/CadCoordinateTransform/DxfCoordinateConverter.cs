@@ -34,11 +34,11 @@ namespace CadCoordinateTransform
             sphereToPlane = false;
 
             coordTrans = tr;
-            if (tr.FromCoordinateSystem.CoordinateSystemType == CoordinateSystemType.PlanCoordinateSystem
-            && tr.ToCoordinateSystem.CoordinateSystemType == CoordinateSystemType.SphereCoordinateSystem)
+            if (tr.FromCoordinateSystem.CoordinateSystemType == CoordinateSystemType.Projected
+            && tr.ToCoordinateSystem.CoordinateSystemType == CoordinateSystemType.Geographic)
                 planToSphere = true;
-            else if (tr.FromCoordinateSystem.CoordinateSystemType == CoordinateSystemType.SphereCoordinateSystem
-                && tr.ToCoordinateSystem.CoordinateSystemType == CoordinateSystemType.PlanCoordinateSystem)
+            else if (tr.FromCoordinateSystem.CoordinateSystemType == CoordinateSystemType.Geographic
+                && tr.ToCoordinateSystem.CoordinateSystemType == CoordinateSystemType.Projected)
                 sphereToPlane = true;
         }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using NetTopologySuite.Features;
 using VeldaVia.IO;
-using GeoAPI.Geometries;
 using NetTopologySuite.Geometries;
 using NetTopologySuite.Utilities;
 using WW.Cad.Model;
@@ -74,7 +73,7 @@ namespace Conversion
             foreach (FeatureLayer tmpfl in layers.FeatureLayers)
             {
                 string layerName = tmpfl.LayerName;
-                logs.AddLog(layerName, null, @"图层" + layerName + @"包含要素数：" + tmpfl.Features.Length.ToString(), LogLevel.Process);
+                logs.AddLog(layerName, null, @"图层" + layerName + @"包含要素数：" + tmpfl.Features.Length.ToString(), LogLevel.Info);
 
                 // A layer with features but no geometry type cannot be converted and is skipped
                 // with an error. An empty layer with no geometry type still gets a drawing layer
@@ -148,7 +147,7 @@ namespace Conversion
                 tmpfl.SavePath = tmpfl.LayerName;
                 // The exported count is of drawing entities, not features, so a multipart or holed
                 // polygon counts more than once.
-                logs.AddLog(layerName, null, @"图层" + layerName + @"成功导出要素数：" + addentities.Count.ToString(), LogLevel.Process);
+                logs.AddLog(layerName, null, @"图层" + layerName + @"成功导出要素数：" + addentities.Count.ToString(), LogLevel.Info);
             }
 
             return model;
@@ -211,7 +210,7 @@ namespace Conversion
                     currLayer = new DxfLayer(tmpfl.LayerName);
 
                     // Luminance is kept between 150 and 255 so that layer colours stay readable.
-                    System.Drawing.Color randomcolor = Utilities2.GisDataUtilities.RandomColorInLuminanceRange(150, 255);
+                    System.Drawing.Color randomcolor = Common.MarkColor(150, 255);
                     currLayer.Color = WW.Cad.Model.Color.CreateFromRgb(randomcolor.R, randomcolor.G, randomcolor.B);
                     // Two feature layers with the same name would add the same layer name twice;
                     // nothing here prevents that.
@@ -304,7 +303,7 @@ namespace Conversion
                     // rather than drawn.
                     if (tmpfeature.Attributes.Exists(fieldname))
                     {
-                        entity = createText(tmpfeature.Geometry as IPoint, tmpfeature.Attributes[fieldname].ToString());
+                        entity = createText(tmpfeature.Geometry as Point, tmpfeature.Attributes[fieldname].ToString());
                         if (entity != null)
                             addentitys.Add(entity);
                     }
@@ -355,7 +354,7 @@ namespace Conversion
         /// <param name="tmppoint"></param>
         /// <param name="text"></param>
         /// <returns></returns>
-        private DxfEntity createText(IPoint tmppoint, string text)
+        private DxfEntity createText(Point tmppoint, string text)
         {
             if (tmppoint == null || String.IsNullOrEmpty(text))
 
@@ -392,7 +391,7 @@ namespace Conversion
         private DxfEntity createPoint(IFeature tmpfeature)
         {
 
-            return createSinglePoint(tmpfeature.Geometry as IPoint);
+            return createSinglePoint(tmpfeature.Geometry as Point);
         }
 
 
@@ -403,12 +402,12 @@ namespace Conversion
         /// <returns></returns>
         private List<DxfEntity> createPointCollection(IFeature tmpfeature)
         {
-            IMultiPoint tmppoints = tmpfeature.Geometry as IMultiPoint;
+            MultiPoint tmppoints = tmpfeature.Geometry as MultiPoint;
             if (tmppoints == null)
                 return null;
             List<DxfEntity> addentities = new List<DxfEntity>();
-            // The cast assumes every part of a multipoint is an IPoint.
-            foreach (IPoint tmppoint in tmppoints.Geometries)
+            // The cast assumes every part of a multipoint is an Point.
+            foreach (Point tmppoint in tmppoints.Geometries)
             {
                 var ddd = createSinglePoint(tmppoint);
                 if (ddd != null)
@@ -422,7 +421,7 @@ namespace Conversion
         /// </summary>
         /// <param name="tmppoint"></param>
         /// <returns></returns>
-        private DxfEntity createSinglePoint(IPoint tmppoint)
+        private DxfEntity createSinglePoint(Point tmppoint)
         {
             if (tmppoint == null)
                 return null;
@@ -444,7 +443,7 @@ namespace Conversion
             // The elevation is only read from the attribute field; a value that cannot be parsed
             // gives null.
             double? elevation = getElevation(tmpfeature);
-            return createSingeLine(tmpfeature.Geometry as ILineString, elevation);
+            return createSingeLine(tmpfeature.Geometry as LineString, elevation);
         }
 
         /// <summary>
@@ -477,14 +476,14 @@ namespace Conversion
         /// <returns></returns>
         private List<DxfEntity> createMultiLineString(IFeature tmpfeature)
         {
-            IMultiLineString lines = tmpfeature.Geometry as IMultiLineString;
+            MultiLineString lines = tmpfeature.Geometry as MultiLineString;
             if (lines == null)
                 return null;
 
             double? elevation = getElevation(tmpfeature);
 
             List<DxfEntity> entities = new List<DxfEntity>();
-            foreach (ILineString line in lines.Geometries)
+            foreach (LineString line in lines.Geometries)
             {
                 var cccc = createSingeLine(line, elevation);
                 if (cccc != null)
@@ -499,7 +498,7 @@ namespace Conversion
         /// <param name="line"></param>
         /// <param name="elevation"></param>
         /// <returns></returns>
-        private DxfEntity createSingeLine(ILineString line, double? elevation = null)
+        private DxfEntity createSingeLine(LineString line, double? elevation = null)
         {
             if (line == null)
                 return null;
@@ -522,7 +521,7 @@ namespace Conversion
         private List<DxfEntity> createPolygon(IFeature tmpfeature)
         {
             double? elevation = getElevation(tmpfeature);
-            return createSinglePolygon(tmpfeature.Geometry as IPolygon, elevation);
+            return createSinglePolygon(tmpfeature.Geometry as Polygon, elevation);
         }
 
         /// <summary>
@@ -532,14 +531,14 @@ namespace Conversion
         /// <returns></returns>
         private List<DxfEntity> createMultiPolygon(IFeature tmpfeature)
         {
-            IMultiPolygon polygons = tmpfeature.Geometry as IMultiPolygon;
+            MultiPolygon polygons = tmpfeature.Geometry as MultiPolygon;
             if (polygons == null)
                 return null;
 
             double? elevation = getElevation(tmpfeature);
 
             List<DxfEntity> entitys = new List<DxfEntity>();
-            // The parts are cast to the concrete Polygon class, not IPolygon.
+            // The parts are cast to the concrete Polygon class, not Polygon.
             foreach (Polygon polygon in polygons.Geometries)
             {
                 List<DxfEntity> vvv = createSinglePolygon(polygon, elevation);
@@ -555,7 +554,7 @@ namespace Conversion
         /// <param name="polygon"></param>
         /// <param name="elevation"></param>
         /// <returns></returns>
-        private List<DxfEntity> createSinglePolygon(IPolygon polygon, double? elevation = null)
+        private List<DxfEntity> createSinglePolygon(Polygon polygon, double? elevation = null)
         {
             if (polygon == null)
                 return null;

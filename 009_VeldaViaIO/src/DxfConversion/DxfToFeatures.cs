@@ -4,8 +4,8 @@ using WW.Cad.Model.Tables;
 using WW.Collections.Generic;
 using WW.Math;
 
-using GeoAPI.Geometries;
 using NetTopologySuite.Geometries;
+using Point = NetTopologySuite.Geometries.Point;
 using NetTopologySuite.IO;
 using NetTopologySuite.Features;
 using NetTopologySuite.Algorithm;
@@ -13,7 +13,6 @@ using NetTopologySuite.Simplify;
 
 using VeldaVia.IO;
 using VeldaVia.Coord;
-using Utilities2;
 
 using System;
 using System.Linq;
@@ -51,7 +50,7 @@ namespace DxfConversion
                 // Deferred query: Count() here and the conversion below each run the layer filter
                 // over all model entities.
                 IEnumerable<DxfEntity> entities = model.Entities.Where(p => p.Layer == layer);
-                _logCollection.Add(new Log(layer.Name, null, "layer:" + layer.Name + " ,entity count:" + entities.Count().ToString(), LogLevel.info));
+                _logCollection.Add(new Log(layer.Name, null, "layer:" + layer.Name + " ,entity count:" + entities.Count().ToString(), LogLevel.Info));
 
                 List<Feature> features = entitiesToGeoJson(entities); // features
 
@@ -74,10 +73,10 @@ namespace DxfConversion
                     else
                         layerName = layer.Name + "_" + group.FirstOrDefault().Geometry.OgcGeometryType.ToString();
 
-                    FeatureLayer fl = GisDataUtilities.BuildFeatureLayer(layerName, group, _logCollection);
+                    FeatureLayer fl = Common.CreateFeatureLayer(layerName, group, _logCollection);
                     collection.FeatureLayers.Add(fl);
                 }
-                _logCollection.AddLog(layer.Name, null, "layer:" + layer.Name + " done. feature count:" + features.Count.ToString(), LogLevel.info);
+                _logCollection.AddLog(layer.Name, null, "layer:" + layer.Name + " done. feature count:" + features.Count.ToString(), LogLevel.Info);
             }
 
             return collection;
@@ -103,7 +102,7 @@ namespace DxfConversion
                     }
                     catch (Exception ex)
                     {
-                        _logCollection.AddLog(entity.Layer.Name, entity.Handle.ToString(), "Create geo failed.", ex, LogLevel.error);
+                        _logCollection.AddLog(entity.Layer.Name, entity.Handle.ToString(), "Create geo failed.", ex, LogLevel.Error);
                         // If the block cannot be expanded, the whole insert is skipped. Only the
                         // error log records it.
                         continue;
@@ -116,7 +115,7 @@ namespace DxfConversion
                     }
                     catch (Exception ex)
                     {
-                        _logCollection.AddLog(entity.Layer.Name, entity.Handle.ToString(), "Create attribute failed.", ex, LogLevel.error);
+                        _logCollection.AddLog(entity.Layer.Name, entity.Handle.ToString(), "Create attribute failed.", ex, LogLevel.Error);
                     }
 
                     // add attibutes to existing one
@@ -129,7 +128,7 @@ namespace DxfConversion
                                 if (feature.Attributes.Exists(name))
                                     feature.Attributes[name] = extAtt[name];
                                 else
-                                    feature.Attributes.AddAttribute(name, extAtt[name]);
+                                    feature.Attributes.Add(name, extAtt[name]);
                             }
                         }
                         features.AddRange(blockFeatures);
@@ -147,14 +146,14 @@ namespace DxfConversion
 
         private List<Feature> EntityToGeoJson(DxfEntity entity)
         {
-            List<IGeometry> geometries = null;
+            List<Geometry> geometries = null;
             try
             {
                 geometries = EntityToGeometries(entity);
             }
             catch (Exception ex)
             {
-                _logCollection.AddLog(entity.Layer.Name, entity.Handle.ToString(), "entityType:" + entity.EntityType + " create geo failed.", ex, LogLevel.error);
+                _logCollection.AddLog(entity.Layer.Name, entity.Handle.ToString(), "entityType:" + entity.EntityType + " create geo failed.", ex, LogLevel.Error);
                 return null;
             }
 
@@ -163,7 +162,7 @@ namespace DxfConversion
             if (geometries == null || geometries.Count == 0)
             {
                 // unsupport entity
-                _logCollection.AddLog(entity.Layer.Name, entity.Handle.ToString(), "entityType:" + entity.EntityType + " is unsupported.", LogLevel.warning);
+                _logCollection.AddLog(entity.Layer.Name, entity.Handle.ToString(), "entityType:" + entity.EntityType + " is unsupported.", LogLevel.Warning);
                 return null;
             }
 
@@ -174,7 +173,7 @@ namespace DxfConversion
             }
             catch (Exception ex)
             {
-                _logCollection.AddLog(entity.Layer.Name, entity.Handle.ToString(), "Create attribute failed.", ex, LogLevel.error);
+                _logCollection.AddLog(entity.Layer.Name, entity.Handle.ToString(), "Create attribute failed.", ex, LogLevel.Error);
             }
 
             List<Feature> features = new List<Feature>();
@@ -183,18 +182,18 @@ namespace DxfConversion
             return features;
         }
 
-        private List<IGeometry> EntitiesToGeometries(ActiveList<DxfEntity> entities)
+        private List<Geometry> EntitiesToGeometries(ActiveList<DxfEntity> entities)
         {
-            List<IGeometry> geometries = new List<IGeometry>();
+            List<Geometry> geometries = new List<Geometry>();
             foreach (var entity in entities)
                 geometries.AddRange(EntityToGeometries(entity));
             return geometries;
         }
 
-        private List<IGeometry> EntityToGeometries(DxfEntity entity)
+        private List<Geometry> EntityToGeometries(DxfEntity entity)
         {
-            List<IGeometry> geometries = new List<IGeometry>();
-            IGeometry geometry = null;
+            List<Geometry> geometries = new List<Geometry>();
+            Geometry geometry = null;
             if (entity is DxfPoint)
                 geometry = PointToGeoJson(entity as DxfPoint);
             else if (entity is DxfLine)
@@ -270,7 +269,7 @@ namespace DxfConversion
                             continue;
                         if (appItem.AppId == null)
                             continue;
-                        attrTable.AddAttribute(appItem.AppId.Name, value);
+                        attrTable.Add(appItem.AppId.Name, value);
                     }
                 }
             }
@@ -280,11 +279,11 @@ namespace DxfConversion
             if (!attrTable.Exists(textPropertyName))
             {
                 if (entity is DxfText)
-                    attrTable.AddAttribute(textPropertyName, (entity as DxfText).Text);
+                    attrTable.Add(textPropertyName, (entity as DxfText).Text);
                 else if (entity is DxfMText)
-                    attrTable.AddAttribute(textPropertyName, (entity as DxfMText).Text);
+                    attrTable.Add(textPropertyName, (entity as DxfMText).Text);
                 else if (entity is DxfAttribute)
-                    attrTable.AddAttribute(textPropertyName, (entity as DxfAttribute).Text);
+                    attrTable.Add(textPropertyName, (entity as DxfAttribute).Text);
             }
             // Lightweight polylines carry their elevation under ElevationFieldName, or "THICKNESS"
             // when that setting is blank.
@@ -293,10 +292,10 @@ namespace DxfConversion
                 string elevationName = "THICKNESS";
                 if (!string.IsNullOrWhiteSpace(Settings.Default.ElevationFieldName))
                     elevationName = Settings.Default.ElevationFieldName;
-                attrTable.AddAttribute(elevationName, (entity as DxfLwPolyline).Elevation);
+                attrTable.Add(elevationName, (entity as DxfLwPolyline).Elevation);
             }
             // The layer name is added last, so every feature that gets attributes here has it.
-            attrTable.AddAttribute("layer", entity.Layer.Name);
+            attrTable.Add("layer", entity.Layer.Name);
             return attrTable;
         }
 
@@ -318,56 +317,56 @@ namespace DxfConversion
         /// <summary>
         /// DXF points keep their Z value, so the resulting NTS point is three-dimensional.
         /// </summary>
-        private IPoint PointToGeoJson(DxfPoint entity)
+        private Point PointToGeoJson(DxfPoint entity)
         {
             return new Point(entity.Position.X, entity.Position.Y, entity.Position.Z);
         }
 
-        private ILineString LineToGeoJson(DxfLine entity)
+        private LineString LineToGeoJson(DxfLine entity)
         {
             List<Coordinate> coords = new List<Coordinate>();
-            coords.Add(new Coordinate(entity.Start.X, entity.Start.Y, entity.Start.Z));
-            coords.Add(new Coordinate(entity.End.X, entity.End.Y, entity.End.Z));
+            coords.Add(new CoordinateZ(entity.Start.X, entity.Start.Y, entity.Start.Z));
+            coords.Add(new CoordinateZ(entity.End.X, entity.End.Y, entity.End.Z));
             return new LineString(coords.ToArray());
         }
 
-        private ILineString XLineToGeoJson(DxfXLine entity)
+        private LineString XLineToGeoJson(DxfXLine entity)
         {
             List<Coordinate> coords = new List<Coordinate>();
-            coords.Add(new Coordinate(entity.StartPoint.X, entity.StartPoint.Y, entity.StartPoint.Z));
-            coords.Add(new Coordinate(entity.Direction.X, entity.Direction.Y, entity.Direction.Z));
+            coords.Add(new CoordinateZ(entity.StartPoint.X, entity.StartPoint.Y, entity.StartPoint.Z));
+            coords.Add(new CoordinateZ(entity.Direction.X, entity.Direction.Y, entity.Direction.Z));
             return new LineString(coords.ToArray());
         }
 
-        private ILineString RayToGeoJson(DxfRay entity)
+        private LineString RayToGeoJson(DxfRay entity)
         {
             List<Coordinate> coords = new List<Coordinate>();
-            coords.Add(new Coordinate(entity.StartPoint.X, entity.StartPoint.Y, entity.StartPoint.Z));
-            coords.Add(new Coordinate(entity.Direction.X, entity.Direction.Y, entity.Direction.Z));
+            coords.Add(new CoordinateZ(entity.StartPoint.X, entity.StartPoint.Y, entity.StartPoint.Z));
+            coords.Add(new CoordinateZ(entity.Direction.X, entity.Direction.Y, entity.Direction.Z));
             return new LineString(coords.ToArray());
         }
 
-        private IGeometry MLineToGeoJson(DxfMLine entity)
+        private Geometry MLineToGeoJson(DxfMLine entity)
         {
             List<Coordinate> coords = new List<Coordinate>();
             foreach (var segment in entity.Segments)
             {
-                coords.Add(new Coordinate(segment.Position.X, segment.Position.Y, segment.Position.Z));
+                coords.Add(new CoordinateZ(segment.Position.X, segment.Position.Y, segment.Position.Z));
             }
             if (coords.Count > 2 && entity.Closed)
             {
-                coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+                coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
                 return new Polygon(new LinearRing(coords.ToArray()));
             }
             return new LineString(coords.ToArray());
         }
 
-        private ILineString LeaderToGeoJson(DxfLeader entity)
+        private LineString LeaderToGeoJson(DxfLeader entity)
         {
             List<Coordinate> coords = new List<Coordinate>();
             foreach (var vtx in entity.Vertices)
             {
-                coords.Add(new Coordinate(vtx.X, vtx.Y, vtx.Z));
+                coords.Add(new CoordinateZ(vtx.X, vtx.Y, vtx.Z));
             }
             return new LineString(coords.ToArray());
         }
@@ -377,7 +376,7 @@ namespace DxfConversion
         /// and is never below 36. With 360, the step is one degree and the ring gets 361
         /// coordinates, the last repeating the first.
         /// </summary>
-        private IPolygon CircleToGeoJson(DxfCircle entity, int precision = 360)
+        private Polygon CircleToGeoJson(DxfCircle entity, int precision = 360)
         {
             if (precision < 36)
                 precision = 36;
@@ -390,10 +389,10 @@ namespace DxfConversion
                 double y = entity.Radius * Math.Sin(Math.PI / 2 + step * i);
                 double x = entity.Radius * Math.Cos(Math.PI / 2 + step * i);
                 // Z is forced to 0, so the circle's elevation is dropped.
-                coords.Add(new Coordinate(x + entity.Center.X, y + entity.Center.Y, 0));
+                coords.Add(new CoordinateZ(x + entity.Center.X, y + entity.Center.Y, 0));
             }
             // Repeats the first point so the ring is closed, which LinearRing requires.
-            coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+            coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
             Coordinate[] simpleCoords = SimplifyCoords(coords);
             // If simplifying leaves fewer than 36 points, the result is discarded and the full
             // sampled ring is kept. This keeps the curve smooth.
@@ -412,7 +411,7 @@ namespace DxfConversion
         /// degrees. The step defaults to one degree, or to range/precision when a precision is
         /// given.
         /// </summary>
-        private IGeometry EllipseToGeoJson(DxfEllipse entity, int? precision = null)
+        private Geometry EllipseToGeoJson(DxfEllipse entity, int? precision = null)
         {
             List<Coordinate> coords = new List<Coordinate>();
 
@@ -430,14 +429,14 @@ namespace DxfConversion
             for (double i = start; i < end; i += step)
             {
                 Point3D pt = entity.GetPoint(i * Math.PI / 180);
-                coords.Add(new Coordinate(pt.X, pt.Y, pt.Z));
+                coords.Add(new CoordinateZ(pt.X, pt.Y, pt.Z));
             }
             if (coords.Count > 1)
             {
                 // A full 0..360 sweep is treated as closed. It gets a closing point and becomes a
                 // polygon. Partial sweeps stay lines.
                 if (arcRange == 360)
-                    coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+                    coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
                 Coordinate[] simpleCoords = SimplifyCoords(coords);
                 if (simpleCoords == null || simpleCoords.Length < 36)
                     simpleCoords = coords.ToArray();
@@ -622,7 +621,7 @@ namespace DxfConversion
             LineString resLineStr = ArcToGeoJson(entity, 0);
             Coordinate[] coords = resLineStr.Coordinates;
             if (bulgeValue < 0)
-                coords = coords.Reverse().ToArray();
+                coords = Enumerable.Reverse(coords).ToArray();
             return new LineString(coords);
         }
 
@@ -630,7 +629,7 @@ namespace DxfConversion
         /// Old-style 2D polylines are copied into a lightweight polyline so that bulge arcs are
         /// handled in one place. Vertex Z is not carried over.
         /// </summary>
-        private IGeometry PolyLine2DToGeoJson(DxfPolyline2D entity)
+        private Geometry PolyLine2DToGeoJson(DxfPolyline2D entity)
         {
             DxfLwPolyline lwline = new DxfLwPolyline();
             lwline.Closed = entity.Closed;
@@ -645,7 +644,7 @@ namespace DxfConversion
         /// Spline-fit 2D polylines use their approximation points as plain vertices, then follow
         /// the same path as lightweight polylines.
         /// </summary>
-        private IGeometry PolyLine2DSplineToGeoJson(DxfPolyline2DSpline entity)
+        private Geometry PolyLine2DSplineToGeoJson(DxfPolyline2DSpline entity)
         {
             DxfLwPolyline lwline = new DxfLwPolyline();
             lwline.Closed = entity.Closed;
@@ -656,31 +655,31 @@ namespace DxfConversion
             return LwPolylineToGeometry(lwline);
         }
 
-        private IGeometry PolyLine3DToGeoJson(DxfPolyline3D entity)
+        private Geometry PolyLine3DToGeoJson(DxfPolyline3D entity)
         {
             List<Coordinate> coords = new List<Coordinate>();
             foreach (var vertex in entity.Vertices)
             {
-                coords.Add(new Coordinate(vertex.X, vertex.Y, vertex.Z));
+                coords.Add(new CoordinateZ(vertex.X, vertex.Y, vertex.Z));
             }
             if (coords.Count > 2 && entity.Closed)
             {
-                coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+                coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
                 return new Polygon(new LinearRing(coords.ToArray()));
             }
             return new LineString(coords.ToArray());
         }
 
-        private IGeometry PolyLine3DSplineToGeoJson(DxfPolyline3DSpline entity)
+        private Geometry PolyLine3DSplineToGeoJson(DxfPolyline3DSpline entity)
         {
             List<Coordinate> coords = new List<Coordinate>();
             foreach (var vertex in entity.ApproximationPoints)
             {
-                coords.Add(new Coordinate(vertex.X, vertex.Y, vertex.Z));
+                coords.Add(new CoordinateZ(vertex.X, vertex.Y, vertex.Z));
             }
             if (coords.Count > 2 && entity.Closed)
             {
-                coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+                coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
                 return new Polygon(new LinearRing(coords.ToArray()));
             }
             return new LineString(coords.ToArray());
@@ -690,7 +689,7 @@ namespace DxfConversion
         /// Walks the exploded line and arc segments and joins them into one coordinate list. If the
         /// polyline is closed and has more than two distinct points, the result is a polygon.
         /// </summary>
-        public IGeometry LwPolylineToGeometry(DxfLwPolyline entity)
+        public Geometry LwPolylineToGeometry(DxfLwPolyline entity)
         {
             List<Coordinate> coords = new List<Coordinate>();
             IList<DxfEntity> positions = entity.ExplodeIntoLinesAndArcs();
@@ -702,7 +701,7 @@ namespace DxfConversion
                 DxfEntity pos = positions[i];
                 if (pos is DxfLine)
                 {
-                    ILineString l = LineToGeoJson(pos as DxfLine);
+                    LineString l = LineToGeoJson(pos as DxfLine);
                     foreach (Coordinate c1 in l.Coordinates)
                     {
                         // Shared endpoints between consecutive segments are skipped here. Any
@@ -726,7 +725,7 @@ namespace DxfConversion
             if (coords.Count > 2 && entity.Closed)
             {
                 // Closing coordinate for the polygon ring.
-                coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+                coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
                 return new Polygon(new LinearRing(coords.ToArray()));
             }
             return new LineString(coords.ToArray());
@@ -736,7 +735,7 @@ namespace DxfConversion
         /// Fit points and control points are put in one vertex list and passed to NurbsCurve. The
         /// curve degree is 3, or the vertex count when there are fewer than three vertices.
         /// </summary>
-        private IGeometry SplineToGeoJson(DxfSpline entity)
+        private Geometry SplineToGeoJson(DxfSpline entity)
         {
             List<NurbsVertex> vertexes = new List<NurbsVertex>();
             if (entity.FitPoints != null)
@@ -773,7 +772,7 @@ namespace DxfConversion
             // uses the simplified ones.
             if (simpleCoords.Length > 2 && entity.Closed)
             {
-                coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+                coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
                 return new Polygon(new LinearRing(coords.ToArray()));
             }
             else if (simpleCoords.Length > 1)
@@ -832,7 +831,7 @@ namespace DxfConversion
             return collection;
         }
 
-        private IPoint InsertAsPointToGeoJson(DxfInsert entity)
+        private Point InsertAsPointToGeoJson(DxfInsert entity)
         {
             return new Point(entity.InsertionPoint.X, entity.InsertionPoint.Y, entity.InsertionPoint.Z);
         }
@@ -841,10 +840,10 @@ namespace DxfConversion
         /// Builds a polygon from hatch boundaries. External loops are made clockwise and become
         /// shells. Outermost loops are made counter-clockwise and become holes.
         /// </summary>
-        private IGeometry HatchToGeoJson(DxfHatch entity)
+        private Geometry HatchToGeoJson(DxfHatch entity)
         {
-            List<ILinearRing> outerRings = new List<ILinearRing>();
-            List<ILinearRing> innerRings = new List<ILinearRing>();
+            List<LinearRing> outerRings = new List<LinearRing>();
+            List<LinearRing> innerRings = new List<LinearRing>();
             foreach (var bp in entity.BoundaryPaths)
             {
                 Coordinate[] cArray = GetCoordinateArray(bp, entity.Associative);
@@ -853,16 +852,16 @@ namespace DxfConversion
                 {
                     if (bp.IsExternal)
                     {
-                        ILinearRing ring = new LinearRing(cArray);
+                        LinearRing ring = new LinearRing(cArray);
                         if (ring.IsCCW)
-                            ring = ring.Reverse() as ILinearRing;
+                            ring = ring.Reverse() as LinearRing;
                         outerRings.Add(ring);
                     }
                     else if (bp.IsOutermost)
                     {
-                        ILinearRing ring = new LinearRing(cArray);
+                        LinearRing ring = new LinearRing(cArray);
                         if (!ring.IsCCW)
-                            innerRings.Add(ring.Reverse() as ILinearRing);
+                            innerRings.Add(ring.Reverse() as LinearRing);
                         else
                             innerRings.Add(ring);
                     }
@@ -871,12 +870,12 @@ namespace DxfConversion
             // With one shell, the collected holes are attached to it.
             if (outerRings.Count == 1)
             {
-                ILinearRing outerRing = outerRings[0];
+                LinearRing outerRing = outerRings[0];
                 return new Polygon(outerRing, innerRings.ToArray());
             }
             else if (outerRings.Count > 1)
             {
-                List<IPolygon> polygons = new List<IPolygon>();
+                List<Polygon> polygons = new List<Polygon>();
                 foreach (var outerRing in outerRings)
                 {
                     polygons.Add(new Polygon(outerRing));
@@ -886,7 +885,7 @@ namespace DxfConversion
                     polygons.Add(new Polygon(innerRing));
                 }
 
-                IMultiPolygon polygon = new MultiPolygon(polygons.ToArray());
+                MultiPolygon polygon = new MultiPolygon(polygons.ToArray());
                 return polygon;
             }
             else
@@ -908,7 +907,7 @@ namespace DxfConversion
             else
                 vertexes = GetCoordinatesFromEdges(path.Edges);
             if (vertexes.Count >= 3 && !vertexes[0].Equals(vertexes[vertexes.Count - 1]))
-                vertexes.Add(new Coordinate(vertexes[0].X, vertexes[0].Y, vertexes[0].Z));
+                vertexes.Add(new CoordinateZ(vertexes[0].X, vertexes[0].Y, vertexes[0].Z));
 
             return SimplifyCoords(vertexes);
         }
@@ -920,10 +919,10 @@ namespace DxfConversion
         private List<Coordinate> GetCoordinatesFromEdges(DxfHatch.BoundaryPath path)
         {
             List<Coordinate> vertexes = new List<Coordinate>();
-            List<IGeometry> geos = EntitiesToGeometries(path.BoundaryObjects);
+            List<Geometry> geos = EntitiesToGeometries(path.BoundaryObjects);
             if (geos != null)
             {
-                foreach (IGeometry item in geos)
+                foreach (Geometry item in geos)
                 {
                     if (item != null)
                     {
@@ -935,7 +934,7 @@ namespace DxfConversion
                             double len1 = pt1.Distance(pt2);
                             double len2 = pt1.Distance(pt3);
                             if (len1 > len2)
-                                vertexes.AddRange(item.Coordinates.Reverse());
+                                vertexes.AddRange(Enumerable.Reverse(item.Coordinates));
                             else
                                 vertexes.AddRange(item.Coordinates);
                         }
@@ -964,7 +963,7 @@ namespace DxfConversion
                 // rebuilt from scratch, including bulge arcs.
                 bool? isCCW = null;
                 if (vertexes.Count > 3)
-                    isCCW = CGAlgorithms.IsCCW(vertexes.ToArray());
+                    isCCW = Orientation.IsCCW(vertexes.ToArray());
 
                 vertexes = new List<Coordinate>();
                 foreach (var vertex in path.Vertices)
@@ -984,7 +983,7 @@ namespace DxfConversion
                             nextIndex = li + 1;
                         DxfVertex2D dxfV2 = new DxfVertex2D(path.Vertices[nextIndex].X, path.Vertices[nextIndex].Y);
 
-                        DxfArc arc = GisDataUtilities.CreateArcFromBulge(dxfV1, dxfV2, vertex.Bulge);
+                        DxfArc arc = Common.BulgeToArc(dxfV1, dxfV2, vertex.Bulge);
                         LineString lineStr = ArcToGeoJson2(arc, vertex.Bulge);
                         if (lineStr != null)
                         {
@@ -998,7 +997,7 @@ namespace DxfConversion
                                 double len1 = pt1.Distance(pt2);
                                 double len2 = pt1.Distance(pt3);
                                 if (len1 > len2)
-                                    lineStr = new LineString(lineStr.Coordinates.Reverse().ToArray());
+                                    lineStr = new LineString(Enumerable.Reverse(lineStr.Coordinates).ToArray());
 
                             }
                             vertexes.AddRange(lineStr.Coordinates);
@@ -1035,7 +1034,7 @@ namespace DxfConversion
                 // direction of the first arc edge is used instead.
                 bool isCCW = false;
                 if (vertexes.Count > 3)
-                    isCCW = CGAlgorithms.IsCCW(vertexes.ToArray());
+                    isCCW = Orientation.IsCCW(vertexes.ToArray());
                 else
                 {
                     foreach (var edge in edges)
@@ -1056,7 +1055,7 @@ namespace DxfConversion
                     if (edge == null)
                         continue;
 
-                    IGeometry geo = null;
+                    Geometry geo = null;
                     if (edge is DxfHatch.BoundaryPath.ArcEdge)
                     {
                         var arcEdge = edge as DxfHatch.BoundaryPath.ArcEdge;
@@ -1084,7 +1083,7 @@ namespace DxfConversion
                                 double len1 = pt1.Distance(pt2);
                                 double len2 = pt1.Distance(pt3);
                                 if (len1 > len2)
-                                    geo = new LineString(geo.Coordinates.Reverse().ToArray());
+                                    geo = new LineString(Enumerable.Reverse(geo.Coordinates).ToArray());
                             }
                         }
                     }
@@ -1149,45 +1148,45 @@ namespace DxfConversion
         /// Solids and faces become one closed ring from their corner points. A ring is closed only
         /// when its first and last points differ.
         /// </summary>
-        private IPolygon SolidToGeoJson(DxfSolid entity)
+        private Polygon SolidToGeoJson(DxfSolid entity)
         {
             List<Coordinate> coords = new List<Coordinate>();
             foreach (var vertex in entity.Points)
             {
-                coords.Add(new Coordinate(vertex.X, vertex.Y, vertex.Z));
+                coords.Add(new CoordinateZ(vertex.X, vertex.Y, vertex.Z));
             }
             if (coords.Count < 3)
                 return null;
             if (!coords[0].Equals(coords[coords.Count - 1]))
-                coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+                coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
             return new Polygon(new LinearRing(coords.ToArray()));
         }
 
-        private IPolygon Face3DToGeoJson(Dxf3DFace entity)
+        private Polygon Face3DToGeoJson(Dxf3DFace entity)
         {
             List<Coordinate> coords = new List<Coordinate>();
             foreach (var vertex in entity.Points)
             {
-                coords.Add(new Coordinate(vertex.X, vertex.Y, vertex.Z));
+                coords.Add(new CoordinateZ(vertex.X, vertex.Y, vertex.Z));
             }
             if (coords.Count < 3)
                 return null;
             if (!coords[0].Equals(coords[coords.Count - 1]))
-                coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+                coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
             return new Polygon(new LinearRing(coords.ToArray()));
         }
 
-        private IPolygon PolyfaceMeshToGeoJson(DxfPolyfaceMesh entity)
+        private Polygon PolyfaceMeshToGeoJson(DxfPolyfaceMesh entity)
         {
             List<Coordinate> coords = new List<Coordinate>();
             foreach (var vtx in entity.Vertices)
             {
-                coords.Add(new Coordinate(vtx.X, vtx.Y, vtx.Z));
+                coords.Add(new CoordinateZ(vtx.X, vtx.Y, vtx.Z));
             }
             if (coords.Count < 3)
                 return null;
             if (!coords[0].Equals(coords[coords.Count - 1]))
-                coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+                coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
             return new Polygon(new LinearRing(coords.ToArray()));
         }
 
@@ -1195,7 +1194,7 @@ namespace DxfConversion
         /// Mesh vertices are flattened row by row into one ring, and the first point is appended to
         /// close it if needed.
         /// </summary>
-        private IPolygon PolygonMeshToGeoJson(DxfPolygonMesh entity)
+        private Polygon PolygonMeshToGeoJson(DxfPolygonMesh entity)
         {
             List<Coordinate> coords = new List<Coordinate>();
             DxfVertex3D[,] vertices = entity.Vertices;
@@ -1206,26 +1205,26 @@ namespace DxfConversion
                 for (int j = vertices.GetLowerBound(1); j <= num2; j++)
                 {
                     DxfVertex3D vertex = vertices[i, j];
-                    coords.Add(new Coordinate(vertex.X, vertex.Y, vertex.Z));
+                    coords.Add(new CoordinateZ(vertex.X, vertex.Y, vertex.Z));
                 }
             }
 
             if (coords.Count < 3)
                 return null;
             if (!coords[0].Equals(coords[coords.Count - 1]))
-                coords.Add(new Coordinate(coords[0].X, coords[0].Y, coords[0].Z));
+                coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
             return new Polygon(new LinearRing(coords.ToArray()));
         }
 
         /// <summary>
         /// Text is placed at its first alignment point, not at its insertion point.
         /// </summary>
-        private IPoint TextToGeoJson(DxfText entity)
+        private Point TextToGeoJson(DxfText entity)
         {
             return new Point(entity.AlignmentPoint1.X, entity.AlignmentPoint1.Y, entity.AlignmentPoint1.Z);
         }
 
-        private IPoint MTextToGeoJson(DxfMText entity)
+        private Point MTextToGeoJson(DxfMText entity)
         {
             return new Point(entity.InsertionPoint.X, entity.InsertionPoint.Y, entity.InsertionPoint.Z);
         }
@@ -1272,7 +1271,7 @@ namespace DxfConversion
         private double CalculateCoordinateLength(List<Point3D> points)
         {
             var coordinates = new List<Coordinate>();
-            points.ForEach(p => coordinates.Add(new Coordinate(p.X, p.Y, p.Z)));
+            points.ForEach(p => coordinates.Add(new CoordinateZ(p.X, p.Y, p.Z)));
             return new LineString(coordinates.ToArray()).Length;
         }
 

@@ -7,6 +7,11 @@ namespace VeldaVia.IO.Format
     /// </summary>
     public class AdfFormatModel : RasterFormatModel
     {
+        public AdfFormatModel() : base("Arc/Info Binary Grid", ".adf", true, true, false)
+        {
+            Reader = new RasterReader();
+        }
+
         /// <summary>
         /// <![CDATA[默认输出格式：GTiff（名称：GeoTIFF）]]>
         /// </summary>
@@ -26,6 +31,12 @@ namespace VeldaVia.IO.Format
     /// </summary>
     public class BmpFormatModel : RasterFormatModel
     {
+        public BmpFormatModel() : base("BMP", ".bmp", true)
+        {
+            Reader = new RasterReader();
+            Writer = new RasterWriter("BMP");
+        }
+
         /// <summary>
         /// <![CDATA[默认输出格式：GTiff（名称：GeoTIFF）]]>
         /// </summary>

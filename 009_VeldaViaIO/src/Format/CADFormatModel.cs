@@ -123,9 +123,9 @@ namespace VeldaVia.IO.Format
                 // The inner exception is logged when there is one, since it usually holds the real
                 // cause.
                 if (e.InnerException != null)
-                    _readLogs.AddLog(e.Message, e.InnerException, LogLevel.Warn);
+                    _readLogs.AddLog(e.Message, e.InnerException, LogLevel.Warning);
                 else
-                    _readLogs.AddLog(e.Message, e, LogLevel.Warn);
+                    _readLogs.AddLog(e.Message, e, LogLevel.Warning);
             }
             _readLogs.AddLog("结束读取：" + filePath, LogLevel.Info);
             // Null means the read failed; the reason is in the read logs.
@@ -160,9 +160,9 @@ namespace VeldaVia.IO.Format
                 _writeLogs.AddRange(Writer.Logs);
 
                 if (e.InnerException != null)
-                    _writeLogs.AddLog(e.Message, e.InnerException, LogLevel.Warn);
+                    _writeLogs.AddLog(e.Message, e.InnerException, LogLevel.Warning);
                 else
-                    _writeLogs.AddLog(e.Message, e, LogLevel.Warn);
+                    _writeLogs.AddLog(e.Message, e, LogLevel.Warning);
                 isWriteSuccess = false;
             }
             return isWriteSuccess;

@@ -7,6 +7,12 @@ namespace VeldaVia.IO.Format
     /// </summary>
     public class CSVFormatModel : FileFormatModel
     {
+        public CSVFormatModel() : base("CSV", ".csv", false)
+            {
+                Reader = new TextReader();
+                Writer = new TextWriter(true);
+            }
+
         /// <summary>
         /// <![CDATA[默认输出格式：CSV（名称：Comma Separated Value (.csv)）]]>
         /// </summary>

@@ -7,6 +7,12 @@ namespace VeldaVia.IO.Format
     /// </summary>
     public class DATFormatModel : FileFormatModel
     {
+        public DATFormatModel() : base("DAT", ".dat", false)
+            {
+                Reader = new DatReader();
+                Writer = new DatWriter();
+            }
+
         /// <summary>
         /// <![CDATA[默认输出格式：DAT（名称：MapInfo File）]]>
         /// </summary>

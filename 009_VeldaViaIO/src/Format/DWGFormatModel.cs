@@ -7,6 +7,12 @@ namespace VeldaVia.IO.Format
     /// </summary>
     public class DWGFormatModel : CADFormatModel
     {
+        public DWGFormatModel() : base("AutoCAD DWG", ".dwg", true)
+        {
+            Reader = new CadReader(false);
+            Writer = new CadWriter(false);
+        }
+
         /// <summary>
         /// <![CDATA[默认输出格式：DWG（名称：AutoCAD DWG）]]>
         /// </summary>

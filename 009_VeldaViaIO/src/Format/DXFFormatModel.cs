@@ -7,6 +7,12 @@ namespace VeldaVia.IO.Format
     /// </summary>
     public class DXFFormatModel : CADFormatModel
     {
+        public DXFFormatModel() : base("AutoCAD DXF", ".dxf", true)
+        {
+            Reader = new CadReader(true);
+            Writer = new CadWriter(true);
+        }
+
         /// <summary>
         /// <![CDATA[默认输出格式：DXF（名称：AutoCAD DXF）]]>
         /// </summary>

@@ -4,6 +4,8 @@ namespace VeldaVia.IO.Format
 {
     public class Excel2003FormatModel : FileFormatModel
     {
+        public Excel2003FormatModel() : base("Microsoft Excel 2003", ".xls", false) { }
+
         /// <summary>
         /// <![CDATA[默认输出格式：XLS（名称：Microsoft Excel 2003 (.xls)）]]>
         /// </summary>
@@ -30,7 +32,7 @@ namespace VeldaVia.IO.Format
                 if (fileInfo.Length == 0)
                 {
                     File.Delete(filePath);
-                    WriteLogs.AddLog("空数据：", LogLevel.Warn);
+                    WriteLogs.AddLog("空数据：", LogLevel.Warning);
                     result = false;
                 }
             }

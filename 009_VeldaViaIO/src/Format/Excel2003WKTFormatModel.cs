@@ -7,6 +7,8 @@ namespace VeldaVia.IO.Format
     /// </summary>
     public class Excel2003WKTFormatModel : FileFormatModel
     {
+        public Excel2003WKTFormatModel() : base("Microsoft Excel 2003 + GEOMETRY", ".xls", false) { }
+
         /// <summary>
         /// <![CDATA[默认输出格式：XLS+GEOMETRY（名称：Microsoft Excel 2003 + GEOMETRY(.xls)）]]>
         /// </summary>
@@ -41,7 +43,7 @@ namespace VeldaVia.IO.Format
                     System.IO.File.Delete(filePath);
                     // The empty file is deleted and a warning is logged, so the result is false
                     // and no empty file is left behind.
-                    base.WriteLogs.AddLog("{fBȂj", LogLevel.Warn);
+                    base.WriteLogs.AddLog("{fBȂj", LogLevel.Warning);
                     result = false;
                 }
             }

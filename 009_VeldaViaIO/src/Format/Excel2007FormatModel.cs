@@ -7,6 +7,8 @@ namespace VeldaVia.IO.Format
     /// </summary>
     public class Excel2007FormatModel : FileFormatModel
     {
+        public Excel2007FormatModel() : base("Microsoft Office Excel", ".xlsx", false) { }
+
         /// <summary>
         /// <![CDATA[默认输出格式：XLSX（名称：Microsoft Office Excel (.xlsx)）]]>
         /// </summary>
@@ -38,7 +40,7 @@ namespace VeldaVia.IO.Format
                 if (fileInfo.Length == 0L)
                 {
                     File.Delete(filePath);
-                    WriteLogs.AddLog("空数据：", LogLevel.Warn);
+                    WriteLogs.AddLog("空数据：", LogLevel.Warning);
                     // False is returned for empty output even if the base write succeeded, so
                     // callers treat empty output as a failure.
                     result = false;

@@ -7,6 +7,8 @@ namespace VeldaVia.IO.Format
     /// </summary>
     public class Excel2007WKTFormatModel : FileFormatModel
     {
+        public Excel2007WKTFormatModel() : base("Microsoft Office Excel + GEOMETRY", ".xlsx", false) { }
+
         /// <summary>
         /// <![CDATA[默认输出格式：XLSX+GEOMETRY（名称：Microsoft Office Excel + GEOMETRY (.xlsx)）]]>
         /// </summary>
@@ -39,7 +41,7 @@ namespace VeldaVia.IO.Format
                 if (fileInfo.Length == 0L)
                 {
                     System.IO.File.Delete(filePath);
-                    base.WriteLogs.AddLog("{fBȂj", LogLevel.Warn);
+                    base.WriteLogs.AddLog("{fBȂj", LogLevel.Warning);
                     // After the deletion is logged, the result becomes false, so callers see that
                     // no usable file was produced.
                     result = false;

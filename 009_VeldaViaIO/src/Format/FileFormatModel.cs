@@ -1,4 +1,4 @@
-using GeoAPI.CoordinateSystems;
+using ProjNet.CoordinateSystems;
 using VeldaVia.Coord;
 using NetTopologySuite.Features;
 using System;
@@ -281,9 +281,9 @@ namespace VeldaVia.IO.Format
             foreach (var file in filePaths)
             {
                 if (IsDbUrl(file))
-                    this._readLogs.AddLog("开始读取数据库。");
+                    this._readLogs.AddLog("开始读取数据库。", LogLevel.Info);
                 else
-                    this._readLogs.AddLog("开始读取文件。" + file);
+                    this._readLogs.AddLog("开始读取文件。" + file, LogLevel.Info);
                 try
                 {
                     FeatureLayerCollection fLayers = null;
@@ -358,9 +358,9 @@ namespace VeldaVia.IO.Format
                 }
 
                 if (IsDbUrl(file))
-                    this._readLogs.AddLog("读取数据库完成。");
+                    this._readLogs.AddLog("读取数据库完成。", LogLevel.Info);
                 else
-                    this._readLogs.AddLog("读取文件完成。" + file);
+                    this._readLogs.AddLog("读取文件完成。" + file, LogLevel.Info);
             }
             // Duplicate names left over after reading, which can only happen when not merging, get
             // "#n" suffixes so every layer name in the result is distinct.
@@ -461,18 +461,18 @@ namespace VeldaVia.IO.Format
                 if (featureLayerCollection != null && featureLayerCollection.FeatureLayers.Count == 1)
                 {
                     string layerName = featureLayerCollection.FeatureLayers[0].LayerName;
-                    this._writeLogs.AddLog("开始导出数据库图层:" + layerName, LogLevel.None);
+                    this._writeLogs.AddLog("开始导出数据库图层:" + layerName, LogLevel.Info);
                 }
                 else
                 {
-                    this._writeLogs.AddLog("开始导出数据库图层...", LogLevel.None);
+                    this._writeLogs.AddLog("开始导出数据库图层...", LogLevel.Info);
                 }
             }
             else
             {
                 // 不是文件夹的话
                 if (!System.IO.Directory.Exists(filePath))
-                    this._writeLogs.AddLog("开始导出文件:" + filePath, LogLevel.None);
+                    this._writeLogs.AddLog("开始导出文件:" + filePath, LogLevel.Info);
             }
             try
             {
@@ -503,17 +503,17 @@ namespace VeldaVia.IO.Format
                 if (featureLayerCollection != null && featureLayerCollection.FeatureLayers.Count == 1)
                 {
                     string layerName = featureLayerCollection.FeatureLayers[0].LayerName;
-                    this._writeLogs.AddLog("导出数据库图层完成:" + layerName, LogLevel.None);
+                    this._writeLogs.AddLog("导出数据库图层完成:" + layerName, LogLevel.Info);
                 }
                 else
                 {
-                    this._writeLogs.AddLog("导出数据库图层完成。", LogLevel.None);
+                    this._writeLogs.AddLog("导出数据库图层完成。", LogLevel.Info);
                 }
             }
             else
             {
                 if (!System.IO.Directory.Exists(filePath))
-                    this._writeLogs.AddLog("导出文件完成:" + filePath, LogLevel.None);
+                    this._writeLogs.AddLog("导出文件完成:" + filePath, LogLevel.Info);
             }
             return success;
         }

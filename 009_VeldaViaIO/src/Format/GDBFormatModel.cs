@@ -12,6 +12,8 @@ namespace VeldaVia.IO.Format
 {
     public class GDBFormatModel : FileFormatModel
     {
+        public GDBFormatModel() : base("ESRI GDB", ".mdb", true) { }
+
         /// <summary>
         /// GDB input defaults to the shapefile format as output, looked up by type name.
         /// </summary>

@@ -12,6 +12,8 @@ namespace VeldaVia.IO.Format
 {
     public class GPXFormatModel : FileFormatModel
     {
+        public GPXFormatModel() : base("GPX", ".gpx", true) { }
+
         /// <summary>
         /// GPX defaults to the shapefile format as output, looked up by type name.
         /// </summary>

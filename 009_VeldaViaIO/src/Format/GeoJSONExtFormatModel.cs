@@ -12,6 +12,12 @@ namespace VeldaVia.IO.Format
 {
     public class GeoJSONExtFormatModel : FileFormatModel
     {
+        public GeoJSONExtFormatModel() : base("GeoJSON", ".geojson", false)
+            {
+                Reader = new GeoJSONReader();
+                Writer = new GeoJSONWriter(true);
+            }
+
         /// <summary>
         /// Extended GeoJSON defaults to the shapefile format as output, looked up by type name.
         /// </summary>

@@ -12,6 +12,12 @@ namespace VeldaVia.IO.Format
 {
     public class GeoJSONFormatModel : FileFormatModel
     {
+        public GeoJSONFormatModel() : base("GeoJSON", ".json", false)
+            {
+                Reader = new GeoJSONReader();
+                Writer = new GeoJSONWriter(false);
+            }
+
         /// <summary>
         /// GeoJSON defaults to the shapefile format as output, looked up by type name.
         /// </summary>

@@ -12,6 +12,8 @@ namespace VeldaVia.IO.Format
 {
     public class KMLFormatModel : FileFormatModel
     {
+        public KMLFormatModel() : base("KML", ".kml", true) { }
+
         /// <summary>
         /// KML defaults to the shapefile format as output, looked up by type name.
         /// </summary>

@@ -12,6 +12,8 @@ namespace VeldaVia.IO.Format
 {
     public class KMZFormatModel : FileFormatModel
     {
+        public KMZFormatModel() : base("KMZ", ".kmz", true) { }
+
         /// <summary>
         /// KMZ defaults to the shapefile format as output, looked up by type name.
         /// </summary>

@@ -8,6 +8,11 @@ namespace VeldaVia.IO.Format
 {
     public class PDFFormatModel : FileFormatModel
     {
+        public PDFFormatModel() : base("PDF", ".pdf", true, false)
+        {
+            Writer = new PdfWriter();
+        }
+
         private PaperKind _paperKind = PaperKind.A4;
         public PaperKind PaperKind { get => _paperKind; set => _paperKind = value; }
 

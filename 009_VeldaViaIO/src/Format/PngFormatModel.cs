@@ -5,6 +5,12 @@ namespace VeldaVia.IO.Format
 {
     public class PngFormatModel : RasterFormatModel
     {
+        public PngFormatModel() : base("PNG", ".png", true)
+        {
+            Reader = new RasterReader();
+            Writer = new RasterWriter("PNG");
+        }
+
         public override FileFormatModel DefaultOutputFormat
         {
             get

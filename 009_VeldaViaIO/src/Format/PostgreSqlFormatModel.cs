@@ -12,6 +12,18 @@ namespace VeldaVia.IO.Format
 {
     public class PostgreSqlFormatModel : DatabaseFormatModel
     {
+        public PostgreSqlFormatModel() : base("PostgreSQL", "PostgreSQL", true)
+        {
+            Reader = new PostgreSqlReader();
+            Writer = new PostgreSqlWriter();
+        }
+
+        public PostgreSqlFormatModel(string schemaName) : base("PostgreSQL", "PostgreSQL", true)
+        {
+            Reader = new PostgreSqlReader(schemaName);
+            Writer = new PostgreSqlWriter(schemaName);
+        }
+
         /// <summary>
         /// Reads through to the reader, which must be a PostgreSqlReader. Otherwise the cast gives
         /// null and this throws.

@@ -12,6 +12,8 @@ namespace VeldaVia.IO.Format
 {
     public class SHPFormatModel : FileFormatModel
     {
+        public SHPFormatModel() : base("ESRI Shapefile", ".shp", false) { }
+
         /// <summary>
         /// Shapefile is its own default output, and the vector formats point here.
         /// </summary>

@@ -10,6 +10,12 @@ namespace VeldaVia.IO.Format
 {
     public class TXTFormatModel : FileFormatModel
     {
+        public TXTFormatModel() : base("TXT", ".txt", false)
+            {
+                Reader = new TextReader();
+                Writer = new TextWriter(false);
+            }
+
         /// <summary>
         /// Text input defaults to the shapefile format as output.
         /// </summary>

@@ -12,6 +12,12 @@ namespace VeldaVia.IO.Format
 {
     public class TopoJSONFormatModel : FileFormatModel
     {
+        public TopoJSONFormatModel() : base("TopoJSON", ".json", false)
+            {
+                Reader = new TopoJSONReader();
+                Writer = new TopoJSONWriter();
+            }
+
         /// <summary>
         /// TopoJSON defaults to the shapefile format as output, looked up by type name.
         /// </summary>

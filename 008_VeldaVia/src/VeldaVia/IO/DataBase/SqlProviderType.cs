@@ -9,6 +9,12 @@ namespace VeldaVia.IO.DataBase
         OracleClient,
         Sqlite,
         MySqlClient,
-        PostgreSqlClient
+        PostgreSqlClient,
+
+        // Names the VeldaVia.IO readers and writers and ClientCommon use for the same providers.
+        SQL = SqlClient,
+        SqlServer = SqlClient,
+        MySql = MySqlClient,
+        PostgreSql = PostgreSqlClient
     }
 }
