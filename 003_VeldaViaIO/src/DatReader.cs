@@ -96,7 +96,7 @@ namespace VeldaVia.IO
                         featureLayer.AddFeature(new Feature(p, attributesTable));
                     }
                 }
-                else if (Settings.Default.CoordListConvertType.Equals("LineString", StringComparison.OrdinalIgnoreCase))
+                else if (Settings.Default.CoordListConvertType.Equals("line", StringComparison.OrdinalIgnoreCase))
                 {
                     // One line needs at least two points; with fewer, the layer is returned empty
                     // and only a warning is logged.

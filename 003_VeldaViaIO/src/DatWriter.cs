@@ -133,19 +133,17 @@ namespace VeldaVia.IO
         {
             if (point == null)
                 return;
-            // A missing height is written as 0 and is set on the geometry itself, so the source
-            // point changes too.
-            if (double.IsNaN(point.Z))
-                point.Z = 0;
+            // A missing height is written as 0.
+            double z = double.IsNaN(point.Z) ? 0 : point.Z;
             Point p = point as Point;
             if (p != null)
             {
                 if (!string.IsNullOrWhiteSpace(p.NO))
                     pointNO = p.NO;
             }
-            // Output has four columns, number, X, Y and height, with no code column, and numbers
-            // use the current culture format.
-            sw.WriteLine(pointNO + "," + point.X.ToString() + "," + point.Y.ToString() + "," + point.Z.ToString());
+            // Output has the five columns the DAT reader reads: number, an empty code, X, Y and
+            // height; numbers use the current culture format.
+            sw.WriteLine(pointNO + ",," + point.X.ToString() + "," + point.Y.ToString() + "," + z.ToString());
         }
         /// <summary>
         /// 写MultiPoint
@@ -175,11 +173,9 @@ namespace VeldaVia.IO
             foreach (var coordinate in lineString.Coordinates)
             {
                 index++;
-                // Coordinates are numbered from 1 within each line, and a NaN height is replaced
-                // with 0 on the coordinate itself.
-                if (double.IsNaN(coordinate.Z))
-                    coordinate.Z = 0;
-                sw.WriteLine(index.ToString() + "," + coordinate.X.ToString() + "," + coordinate.Y.ToString() + "," + coordinate.Z.ToString());
+                // Coordinates are numbered from 1 within each line, and a NaN height is written as 0.
+                double z = double.IsNaN(coordinate.Z) ? 0 : coordinate.Z;
+                sw.WriteLine(index.ToString() + ",," + coordinate.X.ToString() + "," + coordinate.Y.ToString() + "," + z.ToString());
             }
         }
         /// <summary>
@@ -209,9 +205,8 @@ namespace VeldaVia.IO
             foreach (var coordinate in polygon.Coordinates)
             {
                 index++;
-                if (double.IsNaN(coordinate.Z))
-                    coordinate.Z = 0;
-                sw.WriteLine(index.ToString() + "," + coordinate.X.ToString() + "," + coordinate.Y.ToString() + "," + coordinate.Z.ToString());
+                double z = double.IsNaN(coordinate.Z) ? 0 : coordinate.Z;
+                sw.WriteLine(index.ToString() + ",," + coordinate.X.ToString() + "," + coordinate.Y.ToString() + "," + z.ToString());
             }
         }
         /// <summary>

@@ -158,7 +158,7 @@ namespace VeldaVia.IO
                 }
 
                 //如果是按点集类型转为对象，先转为点要素集合
-                if (Settings.Default.CoordListConvertType.Equals("点集类型", StringComparison.OrdinalIgnoreCase))
+                if (Settings.Default.CoordListConvertType.Equals("point", StringComparison.OrdinalIgnoreCase))
                 {
                     //添加ID字段到要素集合中
                     DbaseFieldDescriptor coldesIDString = DbaseFieldDescriptor.GetDbaseField("NO", typeof(string));
@@ -174,7 +174,7 @@ namespace VeldaVia.IO
                         featureLayer.AddFeature(newFeature);
                     }
                 }
-                else if (Settings.Default.CoordListConvertType.Equals("单线类型", StringComparison.OrdinalIgnoreCase))
+                else if (Settings.Default.CoordListConvertType.Equals("line", StringComparison.OrdinalIgnoreCase))
                 {
                     // A line needs at least two points.
                     if (pointlist.Count > 1)
@@ -186,7 +186,7 @@ namespace VeldaVia.IO
                     }
                     else _logs.AddLog("点数量必须大于1个才可以生成线对象，已跳过", LogLevel.Warning);
                 }
-                else if (Settings.Default.CoordListConvertType.Equals("单面类型", StringComparison.OrdinalIgnoreCase))
+                else if (Settings.Default.CoordListConvertType.Equals("polygon", StringComparison.OrdinalIgnoreCase))
                 {
                     // Three points are needed; the ring is closed by repeating the first
                     // coordinate when the last differs, so three points become four coordinates.

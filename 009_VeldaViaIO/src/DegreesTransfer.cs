@@ -9,9 +9,10 @@ namespace VeldaVia.IO
     /// </summary>
     public static class DegreesTransfer
     {
-        // 116°23'45.6" / 116°23′45.6″ / 116度23分45.6秒, with an optional sign or hemisphere letter.
+        // 116°23'45.6" / 116°23′45.6″ / 116度23分45.6秒 (the minute and second marks may be left out, as
+        // readers strip quotes), with an optional sign or hemisphere letter.
         private static readonly Regex DegreesPattern = new Regex(
-            @"^\s*([-+NSEW]?)\s*(\d+(?:\.\d+)?)\s*[°度]\s*(?:(\d+(?:\.\d+)?)\s*['′’分])?\s*(?:(\d+(?:\.\d+)?)\s*(?:""|″|”|''|′′|秒))?\s*([NSEW]?)\s*$",
+            @"^\s*([-+NSEW]?)\s*(\d+(?:\.\d+)?)\s*[°度]\s*(?:(\d+(?:\.\d+)?)\s*['′’分]?\s*(?:(\d+(?:\.\d+)?)\s*(?:""|″|”|''|′′|秒)?)?)?\s*([NSEW]?)\s*$",
             RegexOptions.IgnoreCase);
 
         /// <summary>

@@ -171,8 +171,8 @@ namespace VeldaVia.IO
         void WritePoint(StreamWriter sw, Point point, string no, string fields)
         {
             if (point == null) return;
-            // Missing Z is written as 0; this changes the source geometry itself, not a copy.
-            if (Double.IsNaN(point.Z)) point.Z = 0;
+            // Missing Z is written as 0.
+            double z = Double.IsNaN(point.Z) ? 0 : point.Z;
 
             var point3d = (point as Point);
             if (point3d != null)
@@ -181,7 +181,7 @@ namespace VeldaVia.IO
                 if (!string.IsNullOrWhiteSpace(point3d.NO)) no = point3d.NO;
             }
 
-            sw.WriteLine(no + ", " + point.X.ToString() + ", " + point.Y.ToString() + ", " + point.Z.ToString() + fields);
+            sw.WriteLine(no + ", " + point.X.ToString() + ", " + point.Y.ToString() + ", " + z.ToString() + fields);
         }
 
         void WriteMultiPoint(StreamWriter sw, IFeature feature, string no, string fields)
@@ -202,10 +202,9 @@ namespace VeldaVia.IO
             foreach (Coordinate coord in line.Coordinates)
             {
                 itemNo++;
-                // Rows are numbered from 1 within each line; NaN Z is set to 0 on the shared
-                // coordinate.
-                if (Double.IsNaN(coord.Z)) coord.Z = 0;
-                sw.WriteLine(itemNo.ToString() + ", " + coord.X.ToString() + ", " + coord.Y.ToString() + ", " + coord.Z.ToString() + fields);
+                // Rows are numbered from 1 within each line; NaN Z is written as 0.
+                double z = Double.IsNaN(coord.Z) ? 0 : coord.Z;
+                sw.WriteLine(itemNo.ToString() + ", " + coord.X.ToString() + ", " + coord.Y.ToString() + ", " + z.ToString() + fields);
             }
         }
 
@@ -229,8 +228,8 @@ namespace VeldaVia.IO
             foreach (Coordinate coord in polygon.Coordinates)
             {
                 itemNo++;
-                if (Double.IsNaN(coord.Z)) coord.Z = 0;
-                sw.WriteLine(itemNo.ToString() + ", " + coord.X.ToString() + ", " + coord.Y.ToString() + ", " + coord.Z.ToString() + fields);
+                double z = Double.IsNaN(coord.Z) ? 0 : coord.Z;
+                sw.WriteLine(itemNo.ToString() + ", " + coord.X.ToString() + ", " + coord.Y.ToString() + ", " + z.ToString() + fields);
             }
         }
 

@@ -109,15 +109,14 @@ namespace NetTopologySuite.IO
             for (int i = 0; i < arc.Count; i++)
             {
                 var position = (JArray)arc[i];
-                double z = position.Count > 2 ? (double)position[2] : Coordinate.NullOrdinate;
                 if (_scale == null)
                 {
-                    result[i] = new CoordinateZ((double)position[0], (double)position[1], z);
+                    result[i] = Position(position);
                     continue;
                 }
                 x += (double)position[0];
                 y += (double)position[1];
-                result[i] = new CoordinateZ(x * _scale[0] + _translate[0], y * _scale[1] + _translate[1], z);
+                result[i] = NewCoordinate(x * _scale[0] + _translate[0], y * _scale[1] + _translate[1], position);
             }
             return result;
         }
@@ -130,7 +129,12 @@ namespace NetTopologySuite.IO
                 x = x * _scale[0] + _translate[0];
                 y = y * _scale[1] + _translate[1];
             }
-            return new CoordinateZ(x, y, position.Count > 2 ? (double)position[2] : Coordinate.NullOrdinate);
+            return NewCoordinate(x, y, position);
+        }
+
+        private static Coordinate NewCoordinate(double x, double y, JArray position)
+        {
+            return position.Count > 2 ? new CoordinateZ(x, y, (double)position[2]) : new Coordinate(x, y);
         }
     }
 }

@@ -82,7 +82,8 @@ namespace NetTopologySuite.IO
 
         private static JArray Rings(Polygon polygon, JArray arcs)
         {
-            var rings = new JArray(new JArray(Arc(polygon.Shell, arcs)));
+            var rings = new JArray();
+            rings.Add(new JArray(Arc(polygon.Shell, arcs)));
             foreach (LinearRing hole in polygon.Holes)
                 rings.Add(new JArray(Arc(hole, arcs)));
             return rings;
