@@ -297,7 +297,7 @@ namespace VeldaVia.IO
         }
 
         /// <summary>
-        /// LineString projection conversion
+        /// ILineString projection conversion
         /// </summary>
         /// <param name="lineString">The line to convert.</param>
         /// <param name="trans">The coordinate transformation.</param>
@@ -318,7 +318,7 @@ namespace VeldaVia.IO
                 return null;
         }
         /// <summary>
-        /// Polygon projection conversion
+        /// IPolygon projection conversion
         /// </summary>
         /// <param name="polygon">The polygon to convert.</param>
         /// <param name="trans">The coordinate transformation.</param>

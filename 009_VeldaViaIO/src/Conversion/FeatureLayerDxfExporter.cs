@@ -406,7 +406,7 @@ namespace Conversion
             if (tmppoints == null)
                 return null;
             List<DxfEntity> addentities = new List<DxfEntity>();
-            // The cast assumes every part of a multipoint is an Point.
+            // The cast assumes every part of a multipoint is an IPoint.
             foreach (Point tmppoint in tmppoints.Geometries)
             {
                 var ddd = createSinglePoint(tmppoint);
@@ -538,7 +538,7 @@ namespace Conversion
             double? elevation = getElevation(tmpfeature);
 
             List<DxfEntity> entitys = new List<DxfEntity>();
-            // The parts are cast to the concrete Polygon class, not Polygon.
+            // The parts are cast to the concrete Polygon class, not IPolygon.
             foreach (Polygon polygon in polygons.Geometries)
             {
                 List<DxfEntity> vvv = createSinglePolygon(polygon, elevation);
