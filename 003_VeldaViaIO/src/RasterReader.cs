@@ -24,6 +24,7 @@ namespace VeldaVia.IO
             if (Progress != null)
                 Progress(filePath, new ProgressEventArgs(1, 0, 0, null));
 
+            Gdal.AllRegister();
             // Progress has already reported completion before this open succeeds or fails.
             var ds = Gdal.Open(filePath, Access.GA_ReadOnly);
             return ds;
@@ -37,6 +38,7 @@ namespace VeldaVia.IO
         {
             try
             {
+                Gdal.AllRegister();
                 Dataset ds = Gdal.Open(filePath, Access.GA_ReadOnly);
                 var prj = ds.GetProjection();
                 if (!string.IsNullOrWhiteSpace(prj))

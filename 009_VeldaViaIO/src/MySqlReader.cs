@@ -95,7 +95,7 @@ namespace VeldaVia.IO
                                     // Every geometry column in the table adds the chosen column's
                                     // expression, so two geometry columns produce the same alias
                                     // twice.
-                                    fieldDescripters.Add(string.Format("{0}.STAsText() AS {1}", geomColumn.ColumnName, geomColumn.ColumnName));
+                                    fieldDescripters.Add(string.Format("ST_AsText({0}) AS {1}", geomColumn.ColumnName, geomColumn.ColumnName));
                                 }
                                 else
                                 {
@@ -247,7 +247,7 @@ namespace VeldaVia.IO
                     {
                         if (column.TypeName == "geometry")
                         {
-                            fieldDescripters.Add(string.Format("{0}.STAsText() AS {1}", wktColumn.ColumnName, wktColumn.ColumnName));
+                            fieldDescripters.Add(string.Format("ST_AsText({0}) AS {1}", wktColumn.ColumnName, wktColumn.ColumnName));
                         }
                         else
                         {

@@ -70,6 +70,7 @@ namespace VeldaVia.IO
             if (Progress != null)
                 Progress(filePath, new ProgressEventArgs(0));
 
+            Gdal.AllRegister();
             Driver driver = Gdal.GetDriverByName(_formatName);
             string[] options = null;
             Dataset srcDataset = Gdal.Open(sourceRasterFile, Access.GA_ReadOnly);
@@ -760,6 +761,7 @@ namespace VeldaVia.IO
             // Single-band sources count as 4 bands because they are expanded through their colour
             // table. The target gets the largest band count of any source.
             int maxBandCount = 0;
+            Gdal.AllRegister();
             //待合并数据集，影像及对应的地理坐标数组集合
             Dictionary<Dataset, double[]> srcDatasets = new Dictionary<Dataset, double[]>();
             foreach (var sourceFilePath in sourceFilePaths)
@@ -1032,9 +1034,10 @@ namespace VeldaVia.IO
 
                 double[] geotransform = new double[6];
                 // Reorder to GDAL's geotransform layout: origin X and Y, pixel width and height,
-                // and the rotation terms.
-                geotransform[0] = tworld[4];
-                geotransform[3] = tworld[5];
+                // and the rotation terms. A world file gives the centre of the top-left pixel, GDAL
+                // its outer corner.
+                geotransform[0] = tworld[4] - tworld[0] / 2 - tworld[2] / 2;
+                geotransform[3] = tworld[5] - tworld[1] / 2 - tworld[3] / 2;
                 geotransform[2] = tworld[1];
                 geotransform[4] = tworld[2];
                 geotransform[1] = tworld[0];
@@ -1056,8 +1059,8 @@ namespace VeldaVia.IO
                     writer.WriteLine(geotransform[2]);
                     writer.WriteLine(geotransform[4]);
                     writer.WriteLine(geotransform[5]);
-                    writer.WriteLine(geotransform[0]);
-                    writer.WriteLine(geotransform[3]);
+                    writer.WriteLine(geotransform[0] + geotransform[1] / 2 + geotransform[2] / 2);
+                    writer.WriteLine(geotransform[3] + geotransform[4] / 2 + geotransform[5] / 2);
                     writer.Close();
                 }
             }
@@ -1092,17 +1095,17 @@ namespace VeldaVia.IO
             {
                 case ".TIF":
                 case ".TIFF":
-                    targetExtension = ".TFW";
+                    targetExtension = ".tfw";
                     break;
                 case ".JPG":
                 case ".JPEG":
-                    targetExtension = ".JPGW";
+                    targetExtension = ".jpgw";
                     break;
                 case ".BMP":
-                    targetExtension = ".BMPW";
+                    targetExtension = ".bmpw";
                     break;
                 case ".PNG":
-                    targetExtension = ".PNGW";
+                    targetExtension = ".pngw";
                     break;
             }
 
