@@ -25,6 +25,8 @@ namespace VeldaVia.Client.Common
     public class Piecearea
     {
         [XmlAttribute]
+        public int Id { get; set; }
+        [XmlAttribute]
         public string Code { get; set; }
         [XmlAttribute]
         public string Name { get; set; }
@@ -36,9 +38,15 @@ namespace VeldaVia.Client.Common
         public string WKT { get; set; }
         [XmlAttribute]
         public string rings { get; set; }
+        /// <summary>
+        /// Name of the city the district belongs to; set by the caller, not by the service.
+        /// </summary>
+        public string ParentTown { get; set; }
     }
     public class City
     {
+        [XmlAttribute]
+        public int Id { get; set; }
         [XmlAttribute]
         public string Code { get; set; }
         [XmlAttribute]

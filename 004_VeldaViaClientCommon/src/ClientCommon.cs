@@ -10,7 +10,6 @@ using System.Windows;
 using VeldaVia.IO.Format;
 using System.Windows.Controls.Primitives;
 using System.Threading;
-using Telerik.Windows.Controls.Docking;
 using NetTopologySuite.Features;
 using System.Collections;
 using NetTopologySuite.IO;
@@ -1142,6 +1141,16 @@ namespace VeldaVia.Client.Common
             }
             return null;
         }
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static List<ConvertCoinPrice> GetConvertCoinList()
+		{
+			StringBuilder data = new StringBuilder();
+			JsonResponse jr = PostData(data.ToString(), ClientContext.ConvertCoinURL, "GetConvertCoinList");
+			if (jr.success)
+				return JsonConvert.DeserializeObject<List<ConvertCoinPrice>>(jr.data.ToString());
+			// An empty list, never null: callers count the prices before they pick one.
+			return new List<ConvertCoinPrice>();
+		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
         public static List<HelpInfo> GetHelpInfo()
         {
@@ -2817,6 +2826,28 @@ namespace VeldaVia.Client.Common
 			table.AddAttribute("CODE", code);
 			table.AddAttribute("NAME", name);
 			return table;
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static IFeature GetProvinceFeature(Province province)
+		{
+			return new Feature(reader.Read(province.WKT), CreateAttributesTable(province.Code, province.Name));
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static IFeature GetCityFeature(City city)
+		{
+			return new Feature(reader.Read(city.WKT), CreateAttributesTable(city.Code, city.Name));
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static IFeature GetPieceareaFeature(Piecearea piecearea)
+		{
+			// District names repeat across cities, so the name is prefixed with the parent the
+			// caller has set.
+			return new Feature(reader.Read(piecearea.WKT), CreateAttributesTable(piecearea.Code, piecearea.ParentTown + piecearea.Name));
+		}
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public static IFeature GetTownFeature(Town town)
+		{
+			return new Feature(reader.Read(town.WKT), CreateAttributesTable(town.code, town.Name));
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void AddFields(FeatureLayer fl)

@@ -70,6 +70,14 @@ namespace VeldaVia.Client.Common {
         /// 省份数据文件[Json格式]
         /// </summary>
         public static string ProvinceJsonFile = Path.Combine(GeoSaaSAppPath, "Province.json");
+        /// <summary>
+        /// 中国行政边界文件[程序目录下]
+        /// </summary>
+        public static string ChinaBoundaryFile = "ChinaBoundary.shp";
+        /// <summary>
+        /// 本地Json数据目录[程序目录],其中BaseMap.JSON为省份数据
+        /// </summary>
+        public static string JSONHOME = AppDomain.CurrentDomain.BaseDirectory;
         #endregion
 
         #region 权限/版本/链接
@@ -244,6 +252,10 @@ namespace VeldaVia.Client.Common {
         /// 图层下载
         /// </summary>
         public static string LayerURL => RemoteUrl + "/softs/geoconversion/layers.json";
+        /// <summary>
+        /// 公告信息(充值中心的操作名)
+        /// </summary>
+        public static string GetNotice = "GetNotice";
         #endregion
 
         #region 运行依赖文件
@@ -251,6 +263,10 @@ namespace VeldaVia.Client.Common {
         /// GDAL
         /// </summary>
         public static string GDAL_DownloadURL => RemoteUrl + "/soft/geoconversion/StarGDALTools-v1.1.9.zip";
+        /// <summary>
+        /// GDAL下载包的临时文件扩展名
+        /// </summary>
+        public static string GDAL_TempFilePath = ".zip";
         /// <summary>
         /// 瓦片下载
         /// </summary>
@@ -317,6 +333,10 @@ namespace VeldaVia.Client.Common {
                 return url;
             }
         }
+        /// <summary>
+        /// Visual C++ 运行库下载包的临时文件扩展名
+        /// </summary>
+        public static string VC_TempFilePath = ".exe";
         /// <summary>
         /// Microsoft .NET Framework 4 大ZIP包 + KB2468871 x86 下载地址
         /// </summary>
@@ -407,6 +427,11 @@ namespace VeldaVia.Client.Common {
                 return path;
             }
         }
+
+        /// <summary>
+        /// 组件安装目录:安装的组件解压到客户端数据目录,IsInstalled在此查找
+        /// </summary>
+        public static string RaldeRixAppPath => GeoSaaSAppPath;
 
         /// <summary>
         /// 运行工具的目录

@@ -1,8 +1,5 @@
 using VeldaVia.Client.Common;
-using VeldaVia.Client.Common.OperateResult;
 using SimpleMvvmToolkit;
-using VeldaVia.Client.Common.MembersManagement.Member;
-using VeldaVia.Client.Common.MemberRole;
 using Telerik.Windows.Controls;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;

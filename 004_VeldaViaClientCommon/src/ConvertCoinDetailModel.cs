@@ -1,8 +1,5 @@
 using VeldaVia.Client.Common;
-using VeldaVia.Client.Common.OperateResult;
 using SimpleMvvmToolkit;
-using VeldaVia.Client.Common.MembersManagement.Member;
-using VeldaVia.Client.Common.MemberRole;
 using Telerik.Windows.Controls;
 using System.ComponentModel;
 using ZXing.Common;
@@ -11,7 +8,6 @@ using ZXing;
 using System.Windows;
 using Newtonsoft.Json.Linq;
 using VeldaVia.IO;
-using VeldaVia.Client.Common.WebServices;
 using VeldaVia.IO.Base;
 using System.Runtime.CompilerServices;
 

@@ -1,4 +1,3 @@
-using VeldaVia.Model;
 using System;
 using System.Windows.Data;
 using Telerik.Windows.Controls;
