@@ -608,7 +608,7 @@ namespace VeldaVia.IO
             var ls = ReadArc(arc);
             var coords = ls.Coordinates;
             if (bulge < 0)
-                coords = coords.Reverse().ToArray();
+                coords = Enumerable.Reverse(coords).ToArray();
 
             return new LineString(coords);
         }
@@ -938,7 +938,7 @@ namespace VeldaVia.IO
                             var d1 = lastP.Distance(g1);
 
                             if (d0 > d1)
-                                ret.AddRange(geo.Coordinates.Reverse());
+                                ret.AddRange(Enumerable.Reverse(geo.Coordinates));
                             else
                                 ret.AddRange(geo.Coordinates);
                         }
@@ -971,7 +971,7 @@ namespace VeldaVia.IO
                 // rebuilt with bulge arcs expanded.
                 bool? isCCW = null;
                 if (ret.Count > 3)
-                    isCCW = CGAlgorithms.IsCCW(ret.ToArray());
+                    isCCW = Orientation.IsCCW(ret.ToArray());
 
                 ret = new List<Coordinate>();
                 foreach (var v in PolylineData.Vertices)
@@ -1011,7 +1011,7 @@ namespace VeldaVia.IO
                                     // previous point, so the boundary continues from where it left
                                     // off.
                                     if (d0 > d1)
-                                        geo = new LineString(geo.Coordinates.Reverse().ToArray());
+                                        geo = new LineString(Enumerable.Reverse(geo.Coordinates).ToArray());
                                 }
 
                                 ret.AddRange(geo.Coordinates);
@@ -1051,7 +1051,7 @@ namespace VeldaVia.IO
                 if (ret.Count > 0)
                     ret.Add(new Coordinate(ret[0].X, ret[0].Y));
                 if (ret.Count > 3)
-                    isCcw = NetTopologySuite.Algorithm.CGAlgorithms.IsCCW(ret.ToArray());
+                    isCcw = NetTopologySuite.Algorithm.Orientation.IsCCW(ret.ToArray());
                 else // workaround to detmine Arc's direction
                 {
                     foreach (DxfHatch.BoundaryPath.Edge edge in edges)
@@ -1103,7 +1103,7 @@ namespace VeldaVia.IO
 
                                     if (d0 > d1)
                                     {
-                                        geo = new LineString(geo.Coordinates.Reverse().ToArray());
+                                        geo = new LineString(Enumerable.Reverse(geo.Coordinates).ToArray());
                                     }
                                 }
                             }

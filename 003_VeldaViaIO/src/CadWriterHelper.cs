@@ -18,6 +18,10 @@ namespace VeldaVia.IO
     {
         private LogCollection _logs;
 
+        // Held by the other half of this partial class, which is missing; 009's copy of this
+        // writer (FeatureLayerDxfExporter) puts layer "0" on the built-in layer the same way.
+        private const string FIGURE_LAYER_NAME = "0";
+
         private DxfTextStyle _songTextStyle;
 
         public CadWriterHelper()
@@ -266,7 +270,7 @@ namespace VeldaVia.IO
             {
                 case OgcGeometryType.Point:
 
-                    string fieldname = Properties.Settings.Default.TextStringFieldName;
+                    string fieldname = Settings.Default.TextStringFieldName;
 
                     // A point carrying the configured text field becomes a text entity instead of
                     // a point; an empty text yields nothing at all, not a point.
@@ -402,7 +406,7 @@ namespace VeldaVia.IO
         /// </summary>
         private static double? GetElevation(NetTopologySuite.Features.IFeature feature)
         {
-            string fieldname = Properties.Settings.Default.ElevationFieldName;
+            string fieldname = Settings.Default.ElevationFieldName;
             double? elevation = null;
 
             if (feature.Attributes.Exists(fieldname))

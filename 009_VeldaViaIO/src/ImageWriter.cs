@@ -105,12 +105,9 @@ namespace VeldaVia.IO
             Graphics.NonTextPenWidth = 0.1f;
             Graphics.TextPenWidth = 0.1f;
 
-            PrintDocument pd = new PrintDocument();
-            // Paper dimensions come from the default printer's paper list; if it has no size of
-            // the chosen PaperKind, paperSize is null and the next line throws.
-            PaperSize paperSize =
-    pd.PrinterSettings.PaperSizes.OfType<PaperSize>()
-        .FirstOrDefault(size => size.Kind == PaperKind);
+            // Paper dimensions come from the CAD library's paper table, as for PDF output: a
+            // printer's paper list need not exist (Mono without CUPS) or name the kind.
+            PaperSize paperSize = PaperSizes.GetPaperSize(PaperKind);
             // PaperSize reports hundredths of an inch, so A4 (827 x 1169) gives an 827 x 1169
             // pixel image.
             Size imageSize = new Size(paperSize.Width, paperSize.Height);

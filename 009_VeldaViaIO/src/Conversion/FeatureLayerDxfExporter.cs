@@ -359,10 +359,9 @@ namespace Conversion
             if (tmppoint == null || String.IsNullOrEmpty(text))
 
                 return null;
-            // Missing Z is written back onto the source point as 0, which changes the input
-            // geometry.
+            // A missing Z is written as 0; a 2D point cannot hold a Z, so a 3D copy takes its place.
             if (Double.IsNaN(tmppoint.Z))
-                tmppoint.Z = 0;
+                tmppoint = tmppoint.Factory.CreatePoint(new CoordinateZ(tmppoint.X, tmppoint.Y, 0));
             double height = 1.0;
             // Treats the point as geographic when X fits within ±360 and Y within ±90, so a
             // one-unit text height would dwarf the data; e.g. (116.4, 39.9) gets height 0.00001,
@@ -425,9 +424,9 @@ namespace Conversion
         {
             if (tmppoint == null)
                 return null;
-            // This also sets Z to 0 on the source point when it is missing.
+            // A missing Z is written as 0 here too.
             if (Double.IsNaN(tmppoint.Z))
-                tmppoint.Z = 0;
+                tmppoint = tmppoint.Factory.CreatePoint(new CoordinateZ(tmppoint.X, tmppoint.Y, 0));
             DxfPoint entity = new DxfPoint(tmppoint.X, tmppoint.Y, tmppoint.Z);
             return entity;
         }

@@ -1,0 +1,131 @@
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using NetTopologySuite.Geometries;
+using VeldaVia.Coord;
+using VeldaVia.IO;
+using VeldaVia.IO.Format;
+using WW.Cad.Model;
+using WW.Cad.Model.Entities;
+using Xunit;
+
+namespace VeldaVia.Tests.IO
+{
+    public class CadTests : IoTestFiles
+    {
+        private static readonly GeometryFactory Factory = new GeometryFactory();
+
+        private readonly CADFormatModel dxf = (CADFormatModel)FileFormatModel.GetFormat(".dxf");
+
+        private static LineString Line(params double[] xy)
+        {
+            return Factory.CreateLineString(Enumerable.Range(0, xy.Length / 2).Select(i => new Coordinate(xy[2 * i], xy[2 * i + 1])).ToArray());
+        }
+
+        private static Polygon Square(double x, double y, double size)
+        {
+            return Factory.CreatePolygon(new[] { new Coordinate(x, y), new Coordinate(x + size, y), new Coordinate(x + size, y + size), new Coordinate(x, y + size), new Coordinate(x, y) });
+        }
+
+        // Points become POINT entities and labelled points TEXT entities, lines and rings closed or
+        // open LWPOLYLINEs, each attribute a piece of extended data named after it; reading gives one
+        // layer per drawing layer with the extended data, the elevation of polylines and the layer name.
+        [Theory]
+        [InlineData(".dxf")]
+        [InlineData(".dwg")]
+        public void LayersWrittenAndReadBack_KeepGeometriesAndAttributes(string extension)
+        {
+            var collection = new FeatureLayerCollection();
+            collection.FeatureLayers.Add(NewLayer("wells", NewFeature(Factory.CreatePoint(new Coordinate(500100, 3300200)), "ID", 7, "DEPTH", 12.5, "NAME", "井")));
+            collection.FeatureLayers.Add(NewLayer("roads/main", NewFeature(Line(0, 0, 10, 5, 20, 0), "NAME", "Ring 2", "LANES", 4L)));
+            collection.FeatureLayers.Add(NewLayer("labels", NewFeature(Factory.CreatePoint(new Coordinate(5, 6)), "TextString", "村")));
+            var lake = Factory.CreatePolygon(Factory.CreateLinearRing(Square(0, 0, 10).Coordinates), new[] { Factory.CreateLinearRing(Square(2, 2, 4).Coordinates) });
+            collection.FeatureLayers.Add(NewLayer("lakes", NewFeature(lake, "AREA", 84.0)));
+            string path = PathOf("out/drawing" + extension);
+
+            FileFormatModel format = FileFormatModel.GetFormat(extension);
+            Assert.True(format.Write(path, collection));
+            FeatureLayerCollection read = format.Read(path);
+
+            Assert.Equal("drawing", read.Name);
+            // A "/" is not allowed in a CAD layer name.
+            Assert.Equal(new[] { "wells", "roads_main", "labels", "lakes" }, LayerNames(read));
+            var well = read.FeatureLayers[0].Features.Single();
+            Assert.Equal(new[] { 500100.0, 3300200.0, 0.0 }, XYZ(well.Geometry.Coordinate));
+            Assert.Equal(new object[] { 7, 12.5, "井", "wells" }, well.Attributes.GetValues());
+            var road = read.FeatureLayers[1].Features.Single();
+            Assert.Equal(OgcGeometryType.LineString, road.Geometry.OgcGeometryType);
+            Assert.True(road.Geometry.EqualsTopologically(collection.FeatureLayers[1].Features[0].Geometry));
+            // Only 16 and 32-bit integers and doubles keep their type; a long is written as text.
+            Assert.Equal(new object[] { "Ring 2", "4", 0.0, "roads_main" }, road.Attributes.GetValues());
+            var label = read.FeatureLayers[2].Features.Single();
+            Assert.Equal(new[] { 5.0, 6.0, 0.0 }, XYZ(label.Geometry.Coordinate));
+            Assert.Equal("村", label.Attributes["TextString"]);
+            // The shell and the hole are separate closed polylines, so they come back as two polygons.
+            Assert.Equal(new[] { 100.0, 16.0 }, read.FeatureLayers[3].Features.Select(f => f.Geometry.Area));
+            Assert.All(read.FeatureLayers[3].Features, f => Assert.Equal(84.0, f.Attributes["AREA"]));
+        }
+
+        // The first drawing that reads becomes the target: an unreadable one before it is skipped, and
+        // the later drawing's entities move onto the target's layers of the same name.
+        [Fact]
+        public void ReadToDxfModel_MergesDrawings_PastAnUnreadableOne()
+        {
+            string a = PathOf("a.dxf"), b = PathOf("b.dxf"), broken = PathOf("broken.dxf", "not a drawing");
+            Assert.True(dxf.Write(a, NewLayer("roads", NewFeature(Line(0, 0, 1, 1), "ID", 1), NewFeature(Line(1, 1, 2, 0), "ID", 2))));
+            var second = new FeatureLayerCollection();
+            second.FeatureLayers.Add(NewLayer("ROADS", NewFeature(Line(5, 5, 6, 6), "ID", 3)));
+            second.FeatureLayers.Add(NewLayer("rivers", NewFeature(Line(0, 9, 9, 9), "ID", 4)));
+            Assert.True(dxf.Write(b, second));
+
+            DxfModel merged = dxf.ReadToDxfModel(new[] { broken, a, b });
+
+            Assert.Equal(new ulong[] { 1, 2, 3, 4 }, merged.Entities.Select(e => e.Handle));
+            Assert.All(merged.Entities, e => Assert.Contains(e.Layer, merged.Layers));
+            string mergedPath = PathOf("merged.dxf");
+            Assert.True(dxf.WriteDxfModel(mergedPath, merged));
+            FeatureLayerCollection read = dxf.Read(mergedPath);
+            Assert.Equal(new[] { "roads", "rivers" }, LayerNames(read));
+            Assert.Equal(new object[] { 1, 2, 3 }, read.FeatureLayers[0].Features.Select(f => f.Attributes["ID"]));
+        }
+
+        // Every CoordTrans constructor starts with the licence check, which refuses here: like the
+        // constructor, this sets what comes after the check (CGCS2000 degrees to the 3-degree zone at
+        // 117°E, no zone number).
+        private static CoordTrans GeographicToGaussZone117()
+        {
+            var coordTrans = (CoordTrans)FormatterServices.GetUninitializedObject(typeof(CoordTrans));
+            coordTrans.FromCoordinateSystem = CoordinateSystemFactory.CreateCoordinateSystem(CoordinateSystemName.CGCS2000, null, null, true);
+            coordTrans.ToCoordinateSystem = CoordinateSystemFactory.CreateCoordinateSystem(CoordinateSystemName.CGCS2000Proj, 3, 117.0, false);
+            typeof(CoordTrans).GetProperty("IsToContianProjNO", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(coordTrans, false);
+            return coordTrans;
+        }
+
+        // Positions are projected, and lengths (text heights) go from degrees to metres at 100000 m a degree.
+        [Fact]
+        public void WriteDxfModel_ReprojectsEachEntity()
+        {
+            var collection = new FeatureLayerCollection();
+            collection.FeatureLayers.Add(NewLayer("wells", NewFeature(Factory.CreatePoint(new Coordinate(117.0, 30.0)))));
+            collection.FeatureLayers.Add(NewLayer("roads", NewFeature(Line(117.0, 30.0, 118.4, 30.5))));
+            collection.FeatureLayers.Add(NewLayer("labels", NewFeature(Factory.CreatePoint(new Coordinate(118.4, 30.5)), "TextString", "A")));
+            string geographic = PathOf("geographic.dxf"), projected = PathOf("projected.dxf");
+            Assert.True(dxf.Write(geographic, collection));
+            CoordTrans coordTrans = GeographicToGaussZone117();
+            coordTrans.TransCoord(118.4, 30.5, 0, out double x, out double y, out double z);
+
+            Assert.True(dxf.WriteDxfModel(projected, dxf.ReadToDxfModel(geographic), coordTrans));
+
+            DxfModel model = dxf.ReadToDxfModel(projected);
+            // On the central meridian: the 500 km false easting and the meridian arc to 30°N.
+            var well = (DxfPoint)model.Entities[0];
+            Assert.Equal(500000.0, well.Position.X, 3);
+            Assert.Equal(3320113.398, well.Position.Y, 3);
+            var road = (DxfLwPolyline)model.Entities[1];
+            Assert.Equal(new[] { x, y }, new[] { road.Vertices[1].X, road.Vertices[1].Y });
+            var label = (DxfText)model.Entities[2];
+            Assert.Equal(new[] { x, y }, new[] { label.AlignmentPoint1.X, label.AlignmentPoint1.Y });
+            Assert.Equal(1.0, label.Height, 9);
+        }
+    }
+}
