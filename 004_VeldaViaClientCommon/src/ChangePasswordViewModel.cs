@@ -5,7 +5,6 @@ using System.Windows.Input;
 using NetTopologySuite.Geometries;
 using SimpleMvvmToolkit;
 using Telerik.Windows.Controls;
-using Telerik.Windows.Controls.Navigation;
 using GalaSoft.MvvmLight.Command;
 using System.Text;
 using System.Web;

@@ -7,7 +7,6 @@ using Telerik.Windows.Controls;
 using VeldaVia.IO.DataBase;
 using NetTopologySuite.Operation.Union;
 using VeldaVia.IO;
-using Telerik.Windows.Controls.Navigation;
 
 namespace VeldaVia.Client.Common
 {

@@ -1,6 +1,5 @@
 using System.Windows;
 using SimpleMvvmToolkit;
-using SimpleMvvmToolkit.Mapping;
 using VeldaVia.Client.Common;
 using VeldaVia.IO.DataBase;
 using VeldaVia.IO;

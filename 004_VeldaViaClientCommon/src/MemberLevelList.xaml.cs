@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using Telerik.Windows.Controls.Animation;
-using Telerik.Windows.Controls.SlideView;
 using Telerik.Windows.Controls;
 
 namespace VeldaVia.Client.Common

@@ -276,7 +276,7 @@ namespace VeldaVia.Client.Common
         {
           while (expireSeconds != 0)
           {
-            this.expire_in = DateTime.Parse(DateTime.Now.ToString("0000-00-00 00:00:00")).AddSeconds(expireSeconds).ToString("yyyy-MM-dd HH:mm:ss");
+            this.expire_in = DateTime.Parse(DateTime.Now.ToString("yyyy-MM-dd 00:00:00")).AddSeconds(expireSeconds).ToString("yyyy-MM-dd HH:mm:ss");
             Thread.Sleep(1000);
             expireSeconds--;
             if (expireSeconds <= 30)

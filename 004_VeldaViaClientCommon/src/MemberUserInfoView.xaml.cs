@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
-using Telerik.Windows.Controls.Animation;
-using Telerik.Windows.Controls.SlideView;
 using Telerik.Windows.Controls;
 using System.Windows.Navigation;
 

@@ -56,7 +56,9 @@ namespace VeldaVia.Client.Common
             InitializeComponent();
 
             this.downloadURL = downloadURL;
-            this.fileExtension = fileExtension;
+            // ClientCommon's installers pass the download's title here; the file then keeps its URL's
+            // extension.
+            this.fileExtension = fileExtension.StartsWith(".") ? fileExtension : System.IO.Path.GetExtension(downloadURL);
             this.installPath = installPath;
         }
 

@@ -154,7 +154,7 @@ namespace VeldaVia.Client.Common
                         RadMessageBoxHelper.Show(AppContext.UserRegisterWindow, "密码中字母表示为大小写区分，请确认大小写是否正确。", "密码格式校验", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
                         return;
                     }
-                    else if (!User.Password.Equals(User.Password2, StringComparison.OrdinalIgnoreCase))
+                    else if (!User.Password.Equals(User.Password2, StringComparison.Ordinal))
                     {
                         RadMessageBoxHelper.Show(AppContext.UserRegisterWindow, "您两次输入的密码不一致，请检查后重试", "注册失败", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
                         return;

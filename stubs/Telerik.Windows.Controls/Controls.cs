@@ -5,6 +5,10 @@ namespace Telerik.Windows.Controls
     {
     }
 
+    public class RadComboBox : System.Windows.Controls.ComboBox
+    {
+    }
+
     public class RadProgressBar : System.Windows.Controls.ProgressBar
     {
     }
