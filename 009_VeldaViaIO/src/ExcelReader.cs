@@ -9,6 +9,7 @@ using VeldaVia.Coord;
 using VeldaVia.IO;
 using NetTopologySuite.Features;
 using NetTopologySuite.IO;
+using Point = NetTopologySuite.Geometries.Point;
 
 namespace VeldaVia.IO
 {
@@ -38,6 +39,8 @@ namespace VeldaVia.IO
 			}
 			FeatureLayer featureLayer = new FeatureLayer(Path.GetFileNameWithoutExtension(filePath));
 			List<Point> list = new List<Point>();
+			// The row each point was read from; skipped rows have no point.
+			List<DataRow> rows = new List<DataRow>();
 			foreach (object obj in dataTable.Rows)
 			{
 				DataRow dataRow = (DataRow)obj;
@@ -60,7 +63,7 @@ namespace VeldaVia.IO
 					double num5;
 					if (double.TryParse(text, out num3) && double.TryParse(text2, out num5))
 					{
-						Point item = new Point(cellValue, num3, num5, num2);
+						Point item = new Point(num3, num5, num2) { NO = cellValue };
 						list.Add(item);
 						continue;
 					}
@@ -70,7 +73,7 @@ namespace VeldaVia.IO
 						{
 							num3 = DegreesTransfer.ConvertDegreesToDigital(text);
 							num5 = DegreesTransfer.ConvertDegreesToDigital(text2);
-							Point item2 = new Point(cellValue, num3, num5, num2);
+							Point item2 = new Point(num3, num5, num2) { NO = cellValue };
 							list.Add(item2);
 							continue;
 						}
@@ -161,8 +164,9 @@ namespace VeldaVia.IO
 									double.TryParse(dataRow[num9].ToString().Replace(",", ""), out num2);
 								}
 							}
-							Point item3 = new Point(text3, num10, num12, num2);
+							Point item3 = new Point(num10, num12, num2) { NO = text3 };
 							list.Add(item3);
+							rows.Add(dataRow);
 							continue;
 						}
 						catch
@@ -195,16 +199,18 @@ namespace VeldaVia.IO
 						featureLayer.AddField(dbaseField2);
 					}
 				}
+				// Points are matched to their rows by position: equal points are not told apart by IndexOf.
+				int index = -1;
 				foreach (Point point in list)
 				{
+					index++;
 					AttributesTable attributesTable = new AttributesTable();
 					attributesTable.Add("No", point.NO);
 					if (dataTable.Columns.Count > 4)
 					{
-						int index = list.IndexOf(point);
 						for (int j = 4; j < dataTable.Columns.Count; j++)
 						{
-							attributesTable.Add(dataTable.Columns[j].ColumnName, dataTable.Rows[index][j]);
+							attributesTable.Add(dataTable.Columns[j].ColumnName, rows[index][j]);
 						}
 					}
 					featureLayer.AddFeature(new Feature(point, attributesTable));

@@ -40,7 +40,7 @@ namespace VeldaVia.IO
                 if (!string.IsNullOrWhiteSpace(featureLayerCollection.Name))
                 {
                     // A folder path gets a subfolder named after the collection, as in DatWriter.
-                    filePath = filePath + "\\" + featureLayerCollection.Name;                    //如果不传floder就创建一个
+                    filePath = filePath + Path.DirectorySeparatorChar + featureLayerCollection.Name;                    //如果不传floder就创建一个
                     if (!Directory.Exists(filePath))
                         Directory.CreateDirectory(filePath);
                 }
@@ -70,9 +70,9 @@ namespace VeldaVia.IO
                 if (Directory.Exists(filePath))            //如果不传全路径则使用默认的路径
                 {
                     // .xlsx is the default; the 2003 flag switches to .xls.
-                    fileName = filePath + "\\" + layerName + ".xlsx";
+                    fileName = filePath + Path.DirectorySeparatorChar + layerName + ".xlsx";
                     if (_isExcel2003)
-                        fileName = filePath + "\\" + layerName + ".xls";
+                        fileName = filePath + Path.DirectorySeparatorChar + layerName + ".xls";
                 }
                 else
                 {

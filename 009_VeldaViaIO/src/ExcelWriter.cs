@@ -8,6 +8,7 @@ using NetTopologySuite.Features;
 using NetTopologySuite.Geometries;
 using System.Data.OleDb;
 using VeldaVia.Coord;
+using Point = NetTopologySuite.Geometries.Point;
 
 namespace VeldaVia.IO
 {
@@ -200,9 +201,6 @@ namespace VeldaVia.IO
         {
             if (geometry == null) return;
 
-            //三维转二维
-            if (double.IsNaN(geometry.Z)) geometry.Z = 0;
-
             //设置点的唯一编号为要素的最原始属性值
             Point pt = geometry as Point;
             if (pt != null)
@@ -241,8 +239,6 @@ namespace VeldaVia.IO
             foreach (Coordinate coor in geometry.Coordinates)
             {
                 ptNo++;
-                //三维转二维
-                if (double.IsNaN(coor.Z)) coor.Z = 0;
                 //要素唯一ID与字段属性表
                 WithAttributes(table, coor, ptNo.ToString(), item.Attributes);
             }
@@ -269,8 +265,6 @@ namespace VeldaVia.IO
                 // continuous count. Each closed ring repeats its first vertex, so a square shell
                 // yields 5 rows.
                 ptNo++;
-                //三维转二维
-                if (double.IsNaN(coor.Z)) coor.Z = 0;
                 //要素唯一ID与字段属性表
                 WithAttributes(table, coor, ptNo.ToString(), item.Attributes);
             }
@@ -311,7 +305,8 @@ namespace VeldaVia.IO
             parms.Add("NO", no);
             parms.Add("X", geometry.X);
             parms.Add("Y", geometry.Y);
-            parms.Add("Z", geometry.Z);
+            //三维转二维
+            parms.Add("Z", double.IsNaN(geometry.Z) ? 0 : geometry.Z);
 
             foreach (string name in atts.GetNames())
             {

@@ -333,7 +333,7 @@ namespace VeldaVia.IO
                         if (sqlEsri == null) return null;
                         // A parse failure is logged and null is returned instead of ending the
                         // read.
-                        return ProjNet.Converters.WellKnownText.CoordinateSystemWktReader.Parse(sqlEsri) as ProjNet.CoordinateSystems.IInfo;
+                        return ProjNet.IO.CoordinateSystems.CoordinateSystemWktReader.Parse(sqlEsri) as ProjNet.CoordinateSystems.IInfo;
                     }
                     catch (Exception exp)
                     {

@@ -138,7 +138,7 @@ namespace VeldaVia.IO
             var coords = new List<Coordinate>();
             foreach (var point in points)
             {
-                var coord = new Coordinate(point.Longitude, point.Latitude);
+                var coord = new CoordinateZ(point.Longitude, point.Latitude);
                 // Unlike waypoints, line vertices without elevation keep Z unset, so one line may
                 // mix 2D and 3D coordinates.
                 if (point.Elevation.HasValue)

@@ -6,6 +6,7 @@ using NetTopologySuite.Features;
 using Gpx;
 using NetTopologySuite.Geometries;
 using VeldaVia.Coord;
+using Point = NetTopologySuite.Geometries.Point;
 
 namespace VeldaVia.IO
 {

@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
+using Geometry = NetTopologySuite.Geometries.Geometry;
 
 namespace VeldaVia.IO
 {
@@ -48,6 +49,8 @@ namespace VeldaVia.IO
             _filePath = filePath;
             _layers = new FeatureLayerCollection(System.IO.Path.GetFileNameWithoutExtension(filePath));
             if (Progress != null) Progress(_filePath, new ProgressEventArgs(0));
+            // The cleaned document is kept in memory; the user's file is left as it is.
+            var cleaned = new System.IO.MemoryStream();
             if (isKmzFile)
             {
                 using (var stream = System.IO.File.OpenRead(filePath))
@@ -59,10 +62,8 @@ namespace VeldaVia.IO
                     // resources while it loads.
                     doc.XmlResolver = null;
                     doc.LoadXml(k);
-                    // The cleaned KML is written to a temporary file, and filePath now points at
-                    // it. The load below therefore reads that file, not the KMZ archive.
-                    filePath = System.IO.Path.GetTempFileName();
-                    removeNameSpace(doc, filePath);
+                    // The load below reads the cleaned KML, not the KMZ archive.
+                    removeNameSpace(doc, cleaned);
                 }
             }
             else
@@ -72,15 +73,14 @@ namespace VeldaVia.IO
                     var xmlDoc = new System.Xml.XmlDocument();
                     xmlDoc.XmlResolver = null;
                     xmlDoc.Load(filePath);
-                    // For a plain KML file, the rewritten document is saved back over the source
-                    // file. If loading or saving fails, the error is swallowed and the file is
-                    // loaded unchanged.
-                    removeNameSpace(xmlDoc, filePath);
+                    // If loading fails, the error is swallowed and the file is loaded unchanged.
+                    removeNameSpace(xmlDoc, cleaned);
                 }
                 catch { }
             }
             KmlFile kml = null;
-            using (var stream = System.IO.File.OpenRead(filePath))
+            cleaned.Position = 0;
+            using (var stream = cleaned.Length > 0 ? cleaned : (System.IO.Stream)System.IO.File.OpenRead(filePath))
             {
                 kml = KmlFile.Load(stream);
             }
@@ -117,8 +117,8 @@ namespace VeldaVia.IO
         /// <summary>
         /// 预处理KML/KMZ文件.
         /// </summary>
-        /// <param name="filePath"></param>
-        private static void removeNameSpace(XmlDocument doc, string filePath)
+        /// <param name="output">清理后的文档写入的流</param>
+        private static void removeNameSpace(XmlDocument doc, System.IO.Stream output)
         {
             var root = doc.FirstChild;
             if (root != null)
@@ -150,7 +150,7 @@ namespace VeldaVia.IO
                     XmlAttribute a = root.FirstChild.Attributes[xmlnsAttr];
                     a.Value = kmlXmlns;
                 }
-                doc.Save(filePath);
+                doc.Save(output);
             }
         }
 
@@ -234,7 +234,7 @@ namespace VeldaVia.IO
                         }
                         catch (System.Exception e)
                         {
-                            _logs.AddLog("加载Kml要素失败".Tips3_8_0(5), e);
+                            _logs.AddLog("加载Kml要素失败".Tips3_8_0(5), e, LogLevel.Error);
                         }
                         finally
                         {
@@ -312,7 +312,7 @@ namespace VeldaVia.IO
                 // Point placemarks store their name under the field configured in settings, and
                 // all other placemarks store it under the fixed name field. Extended data entries
                 // are added by their own names after the name and description.
-                if (pm.Geometry is SharpKml.Dom.Point) { nameField = VeldaVia.Coord.Properties.Settings.Default.TextStringFieldName; }
+                if (pm.Geometry is SharpKml.Dom.Point) { nameField = Settings.Default.TextStringFieldName; }
                 att.Add(nameField, pm.Name);
             }
             if (pm.Description != null && pm.Description.Text != null) att.Add("描述".Tips3_8_0(10), pm.Description.Text);
@@ -320,7 +320,8 @@ namespace VeldaVia.IO
             {
                 foreach (var exdata in pm.ExtendedData.Data)
                 {
-                    att.Add(exdata.Name, exdata.Value);
+                    // The writer also puts a point's name field into the extended data.
+                    if (!att.Exists(exdata.Name)) att.Add(exdata.Name, exdata.Value);
                 }
             }
             return att;

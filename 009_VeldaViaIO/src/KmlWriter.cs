@@ -2,7 +2,6 @@ namespace VeldaVia.IO
 {
     using NetTopologySuite.Geometries;
     using VeldaVia.Coord;
-    using Logs;
     using NetTopologySuite.Features;
     using Newtonsoft.Json;
     using SharpKml.Dom;
@@ -12,6 +11,9 @@ namespace VeldaVia.IO
     using System.Collections.Generic;
     using System.IO;
     using System.Net.NetworkInformation;
+    using Point = NetTopologySuite.Geometries.Point;
+    using LineString = NetTopologySuite.Geometries.LineString;
+    using Polygon = NetTopologySuite.Geometries.Polygon;
 
     /// <summary>
     /// Kml文件输出
@@ -215,15 +217,13 @@ namespace VeldaVia.IO
             if (point == null)
                 return;
 
-            // KML coordinates need an altitude, so a missing Z is written as 0; this sets Z on the
-            // source geometry too.
-            if (double.IsNaN(point.Z))
-                point.Z = 0;
+            // KML coordinates need an altitude, so a missing Z is written as 0.
+            double z = double.IsNaN(point.Z) ? 0 : point.Z;
 
             //初始化点
             SharpKml.Dom.Point pointkml = new SharpKml.Dom.Point();
             // Vector takes latitude first, so Y is passed as latitude and X as longitude.
-            pointkml.Coordinate = new SharpKml.Base.Vector(point.Y, point.X, point.Z);
+            pointkml.Coordinate = new SharpKml.Base.Vector(point.Y, point.X, z);
             //初始化要素Placemark
             Placemark pointMark = new Placemark();
             pointMark.Geometry = pointkml;
@@ -275,12 +275,10 @@ namespace VeldaVia.IO
             CoordinateCollection coordinates = new CoordinateCollection();
             foreach (var coordinate in lineString.Coordinates)
             {
-                // Missing Z is set to 0 on the source coordinate itself, not just on the copy
-                // written out.
-                if (double.IsNaN(coordinate.Z))
-                    coordinate.Z = 0;
+                // Missing Z is written as 0.
+                double z = double.IsNaN(coordinate.Z) ? 0 : coordinate.Z;
 
-                coordinates.Add(new SharpKml.Base.Vector(coordinate.Y, coordinate.X, coordinate.Z));
+                coordinates.Add(new SharpKml.Base.Vector(coordinate.Y, coordinate.X, z));
             }
             SharpKml.Dom.LineString line = new SharpKml.Dom.LineString();
             line.Coordinates = coordinates;
@@ -328,22 +326,27 @@ namespace VeldaVia.IO
                 return;
 
             CoordinateCollection coordinates = new CoordinateCollection();
-            // polygon.Coordinates includes the holes' points as well, so they all end up in one
-            // outer ring and no inner boundary is written.
-            foreach (var coordinate in polygon.Coordinates)
+            // The shell is the outer boundary; each hole becomes an inner boundary below.
+            foreach (var coordinate in polygon.ExteriorRing.Coordinates)
             {
-                if (double.IsNaN(coordinate.Z))
-                    coordinate.Z = 0;
+                double z = double.IsNaN(coordinate.Z) ? 0 : coordinate.Z;
 
-                coordinates.Add(new SharpKml.Base.Vector(coordinate.Y, coordinate.X, coordinate.Z));
+                coordinates.Add(new SharpKml.Base.Vector(coordinate.Y, coordinate.X, z));
             }
 
             OuterBoundary outerBoundary = new OuterBoundary();
-            outerBoundary.LinearRing = new LinearRing();
+            outerBoundary.LinearRing = new SharpKml.Dom.LinearRing();
             outerBoundary.LinearRing.Coordinates = coordinates;
 
-            Polygon p = new Polygon();
+            SharpKml.Dom.Polygon p = new SharpKml.Dom.Polygon();
             p.OuterBoundary = outerBoundary;
+            foreach (var hole in polygon.InteriorRings)
+            {
+                var ring = new SharpKml.Dom.LinearRing { Coordinates = new CoordinateCollection() };
+                foreach (var c in hole.Coordinates)
+                    ring.Coordinates.Add(new SharpKml.Base.Vector(c.Y, c.X, double.IsNaN(c.Z) ? 0 : c.Z));
+                p.AddInnerBoundary(new InnerBoundary { LinearRing = ring });
+            }
             // Extrude only has an effect when the altitude mode is not clamped to ground.
             p.Extrude = true;
 

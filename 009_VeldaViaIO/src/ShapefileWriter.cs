@@ -64,7 +64,7 @@ namespace VeldaVia.IO
                 {
                     // Collections with a name get their own subfolder, so several collections
                     // written to one folder do not overwrite each other.
-                    filePath += @"\" + featureLayerCollection.Name;
+                    filePath += Path.DirectorySeparatorChar + featureLayerCollection.Name;
                     if (!Directory.Exists(filePath)) Directory.CreateDirectory(filePath);
                 }
             }
@@ -93,7 +93,7 @@ namespace VeldaVia.IO
                 string fileName = null;
                 if (Directory.Exists(filePath))
                 {
-                    fileName = filePath + @"\" + fl.LayerName;
+                    fileName = filePath + Path.DirectorySeparatorChar + fl.LayerName;
                     progressFileName = fileName + ".shp";
                 }
                 else

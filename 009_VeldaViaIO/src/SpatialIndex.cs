@@ -41,22 +41,8 @@ namespace VeldaVia.IO
         /// </summary>
         /// <param name="entities">要素集合</param>
         public SpatialIndex(List<FeatureModel> entities)
+            : this(entities, 4, 4, 4)
         {
-            // The root is level 0 and holds every feature, including null ones and those left out
-            // of the extent.
-            _RootSpaticalIndexModel = new SpatialIndexModel();
-            this.IndexEnvelope = GetEnvelope(entities);
-            _RootSpaticalIndexModel.Extent = this.IndexEnvelope;
-            _RootSpaticalIndexModel.EntityList = entities;
-            _RootSpaticalIndexModel.Level = 0;
-            _RootSpaticalIndexModel.Row = 0;
-            _RootSpaticalIndexModel.Column = 0;
-            // With no usable extent (empty list, or no item passed the validity check) the root is
-            // not subdivided. Every feature then keeps an empty SpatialIndexs and gets no
-            // neighbours.
-            if (this.IndexEnvelope != null)
-                ConstructTree(_RootSpaticalIndexModel);
-
         }
         private Envelope GetEnvelope(List<FeatureModel> entities)
         {
@@ -93,11 +79,8 @@ namespace VeldaVia.IO
         /// <param name="entities">要素集合</param>
         /// <param name="maxLevel">空间索引级数</param>
         public SpatialIndex(List<FeatureModel> entities, int maxLevel)
-            : this(entities)
+            : this(entities, 4, 4, maxLevel)
         {
-            // This runs after this(entities) has already built the tree with the default depth of
-            // 4.
-            this.maxLevel = maxLevel;
         }
 
         /// <summary>
@@ -106,11 +89,26 @@ namespace VeldaVia.IO
         /// <param name="entities">要素集合</param>
         /// <param name="maxLevel">空间索引级数</param>
         public SpatialIndex(List<FeatureModel> entities, int indexX, int indexY, int maxLevel)
-            : this(entities)
         {
+            // The grid and depth are set before the tree is built.
             this.indexY = indexY;
             this.indexX = indexX;
             this.maxLevel = maxLevel;
+            // The root is level 0 and holds every feature, including null ones and those left out
+            // of the extent.
+            _RootSpaticalIndexModel = new SpatialIndexModel();
+            this.IndexEnvelope = GetEnvelope(entities);
+            _RootSpaticalIndexModel.Extent = this.IndexEnvelope;
+            _RootSpaticalIndexModel.EntityList = entities;
+            _RootSpaticalIndexModel.Level = 0;
+            _RootSpaticalIndexModel.Row = 0;
+            _RootSpaticalIndexModel.Column = 0;
+            // With no usable extent (empty list, or no item passed the validity check) the root is
+            // not subdivided. Every feature then keeps an empty SpatialIndexs and gets no
+            // neighbours.
+            if (this.IndexEnvelope != null)
+                ConstructTree(_RootSpaticalIndexModel);
+
         }
 
         /// <summary>

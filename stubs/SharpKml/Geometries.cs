@@ -52,6 +52,11 @@ namespace SharpKml.Dom
         {
             get { return InnerBoundaries; }
         }
+
+        public void AddInnerBoundary(InnerBoundary innerBoundary)
+        {
+            InnerBoundaries.Add(innerBoundary);
+        }
     }
 
     public class MultipleGeometry : Geometry

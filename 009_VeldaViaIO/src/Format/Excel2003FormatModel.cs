@@ -4,7 +4,11 @@ namespace VeldaVia.IO.Format
 {
     public class Excel2003FormatModel : FileFormatModel
     {
-        public Excel2003FormatModel() : base("Microsoft Excel 2003", ".xls", false) { }
+        public Excel2003FormatModel() : base("Microsoft Excel 2003", ".xls", false)
+        {
+            Reader = new ExcelReader();
+            Writer = new ExcelWriter(true);
+        }
 
         /// <summary>
         /// <![CDATA[默认输出格式：XLS（名称：Microsoft Excel 2003 (.xls)）]]>

@@ -7,7 +7,10 @@ namespace VeldaVia.IO.Format
     /// </summary>
     public class Excel2003WKTFormatModel : FileFormatModel
     {
-        public Excel2003WKTFormatModel() : base("Microsoft Excel 2003 + GEOMETRY", ".xls", false) { }
+        public Excel2003WKTFormatModel() : base("Microsoft Excel 2003 + GEOMETRY", ".xls", false)
+        {
+            Writer = new ExcelWKTWriter(true);
+        }
 
         /// <summary>
         /// <![CDATA[默认输出格式：XLS+GEOMETRY（名称：Microsoft Excel 2003 + GEOMETRY(.xls)）]]>

@@ -7,7 +7,11 @@ namespace VeldaVia.IO.Format
     /// </summary>
     public class Excel2007FormatModel : FileFormatModel
     {
-        public Excel2007FormatModel() : base("Microsoft Office Excel", ".xlsx", false) { }
+        public Excel2007FormatModel() : base("Microsoft Office Excel", ".xlsx", false)
+        {
+            Reader = new ExcelReader();
+            Writer = new ExcelWriter();
+        }
 
         /// <summary>
         /// <![CDATA[默认输出格式：XLSX（名称：Microsoft Office Excel (.xlsx)）]]>

@@ -7,7 +7,10 @@ namespace VeldaVia.IO.Format
     /// </summary>
     public class Excel2007WKTFormatModel : FileFormatModel
     {
-        public Excel2007WKTFormatModel() : base("Microsoft Office Excel + GEOMETRY", ".xlsx", false) { }
+        public Excel2007WKTFormatModel() : base("Microsoft Office Excel + GEOMETRY", ".xlsx", false)
+        {
+            Writer = new ExcelWKTWriter();
+        }
 
         /// <summary>
         /// <![CDATA[默认输出格式：XLSX+GEOMETRY（名称：Microsoft Office Excel + GEOMETRY (.xlsx)）]]>

@@ -12,7 +12,11 @@ namespace VeldaVia.IO.Format
 {
     public class GDBFormatModel : FileFormatModel
     {
-        public GDBFormatModel() : base("ESRI GDB", ".mdb", true) { }
+        public GDBFormatModel() : base("ESRI GDB", ".mdb", true)
+        {
+            Reader = new GDBReader();
+            Writer = new GDBWriter();
+        }
 
         /// <summary>
         /// GDB input defaults to the shapefile format as output, looked up by type name.

@@ -12,7 +12,11 @@ namespace VeldaVia.IO.Format
 {
     public class GPXFormatModel : FileFormatModel
     {
-        public GPXFormatModel() : base("GPX", ".gpx", true) { }
+        public GPXFormatModel() : base("GPX", ".gpx", true)
+        {
+            Reader = new GpxReader();
+            Writer = new GpxWriter();
+        }
 
         /// <summary>
         /// GPX defaults to the shapefile format as output, looked up by type name.

@@ -12,7 +12,11 @@ namespace VeldaVia.IO.Format
 {
     public class KMLFormatModel : FileFormatModel
     {
-        public KMLFormatModel() : base("KML", ".kml", true) { }
+        public KMLFormatModel() : base("KML", ".kml", true)
+        {
+            Reader = new KmlReader();
+            Writer = new KmlWriter();
+        }
 
         /// <summary>
         /// KML defaults to the shapefile format as output, looked up by type name.

@@ -12,7 +12,11 @@ namespace VeldaVia.IO.Format
 {
     public class KMZFormatModel : FileFormatModel
     {
-        public KMZFormatModel() : base("KMZ", ".kmz", true) { }
+        public KMZFormatModel() : base("KMZ", ".kmz", true)
+        {
+            Reader = new KmlReader(true);
+            Writer = new KmlWriter(true);
+        }
 
         /// <summary>
         /// KMZ defaults to the shapefile format as output, looked up by type name.

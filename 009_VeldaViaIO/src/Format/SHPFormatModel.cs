@@ -12,7 +12,11 @@ namespace VeldaVia.IO.Format
 {
     public class SHPFormatModel : FileFormatModel
     {
-        public SHPFormatModel() : base("ESRI Shapefile", ".shp", false) { }
+        public SHPFormatModel() : base("ESRI Shapefile", ".shp", false)
+        {
+            Reader = new ShapefileReader();
+            Writer = new ShapefileWriter();
+        }
 
         /// <summary>
         /// Shapefile is its own default output, and the vector formats point here.
