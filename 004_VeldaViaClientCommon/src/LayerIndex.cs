@@ -37,5 +37,12 @@ namespace VeldaVia.Client.Common
         public DateTime? UpdateDate { get; set; }
 
         public string ID { get; set; }
+
+        /// <summary>
+        /// Course data only: "详细" (listed on its own) or "概要" (grouped under CourseName).
+        /// </summary>
+        public string CourseType { get; set; }
+
+        public string CourseName { get; set; }
     }
 }

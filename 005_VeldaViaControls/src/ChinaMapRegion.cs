@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GeoAPI.Geometries;
 using NetTopologySuite.Geometries;
 using System.Runtime.CompilerServices;
 
@@ -11,7 +10,7 @@ namespace VeldaVia.Controls {
     /// 获取地图区域多边形
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
-    static public IPolygon GetRegionPolygon(string name, string rings) {
+    static public Polygon GetRegionPolygon(string name, string rings) {
       if (string.IsNullOrEmpty(rings)) {
         return null;
       }
@@ -33,7 +32,7 @@ namespace VeldaVia.Controls {
 
       // LinearRing requires the first and last coordinates to match and at least four points, so
       // the stored text must already repeat its starting point, for example "0 0,1 0,1 1,0 0".
-      IPolygon polygon = new Polygon(new LinearRing(vertexs.ToArray()));
+      Polygon polygon = new Polygon(new LinearRing(vertexs.ToArray()));
 
       return polygon;
     }

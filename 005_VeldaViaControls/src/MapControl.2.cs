@@ -275,7 +275,7 @@ namespace VeldaVia.Controls
         {
             // This handler runs on a worker thread and only stores its result. The tree is built
             // in the completed handler on the UI thread.
-            layerIndices = ClientCommon.GetLayerInfo(ProductName.Course);
+            layerIndices = ClientCommon.GetLayerInfo(VeldaVia.Client.Common.ProductName.Course);
 
         }
         void LoadFavoritesWorder_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -346,7 +346,7 @@ namespace VeldaVia.Controls
                 LayerIndex layerIndex = _currentFavoritesNode.Tag as LayerIndex;
                 if (layerIndex != null)
                 {
-                    FeatureLayerCollection featureLayerCollection = ClientCommon.LoadLayer(layerIndex.ID, ProductName.Course);
+                    FeatureLayerCollection featureLayerCollection = ClientCommon.LoadLayer(layerIndex.ID, VeldaVia.Client.Common.ProductName.Course);
                     if (LoadVector != null && featureLayerCollection != null)
                     {
                         // The layers are handed on with int.MaxValue as the second argument, and
@@ -496,6 +496,57 @@ namespace VeldaVia.Controls
                 case 3: ExpandPieceareaNode(e.Node); break;
             }
         }
+        /// <summary>
+        /// 单击行政区节点时在地图上显示其边界，并缩放到该范围
+        /// </summary>
+        private void advTreeChina_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
+        {
+            if (e.Button != MouseButtons.Left || e.Node.Level == 0)
+            {
+                return;
+            }
+            NetTopologySuite.Features.IFeature feature = GetAreaFeature(e.Node);
+            if (feature == null || feature.Geometry == null)
+            {
+                return;
+            }
+            if (_areaLayer != null)
+            {
+                map.Layers.Remove(_areaLayer);
+            }
+            FeatureSet featureSet = new FeatureSet();
+            featureSet.Name = e.Node.Text;
+            featureSet.AddFeature(feature.Geometry);
+            _areaLayer = AddFeatureLayer1(featureSet);
+            map.ViewExtents = _areaLayer.Extent;
+        }
+        /// <summary>
+        /// 向服务请求节点所表示的行政区（带边界）并生成要素
+        /// </summary>
+        private NetTopologySuite.Features.IFeature GetAreaFeature(TreeNode node)
+        {
+            switch (node.Level)
+            {
+                case 1:
+                    Province province = ClientCommon.GetProvinces(node.Tag as Province).FirstOrDefault();
+                    return province == null ? null : ClientCommon.GetProvinceFeature(province);
+                case 2:
+                    City city = ClientCommon.GetCities(node.Parent.Tag as Province, node.Tag as City).FirstOrDefault();
+                    return city == null ? null : ClientCommon.GetCityFeature(city);
+                case 3:
+                    Piecearea piecearea = ClientCommon.GetPieceareas(node.Parent.Parent.Tag as Province, node.Parent.Tag as City, node.Tag as Piecearea).FirstOrDefault();
+                    if (piecearea == null)
+                    {
+                        return null;
+                    }
+                    piecearea.ParentTown = node.Parent.Text;
+                    return ClientCommon.GetPieceareaFeature(piecearea);
+                case 4:
+                    Town town = ClientCommon.GetTowns(node.Parent.Parent.Parent.Text, node.Parent.Tag as Piecearea, node.Tag as Town).FirstOrDefault();
+                    return town == null ? null : ClientCommon.GetTownFeature(town);
+            }
+            return null;
+        }
         //请求省下面的地市
         private void ExpandProvinceNode(TreeNode provinceNode,bool isReturnGeometry=false)
         {
@@ -565,7 +616,7 @@ namespace VeldaVia.Controls
 
                 // Town nodes get no placeholder child, so level 4 is the deepest level the tree
                 // can expand to.
-                foreach (Town town in towns.OrderBy(n => n.Id))
+                foreach (Town town in towns.OrderBy(n => n.OBJECTID))
                 {
                     this.Invoke(new Action(() =>
                     {
@@ -615,6 +666,7 @@ namespace VeldaVia.Controls
             ms.Items.Add("属性").Image = ((System.Drawing.Image)(resources.GetObject("属性")));
             ms.Items.Add("打印").Image = ((System.Drawing.Image)(resources.GetObject("全文打印")));
             ms.ItemClicked += ms_ItemClicked;
+            Control.ContextMenuStrip = ms;
             Control.MouseUp += Control_MouseUp;
         }
 
@@ -653,6 +705,7 @@ namespace VeldaVia.Controls
         public void Distance()
         {
             measureLengthFunction = new MeasureLengthFunction(this.map, false);
+            measureLengthFunction.FunctionDeactivated += MeasureLengthFunction_FunctionDeactivated;
             //测量开始
             map.ActivateMapFunction(measureLengthFunction);
             // Every started measurement is kept, so a right click can commit all finished ones
@@ -669,6 +722,7 @@ namespace VeldaVia.Controls
             // The same function class is used for area, with the flag set to true, and it replaces
             // the field that the distance measurement also uses.
             measureLengthFunction = new MeasureLengthFunction(this.map, true);
+            measureLengthFunction.FunctionDeactivated += MeasureLengthFunction_FunctionDeactivated;
             //测量开始
             map.ActivateMapFunction(measureLengthFunction);
             measureLengthFunctions.Add(measureLengthFunction);

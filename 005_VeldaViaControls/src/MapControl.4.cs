@@ -319,7 +319,7 @@ namespace VeldaVia.Controls
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool SaveFile(FeatureLayerCollection featureLayerCollection, string extension)
         {
-            FileFormatModel fileFormat = FileFormatModel.GetFormat(extension);
+            FileFormatModel fileFormat = FileFormatModel.GetFormat("." + extension);
             // These two extensions override whatever GetFormat returned for them, so the WKT
             // writers chosen here win.
             if (extension.Equals("ExcelWKT", StringComparison.OrdinalIgnoreCase))
@@ -410,7 +410,7 @@ namespace VeldaVia.Controls
                     }
                 case "行政区范围(Excel2007 WKT格式)":
                     {
-                        return "Excel";
+                        return "WKT";
                     }
                 case "行政区范围(WKT)":
                     {
@@ -436,7 +436,7 @@ namespace VeldaVia.Controls
                     }
                 case "行政区范围(世界84坐标系Txt)":
                     {
-                        return "WGS84Txt";
+                        return "Txt";
                     }
                 case "行政区范围(火星坐标系Txt)":
                     {

@@ -31,7 +31,7 @@ namespace VeldaVia.Controls
             }
             // POI downloads are capped by a product-specific count, which is passed to
             // GetExtensionWithValide for checking.
-            int maxPOIDownloadCount = ClientCommon.GetPOIDownloadCount(ProductName.房屋建筑AE);//2017-07-28
+            int maxPOIDownloadCount = ClientCommon.GetPOIDownloadCount(VeldaVia.Client.Common.ProductName.房屋建筑AE);//2017-07-28
             // The chosen output is kept in the field _extension, because both the worker and
             // DownloadCompleted read it later. An empty or blank result means the user cancelled
             // or validation failed.
@@ -73,7 +73,7 @@ namespace VeldaVia.Controls
             // practice that means a level-3 node, because levels 1 and 2 leave piecearea null.
             if (province != null && city != null && piecearea != null)
             {
-                flc = ClientCommon.GetPOIs(ProductName.房屋建筑AE, province, city, piecearea, isSampleData);
+                flc = ClientCommon.GetPOIs(VeldaVia.Client.Common.ProductName.房屋建筑AE, province, city, piecearea, isSampleData);
             }
         }
         #endregion
@@ -95,7 +95,7 @@ namespace VeldaVia.Controls
 
             // Roads use their own product-specific cap. The other layer types below call
             // GetExtensionWithValide without a count.
-            int maxDownloadCount = ClientCommon.GetRoadDownloadCount(ProductName.房屋建筑AE);
+            int maxDownloadCount = ClientCommon.GetRoadDownloadCount(VeldaVia.Client.Common.ProductName.房屋建筑AE);
             _extension = GetExtensionWithValide("请先选择要下载的地图范围！", menu.Text, maxDownloadCount);
             if (string.IsNullOrWhiteSpace(_extension))
             {
@@ -123,7 +123,7 @@ namespace VeldaVia.Controls
             // city-level node also starts a fetch, with the lower levels passed as null.
             if (province != null || city != null || piecearea != null)
             {
-                flc = ClientCommon.GetRoads(ProductName.房屋建筑AE, province, city, piecearea, isSampleData);
+                flc = ClientCommon.GetRoads(VeldaVia.Client.Common.ProductName.房屋建筑AE, province, city, piecearea, isSampleData);
             }
         }
         #endregion
@@ -168,7 +168,7 @@ namespace VeldaVia.Controls
             DownloadDoWork(out province, out city, out piecearea, out isSampleData);
             if (province != null || city != null || piecearea != null)
             {
-                flc = ClientCommon.GetWaterways(ProductName.房屋建筑AE, province, city, piecearea, isSampleData);
+                flc = ClientCommon.GetWaterways(VeldaVia.Client.Common.ProductName.房屋建筑AE, province, city, piecearea, isSampleData);
             }
         }
         #endregion 
@@ -212,7 +212,7 @@ namespace VeldaVia.Controls
             DownloadDoWork(out province, out city, out piecearea, out isSampleData);
             if (province != null || city != null || piecearea != null)
             {
-                flc = ClientCommon.GetWaters(ProductName.房屋建筑AE, province, city, piecearea, isSampleData);
+                flc = ClientCommon.GetWaters(VeldaVia.Client.Common.ProductName.房屋建筑AE, province, city, piecearea, isSampleData);
             }
         }
         #endregion 
@@ -256,7 +256,7 @@ namespace VeldaVia.Controls
             DownloadDoWork(out province, out city, out piecearea, out isSampleData);
             if (province != null || city != null || piecearea != null)
             {
-                flc = ClientCommon.GetRailways(ProductName.房屋建筑AE, province, city, piecearea, isSampleData);
+                flc = ClientCommon.GetRailways(VeldaVia.Client.Common.ProductName.房屋建筑AE, province, city, piecearea, isSampleData);
             }
         }
         #endregion
@@ -301,7 +301,7 @@ namespace VeldaVia.Controls
             DownloadDoWork(out province, out city, out piecearea, out isSampleData);
             if (province != null || city != null || piecearea != null)
             {
-                flc = ClientCommon.GetLanduses(ProductName.房屋建筑AE, province, city, piecearea, isSampleData);
+                flc = ClientCommon.GetLanduses(VeldaVia.Client.Common.ProductName.房屋建筑AE, province, city, piecearea, isSampleData);
             }
         }
         #endregion
@@ -345,7 +345,7 @@ namespace VeldaVia.Controls
             DownloadDoWork(out province, out city, out piecearea, out isSampleData);
             if (province != null || city != null || piecearea != null)
             {
-                flc = ClientCommon.GetTrafficPoints(ProductName.房屋建筑AE, province, city, piecearea, isSampleData);
+                flc = ClientCommon.GetTrafficPoints(VeldaVia.Client.Common.ProductName.房屋建筑AE, province, city, piecearea, isSampleData);
             }
         }
         #endregion
@@ -389,7 +389,7 @@ namespace VeldaVia.Controls
             DownloadDoWork(out province, out city, out piecearea, out isSampleData);
             if (province != null || city != null || piecearea != null)
             {
-                flc = ClientCommon.GetTrafficPolygons(ProductName.房屋建筑AE, province, city, piecearea, isSampleData);
+                flc = ClientCommon.GetTrafficPolygons(VeldaVia.Client.Common.ProductName.房屋建筑AE, province, city, piecearea, isSampleData);
             }
         }
         #endregion
@@ -433,7 +433,7 @@ namespace VeldaVia.Controls
             DownloadDoWork(out province, out city, out piecearea, out isSampleData);
             if (province != null || city != null || piecearea != null)
             {
-                flc = ClientCommon.GetTransportPoints(ProductName.房屋建筑AE, province, city, piecearea, isSampleData);
+                flc = ClientCommon.GetTransportPoints(VeldaVia.Client.Common.ProductName.房屋建筑AE, province, city, piecearea, isSampleData);
             }
         }
         #endregion
@@ -477,7 +477,7 @@ namespace VeldaVia.Controls
             DownloadDoWork(out province, out city, out piecearea, out isSampleData);
             if (province != null || city != null || piecearea != null)
             {
-                flc = ClientCommon.GetTransportPolygons(ProductName.房屋建筑AE, province, city, piecearea, isSampleData);
+                flc = ClientCommon.GetTransportPolygons(VeldaVia.Client.Common.ProductName.房屋建筑AE, province, city, piecearea, isSampleData);
             }
         }
         #endregion
@@ -555,9 +555,9 @@ namespace VeldaVia.Controls
             if(!string.IsNullOrWhiteSpace(_extension)&& flc != null&& flc.HasFeature)
             { 
                 bool result = false;
-                // The "数据库" choice puts the result straight onto the map without asking, then
+                // The "Database" choice puts the result straight onto the map without asking, then
                 // returns so the save-and-prompt path below does not run.
-                if (_extension == "数据库")
+                if (_extension == "Database")
                 {
                     if (LoadVector != null && flc != null)
                     {

@@ -11,7 +11,7 @@ using DotSpatial.Data.Forms;
 using DotSpatial.Plugins.WebMap;
 using DotSpatial.Symbology;
 
-using GeoAPI.Geometries;
+using Coordinate = NetTopologySuite.Geometries.Coordinate;
 
 using VeldaVia.Client.Common;
 

@@ -142,7 +142,8 @@ namespace VeldaVia.Controls
         /// <summary>
         /// Event is raised when the view extents for the map have changed.
         /// </summary>
-        public event ViewExtentsChangedDelegate ViewExtentsChanged;
+        public event ViewExtentsChangedDelegate ViewExtentsChanged { add { ah += value; } remove { ah -= value; } }
+        private ViewExtentsChangedDelegate ah;
         /// <summary>
         /// Raised when the national boundary has been loaded.
         /// </summary>

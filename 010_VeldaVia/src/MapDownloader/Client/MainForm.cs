@@ -25,9 +25,36 @@ namespace VeldaVia.MapDownloader.Client
                 area.Controls.Add(new Label { Text = label, AutoSize = true, Margin = new Padding(3, 6, 0, 0) });
                 area.Controls.Add(box);
             }
+            MainMenu.Items.Add(new ToolStripMenuItem("Region map", null, (sender, e) => OpenRegionMap()));
             Controls.Add(area);
             Controls.Add(MainMenu);
             MainMenuStrip = MainMenu;
+        }
+
+        /// <summary>
+        /// Shows why the region map did not open (tests put their own here: a MessageBox would wait for a click).
+        /// </summary>
+        internal static Action<Exception> ShowRegionMapError = error => MessageBox.Show(error.GetBaseException().Message, "Region map");
+
+        /// <summary>
+        /// Opens the region map (MapControl) in its own window. The control's constructor asks ClientCommon,
+        /// which refuses our build (its licence check; under Mono, which has no WPF, loading ClientContext
+        /// fails first): then no window opens and the reason is shown.
+        /// </summary>
+        internal void OpenRegionMap()
+        {
+            var window = new Form { Text = "Region map", Width = 1000, Height = 700 };
+            try
+            {
+                window.Controls.Add(new VeldaVia.Controls.MapControl { Dock = DockStyle.Fill });
+            }
+            catch (Exception error)
+            {
+                window.Dispose();
+                ShowRegionMapError(error);
+                return;
+            }
+            window.Show(this);
         }
 
         private static NumericUpDown AreaBox(double value)
