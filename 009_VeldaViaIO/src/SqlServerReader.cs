@@ -11,6 +11,7 @@ using NetTopologySuite.Features;
 using System.IO;
 using System.Text;
 using NetTopologySuite.IO;
+using Point = NetTopologySuite.Geometries.Point;
 
 namespace VeldaVia.IO
 {

@@ -7,6 +7,7 @@ namespace VeldaVia.IO.Format
     {
         public SqlServerFormatModel() : base("SQLServer", "SQLServer", true)
         {
+            Reader = new SqlServerReader();
             Writer = new SqlServerWriter();
         }
     }

@@ -32,5 +32,16 @@ namespace VeldaVia.Tests.IO
         {
             ConnectsAndNamesTheDatabase(new PostgreSqlFormatModel("public"), ServerSettings.PostgreSql);
         }
+
+        // No SQL Server runs here: the format hands the connection test to its reader, which reports the
+        // driver's refusal.
+        [Fact]
+        public void SqlServer_ReportsAServerThatDoesNotAnswer()
+        {
+            var sqlServer = (DatabaseFormatModel)FileFormatModel.GetFormat(DatabaseType.SQLServer.ToString());
+
+            Assert.False(sqlServer.TestConnection("Data Source=127.0.0.1,1;Initial Catalog=gis;User ID=sa;Password=x;Connect Timeout=2", out string errMsg));
+            Assert.NotEmpty(errMsg);
+        }
     }
 }
