@@ -1059,8 +1059,8 @@ namespace VeldaVia.IO
                     writer.WriteLine(geotransform[2]);
                     writer.WriteLine(geotransform[4]);
                     writer.WriteLine(geotransform[5]);
-                    writer.WriteLine(geotransform[0] + geotransform[1] / 2 + geotransform[2] / 2);
-                    writer.WriteLine(geotransform[3] + geotransform[4] / 2 + geotransform[5] / 2);
+                    writer.WriteLine(geotransform[0] + geotransform[1] / 2 + geotransform[4] / 2);
+                    writer.WriteLine(geotransform[3] + geotransform[2] / 2 + geotransform[5] / 2);
                     writer.Close();
                 }
             }
