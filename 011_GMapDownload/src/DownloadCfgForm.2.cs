@@ -64,7 +64,7 @@ namespace GMapDownload
             _outputFormats = new List<FileFormatModel>();
             // Only writable formats are kept. Database, PDF and image formats are then dropped as
             // well, so the combo box never offers them.
-            var availableFormat = new List<FileFormatModel>(FileFormatModel.FileFormats.Where(x => x.IsWrite == true));
+            var availableFormat = new List<FileFormatModel>(FileFormatModel.FileFormats.Where(x => x.IsOutputEnabled == true));
             foreach (var format in availableFormat)
             {
                 if (format is DatabaseFormatModel || format is PDFFormatModel || format is ImageFormatModel)
@@ -79,8 +79,8 @@ namespace GMapDownload
             BindingSource source = new BindingSource();
             source.DataSource = _outputFormats;
             cbFileFormat.DataSource = source;
-            cbFileFormat.DisplayMember = "Format";
-            cbFileFormat.ValueMember = "SaveFormat";
+            cbFileFormat.DisplayMember = "Display";
+            cbFileFormat.ValueMember = "Name";
         }
 
         /// <summary>
@@ -369,7 +369,7 @@ namespace GMapDownload
         /// <summary>
         /// 充值界面地址
         /// </summary>
-        public object RechargeForm { get { return lastArgs; } set { lastArgs = value; } }
+        public Form RechargeForm { get { return (Form)lastArgs; } set { lastArgs = value; } }
 
         /// <summary>
         /// 是否需要合并

@@ -6,12 +6,6 @@ namespace GMapDownload
     public partial class DownloadCfgForm : Form
     {
         /// <summary>
-        /// Public field with no change notification.
-        /// </summary>
-        public DownloadType DownloadType;
-
-
-        /// <summary>
         /// Builds a new list on every read, so callers get a snapshot of the checkboxes at that
         /// moment. Entries follow the fixed checkbox order below, never click order, and the list
         /// is empty, not null, when nothing is ticked.

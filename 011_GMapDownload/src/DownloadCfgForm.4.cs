@@ -17,10 +17,7 @@ using System.Net.Sockets;
 using VeldaVia.IO;
 using System.Security.Cryptography;
 using VeldaVia.Client.Common;
-using VeldaVia.Client.Common.Model;
 using log4net;
-using VeldaVia.Client.Common.Linq.NoCache;
-using VeldaVia.Client.Common.Linq.NoCache.Model;
 
 namespace GMapDownload
 {

@@ -49,7 +49,7 @@ namespace GMapDownload
                 {
                     return ucRoadDownloadCfg.ucRegion.City;
                 }
-                else if (DownloadType == DownloadType.Waterway || DownloadType == DownloadType.Water || DownloadType == DownloadType.Railway || DownloadType == DownloadType.Landuse || DownloadType == DownloadType.TrafficPoint || DownloadType == DownloadType.TrafficPolygon || DownloadType == DownloadType.TransportPoint || DownloadType == DownloadType.TransportPolygon)
+                else if (DownloadType == DownloadType.Waterway || DownloadType == DownloadType.Water || DownloadType == DownloadType.Railway || DownloadType == DownloadType.Landuse || DownloadType == DownloadType.TrafficPoint || DownloadType == DownloadType.TrafficPolygon || DownloadType == DownloadType.TransportPoint || DownloadType == DownloadType.TransportPolygon || DownloadType == DownloadType.OtherVector)
                 {
                     return ucOtherVectorDownloadCfg.ucRegion.City;
                 }
@@ -135,7 +135,7 @@ namespace GMapDownload
                 {
                     return ucRoadDownloadCfg.ucRegion.Piecearea;
                 }
-                else if (DownloadType == DownloadType.Waterway || DownloadType == DownloadType.Water || DownloadType == DownloadType.Railway || DownloadType == DownloadType.Landuse || DownloadType == DownloadType.TrafficPoint || DownloadType == DownloadType.TrafficPolygon || DownloadType == DownloadType.TransportPoint || DownloadType == DownloadType.TransportPolygon)
+                else if (DownloadType == DownloadType.Waterway || DownloadType == DownloadType.Water || DownloadType == DownloadType.Railway || DownloadType == DownloadType.Landuse || DownloadType == DownloadType.TrafficPoint || DownloadType == DownloadType.TrafficPolygon || DownloadType == DownloadType.TransportPoint || DownloadType == DownloadType.TransportPolygon || DownloadType == DownloadType.OtherVector)
                 {
                     return ucOtherVectorDownloadCfg.ucRegion.Piecearea;
                 }

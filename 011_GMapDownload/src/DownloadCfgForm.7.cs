@@ -21,7 +21,7 @@ namespace GMapDownload
                 lblTransportPointSizeTitle.Visible = true;
                 //改为有范围非全国数据才去数据库统计总数和文件大小（过程可能比较慢）
                 VectorDataInfo info =
-                    ClientCommon.GetTransportPointInfo(ProductName.Map, Province, City, Piecearea);
+                    ClientCommon.GetTransportPointInfo(VeldaVia.Client.Common.ProductName.Map, Province, City, Piecearea);
                 // FileSize is shown as returned with " MB" appended; no unit conversion or
                 // rounding happens here.
                 lblTransportPointCount.Text = info.Count.ToString();
@@ -49,7 +49,7 @@ namespace GMapDownload
                 lblTransportPolygonSizeTitle.Visible = true;
                 //改得有范围非全国数据才去数据库统计总数和文件大小（过程可能比较慢）
                 VectorDataInfo info =
-                    ClientCommon.GetTransportPolygonInfo(ProductName.Map, Province, City, Piecearea);
+                    ClientCommon.GetTransportPolygonInfo(VeldaVia.Client.Common.ProductName.Map, Province, City, Piecearea);
                 lblTransportPolygonCount.Text = info.Count.ToString();
                 lblTransportPolygonFileSize.Text = info.FileSize.ToString() + " MB";
             }

@@ -1,10 +1,5 @@
 using VeldaVia;
 using VeldaVia.Client.Common;
-using VeldaVia.Client.Common.Model;
-using VeldaVia.Client.Common.Tool;
-using VeldaVia.Client.DataService.Api;
-using VeldaVia.Composite;
-using VeldaVia.Composite.LocalModel;
 using VeldaVia.IO.Format;
 using GMap.NET;
 using GMap.NET.MapProviders;
@@ -206,8 +201,8 @@ namespace GMapDownload
             }
             // Values saved in Settings are restored here, before the AutoCAD block below, so that
             // block overrides them.
-            this.IsOpenFolder = Settings.Default.IsOpenFolder;
-            this.IsMapBrowse = Settings.Default.IsMapBrowse;
+            this.IsOpenFolder = Properties.Settings.Default.IsOpenFolder;
+            this.IsMapBrowse = Properties.Settings.Default.IsMapBrowse;
 
             // On the DEM tab only the province box is shown. City, piece area and town are hidden.
             this.ucRegionDEM.cbCity.Visible = false;

@@ -2,7 +2,6 @@ using VeldaVia.Client.Common;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using VeldaVia.Client.Common.DataBaseHelpers;
 
 namespace GMapDownload
 {

@@ -1,4 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
 using System.Windows.Forms;
+using GMapDownload;
 using VeldaVia.MapDownloader.Client;
 using Xunit;
 
@@ -18,6 +23,43 @@ namespace VeldaVia.Tests.Client
                 form.Close();
                 Application.DoEvents();
                 Assert.True(form.IsDisposed);
+            }
+        }
+
+        private class RecordingMainForm : MainForm
+        {
+            internal readonly List<Exception> Errors = new List<Exception>();
+
+            internal override void ShowError(Exception ex)
+            {
+                Errors.Add(ex);
+            }
+        }
+
+        // The Download menu has one item per download type, each opening the download dialog for the
+        // window's area; the dialog's licence check refuses this program, and the window shows why.
+        [Fact]
+        public void DownloadMenu_OpensTheDialog_WhichStopsAtItsGuard()
+        {
+            using (var form = new RecordingMainForm())
+            {
+                form.Show();
+                var download = form.MainMenu.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Download");
+                foreach (ToolStripItem item in download.DropDownItems)
+                {
+                    item.PerformClick();
+                }
+
+                Assert.Equal(Enum.GetNames(typeof(DownloadType)), download.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
+                Assert.Equal(download.DropDownItems.Count, form.Errors.Count);
+                Assert.All(form.Errors, ex =>
+                {
+                    var thrower = new StackTrace(ex).GetFrame(0).GetMethod().DeclaringType;
+                    Assert.Equal("VeldaVia.ValideAssembly", thrower.FullName);
+                    Assert.Equal(typeof(DownloadCfgForm).Assembly, thrower.Assembly);
+                });
+                Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f is DownloadCfgForm);
+                form.Close();
             }
         }
     }

@@ -1,5 +1,8 @@
 using System;
 using System.Windows.Forms;
+using GMap.NET;
+using GMap.NET.MapProviders;
+using GMapDownload;
 
 namespace VeldaVia.MapDownloader.Client
 {
@@ -13,6 +16,7 @@ namespace VeldaVia.MapDownloader.Client
         internal readonly NumericUpDown AreaTop = AreaBox(40.0);
         internal readonly NumericUpDown AreaRight = AreaBox(116.6);
         internal readonly NumericUpDown AreaBottom = AreaBox(39.8);
+        internal readonly GMapProvider MapProvider = new OpenStreetMapProvider();
 
         public MainForm()
         {
@@ -27,7 +31,45 @@ namespace VeldaVia.MapDownloader.Client
             }
             Controls.Add(area);
             Controls.Add(MainMenu);
+            MainMenu.Items.Add(DownloadMenu());
             MainMenuStrip = MainMenu;
+        }
+
+        /// <summary>
+        /// 下载菜单：每种下载类型一项，为窗口的范围与地图源打开下载设置对话框。
+        /// </summary>
+        private ToolStripMenuItem DownloadMenu()
+        {
+            var menu = new ToolStripMenuItem("Download");
+            foreach (DownloadType type in Enum.GetValues(typeof(DownloadType)))
+            {
+                menu.DropDownItems.Add(type.ToString(), null, (sender, e) => OpenDownloadCfgForm(type));
+            }
+            return menu;
+        }
+
+        private void OpenDownloadCfgForm(DownloadType type)
+        {
+            try
+            {
+                var area = RectLatLng.FromLTRB((double)AreaLeft.Value, (double)AreaTop.Value, (double)AreaRight.Value, (double)AreaBottom.Value);
+                using (var form = new DownloadCfgForm(area, MapProvider))
+                {
+                    form.ShowDialog(type);
+                }
+            }
+            catch (Exception ex)
+            {
+                ShowError(ex);
+            }
+        }
+
+        /// <summary>
+        /// 显示某项工作停下的原因，例如对话框的校验拒绝了本程序。
+        /// </summary>
+        internal virtual void ShowError(Exception ex)
+        {
+            MessageBox.Show(this, ex.Message, Text);
         }
 
         private static NumericUpDown AreaBox(double value)
