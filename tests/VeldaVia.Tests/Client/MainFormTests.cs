@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Windows.Forms;
+using GMapDownload;
 using VeldaVia.MapDownloader.Client;
 using Xunit;
 
@@ -23,6 +26,16 @@ namespace VeldaVia.Tests.Client
             }
         }
 
+        private class RecordingMainForm : MainForm
+        {
+            internal readonly List<Exception> Errors = new List<Exception>();
+
+            internal override void ShowError(Exception ex)
+            {
+                Errors.Add(ex);
+            }
+        }
+
         // The region map's control asks ClientCommon while it is built: no window opens and the error is
         // shown. On .NET Framework ClientCommon's licence check refuses our build. Mono has no WPF, so
         // there the question (it reads ClientContext, whose fields are WPF windows) cannot be compiled
@@ -30,25 +43,44 @@ namespace VeldaVia.Tests.Client
         [Fact]
         public void RegionMap_StopsAtTheGuard()
         {
-            Action<Exception> show = MainForm.ShowRegionMapError;
-            Exception shown = null;
-            MainForm.ShowRegionMapError = error => shown = error;
-            try
+            using (var form = new RecordingMainForm())
             {
-                using (var form = new MainForm())
-                {
-                    form.Show();
-                    form.MainMenu.Items.OfType<ToolStripMenuItem>().Single(item => item.Text == "Region map").PerformClick();
-                    Application.DoEvents();
+                form.Show();
+                form.MainMenu.Items.OfType<ToolStripMenuItem>().Single(item => item.Text == "Region map").PerformClick();
+                Application.DoEvents();
 
-                    Assert.True(shown is TypeInitializationException && shown.InnerException.StackTrace.Contains("ValideAssembly")
-                        || shown is TypeLoadException && shown.Message.Contains("ClientContext") && shown.Message.Contains("PresentationFramework"), shown.ToString());
-                    Assert.Empty(form.OwnedForms);
-                }
+                Exception shown = Assert.Single(form.Errors);
+                Assert.True(shown is TypeInitializationException && shown.InnerException.StackTrace.Contains("ValideAssembly")
+                    || shown is TypeLoadException && shown.Message.Contains("ClientContext") && shown.Message.Contains("PresentationFramework"), shown.ToString());
+                Assert.Empty(form.OwnedForms);
+                form.Close();
             }
-            finally
+        }
+
+        // The Download menu has one item per download type, each opening the download dialog for the
+        // window's area; the dialog's licence check refuses this program, and the window shows why.
+        [Fact]
+        public void DownloadMenu_OpensTheDialog_WhichStopsAtItsGuard()
+        {
+            using (var form = new RecordingMainForm())
             {
-                MainForm.ShowRegionMapError = show;
+                form.Show();
+                var download = form.MainMenu.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Download");
+                foreach (ToolStripItem item in download.DropDownItems)
+                {
+                    item.PerformClick();
+                }
+
+                Assert.Equal(Enum.GetNames(typeof(DownloadType)), download.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
+                Assert.Equal(download.DropDownItems.Count, form.Errors.Count);
+                Assert.All(form.Errors, ex =>
+                {
+                    var thrower = new StackTrace(ex).GetFrame(0).GetMethod().DeclaringType;
+                    Assert.Equal("VeldaVia.ValideAssembly", thrower.FullName);
+                    Assert.Equal(typeof(DownloadCfgForm).Assembly, thrower.Assembly);
+                });
+                Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f is DownloadCfgForm);
+                form.Close();
             }
         }
     }

@@ -1,5 +1,8 @@
 using System;
 using System.Windows.Forms;
+using GMap.NET;
+using GMap.NET.MapProviders;
+using GMapDownload;
 
 namespace VeldaVia.MapDownloader.Client
 {
@@ -13,6 +16,7 @@ namespace VeldaVia.MapDownloader.Client
         internal readonly NumericUpDown AreaTop = AreaBox(40.0);
         internal readonly NumericUpDown AreaRight = AreaBox(116.6);
         internal readonly NumericUpDown AreaBottom = AreaBox(39.8);
+        internal readonly GMapProvider MapProvider = new OpenStreetMapProvider();
 
         public MainForm()
         {
@@ -25,16 +29,41 @@ namespace VeldaVia.MapDownloader.Client
                 area.Controls.Add(new Label { Text = label, AutoSize = true, Margin = new Padding(3, 6, 0, 0) });
                 area.Controls.Add(box);
             }
-            MainMenu.Items.Add(new ToolStripMenuItem("Region map", null, (sender, e) => OpenRegionMap()));
             Controls.Add(area);
             Controls.Add(MainMenu);
+            MainMenu.Items.Add(DownloadMenu());
+            MainMenu.Items.Add(new ToolStripMenuItem("Region map", null, (sender, e) => OpenRegionMap()));
             MainMenuStrip = MainMenu;
         }
 
         /// <summary>
-        /// Shows why the region map did not open (tests put their own here: a MessageBox would wait for a click).
+        /// 下载菜单：每种下载类型一项，为窗口的范围与地图源打开下载设置对话框。
         /// </summary>
-        internal static Action<Exception> ShowRegionMapError = error => MessageBox.Show(error.GetBaseException().Message, "Region map");
+        private ToolStripMenuItem DownloadMenu()
+        {
+            var menu = new ToolStripMenuItem("Download");
+            foreach (DownloadType type in Enum.GetValues(typeof(DownloadType)))
+            {
+                menu.DropDownItems.Add(type.ToString(), null, (sender, e) => OpenDownloadCfgForm(type));
+            }
+            return menu;
+        }
+
+        private void OpenDownloadCfgForm(DownloadType type)
+        {
+            try
+            {
+                var area = RectLatLng.FromLTRB((double)AreaLeft.Value, (double)AreaTop.Value, (double)AreaRight.Value, (double)AreaBottom.Value);
+                using (var form = new DownloadCfgForm(area, MapProvider))
+                {
+                    form.ShowDialog(type);
+                }
+            }
+            catch (Exception ex)
+            {
+                ShowError(ex);
+            }
+        }
 
         /// <summary>
         /// Opens the region map (MapControl) in its own window. The control's constructor asks ClientCommon,
@@ -51,10 +80,18 @@ namespace VeldaVia.MapDownloader.Client
             catch (Exception error)
             {
                 window.Dispose();
-                ShowRegionMapError(error);
+                ShowError(error);
                 return;
             }
             window.Show(this);
+        }
+
+        /// <summary>
+        /// 显示某项工作停下的原因，例如对话框的校验拒绝了本程序。
+        /// </summary>
+        internal virtual void ShowError(Exception ex)
+        {
+            MessageBox.Show(this, ex.GetBaseException().Message, Text);
         }
 
         private static NumericUpDown AreaBox(double value)
