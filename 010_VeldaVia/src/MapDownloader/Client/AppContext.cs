@@ -1,4 +1,3 @@
-using CommonTools;
 using GMap.NET.WindowsForms.Markers;
 using log4net;
 using VeldaVia.Client.Common;
@@ -11,7 +10,7 @@ using System.Windows;
 using System.Windows.Forms;
 
 using GMap = GMap.NET.WindowsForms.GMapControl;
-using GeoAPI = GeoAPI.Geometries;
+using GeoAPI = NetTopologySuite.Geometries;
 using Geo = Geo.Geometries;
 using Timer = System.Timers.Timer;
 

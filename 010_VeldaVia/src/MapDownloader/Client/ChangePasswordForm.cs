@@ -49,8 +49,8 @@ namespace VeldaVia.MapDownloader.Client
             }
 
             StringBuilder postData = new StringBuilder();
-            postData.Append("OldPassword=" + HttpUtility.UrlEncode(Md5Hasher.HashEncrypt(txtPassword.Text)));
-            postData.Append("&NewPassword=" + HttpUtility.UrlEncode(Md5Hasher.HashEncrypt(txtNewPassword1.Text)));
+            postData.Append("OldPassword=" + HttpUtility.UrlEncode(Pellatix_MD5.HashEncrypt(txtPassword.Text)));
+            postData.Append("&NewPassword=" + HttpUtility.UrlEncode(Pellatix_MD5.HashEncrypt(txtNewPassword1.Text)));
             //生成请求
             JsonResponse response = ClientCommon.PostDataAddToken(postData.ToString(), ClientContext.PasswordURL, "POST");
             if (!response.success && response.IsTokenNull)

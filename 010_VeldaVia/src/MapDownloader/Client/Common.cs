@@ -1,4 +1,3 @@
-using CommonTools;
 using GMap.NET.WindowsForms.Markers;
 using log4net;
 using VeldaVia.Client.Common;
@@ -207,20 +206,20 @@ namespace VeldaVia.MapDownloader.Client
             return new NetTopologySuite.Geometries.LinearRing(GeoCoordinates2NTSCoordinates(linearRing.Coordinates));
         }
 
-        private static GeoAPI.Geometries.Coordinate[] GeoCoordinates2NTSCoordinates(Geo.CoordinateSequence coordinates)
+        private static NetTopologySuite.Geometries.Coordinate[] GeoCoordinates2NTSCoordinates(Geo.CoordinateSequence coordinates)
         {
-            List<GeoAPI.Geometries.Coordinate> list = new List<GeoAPI.Geometries.Coordinate>();
+            List<NetTopologySuite.Geometries.Coordinate> list = new List<NetTopologySuite.Geometries.Coordinate>();
             foreach (Geo.Coordinate coordinate in coordinates)
             {
-                list.Add(new GeoAPI.Geometries.Coordinate(coordinate.Longitude, coordinate.Latitude));
+                list.Add(new NetTopologySuite.Geometries.Coordinate(coordinate.Longitude, coordinate.Latitude));
             }
 
             return list.ToArray();
         }
 
-        private static GeoAPI.Geometries.Coordinate GeoCoord2NTSCoord(Geo.Coordinate coordinate)
+        private static NetTopologySuite.Geometries.Coordinate GeoCoord2NTSCoord(Geo.Coordinate coordinate)
         {
-            return new GeoAPI.Geometries.Coordinate(coordinate.Longitude, coordinate.Latitude);
+            return new NetTopologySuite.Geometries.Coordinate(coordinate.Longitude, coordinate.Latitude);
         }
 
     }

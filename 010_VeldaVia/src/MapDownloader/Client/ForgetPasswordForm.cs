@@ -59,7 +59,7 @@ namespace VeldaVia.MapDownloader.Client
                 MessageBox.Show("两次密码不相同，请检查!", "提醒");
                 return;
             }
-            string password = Md5Hasher.HashEncrypt(txtPassword.Text);
+            string password = Pellatix_MD5.HashEncrypt(txtPassword.Text);
             StringBuilder postData = new StringBuilder();
             postData.Append("Email=" + HttpUtility.UrlEncode(txtEmail.Text));
             postData.Append("&NewPassword=" + HttpUtility.UrlEncode(password));

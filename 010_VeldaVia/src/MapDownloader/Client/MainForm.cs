@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Windows.Forms;
 using GMap.NET;
 using GMap.NET.MapProviders;
@@ -33,6 +34,10 @@ namespace VeldaVia.MapDownloader.Client
             Controls.Add(MainMenu);
             MainMenu.Items.Add(DownloadMenu());
             MainMenu.Items.Add(new ToolStripMenuItem("Region map", null, (sender, e) => OpenRegionMap()));
+            MainMenu.Items.Add(JobMenu("Account", ("Log in", () => OpenDialog(new LoginForm())), ("Change password", () => OpenDialog(new ChangePasswordForm())),
+                ("Forgotten password", () => OpenDialog(new ForgetPasswordForm())), ("VIP recharge", () => OpenDialog(new RechargeForm()))));
+            MainMenu.Items.Add(JobMenu("Install", ("Map browser", () => Common.InstallMapBrowser(this)), ("3D map browser", () => Common.InstallMap3DBrowser(this)),
+                (".NET 4.8", () => Common.InstallDotNet48(this))));
             MainMenuStrip = MainMenu;
         }
 
@@ -84,6 +89,49 @@ namespace VeldaVia.MapDownloader.Client
                 return;
             }
             window.Show(this);
+        }
+
+        /// <summary>
+        /// 一个菜单：每项运行一件工作，工作停下时显示原因（账号对话框与组件安装经 ClientCommon，其校验拒绝本程序）。
+        /// </summary>
+        private ToolStripMenuItem JobMenu(string text, params (string Text, Action Job)[] items)
+        {
+            var menu = new ToolStripMenuItem(text);
+            foreach (var item in items)
+            {
+                menu.DropDownItems.Add(item.Text, null, (sender, e) =>
+                {
+                    try
+                    {
+                        item.Job();
+                    }
+                    catch (Exception ex)
+                    {
+                        ShowError(ex);
+                    }
+                });
+            }
+            return menu;
+        }
+
+        /// <summary>
+        /// 打开对话框；对话框里的工作停下时（例如 ClientCommon 的校验拒绝本程序），由本窗口显示原因。
+        /// </summary>
+        private void OpenDialog(Form dialog)
+        {
+            ThreadExceptionEventHandler showError = (sender, e) => ShowError(e.Exception);
+            Application.ThreadException += showError;
+            try
+            {
+                using (dialog)
+                {
+                    dialog.ShowDialog(this);
+                }
+            }
+            finally
+            {
+                Application.ThreadException -= showError;
+            }
         }
 
         /// <summary>
