@@ -10,16 +10,6 @@ namespace VeldaVia.Tests.Client
 {
     public class AccountFormsTests
     {
-        private class RecordingMainForm : MainForm
-        {
-            internal readonly List<Exception> Errors = new List<Exception>();
-
-            internal override void ShowError(Exception ex)
-            {
-                Errors.Add(ex);
-            }
-        }
-
         // Runs the action while a timer closes each modal window that opens (dialogs and message boxes),
         // so no test waits on one; returns each window's type name, or a message box's text (Mono keeps it
         // in the box's msgbox_text field).
@@ -63,7 +53,7 @@ namespace VeldaVia.Tests.Client
         [Fact]
         public void AccountMenu_OpensEachDialog()
         {
-            using (var form = new RecordingMainForm())
+            using (var form = new MainFormTests.RecordingMainForm())
             {
                 form.Show();
                 var items = MenuItems(form, "Account");
@@ -156,7 +146,7 @@ namespace VeldaVia.Tests.Client
         [Fact]
         public void InstallMenu_StopsAtTheGuard()
         {
-            using (var form = new RecordingMainForm())
+            using (var form = new MainFormTests.RecordingMainForm())
             {
                 form.Show();
                 var items = MenuItems(form, "Install");

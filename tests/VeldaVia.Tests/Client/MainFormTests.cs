@@ -26,7 +26,7 @@ namespace VeldaVia.Tests.Client
             }
         }
 
-        private class RecordingMainForm : MainForm
+        internal class RecordingMainForm : MainForm
         {
             internal readonly List<Exception> Errors = new List<Exception>();
 
