@@ -105,22 +105,27 @@ namespace VeldaVia.Tests.Coord
         }
 
         // Published control point: WGS84 (116.404, 39.915) is GCJ-02 (116.41024449916938, 39.91640428150164)
-        // and BD-09 (116.41662724378733, 39.922699552216216). The usual BD-09 inverse is good to about 0.1 m.
+        // and BD-09 (116.41662724378733, 39.922699552216216); CGCS2000 gives the same. The usual BD-09 inverse
+        // is good to about 0.1 m. Heights pass through.
         [Fact]
         public void Wgs84_ToGcj02_ToBd09_AndBack()
         {
             var gcj02 = Trans(Behind(CoordinateSystemName.WGS84, null, null, CoordinateSystemName.GCJ02, null, null), 116.404, 39.915);
             Near(116.41024449916938, gcj02[0], 1e-12);
             Near(39.91640428150164, gcj02[1], 1e-12);
+            Assert.Equal(gcj02, Trans(Behind(CoordinateSystemName.CGCS2000, null, null, CoordinateSystemName.GCJ02, null, null), 116.404, 39.915));
+            Near(116.41662724378733, Trans(Behind(CoordinateSystemName.CGCS2000, null, null, CoordinateSystemName.BD09, null, null), 116.404, 39.915)[0], 1e-12);
 
             var bd09 = Trans(Behind(CoordinateSystemName.GCJ02, null, null, CoordinateSystemName.BD09, null, null), gcj02[0], gcj02[1]);
             Near(116.41662724378733, bd09[0], 1e-12);
             Near(39.922699552216216, bd09[1], 1e-12);
 
             var gcj02Back = Trans(Behind(CoordinateSystemName.BD09, null, null, CoordinateSystemName.GCJ02, null, null), bd09[0], bd09[1]);
-            var wgs84 = Trans(Behind(CoordinateSystemName.GCJ02, null, null, CoordinateSystemName.WGS84, null, null), gcj02Back[0], gcj02Back[1]);
+            var wgs84 = Trans(Behind(CoordinateSystemName.GCJ02, null, null, CoordinateSystemName.WGS84, null, null), gcj02Back[0], gcj02Back[1], 5.0);
             Near(116.404, wgs84[0], 2e-6);
             Near(39.915, wgs84[1], 2e-6);
+            Assert.Equal(5.0, wgs84[2]);
+            Assert.Equal(5.0, Trans(Behind(CoordinateSystemName.BD09, null, null, CoordinateSystemName.CGCS2000, null, null), bd09[0], bd09[1], 5.0)[2]);
         }
 
         // x = R * lon and y = R * ln(tan(45° + lat / 2)) with R = 6378137 m.

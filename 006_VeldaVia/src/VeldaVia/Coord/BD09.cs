@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 namespace VeldaVia.Coord
 {
     /// <summary>
@@ -10,16 +8,6 @@ namespace VeldaVia.Coord
         public BD09()
         {
             Name = "BD-09偏移坐标系";
-        }
-
-        public BD09(CoordTransParamBase Param) : this()
-        {
-            _coordTransParam = Param;
-        }
-
-        public BD09(Dictionary<Point, Point> SamePoints) : this()
-        {
-            _samePoints = SamePoints;
         }
 
         public override CoordinateSystemName CoordinateSystemName
@@ -36,13 +24,16 @@ namespace VeldaVia.Coord
                 Common.SwapXY(Point);
                 isInverse = true;
             }
+            double z = Point.Z;
             if (TargetCS is GCJ02)
             {
                 Point = PositionUtil.bd09_To_Gcj02(Point.X, Point.Y);
+                Point.Z = z;
             }
             else
             {
                 Point = PositionUtil.bd09_To_Gps84(Point.X, Point.Y);
+                Point.Z = z;
                 if (!(TargetCS is WGS84) && !(TargetCS is CGCS2000))
                 {
                     Point = base.TransCoord(TargetCS, Point);

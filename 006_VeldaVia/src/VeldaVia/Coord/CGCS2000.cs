@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using ProjNet.CoordinateSystems;
 using ProjNet.IO.CoordinateSystems;
 
@@ -15,16 +14,6 @@ namespace VeldaVia.Coord
             this.Ellipsoid = CoordinateSystemFactory.CreateEllipsoid(EllipsoidType.CGCS2000);
         }
 
-        public CGCS2000(CoordTransParamBase Param) : this()
-        {
-            _coordTransParam = Param;
-        }
-
-        public CGCS2000(Dictionary<Point, Point> SamePoints) : this()
-        {
-            _samePoints = SamePoints;
-        }
-
         public override IInfo Info
         {
             get { return CoordinateSystemWktReader.Parse(Resource.GCS_China_Geodetic_Coordinate_System_2000); }
@@ -33,6 +22,12 @@ namespace VeldaVia.Coord
         public override CoordinateSystemName CoordinateSystemName
         {
             get { return Coord.CoordinateSystemName.CGCS2000; }
+        }
+
+        /// <summary>转为国测局或百度坐标时与WGS84相同</summary>
+        public override Point TransCoord(ICoordinateSystem TargetCS, Point Point)
+        {
+            return TargetCS is GCJ02 || TargetCS is BD09 ? new WGS84().TransCoord(TargetCS, Point) : base.TransCoord(TargetCS, Point);
         }
     }
 }

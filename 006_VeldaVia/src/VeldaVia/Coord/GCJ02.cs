@@ -46,13 +46,16 @@ internal class GCJ02 : WGS84
 				Common.SwapXY(Point);
 				isInverse = true;
 			}
+			double z = Point.Z;
 			if (TargetCS is BD09)
 			{
 				Point = PositionUtil.gcj02_To_Bd09(Point.X, Point.Y);
+				Point.Z = z;
 			}
 			else
 			{
 				Point = PositionUtil.gcj_To_Gps84(Point.X, Point.Y);
+				Point.Z = z;
 				// The WGS84 result is returned as-is for both WGS84 and CGCS2000 targets. Other
 				// targets continue through the base transform.
 				if (!(TargetCS is WGS84) && !(TargetCS is CGCS2000))
