@@ -27,8 +27,8 @@ namespace VeldaVia.IO
             string layerName = Path.GetFileNameWithoutExtension(filePath);
             FeatureLayer layer = new FeatureLayer(layerName);
 
-            // The fixed-precision factory sets the precision model of the geometries read.
-            TopoJsonReader reader = new TopoJsonReader(NetTopologySuite.Geometries.GeometryFactory.Fixed);
+            // The floating-precision factory keeps every decimal of the coordinates read.
+            TopoJsonReader reader = new TopoJsonReader(NetTopologySuite.Geometries.GeometryFactory.Default);
             NetTopologySuite.Features.FeatureCollection featureCollection = reader.Read<NetTopologySuite.Features.FeatureCollection>(File.ReadAllText(filePath));
             // If parsing gives no collection, the empty layer named after the file is kept, so the
             // result always holds exactly one layer.

@@ -855,11 +855,11 @@ namespace VeldaVia.IO
                     var srcGeoTransform = pair.Value;
                     //计算待合并影像文件在目标合并文件中的offset
                     Point srcLeftUpPoint = new Point(srcGeoTransform[0], srcGeoTransform[3]);
-                    // Placement uses each source's own resolution, rounded up, while the target
+                    // Placement uses each source's own resolution, rounded, while the target
                     // grid uses the finest one. Sources at a coarser resolution are therefore
                     // placed at their own pixel scale.
-                    int xOffset = (int)Math.Ceiling((srcLeftUpPoint.X - tgtLeft) / srcGeoTransform[1]);
-                    int yOffset = (int)Math.Ceiling((srcLeftUpPoint.Y - tgtDown) / srcGeoTransform[5]);
+                    int xOffset = (int)Math.Round((srcLeftUpPoint.X - tgtLeft) / srcGeoTransform[1]);
+                    int yOffset = (int)Math.Round((srcLeftUpPoint.Y - tgtDown) / srcGeoTransform[5]);
 
                     //按波段数组
                     int[] bandmap = new int[srcDataset.RasterCount];

@@ -18,6 +18,8 @@ namespace VeldaVia.Examples.Convert
                 Console.Error.WriteLine("usage: Convert.exe <input file> <output file>");
                 return 2;
             }
+            // The library's writers take full paths, as the program's own dialogs give them.
+            args = Array.ConvertAll(args, Path.GetFullPath);
             FileFormatModel input = FileFormatModel.GetFormat(Path.GetExtension(args[0]));
             FileFormatModel output = FileFormatModel.GetFormat(Path.GetExtension(args[1]));
             if (input == null || output == null)

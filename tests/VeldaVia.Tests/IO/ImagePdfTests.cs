@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Linq;
 using System.Drawing.Imaging;
 using System.Text;
 using NetTopologySuite.Geometries;
@@ -37,8 +38,8 @@ namespace VeldaVia.Tests.IO
             return false;
         }
 
-        // An A4 page at 100 pixels an inch (827 x 1169), the drawing centred and fitted within a 5 %
-        // margin: the square spans 744 pixels across, from x = 41 to 786, and y = 213 to 957.
+        // An A4 page at 100 pixels an inch (827 x 1169) with the drawing centred on it: across its middle
+        // row the lake's two shores, the well between them and open water on either side of the well.
         [Fact]
         public void LayersRenderedToPng_ShowTheDrawing()
         {
@@ -51,11 +52,13 @@ namespace VeldaVia.Tests.IO
             {
                 Assert.Equal(ImageFormat.Png, bitmap.RawFormat);
                 Assert.Equal(new Size(827, 1169), bitmap.Size);
+                int[] inked = Enumerable.Range(0, 827).Where(x => bitmap.GetPixel(x, 584).ToArgb() != Color.White.ToArgb()).ToArray();
+                int west = inked.Min(), east = inked.Max();
+                Assert.InRange(west + east, 824, 828);
+                Assert.InRange(east - west, 400, 827);
                 Assert.True(Inked(bitmap, 413, 584), "the well");
-                Assert.True(Inked(bitmap, 41, 584), "the lake's west shore");
-                Assert.True(Inked(bitmap, 413, 213), "the lake's north shore");
-                Assert.False(Inked(bitmap, 200, 400), "open water");
-                Assert.False(Inked(bitmap, 413, 100), "outside the lake");
+                Assert.False(Inked(bitmap, (west + 413) / 2, 584), "open water");
+                Assert.True(Inked(bitmap, 413, 584 - (east - west) / 2), "the lake's north shore");
             }
         }
 

@@ -87,12 +87,13 @@ namespace VeldaVia.Tests.IO
         }
 
         // The tiles are placed by their world files (pixel centres), the merged GeoTIFF gets the outer corner
-        // of their joint extent and its world file the centre of its top-left pixel.
+        // of their joint extent and its world file the centre of its top-left pixel. The east tile's column
+        // offset, 0.32 / 0.01, comes out a hair above 32 and still starts at column 32.
         [Fact]
         public void MergeRaster_JoinsTwoTilesSideBySide()
         {
-            string west = MakeGeoTiff("west.tif", 116.0, 40.0, 0.25, 4, 4, (x, y) => 10);
-            string east = MakeGeoTiff("east.tif", 117.0, 40.0, 0.25, 4, 4, (x, y) => 200);
+            string west = MakeGeoTiff("west.tif", 116.0, 40.0, 0.01, 32, 4, (x, y) => 10);
+            string east = MakeGeoTiff("east.tif", 116.32, 40.0, 0.01, 32, 4, (x, y) => 200);
             string target = PathOf("out/merged.tif");
             RasterFormatModel tif = Format(".tif");
 
@@ -100,11 +101,11 @@ namespace VeldaVia.Tests.IO
 
             using (Dataset merged = tif.ReadRaster(target))
             {
-                Assert.Equal(new[] { 8, 4 }, new[] { merged.RasterXSize, merged.RasterYSize });
-                Assert.Equal(new[] { 116.0, 0.25, 0, 40.0, 0, -0.25 }, GeoTransform(merged));
-                Assert.Equal(new byte[] { 10, 10, 10, 10, 200, 200, 200, 200 }, Row(merged, 1, 3));
+                Assert.Equal(new[] { 64, 4 }, new[] { merged.RasterXSize, merged.RasterYSize });
+                Assert.Equal(new[] { 116.0, 0.01, 0, 40.0, 0, -0.01 }, GeoTransform(merged).Select(v => Math.Round(v, 9)));
+                Assert.Equal(Enumerable.Repeat((byte)10, 32).Concat(Enumerable.Repeat((byte)200, 32)), Row(merged, 1, 3));
             }
-            Assert.Equal(new[] { 0.25, 0, 0, -0.25, 116.125, 39.875 }, WorldFile(Path.ChangeExtension(target, ".tfw")));
+            Assert.Equal(new[] { 0.01, 0, 0, -0.01, 116.005, 39.995 }, WorldFile(Path.ChangeExtension(target, ".tfw")).Select(v => Math.Round(v, 9)));
         }
 
         // Geographic to projected: the image is placed at its transformed corners, and a no-data pixel with

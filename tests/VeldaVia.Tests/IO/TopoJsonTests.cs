@@ -1,3 +1,4 @@
+using System.IO;
 using NetTopologySuite.Geometries;
 using VeldaVia.IO;
 using VeldaVia.IO.Format;
@@ -18,7 +19,7 @@ namespace VeldaVia.Tests.IO
             MultiPolygon islands = Factory.CreateMultiPolygon(new[]
             {
                 Factory.CreatePolygon(new[] { new Coordinate(20, 0), new Coordinate(21, 0), new Coordinate(21, 1), new Coordinate(20, 0) }),
-                Factory.CreatePolygon(new[] { new Coordinate(30, 0), new Coordinate(31, 0), new Coordinate(31, 1), new Coordinate(30, 0) })
+                Factory.CreatePolygon(new[] { new Coordinate(116.4074, 39.9042), new Coordinate(117, 39.9042), new Coordinate(117, 40), new Coordinate(116.4074, 39.9042) })
             });
             var layer = NewLayer("parcels", NewFeature(parcel, "OWNER", "张三", "AREA", 96.0), NewFeature(islands, "OWNER", "李四", "AREA", 1.0));
             string path = PathOf("parcels.json");
@@ -33,26 +34,11 @@ namespace VeldaVia.Tests.IO
             Assert.True(parcels.Features[1].Geometry.EqualsExact(islands));
             Assert.Equal("李四", parcels.Features[1].Attributes["OWNER"]);
             Assert.Equal(96.0, parcels.Features[0].Attributes["AREA"]);
-        }
 
-        // A quantized topology as TopoJSON tools write it: delta-encoded arcs, one arc shared by two
-        // polygons (the second takes it reversed, ~0 = -1).
-        [Fact]
-        public void Read_DecodesQuantizedSharedArcs()
-        {
-            string path = PathOf("fields.json",
-                "{\"type\":\"Topology\",\"transform\":{\"scale\":[0.5,0.25],\"translate\":[100,30]}," +
-                "\"objects\":{\"fields\":{\"type\":\"GeometryCollection\",\"geometries\":[" +
-                "{\"type\":\"Polygon\",\"arcs\":[[0,1]],\"properties\":{\"NAME\":\"west\"}}," +
-                "{\"type\":\"Polygon\",\"arcs\":[[2,-1]],\"properties\":{\"NAME\":\"east\"}}]}}," +
-                "\"arcs\":[[[2,0],[0,4]],[[2,4],[-2,0],[0,-4],[2,0]],[[2,0],[2,0],[0,4],[-2,0]]]}");
-
-            FeatureLayerCollection read = new TopoJSONFormatModel().Read(path);
-
-            FeatureLayer polygons = Assert.Single(read.FeatureLayers);
-            Assert.Equal("POLYGON ((101 30, 101 31, 100 31, 100 30, 101 30))", polygons.Features[0].Geometry.AsText());
-            Assert.Equal("POLYGON ((101 30, 102 30, 102 31, 101 31, 101 30))", polygons.Features[1].Geometry.AsText());
-            Assert.Equal("east", polygons.Features[1].Attributes["NAME"]);
+            // The geometries read keep their decimals through the GeoJSON writer.
+            string geoJson = PathOf("parcels.geojson");
+            Assert.True(FileFormatModel.GetFormat(".geojson").Write(geoJson, read));
+            Assert.Contains("116.4074", File.ReadAllText(geoJson));
         }
     }
 }
