@@ -1,21 +1,16 @@
-// Stand-in for DotSpatial.Controls' IMap / Map: a WinForms control that keeps its layers and view
-// extent (with a history for previous/next), runs the built-in pan / zoom / select / info tools
-// and added map functions, raises ViewExtentsChanged, and draws its layers plainly with
-// System.Drawing. Coordinates are drawn as given: nothing is reprojected.
+// Plain stand-in for DotSpatial.Controls' IMap / Map: a WinForms control that keeps its layers, view
+// extent, function mode and added map functions, hands its mouse events to the active map functions,
+// raises ViewExtentsChanged, and draws its layers plainly with System.Drawing. It has none of the
+// library's own tools (pan, zoom, select, info, view history, adding layers from files). Coordinates
+// are drawn as given: nothing is reprojected.
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.Drawing;
-using System.Drawing.Drawing2D;
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using DotSpatial.Data;
-using DotSpatial.Data.Forms;
-using DotSpatial.Symbology;
 using NetTopologySuite.Geometries;
 using Point = System.Drawing.Point;
-using NetTopologySuite.IO.Esri;
 
 namespace DotSpatial.Controls
 {
@@ -37,15 +32,9 @@ namespace DotSpatial.Controls
     public class Map : Control, IMap
     {
         private readonly MapFrame _frame;
-        private readonly List<Extent> _history = new List<Extent>();
-        private int _historyIndex = -1;
         private Extent _view;
         private FunctionMode _functionMode;
         private Legend _legend;
-        private bool _dragging;
-        private Point _downPoint;
-        private Extent _downView;
-        private Rectangle _band;
 
         public Map()
         {
@@ -81,7 +70,7 @@ namespace DotSpatial.Controls
         }
 
         /// <summary>
-        /// The built-in mouse tool. Setting it deactivates every active map function.
+        /// The library's mouse tool (kept, not run). Setting it deactivates every active map function.
         /// </summary>
         public FunctionMode FunctionMode
         {
@@ -90,7 +79,6 @@ namespace DotSpatial.Controls
             {
                 foreach (var function in MapFunctions.Where(f => f.Enabled).ToList()) function.Deactivate();
                 _functionMode = value;
-                Cursor = value == FunctionMode.Pan ? Cursors.Hand : value == FunctionMode.None ? Cursors.Default : Cursors.Cross;
             }
         }
 
@@ -102,7 +90,7 @@ namespace DotSpatial.Controls
         public Extent ViewExtents
         {
             get { return _view ?? new Extent(-180, -90, 180, 90); }
-            set { SetView(value, true); }
+            set { SetView(value); }
         }
 
         public void ActivateMapFunction(MapFunction function)
@@ -113,48 +101,25 @@ namespace DotSpatial.Controls
             function.Activate();
         }
 
+        /// <summary>
+        /// The library's view history is not kept: does nothing.
+        /// </summary>
         public void ZoomToPrevious()
         {
-            if (_historyIndex > 0) SetView(_history[--_historyIndex], false);
-        }
-
-        public void ZoomToNext()
-        {
-            if (_historyIndex < _history.Count - 1) SetView(_history[++_historyIndex], false);
         }
 
         /// <summary>
-        /// Asks for shapefiles and adds a layer for each.
+        /// The library's view history is not kept: does nothing.
+        /// </summary>
+        public void ZoomToNext()
+        {
+        }
+
+        /// <summary>
+        /// The library's dialog for adding layers from files: does nothing.
         /// </summary>
         public void AddLayers()
         {
-            using (var dialog = new OpenFileDialog { Filter = "Shapefile (*.shp)|*.shp", Multiselect = true })
-            {
-                if (dialog.ShowDialog(this) != DialogResult.OK) return;
-                foreach (string file in dialog.FileNames)
-                {
-                    Layers.Add(ReadShapefile(file));
-                }
-            }
-        }
-
-        private static FeatureSet ReadShapefile(string path)
-        {
-            var featureSet = new FeatureSet { Name = Path.GetFileNameWithoutExtension(path) };
-            foreach (var feature in Shapefile.ReadAllFeatures(path))
-            {
-                var attributes = feature.Attributes;
-                foreach (string name in attributes.GetNames())
-                {
-                    if (!featureSet.DataTable.Columns.Contains(name)) featureSet.DataTable.Columns.Add(name, attributes.GetType(name));
-                }
-                DataRow row = featureSet.AddFeature(feature.Geometry).DataRow;
-                foreach (string name in attributes.GetNames())
-                {
-                    row[name] = attributes[name] ?? DBNull.Value;
-                }
-            }
-            return featureSet;
         }
 
         #region map units and pixels
@@ -197,69 +162,14 @@ namespace DotSpatial.Controls
                 (view.MinY + view.MaxY) / 2 - (point.Y - ClientSize.Height / 2.0) * scale);
         }
 
-        private Extent PixelToProj(Rectangle rectangle)
-        {
-            Coordinate bottomLeft = PixelToProj(new Point(rectangle.Left, rectangle.Bottom));
-            Coordinate topRight = PixelToProj(new Point(rectangle.Right, rectangle.Top));
-            return new Extent(bottomLeft.X, bottomLeft.Y, topRight.X, topRight.Y);
-        }
-
         #endregion
 
-        private void SetView(Extent extent, bool record)
+        private void SetView(Extent extent)
         {
             if (extent == null) return;
             _view = (Extent)extent.Clone();
-            if (record)
-            {
-                _history.RemoveRange(_historyIndex + 1, _history.Count - _historyIndex - 1);
-                _history.Add(_view);
-                _historyIndex = _history.Count - 1;
-            }
             Invalidate();
             ViewExtentsChanged?.Invoke(this, new ExtentArgs(_view));
-        }
-
-        /// <summary>
-        /// Zooms by <paramref name="factor"/> (below 1 in, above 1 out) keeping the map point
-        /// under <paramref name="pixel"/> in place.
-        /// </summary>
-        private void ZoomAt(Point pixel, double factor)
-        {
-            Coordinate c = PixelToProj(pixel);
-            Extent view = ViewExtents;
-            ViewExtents = new Extent(c.X - (c.X - view.MinX) * factor, c.Y - (c.Y - view.MinY) * factor,
-                c.X + (view.MaxX - c.X) * factor, c.Y + (view.MaxY - c.Y) * factor);
-        }
-
-        /// <summary>
-        /// The visible feature layers' features that touch the pixel rectangle.
-        /// </summary>
-        private IEnumerable<(FeatureLayer Layer, IFeature Feature)> FeaturesIn(Rectangle pixels)
-        {
-            Envelope envelope = PixelToProj(pixels).ToEnvelope();
-            Geometry box = new GeometryFactory().ToGeometry(envelope);
-            foreach (var layer in Layers.AllLayers().OfType<FeatureLayer>().Where(l => l.IsVisible))
-            {
-                foreach (var feature in layer.DataSet.Features.ToList())
-                {
-                    if (feature?.Geometry != null && feature.Geometry.EnvelopeInternal.Intersects(envelope) && feature.Geometry.Intersects(box))
-                    {
-                        yield return (layer, feature);
-                    }
-                }
-            }
-        }
-
-        private static Rectangle Around(Point p)
-        {
-            return new Rectangle(p.X - 3, p.Y - 3, 6, 6);
-        }
-
-        private void SelectIn(Rectangle pixels, bool addToSelection)
-        {
-            if (!addToSelection) _frame.ClearSelection();
-            foreach (var hit in FeaturesIn(pixels).ToList()) hit.Layer.Select(hit.Feature);
         }
 
         #region mouse and painting
@@ -274,65 +184,18 @@ namespace DotSpatial.Controls
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
-            if (e.Button == MouseButtons.Left)
-            {
-                _dragging = true;
-                _downPoint = e.Location;
-                _downView = ViewExtents;
-            }
             Dispatch(e, (f, a) => f.DoMouseDown(a));
             base.OnMouseDown(e);
         }
 
         protected override void OnMouseMove(MouseEventArgs e)
         {
-            if (_dragging && _functionMode == FunctionMode.Pan)
-            {
-                double scale = UnitsPerPixel();
-                double dx = (e.X - _downPoint.X) * scale, dy = (e.Y - _downPoint.Y) * scale;
-                _view = new Extent(_downView.MinX - dx, _downView.MinY + dy, _downView.MaxX - dx, _downView.MaxY + dy);
-                Invalidate();
-            }
-            else if (_dragging && (_functionMode == FunctionMode.ZoomIn || _functionMode == FunctionMode.Select))
-            {
-                _band = SymbologyGlobal.GetRectangle(_downPoint, e.Location);
-                Invalidate();
-            }
             Dispatch(e, (f, a) => f.DoMouseMove(a));
             base.OnMouseMove(e);
         }
 
         protected override void OnMouseUp(MouseEventArgs e)
         {
-            if (_dragging && e.Button == MouseButtons.Left)
-            {
-                _dragging = false;
-                Rectangle band = SymbologyGlobal.GetRectangle(_downPoint, e.Location);
-                bool dragged = band.Width > 4 || band.Height > 4;
-                _band = Rectangle.Empty;
-                switch (_functionMode)
-                {
-                    case FunctionMode.Pan:
-                        Extent moved = _view;
-                        _view = _downView;
-                        if (dragged) ViewExtents = moved;
-                        else Invalidate();
-                        break;
-                    case FunctionMode.ZoomIn:
-                        if (dragged) ViewExtents = PixelToProj(band);
-                        else ZoomAt(e.Location, 0.5);
-                        break;
-                    case FunctionMode.ZoomOut:
-                        ZoomAt(e.Location, 2);
-                        break;
-                    case FunctionMode.Select:
-                        SelectIn(dragged ? band : Around(e.Location), (ModifierKeys & Keys.Shift) != 0);
-                        break;
-                    case FunctionMode.Info:
-                        FeatureInfoDialog.Show(this, FeaturesIn(Around(e.Location)).Select(hit => (hit.Layer.LegendText, hit.Feature)).ToList());
-                        break;
-                }
-            }
             Dispatch(e, (f, a) => f.DoMouseUp(a));
             base.OnMouseUp(e);
         }
@@ -340,10 +203,6 @@ namespace DotSpatial.Controls
         protected override void OnPaint(PaintEventArgs e)
         {
             _frame.Draw(e.Graphics, this);
-            if (!_band.IsEmpty)
-            {
-                using (var pen = new Pen(Color.Black) { DashStyle = DashStyle.Dash }) e.Graphics.DrawRectangle(pen, _band);
-            }
             foreach (var function in MapFunctions.ToList())
             {
                 function.DoDraw(new MapDrawArgs(e.Graphics));
@@ -362,7 +221,7 @@ namespace DotSpatial.Controls
             if (_view == null)
             {
                 Extent full = _frame.Extent;
-                if (full != null) SetView(full.Padded(), true);
+                if (full != null) SetView(full.Padded());
             }
             _legend?.ShowLayers();
             Invalidate();

@@ -9,7 +9,7 @@ using NetTopologySuite.Geometries;
 namespace DotSpatial.Controls
 {
     /// <summary>
-    /// The map's built-in mouse tools.
+    /// The library's mouse tools; the stand-in keeps the one set and runs none.
     /// </summary>
     public enum FunctionMode
     {

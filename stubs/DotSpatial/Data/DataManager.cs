@@ -17,3 +17,12 @@ namespace DotSpatial.Data
         public IProgressHandler ProgressHandler { get; set; }
     }
 }
+
+// DotSpatial.Data.Forms, which the region map imports and uses nothing of: a namespace is seen
+// from another assembly only through a type in it.
+namespace DotSpatial.Data.Forms
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
