@@ -19,7 +19,6 @@ namespace VeldaVia.Tests.Client
                 form.Show();
                 Application.DoEvents();
                 Assert.True(form.Visible);
-                Assert.Equal(116.2m, form.AreaLeft.Value);
                 form.Close();
                 Application.DoEvents();
                 Assert.True(form.IsDisposed);

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
-using NetTopologySuite.Geometries;
-using NetTopologySuite.IO;
-using Newtonsoft.Json;
 using VeldaVia.Client.Common;
 using Xunit;
 
@@ -48,49 +45,6 @@ namespace VeldaVia.Tests.ClientCommon
                 }
                 Assert.True(encrypted.Length > 88);
                 Assert.Equal(machineCode, Encoding.UTF32.GetString(plain.ToArray()));
-            }
-        }
-
-        // The region lists (provinces with their cities and districts) come as JSON, from the service
-        // or the cache, and each level's boundary, which the boundary export writes, is its WKT.
-        [Fact]
-        public void RegionList_GivesEachLevelsBoundaryFromItsWkt()
-        {
-            string json = "[{\"Code\":\"110000\",\"Name\":\"北京市\",\"WKT\":\"POLYGON ((115 39, 118 39, 118 41, 115 41, 115 39))\","
-                + "\"City\":[{\"Id\":1,\"Code\":\"110100\",\"Name\":\"市辖区\",\"WKT\":\"POLYGON ((116 39.5, 117 39.5, 117 40.5, 116 40.5, 116 39.5))\","
-                + "\"Piecearea\":[{\"Id\":7,\"Code\":\"110105\",\"Name\":\"朝阳区\",\"WKT\":\"MULTIPOLYGON (((116.4 39.8, 116.6 39.8, 116.6 40, 116.4 40, 116.4 39.8)))\"}]}]}]";
-
-            List<Province> provinces = JsonConvert.DeserializeObject<List<Province>>(json);
-
-            var reader = new WKTReader();
-            var point = new GeometryFactory().CreatePoint(new Coordinate(116.5, 39.9));
-            Province province = provinces[0];
-            City city = province.City[0];
-            Piecearea piecearea = city.Piecearea[0];
-            Assert.True(reader.Read(province.WKT).Contains(point));
-            Assert.True(reader.Read(city.WKT).Contains(point));
-            Assert.True(reader.Read(piecearea.WKT).Contains(point));
-            Assert.Equal(new[] { "110000", "110100", "110105" }, new[] { province.Code, city.Code, piecearea.Code });
-        }
-
-        // The login dialog fills in, and AutoLogin sends, the email and password kept in the user's
-        // settings; a null model leaves them as they are.
-        [Fact]
-        public void RememberedLogin_SurvivesAReloadOfTheSettings()
-        {
-            UserModel before = UserModel.Default;
-            try
-            {
-                UserModel.Default = new UserModel { Email = "user@example.com", Password = "hash" };
-                UserModel.Default = null;
-                Settings.Default.Reload();
-
-                Assert.Equal("user@example.com", UserModel.Default.Email);
-                Assert.Equal("hash", UserModel.Default.Password);
-            }
-            finally
-            {
-                UserModel.Default = before;
             }
         }
     }

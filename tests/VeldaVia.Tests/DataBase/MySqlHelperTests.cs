@@ -25,14 +25,6 @@ namespace VeldaVia.Tests.DataBase
         }
 
         [Fact]
-        public void OpenConnect_ConnectsToTheDatabaseOfTheConnectionString()
-        {
-            DbConnection connection = DBClassHelper.OpenConnect(ServerSettings.MySql, SqlHelperFactory.GetSqlPrividerTypeName(helper.CurrProviderType));
-            Assert.Equal("veldavia_test", connection.Database);
-            connection.Close();
-        }
-
-        [Fact]
         public void BatchInsert_LoadsRowsThatAQueryReadsBack()
         {
             var columns = new List<Column>

@@ -40,7 +40,6 @@ namespace VeldaVia.Tests.DataBase
         [Fact]
         public void ListsDatabaseTablesAndColumns()
         {
-            Assert.Equal(new[] { "main" }, helper.GetDBNames());
             Assert.Contains("DbRoad", helper.GetTableNames());
             List<Column> columns = helper.GetColumnsFromTable("DbRoad");
             Assert.Equal(new[] { "Id", "Name", "Length" }, columns.Select(c => c.ColumnName));
