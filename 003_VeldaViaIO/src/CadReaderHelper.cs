@@ -121,7 +121,7 @@ namespace VeldaVia.IO
                                 if(f.Attributes.Exists(name))
                                     f.Attributes[name] = atts[name];
                                 else
-                                    f.Attributes.Add(name, atts[name]);
+                                    f.Attributes.AddAttribute(name, atts[name]);
                             }
                         }
                         ret.AddRange(blockFeatures);
@@ -267,7 +267,7 @@ namespace VeldaVia.IO
                     {
                         value = ParseExtendedData(extendedDataApplication.Values[0]);
                         if (value != null && extendedDataApplication.AppId != null)
-                            ret.Add(extendedDataApplication.AppId.Name, value);
+                            ret.AddAttribute(extendedDataApplication.AppId.Name, value);
                     }
                 }
             }
@@ -277,11 +277,11 @@ namespace VeldaVia.IO
             if (!ret.Exists(name))
             {
                 if (entity is DxfText)
-                    ret.Add(name, ((DxfText)entity).Text);
+                    ret.AddAttribute(name, ((DxfText)entity).Text);
                 else if (entity is DxfMText)
-                    ret.Add(name, ((DxfMText)entity).Text);
+                    ret.AddAttribute(name, ((DxfMText)entity).Text);
                 else if (entity is DxfAttribute)
-                    ret.Add(name, ((DxfAttribute)entity).Text);
+                    ret.AddAttribute(name, ((DxfAttribute)entity).Text);
             }
 
             if (entity is DxfLwPolyline)
@@ -290,10 +290,10 @@ namespace VeldaVia.IO
                 string elevationName = "h";
                 if (!string.IsNullOrWhiteSpace(Settings.Default.ElevationFieldName))
                     elevationName = Settings.Default.ElevationFieldName;
-                ret.Add(elevationName, ((DxfLwPolyline)entity).Elevation);
+                ret.AddAttribute(elevationName, ((DxfLwPolyline)entity).Elevation);
             }
 
-            ret.Add("layer", entity.Layer.Name);
+            ret.AddAttribute("layer", entity.Layer.Name);
             
             return ret;
         }

@@ -577,7 +577,7 @@ namespace VeldaVia.IO
 							}
 							attributesTable.DeleteAttribute(name);
 							name = name + eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(13676) + text.Substring(0, 3);
-							attributesTable.Add(name, obj);
+							attributesTable.AddAttribute(name, obj);
 							if (!featureLayer.Fields.Any((DbaseFieldDescriptor m) => m.Name.Equals(name)))
 							{
 								try

@@ -92,7 +92,7 @@ namespace VeldaVia.IO
                     foreach (var p in points)
                     {
                         AttributesTable attributesTable = new AttributesTable();
-                        attributesTable.Add("No", p.NO);
+                        attributesTable.AddAttribute("No", p.NO);
                         featureLayer.AddFeature(new Feature(p, attributesTable));
                     }
                 }

@@ -169,7 +169,7 @@ namespace VeldaVia.IO
                     {
                         var attr = new AttributesTable();
                         // NO is the number from the file or the line number.
-                        attr.Add("NO", pot.NO);
+                        attr.AddAttribute("NO", pot.NO);
                         NetTopologySuite.Features.Feature newFeature = new NetTopologySuite.Features.Feature(pot, attr);
                         featureLayer.AddFeature(newFeature);
                     }

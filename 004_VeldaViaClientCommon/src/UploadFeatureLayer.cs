@@ -37,7 +37,7 @@ namespace VeldaVia.Client.Common
         public void Upload(FeatureLayer featureLayer, string email, string connectionString, string workspace = null)
         {
             Dictionary<string, string> strs = new Dictionary<string, string>();
-            IDataClassHelper dataBaseClassHelper = SqlHelperFactory.GetSqlDataClassHelper(SqlProviderType.MySqlClient, connectionString, "", strs, null);
+            IDataClassHelper dataBaseClassHelper = SqlHelperFactory.GetSqlDataClassHelper(SqlProviderType.MySql, connectionString, "", strs, null);
             string id = Guid.NewGuid().ToString();
             string layerName = featureLayer.LayerName;
             OgcGeometryType? geometryType = featureLayer.GeometryType;

@@ -205,12 +205,12 @@ namespace VeldaVia.IO
 				{
 					index++;
 					AttributesTable attributesTable = new AttributesTable();
-					attributesTable.Add("No", point.NO);
+					attributesTable.AddAttribute("No", point.NO);
 					if (dataTable.Columns.Count > 4)
 					{
 						for (int j = 4; j < dataTable.Columns.Count; j++)
 						{
-							attributesTable.Add(dataTable.Columns[j].ColumnName, rows[index][j]);
+							attributesTable.AddAttribute(dataTable.Columns[j].ColumnName, rows[index][j]);
 						}
 					}
 					featureLayer.AddFeature(new Feature(point, attributesTable));

@@ -425,7 +425,7 @@ namespace VeldaVia.IO
                     // refused.
                     foreach (DataColumn c in fs.DataTable.Columns)
                     {
-                        atts.Add(c.ColumnName, feature.DataRow[c]);
+                        atts.AddAttribute(c.ColumnName, feature.DataRow[c]);
                     }
                     // AddFeature enforces the layer's geometry kind, so a feature set that mixes
                     // kinds makes this conversion throw.

@@ -549,7 +549,7 @@ namespace VeldaVia.IO
 
         private NetTopologySuite.Geometries.Coordinate Transform(NetTopologySuite.Geometries.Coordinate coord, Coord.CoordTrans coordTrans)
         {
-            // The transform writes its results into these through ref, and the zero start values
+            // The transform writes its results into these through out, and the zero start values
             // are replaced by that call.
             double x = 0, y = 0, z = 0;
             coordTrans.TransCoord(coord.X, coord.Y, coord.Z, out x, out y, out z);

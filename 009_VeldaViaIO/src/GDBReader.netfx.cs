@@ -190,7 +190,7 @@ namespace VeldaVia.IO
                                 {
                                     // A field that fails to read is logged and left out of this
                                     // feature only, and the feature is still added.
-                                    attributes.Add(fd.Name, reader_feature[fd.Name]);
+                                    attributes.AddAttribute(fd.Name, reader_feature[fd.Name]);
                                 }
                                 catch (Exception exp)
                                 {

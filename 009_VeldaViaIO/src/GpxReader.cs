@@ -157,67 +157,67 @@ namespace VeldaVia.IO
             var attribs = new AttributesTable();
 
             if (wShapePoint.Elevation.HasValue)
-                attribs.Add("Elevaz.", wShapePoint.Elevation.Value);
+                attribs.AddAttribute("Elevaz.", wShapePoint.Elevation.Value);
 
             // Times are stored as 14-digit text, e.g. 2 March 2020 at 14:05:09 becomes
             // "20200302140509".
             if (wShapePoint.Time.HasValue)
-                attribs.Add("Relazione", ConvertDatetime(wShapePoint.Time.Value));
+                attribs.AddAttribute("Relazione", ConvertDatetime(wShapePoint.Time.Value));
 
             if (wShapePoint.MagneticVar.HasValue)
-                attribs.Add("Vmagnetica", wShapePoint.MagneticVar.Value);
+                attribs.AddAttribute("Vmagnetica", wShapePoint.MagneticVar.Value);
 
             if (wShapePoint.GeoidHeight.HasValue)
-                attribs.Add("GeoidH", wShapePoint.GeoidHeight.Value);
+                attribs.AddAttribute("GeoidH", wShapePoint.GeoidHeight.Value);
 
             if (wShapePoint.Name != null)
-                attribs.Add("Nome", wShapePoint.Name);
+                attribs.AddAttribute("Nome", wShapePoint.Name);
 
             if (wShapePoint.Comment != null)
-                attribs.Add("Commento", wShapePoint.Comment);
+                attribs.AddAttribute("Commento", wShapePoint.Comment);
 
             if (wShapePoint.Description != null)
-                attribs.Add("Descrizione", wShapePoint.Description);
+                attribs.AddAttribute("Descrizione", wShapePoint.Description);
 
             if (wShapePoint.Source != null)
-                attribs.Add("Sorgente", wShapePoint.Source);
+                attribs.AddAttribute("Sorgente", wShapePoint.Source);
 
             // Repeated values get numbered names: the first is "Link", then "Link1", "Link2" and
             // so on. Categories, phones and aliases below follow the same scheme.
             for (int i = 0; i < wShapePoint.Links.Count; i++)
             {
                 var link = wShapePoint.Links[i];
-                attribs.Add("Link" + (i == 0 ? "" : i.ToString()),
+                attribs.AddAttribute("Link" + (i == 0 ? "" : i.ToString()),
                     link.Href);
             }
 
             if (wShapePoint.Symbol != null)
-                attribs.Add("Simbolo", wShapePoint.Symbol);
+                attribs.AddAttribute("Simbolo", wShapePoint.Symbol);
 
             if (wShapePoint.Type != null)
-                attribs.Add("TipoT", wShapePoint.Type);
+                attribs.AddAttribute("TipoT", wShapePoint.Type);
 
             if (wShapePoint.FixType != null)
-                attribs.Add("TipoFissato", wShapePoint.FixType);
+                attribs.AddAttribute("TipoFissato", wShapePoint.FixType);
 
             if (wShapePoint.Satelites.HasValue)
-                attribs.Add("Satelliti", wShapePoint.Satelites.Value);
+                attribs.AddAttribute("Satelliti", wShapePoint.Satelites.Value);
 
             if (wShapePoint.Hdop.HasValue)
-                attribs.Add("Hdop", wShapePoint.Hdop.Value);
+                attribs.AddAttribute("Hdop", wShapePoint.Hdop.Value);
 
 
             if (wShapePoint.Vdop.HasValue)
-                attribs.Add("Vdop", wShapePoint.Vdop.Value);
+                attribs.AddAttribute("Vdop", wShapePoint.Vdop.Value);
 
             if (wShapePoint.Pdop.HasValue)
-                attribs.Add("Pdop", wShapePoint.Pdop.Value);
+                attribs.AddAttribute("Pdop", wShapePoint.Pdop.Value);
 
             if (wShapePoint.AgeOfData.HasValue)
-                attribs.Add("EtaDati", wShapePoint.AgeOfData.Value);
+                attribs.AddAttribute("EtaDati", wShapePoint.AgeOfData.Value);
 
             if (wShapePoint.DgpsId.HasValue)
-                attribs.Add("DGPS", wShapePoint.DgpsId.Value);
+                attribs.AddAttribute("DGPS", wShapePoint.DgpsId.Value);
 
             if (wShapePoint.HasExtensions)
             {
@@ -226,23 +226,23 @@ namespace VeldaVia.IO
                 if (wShapePoint.HasGarminExtensions || wShapePoint.HasGarminWaypointExtensions)
                 {
                     if (wShapePoint.Proximity.HasValue)
-                        attribs.Add("Prossimita", wShapePoint.Proximity.Value);
+                        attribs.AddAttribute("Prossimita", wShapePoint.Proximity.Value);
 
                     if (wShapePoint.Temperature.HasValue)
-                        attribs.Add("Temperatura", wShapePoint.Temperature.Value);
+                        attribs.AddAttribute("Temperatura", wShapePoint.Temperature.Value);
 
                     if (wShapePoint.Depth.HasValue)
-                        attribs.Add("Profondita", wShapePoint.Depth.Value);
+                        attribs.AddAttribute("Profondita", wShapePoint.Depth.Value);
 
                     if (wShapePoint.DisplayMode != null)
-                        attribs.Add("ModoDisplay", wShapePoint.DisplayMode);
+                        attribs.AddAttribute("ModoDisplay", wShapePoint.DisplayMode);
 
                     if (wShapePoint.Categories.Count > 0)
                     {
                         for (int i = 0; i < wShapePoint.Categories.Count; i++)
                         {
                             var cat = wShapePoint.Categories[i];
-                            attribs.Add("Categoria" + (i == 0 ? "" : i.ToString()),
+                            attribs.AddAttribute("Categoria" + (i == 0 ? "" : i.ToString()),
                                 cat);
                         }
                     }
@@ -252,22 +252,22 @@ namespace VeldaVia.IO
                         // The address parts are joined with no separator, and only the postal code
                         // is set off by a space.
                         var addr = wShapePoint.Address.Country + wShapePoint.Address.State + wShapePoint.Address.City + wShapePoint.Address.StreetAddress + " " + wShapePoint.Address.PostalCode;
-                        attribs.Add("Indirizzo", addr);
+                        attribs.AddAttribute("Indirizzo", addr);
                     }
 
 
                     for (int i = 0; i < wShapePoint.Phones.Count; i++)
                     {
                         var phone = wShapePoint.Phones[i];
-                        attribs.Add("Telefono" + (i == 0 ? "" : i.ToString()),
+                        attribs.AddAttribute("Telefono" + (i == 0 ? "" : i.ToString()),
                             phone.Category + (string.IsNullOrWhiteSpace(phone.Category) ? "" : ":") + phone.Number);
                     }
 
                     if (wShapePoint.Samples.HasValue)
-                        attribs.Add("Campioni", wShapePoint.Samples.Value);
+                        attribs.AddAttribute("Campioni", wShapePoint.Samples.Value);
 
                     if (wShapePoint.Expiration.HasValue)
-                        attribs.Add("Scadenza", ConvertDatetime(wShapePoint.Expiration.Value));
+                        attribs.AddAttribute("Scadenza", ConvertDatetime(wShapePoint.Expiration.Value));
                 }
 
                 if (wShapePoint.Aliases.Count > 0)
@@ -275,14 +275,14 @@ namespace VeldaVia.IO
                     for (int i = 0; i < wShapePoint.Aliases.Count; i++)
                     {
                         var alias = wShapePoint.Aliases[i];
-                        attribs.Add("Alias" + (i == 0 ? "" : i.ToString()),
+                        attribs.AddAttribute("Alias" + (i == 0 ? "" : i.ToString()),
                             alias);
                     }
                 }
 
                 if (wShapePoint.Level.HasValue)
                 {
-                    attribs.Add("Livello", wShapePoint.Level.Value);
+                    attribs.AddAttribute("Livello", wShapePoint.Level.Value);
                 }
             }
 
@@ -293,28 +293,28 @@ namespace VeldaVia.IO
         {
             var attribs = new AttributesTable();
             if (wShapeLine.Name != null)
-                attribs.Add("Nome", wShapeLine.Name);
+                attribs.AddAttribute("Nome", wShapeLine.Name);
 
             if (wShapeLine.Comment != null)
-                attribs.Add("Commento", wShapeLine.Comment);
+                attribs.AddAttribute("Commento", wShapeLine.Comment);
 
             if (wShapeLine.Description != null)
-                attribs.Add("Descrizione", wShapeLine.Description);
+                attribs.AddAttribute("Descrizione", wShapeLine.Description);
 
             if (wShapeLine.Source != null)
-                attribs.Add("Sorgente", wShapeLine.Source);
+                attribs.AddAttribute("Sorgente", wShapeLine.Source);
 
             for (int i = 0; i < wShapeLine.Links.Count; i++)
             {
                 var link = wShapeLine.Links[i];
-                attribs.Add("Link" + (i == 0 ? "" : i.ToString()),
+                attribs.AddAttribute("Link" + (i == 0 ? "" : i.ToString()),
                     link.Href);
             }
 
             // Lines store their type as "Tipo" while waypoints use "TipoT", so the two never share
             // this column.
             if (wShapeLine.Type != null)
-                attribs.Add("Tipo", wShapeLine.Type);
+                attribs.AddAttribute("Tipo", wShapeLine.Type);
 
             return attribs;
         }

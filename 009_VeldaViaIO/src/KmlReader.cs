@@ -313,15 +313,15 @@ namespace VeldaVia.IO
                 // all other placemarks store it under the fixed name field. Extended data entries
                 // are added by their own names after the name and description.
                 if (pm.Geometry is SharpKml.Dom.Point) { nameField = Settings.Default.TextStringFieldName; }
-                att.Add(nameField, pm.Name);
+                att.AddAttribute(nameField, pm.Name);
             }
-            if (pm.Description != null && pm.Description.Text != null) att.Add("描述".Tips3_8_0(10), pm.Description.Text);
+            if (pm.Description != null && pm.Description.Text != null) att.AddAttribute("描述".Tips3_8_0(10), pm.Description.Text);
             if (pm.ExtendedData != null)
             {
                 foreach (var exdata in pm.ExtendedData.Data)
                 {
                     // The writer also puts a point's name field into the extended data.
-                    if (!att.Exists(exdata.Name)) att.Add(exdata.Name, exdata.Value);
+                    if (!att.Exists(exdata.Name)) att.AddAttribute(exdata.Name, exdata.Value);
                 }
             }
             return att;

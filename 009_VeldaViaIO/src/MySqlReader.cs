@@ -166,7 +166,7 @@ namespace VeldaVia.IO
                                         // Looks up by field name; a name the descriptor shortened
                                         // or altered will not match the record key and is logged
                                         // instead.
-                                        table.Add(f.Name, recordDic[f.Name]);
+                                        table.AddAttribute(f.Name, recordDic[f.Name]);
                                     }
                                     catch (Exception ex)
                                     {

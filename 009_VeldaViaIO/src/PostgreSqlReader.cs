@@ -195,7 +195,7 @@ namespace VeldaVia.IO
                                         // A field missing from the record throws and is only
                                         // logged, so that attribute is absent and the feature is
                                         // still added.
-                                        table.Add(curFie.Name, record[curFie.Name]);
+                                        table.AddAttribute(curFie.Name, record[curFie.Name]);
                                     }
                                     catch (Exception ex)
                                     {

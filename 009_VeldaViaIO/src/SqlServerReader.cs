@@ -149,7 +149,7 @@ namespace VeldaVia.IO
                                         {
                                             // A missing or failing value is logged, and only that
                                             // attribute is left out. The feature is still added.
-                                            attr.Add(df.Name, row[df.Name]);
+                                            attr.AddAttribute(df.Name, row[df.Name]);
                                         }
                                         catch (Exception ex)
                                         {

@@ -238,7 +238,7 @@ namespace VeldaVia.IO
             var multiPolygon = feature.Geometry as MultiPolygon;
             if (multiPolygon == null) return;
 
-            // The foreach cast throws if a member is an Polygon but not the concrete Polygon.
+            // The foreach cast throws if a member is not a Polygon.
             foreach (Polygon polygon in multiPolygon.Geometries)
             {
                 this.WritePolygon(sw, polygon, fields);

@@ -13,7 +13,6 @@ namespace GMapDownload
         {
             this.lblDisclaimers = new Label();
             this.lblDisclaimers.Dock = DockStyle.Fill;
-            this.lblDisclaimers.Text = "免责声明：数据来自网络，仅供学习和研究使用，请勿用于商业用途。";
             this.AutoScaleDimensions = new System.Drawing.SizeF(12F, 24F);
             this.AutoScaleMode = AutoScaleMode.Font;
             this.Controls.Add(this.lblDisclaimers);

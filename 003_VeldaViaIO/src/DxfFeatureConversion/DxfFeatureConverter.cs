@@ -165,7 +165,7 @@ namespace DxfFeatureConversion
                                 continue;
                             }
                             else
-                                item.Attributes.Add(fieldName, pAtts[att]);
+                                item.Attributes.AddAttribute(fieldName, pAtts[att]);
                         }
                     }
                     // 添加块要素
@@ -375,7 +375,7 @@ namespace DxfFeatureConversion
                         obj2 = this.GetExtendedDataValue(data.Values[0]);
                         if (obj2 != null)
                         {
-                            pAtts.Add(data.AppId.Name, obj2);
+                            pAtts.AddAttribute(data.AppId.Name, obj2);
                         }
                     }
                 }
@@ -386,22 +386,22 @@ namespace DxfFeatureConversion
             {
                 if (entity is DxfText)
                 {
-                    pAtts.Add("TEXT", (entity as DxfText).Text);
+                    pAtts.AddAttribute("TEXT", (entity as DxfText).Text);
                 }
                 else if (entity is DxfMText)
                 {
-                    pAtts.Add("TEXT", (entity as DxfMText).Text);
+                    pAtts.AddAttribute("TEXT", (entity as DxfMText).Text);
                 }
                 else if (entity is DxfAttribute)
                 {
-                    pAtts.Add("TEXT", (entity as DxfAttribute as DxfText).Text);
+                    pAtts.AddAttribute("TEXT", (entity as DxfAttribute as DxfText).Text);
                 }
             }
 
             // LAYER is filled from the entity layer only when extended data did not already supply
             // it.
             if (!pAtts.Exists("LAYER"))
-                pAtts.Add("LAYER", entity.Layer.Name);
+                pAtts.AddAttribute("LAYER", entity.Layer.Name);
             return pAtts;
         }
 

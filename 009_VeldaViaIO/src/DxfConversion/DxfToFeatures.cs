@@ -128,7 +128,7 @@ namespace DxfConversion
                                 if (feature.Attributes.Exists(name))
                                     feature.Attributes[name] = extAtt[name];
                                 else
-                                    feature.Attributes.Add(name, extAtt[name]);
+                                    feature.Attributes.AddAttribute(name, extAtt[name]);
                             }
                         }
                         features.AddRange(blockFeatures);
@@ -269,7 +269,7 @@ namespace DxfConversion
                             continue;
                         if (appItem.AppId == null)
                             continue;
-                        attrTable.Add(appItem.AppId.Name, value);
+                        attrTable.AddAttribute(appItem.AppId.Name, value);
                     }
                 }
             }
@@ -279,11 +279,11 @@ namespace DxfConversion
             if (!attrTable.Exists(textPropertyName))
             {
                 if (entity is DxfText)
-                    attrTable.Add(textPropertyName, (entity as DxfText).Text);
+                    attrTable.AddAttribute(textPropertyName, (entity as DxfText).Text);
                 else if (entity is DxfMText)
-                    attrTable.Add(textPropertyName, (entity as DxfMText).Text);
+                    attrTable.AddAttribute(textPropertyName, (entity as DxfMText).Text);
                 else if (entity is DxfAttribute)
-                    attrTable.Add(textPropertyName, (entity as DxfAttribute).Text);
+                    attrTable.AddAttribute(textPropertyName, (entity as DxfAttribute).Text);
             }
             // Lightweight polylines carry their elevation under ElevationFieldName, or "THICKNESS"
             // when that setting is blank.
@@ -292,10 +292,10 @@ namespace DxfConversion
                 string elevationName = "THICKNESS";
                 if (!string.IsNullOrWhiteSpace(Settings.Default.ElevationFieldName))
                     elevationName = Settings.Default.ElevationFieldName;
-                attrTable.Add(elevationName, (entity as DxfLwPolyline).Elevation);
+                attrTable.AddAttribute(elevationName, (entity as DxfLwPolyline).Elevation);
             }
             // The layer name is added last, so every feature that gets attributes here has it.
-            attrTable.Add("layer", entity.Layer.Name);
+            attrTable.AddAttribute("layer", entity.Layer.Name);
             return attrTable;
         }
 
