@@ -5,12 +5,13 @@ namespace VeldaVia.Controls
         /// <summary>
         /// 创建控件：工具栏、图层/行政区划/收藏选项卡、地图、状态栏和右键菜单，并连接各事件。
         /// 菜单文字即 GetExtension 所比较的文字；它不认得的格式，其菜单项不显示。
+        /// 代码不使用的字段不创建，保持为 null：顶部菜单 menuStrip1 及其各项（地图切换、画图工具、地图操作、坐标转换），
+        /// 隐藏的 spatialToolStrip1、spatialHeaderControl1，以及没有处理程序的隐藏菜单项（保存为MDB/KML、收藏菜单的导出项）。
         /// </summary>
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
             this.appManager = new DotSpatial.Controls.AppManager();
-            this.spatialHeaderControl1 = new DotSpatial.Controls.SpatialHeaderControl();
             this.backgroundWorker1 = new System.ComponentModel.BackgroundWorker();
             this.map = new DotSpatial.Controls.Map();
             this.legend1 = new DotSpatial.Controls.Legend();
@@ -26,15 +27,12 @@ namespace VeldaVia.Controls
             this.buttonMapType = new System.Windows.Forms.Button();
             this.chkBaseMapVisibility = new System.Windows.Forms.CheckBox();
             this.spatialToolStripPanel1 = new DotSpatial.Controls.SpatialToolStripPanel();
-            this.spatialToolStrip1 = new DotSpatial.Controls.SpatialToolStrip();
             this.toolStrip1 = new System.Windows.Forms.ToolStrip();
             this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
-            this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
             this.spatialStatusStrip1 = new DotSpatial.Controls.SpatialStatusStrip();
             this.toolStripStatusLabel1 = new System.Windows.Forms.ToolStripStatusLabel();
             this.toolStripProgressBar1 = new System.Windows.Forms.ToolStripProgressBar();
             this.toolStripStatusLabel3 = new System.Windows.Forms.ToolStripStatusLabel();
-            this.menuStrip1 = new System.Windows.Forms.MenuStrip();
             this.contextMenuStrip1 = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.cmChina = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.cmExport = new System.Windows.Forms.ContextMenuStrip(this.components);
@@ -75,62 +73,8 @@ namespace VeldaVia.Controls
                 this.btnRemoveLayer,
                 this.btnPrint});
             this.toolStrip1.Dock = System.Windows.Forms.DockStyle.None;
-            this.spatialToolStrip1.Visible = false;
             this.spatialToolStripPanel1.Dock = System.Windows.Forms.DockStyle.Top;
             this.spatialToolStripPanel1.Join(this.toolStrip1);
-            this.spatialToolStripPanel1.Join(this.spatialToolStrip1);
-            //
-            // menuStrip1: map switching, drawing, map and coordinate menus (no handlers in the code: hidden)
-            //
-            this.谷歌地图ToolStripMenuItem = MenuItem("谷歌地图");
-            this.谷歌卫星图ToolStripMenuItem = MenuItem("谷歌卫星图");
-            this.谷歌卫星混合图ToolStripMenuItem = MenuItem("谷歌卫星混合图");
-            this.谷歌地形图ToolStripMenuItem = MenuItem("谷歌地形图");
-            this.百度地图ToolStripMenuItem = MenuItem("百度地图");
-            this.高德地图ToolStripMenuItem = MenuItem("高德地图");
-            this.腾讯地图ToolStripMenuItem = MenuItem("腾讯地图");
-            this.地图切换ToolStripMenuItem = MenuItem("地图切换");
-            this.地图切换ToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-                this.谷歌地图ToolStripMenuItem,
-                this.谷歌卫星图ToolStripMenuItem,
-                this.谷歌卫星混合图ToolStripMenuItem,
-                this.谷歌地形图ToolStripMenuItem,
-                this.toolStripSeparator2,
-                this.百度地图ToolStripMenuItem,
-                this.高德地图ToolStripMenuItem,
-                this.腾讯地图ToolStripMenuItem});
-            this.标点ToolStripMenuItem = MenuItem("标点");
-            this.画线ToolStripMenuItem = MenuItem("画线");
-            this.画面ToolStripMenuItem = MenuItem("画面");
-            this.画矩形ToolStripMenuItem = MenuItem("画矩形");
-            this.画圆ToolStripMenuItem = MenuItem("画圆");
-            this.画图工具ToolStripMenuItem = MenuItem("画图工具");
-            this.画图工具ToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-                this.标点ToolStripMenuItem,
-                this.画线ToolStripMenuItem,
-                this.画面ToolStripMenuItem,
-                this.画矩形ToolStripMenuItem,
-                this.画圆ToolStripMenuItem});
-            this.读取KMLToolStripMenuItem = MenuItem("读取KML");
-            this.读取ShapefileToolStripMenuItem = MenuItem("读取Shapefile");
-            this.读取CADToolStripMenuItem = MenuItem("读取CAD");
-            this.地图操作ToolStripMenuItem = MenuItem("地图操作");
-            this.地图操作ToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-                this.读取KMLToolStripMenuItem,
-                this.读取ShapefileToolStripMenuItem,
-                this.读取CADToolStripMenuItem});
-            this.西安80国家2000ToolStripMenuItem = MenuItem("西安80国家2000");
-            this.国家2000火星ToolStripMenuItem = MenuItem("国家2000火星");
-            this.坐标转换ToolStripMenuItem = MenuItem("坐标转换");
-            this.坐标转换ToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-                this.西安80国家2000ToolStripMenuItem,
-                this.国家2000火星ToolStripMenuItem});
-            this.menuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-                this.地图切换ToolStripMenuItem,
-                this.画图工具ToolStripMenuItem,
-                this.地图操作ToolStripMenuItem,
-                this.坐标转换ToolStripMenuItem});
-            this.menuStrip1.Visible = false;
             //
             // cmExport: boundary export of the selected region
             //
@@ -169,8 +113,6 @@ namespace VeldaVia.Controls
             this.保存行政边界ToolStripMenuItem = MenuItem("保存行政边界");
             this.保存行政边界ToolStripMenuItem.DropDown = this.cmExport;
             this.保存为SHPToolStripMenuItem = MenuItem("保存为SHP", this.保存为SHPToolStripMenuItem_Click, false);
-            this.保存为MDBToolStripMenuItem = MenuItem("保存为MDB", null, false);
-            this.保存为KMLToolStripMenuItem = MenuItem("保存为KML", null, false);
             this.加载示例数据ToolStripMenuItem = MenuItem("样张数据", this.保存POIToolStripMenuItem_Click, false);
             this.下载SHPToolStripMenuItem = MenuItem("行政区范围(SHP)", this.保存POIToolStripMenuItem_Click);
             this.下载KMLToolStripMenuItem = MenuItem("行政区范围(Kml)", this.保存POIToolStripMenuItem_Click);
@@ -526,8 +468,6 @@ namespace VeldaVia.Controls
             this.contextMenuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
                 this.保存行政边界ToolStripMenuItem,
                 this.保存为SHPToolStripMenuItem,
-                this.保存为MDBToolStripMenuItem,
-                this.保存为KMLToolStripMenuItem,
                 this.保存POIToolStripMenuItem,
                 this.保存建筑轮廓ToolStripMenuItem,
                 this.下载道路路网ToolStripMenuItem,
@@ -548,30 +488,7 @@ namespace VeldaVia.Controls
             // cmFavorites
             //
             this.加载到本地ToolStripMenuItem = MenuItem("加载到本地", this.加载到本地ToolStripMenuItem_Click);
-            this.导出KMZToolStripMenuItem1 = MenuItem("行政区范围(Kmz)", null, false);
-            this.导出GeoJSONToolStripMenuItem1 = MenuItem("行政区范围(GeoJSON)", null, false);
-            this.导出DWGToolStripMenuItem1 = MenuItem("行政区范围(AutoCAD DWG格式)", null, false);
-            this.导出DXFToolStripMenuItem1 = MenuItem("行政区范围(DXF)", null, false);
-            this.导出GPXToolStripMenuItem1 = MenuItem("行政区范围(GPX)", null, false);
-            this.导出EXCELToolStripMenuItem1 = MenuItem("行政区范围(Excel2007 WKT格式)", null, false);
-            this.导出EXCELWKTToolStripMenuItem1 = MenuItem("行政区范围(Excel97-2003 WKT格式)", null, false);
-            this.导出TXTToolStripMenuItem1 = MenuItem("行政区范围(世界84坐标系Txt)", null, false);
-            this.导出CSVToolStripMenuItem1 = MenuItem("行政区范围(CSV)", null, false);
-            this.导出DATToolStripMenuItem1 = MenuItem("行政区范围(DAT)", null, false);
-            this.导出数据库ToolStripMenuItem1 = MenuItem("行政区范围(写入数据库)", null, false);
-            this.cmFavorites.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-                this.加载到本地ToolStripMenuItem,
-                this.导出KMZToolStripMenuItem1,
-                this.导出GeoJSONToolStripMenuItem1,
-                this.导出DWGToolStripMenuItem1,
-                this.导出DXFToolStripMenuItem1,
-                this.导出GPXToolStripMenuItem1,
-                this.导出EXCELToolStripMenuItem1,
-                this.导出EXCELWKTToolStripMenuItem1,
-                this.导出TXTToolStripMenuItem1,
-                this.导出CSVToolStripMenuItem1,
-                this.导出DATToolStripMenuItem1,
-                this.导出数据库ToolStripMenuItem1});
+            this.cmFavorites.Items.Add(this.加载到本地ToolStripMenuItem);
             //
             // legend1, tabControl1
             //
@@ -647,7 +564,6 @@ namespace VeldaVia.Controls
             //
             this.Controls.Add(this.spatialDockManager1);
             this.Controls.Add(this.spatialToolStripPanel1);
-            this.Controls.Add(this.menuStrip1);
             this.Controls.Add(this.spatialStatusStrip1);
             this.Name = "MapControl";
             this.Size = new System.Drawing.Size(900, 600);

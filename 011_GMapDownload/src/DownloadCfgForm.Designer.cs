@@ -10,14 +10,14 @@ namespace GMapDownload
 
         /// <summary>
         /// 设计器支持所需的方法。页签顺序（0 栅格、1 行政区划、2 建筑物、3 POI、4 高程、5 三维模型、6 道路网、
-        /// 7 其他矢量）与 ShowDialog 和 tabControl1_SelectedIndexChanged 中的编号一致；分部文件不使用的控件也已创建，
-        /// 隐藏在各自的页签上。
+        /// 7 其他矢量）与 ShowDialog 和 tabControl1_SelectedIndexChanged 中的编号一致。除页签上可见的说明标签和免责声明外，
+        /// 只创建分部文件所用的控件及容纳它们的页签、面板、表格列和绑定源；分部文件不使用的隐藏控件（编号的标签和复选框、
+        /// 备用的矢量面板和行政区选择等）和打印对话框不创建，其字段保持为 null。
         /// </summary>
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
             this.downloadLevelCfgBindingSource = new BindingSource(this.components);
-            this.printDialog1 = new PrintDialog();
             this.tabControl1 = new TabControl();
             this.tabPage1 = new TabPage();
             this.tabPage2 = new TabPage();
@@ -173,75 +173,6 @@ namespace GMapDownload
             this.lblTransportPolygonFileSize = new Label();
             this.chkOtherVectorSampleData = new CheckBox();
             this.ucDisclaimers6 = new UCDisclaimers();
-            this.lblBuildingCountTip = new Label();
-            this.lblBuildingSizeTip = new Label();
-            this.label17 = new Label();
-            this.label18 = new Label();
-            this.checkBox1 = new CheckBox();
-            this.chkSampleDataOther = new CheckBox();
-            this.label20 = new Label();
-            this.label21 = new Label();
-            this.label22 = new Label();
-            this.label24 = new Label();
-            this.lblDEMFileSize = new Label();
-            this.label25 = new Label();
-            this.label28 = new Label();
-            this.label29 = new Label();
-            this.ucRegion1 = new UCRegion();
-            this.ucRegionModel = new UCRegion();
-            this.textBox1 = new TextBox();
-            this.button1 = new Button();
-            this.label30 = new Label();
-            this.label31 = new Label();
-            this.label34 = new Label();
-            this.label35 = new Label();
-            this.label26 = new Label();
-            this.label27 = new Label();
-            this.lblRoadSize = new Label();
-            this.label36 = new Label();
-            this.checkBox2 = new CheckBox();
-            this.ucVectorDownloadCfg1 = new UCVectorDownloadCfg();
-            this.checkBox3 = new CheckBox();
-            this.checkBox4 = new CheckBox();
-            this.checkBox5 = new CheckBox();
-            this.checkBox6 = new CheckBox();
-            this.checkBox7 = new CheckBox();
-            this.checkBox8 = new CheckBox();
-            this.checkBox9 = new CheckBox();
-            this.checkBox10 = new CheckBox();
-            this.checkBox11 = new CheckBox();
-            this.label37 = new Label();
-            this.label38 = new Label();
-            this.label39 = new Label();
-            this.label40 = new Label();
-            this.label41 = new Label();
-            this.label42 = new Label();
-            this.label43 = new Label();
-            this.label44 = new Label();
-            this.label45 = new Label();
-            this.label46 = new Label();
-            this.label47 = new Label();
-            this.label48 = new Label();
-            this.label49 = new Label();
-            this.label50 = new Label();
-            this.label51 = new Label();
-            this.label52 = new Label();
-            this.label53 = new Label();
-            this.label54 = new Label();
-            this.label55 = new Label();
-            this.label56 = new Label();
-            this.label57 = new Label();
-            this.label58 = new Label();
-            this.label59 = new Label();
-            this.label60 = new Label();
-            this.label61 = new Label();
-            this.label62 = new Label();
-            this.label63 = new Label();
-            this.label64 = new Label();
-            this.label65 = new Label();
-            this.label66 = new Label();
-            this.label67 = new Label();
-            this.label68 = new Label();
             ((System.ComponentModel.ISupportInitialize)(this.downloadLevelCfgBindingSource)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.dataGridViewLevel)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.threadNum)).BeginInit();
@@ -289,17 +220,14 @@ namespace GMapDownload
             // tabPage4
             this.tabPage4.Controls.AddRange(new Control[] {
                 this.lblBuildingCountTitle, this.lblBuildingCount, this.lblBuildingSizeTitle, this.lblBuildingFileSize,
-                this.ucBuildingDownloadCfg, this.chkBuildingSampleData, this.ucDisclaimers1, this.lblBuildingCountTip,
-                this.lblBuildingSizeTip, this.label17, this.label18, this.checkBox1,
-                this.chkSampleDataOther});
+                this.ucBuildingDownloadCfg, this.chkBuildingSampleData, this.ucDisclaimers1});
             this.tabPage4.Name = "tabPage4";
             this.tabPage4.Text = "建筑物";
             this.tabPage4.UseVisualStyleBackColor = true;
             // tabPage5
             this.tabPage5.Controls.AddRange(new Control[] {
                 this.lblPOICountTitle, this.lblPOICount, this.lblPOIFileSizeTitle, this.lblPOIFileSize,
-                this.ucPOIDownloadCfg, this.chkPOISampleData, this.ucDisclaimers2, this.label20,
-                this.label21, this.label22});
+                this.ucPOIDownloadCfg, this.chkPOISampleData, this.ucDisclaimers2});
             this.tabPage5.Name = "tabPage5";
             this.tabPage5.Text = "POI";
             this.tabPage5.UseVisualStyleBackColor = true;
@@ -316,8 +244,7 @@ namespace GMapDownload
             // tabPage7
             this.tabPage7.Controls.AddRange(new Control[] {
                 this.lblRoadCountTitle, this.lblRoadCount, this.lblRoadSizeTitle, this.lblRoadFileSize,
-                this.ucRoadDownloadCfg, this.chkRoadSampleData, this.ucDisclaimers5, this.lblRoadSize,
-                this.label36, this.checkBox2});
+                this.ucRoadDownloadCfg, this.chkRoadSampleData, this.ucDisclaimers5});
             this.tabPage7.Name = "tabPage7";
             this.tabPage7.Text = "道路网";
             this.tabPage7.UseVisualStyleBackColor = true;
@@ -333,25 +260,13 @@ namespace GMapDownload
                 this.lblTrafficPolygonSizeTitle, this.lblTrafficPolygonFileSize, this.chkTransportPoint, this.lblTransportPointCountTitle,
                 this.lblTransportPointCount, this.lblTransportPointSizeTitle, this.lblTransportPointFileSize, this.chkTransportPolygon,
                 this.lblTransportPolygonCountTitle, this.lblTransportPolygonCount, this.lblTransportPolygonSizeTitle, this.lblTransportPolygonFileSize,
-                this.ucOtherVectorDownloadCfg, this.chkOtherVectorSampleData, this.ucDisclaimers6, this.ucVectorDownloadCfg1,
-                this.checkBox3, this.checkBox4, this.checkBox5, this.checkBox6,
-                this.checkBox7, this.checkBox8, this.checkBox9, this.checkBox10,
-                this.checkBox11, this.label37, this.label38, this.label39,
-                this.label40, this.label41, this.label42, this.label43,
-                this.label44, this.label45, this.label46, this.label47,
-                this.label48, this.label49, this.label50, this.label51,
-                this.label52, this.label53, this.label54, this.label55,
-                this.label56, this.label57, this.label58, this.label59,
-                this.label60, this.label61, this.label62, this.label63,
-                this.label64, this.label65, this.label66, this.label67,
-                this.label68});
+                this.ucOtherVectorDownloadCfg, this.chkOtherVectorSampleData, this.ucDisclaimers6});
             this.tabPage8.Name = "tabPage8";
             this.tabPage8.Text = "其他矢量";
             this.tabPage8.UseVisualStyleBackColor = true;
             // flowLayoutPanel2
             this.flowLayoutPanel2.Controls.AddRange(new Control[] {
-                this.chkOpenFolder, this.chkMapBrowse, this.chkAutoCloseWindows, this.chkAutoCloseApp,
-                this.label26, this.label27});
+                this.chkOpenFolder, this.chkMapBrowse, this.chkAutoCloseWindows, this.chkAutoCloseApp});
             this.flowLayoutPanel2.Location = new Point(12, 925);
             this.flowLayoutPanel2.Name = "flowLayoutPanel2";
             this.flowLayoutPanel2.Size = new Size(1200, 50);
@@ -793,8 +708,7 @@ namespace GMapDownload
             // panel6
             this.panel6.Controls.AddRange(new Control[] {
                 this.label13, this.ucRegionDEM, this.label19, this.txtDEMPath,
-                this.btnDEMPath, this.lblDEMFileSizeTitle, this.label23, this.ucDisclaimers4,
-                this.label24, this.lblDEMFileSize, this.label25});
+                this.btnDEMPath, this.lblDEMFileSizeTitle, this.label23, this.ucDisclaimers4});
             this.panel6.Dock = DockStyle.Fill;
             this.panel6.Name = "panel6";
             // label13
@@ -840,9 +754,7 @@ namespace GMapDownload
             this.panel7.Controls.AddRange(new Control[] {
                 this.lblModelCountTitle, this.lblModelCount, this.lblModelFileSizeTitle, this.lblModelFileSize,
                 this.label32, this.ucRegionBuildingModel, this.label33, this.txtModelPath,
-                this.btnModelPath, this.label28, this.label29, this.ucRegion1,
-                this.ucRegionModel, this.textBox1, this.button1, this.label30,
-                this.label31, this.label34, this.label35});
+                this.btnModelPath});
             this.panel7.Dock = DockStyle.Fill;
             this.panel7.Name = "panel7";
             // label32
@@ -1172,76 +1084,6 @@ namespace GMapDownload
             // ucDisclaimers6
             this.ucDisclaimers6.Location = new Point(20, 760);
             this.ucDisclaimers6.Name = "ucDisclaimers6";
-            // 分部文件不使用的控件：隐藏
-            this.lblBuildingCountTip.Visible = false;
-            this.lblBuildingSizeTip.Visible = false;
-            this.label17.Visible = false;
-            this.label18.Visible = false;
-            this.checkBox1.Visible = false;
-            this.chkSampleDataOther.Visible = false;
-            this.label20.Visible = false;
-            this.label21.Visible = false;
-            this.label22.Visible = false;
-            this.label24.Visible = false;
-            this.lblDEMFileSize.Visible = false;
-            this.label25.Visible = false;
-            this.label28.Visible = false;
-            this.label29.Visible = false;
-            this.ucRegion1.Visible = false;
-            this.ucRegionModel.Visible = false;
-            this.textBox1.Visible = false;
-            this.button1.Visible = false;
-            this.label30.Visible = false;
-            this.label31.Visible = false;
-            this.label34.Visible = false;
-            this.label35.Visible = false;
-            this.label26.Visible = false;
-            this.label27.Visible = false;
-            this.lblRoadSize.Visible = false;
-            this.label36.Visible = false;
-            this.checkBox2.Visible = false;
-            this.ucVectorDownloadCfg1.Visible = false;
-            this.checkBox3.Visible = false;
-            this.checkBox4.Visible = false;
-            this.checkBox5.Visible = false;
-            this.checkBox6.Visible = false;
-            this.checkBox7.Visible = false;
-            this.checkBox8.Visible = false;
-            this.checkBox9.Visible = false;
-            this.checkBox10.Visible = false;
-            this.checkBox11.Visible = false;
-            this.label37.Visible = false;
-            this.label38.Visible = false;
-            this.label39.Visible = false;
-            this.label40.Visible = false;
-            this.label41.Visible = false;
-            this.label42.Visible = false;
-            this.label43.Visible = false;
-            this.label44.Visible = false;
-            this.label45.Visible = false;
-            this.label46.Visible = false;
-            this.label47.Visible = false;
-            this.label48.Visible = false;
-            this.label49.Visible = false;
-            this.label50.Visible = false;
-            this.label51.Visible = false;
-            this.label52.Visible = false;
-            this.label53.Visible = false;
-            this.label54.Visible = false;
-            this.label55.Visible = false;
-            this.label56.Visible = false;
-            this.label57.Visible = false;
-            this.label58.Visible = false;
-            this.label59.Visible = false;
-            this.label60.Visible = false;
-            this.label61.Visible = false;
-            this.label62.Visible = false;
-            this.label63.Visible = false;
-            this.label64.Visible = false;
-            this.label65.Visible = false;
-            this.label66.Visible = false;
-            this.label67.Visible = false;
-            this.label68.Visible = false;
             // DownloadCfgForm
             this.AutoScaleDimensions = new SizeF(12F, 24F);
             this.AutoScaleMode = AutoScaleMode.Font;
