@@ -56,7 +56,7 @@ namespace VeldaVia.Tests.Client
             using (var form = new MainFormTests.RecordingMainForm())
             {
                 form.Show();
-                var items = MenuItems(form, "Account");
+                var items = MenuItems(form, "账号");
                 var opened = CloseModalWindows(() =>
                 {
                     foreach (ToolStripItem item in items)
@@ -65,7 +65,7 @@ namespace VeldaVia.Tests.Client
                     }
                 });
 
-                Assert.Equal(new[] { "Log in", "Change password", "Forgotten password", "VIP recharge" }, items.Cast<ToolStripItem>().Select(i => i.Text));
+                Assert.Equal(new[] { "登录", "修改密码", "忘记密码", "VIP充值" }, items.Cast<ToolStripItem>().Select(i => i.Text));
                 Assert.Equal(new[] { "LoginForm", "ChangePasswordForm", "ForgetPasswordForm", "RechargeForm" }, opened);
                 AssertStoppedAtTheGuard(Assert.Single(form.Errors));
                 form.Close();
@@ -149,7 +149,7 @@ namespace VeldaVia.Tests.Client
             using (var form = new MainFormTests.RecordingMainForm())
             {
                 form.Show();
-                var items = MenuItems(form, "Install");
+                var items = MenuItems(form, "安装");
                 var opened = CloseModalWindows(() =>
                 {
                     foreach (ToolStripItem item in items)
@@ -158,7 +158,7 @@ namespace VeldaVia.Tests.Client
                     }
                 });
 
-                Assert.Equal(new[] { "Map browser", "3D map browser", ".NET 4.8" }, items.Cast<ToolStripItem>().Select(i => i.Text));
+                Assert.Equal(new[] { "地图浏览器", "三维地图浏览器", ".NET 4.8" }, items.Cast<ToolStripItem>().Select(i => i.Text));
                 Assert.Empty(opened);
                 Assert.Equal(3, form.Errors.Count);
                 Assert.All(form.Errors, AssertStoppedAtTheGuard);

@@ -45,7 +45,7 @@ namespace VeldaVia.Tests.Client
             using (var form = new RecordingMainForm())
             {
                 form.Show();
-                form.MainMenu.Items.OfType<ToolStripMenuItem>().Single(item => item.Text == "Region map").PerformClick();
+                form.MainMenu.Items.OfType<ToolStripMenuItem>().Single(item => item.Text == "行政区划地图").PerformClick();
                 Application.DoEvents();
 
                 Exception shown = Assert.Single(form.Errors);
@@ -64,13 +64,13 @@ namespace VeldaVia.Tests.Client
             using (var form = new RecordingMainForm())
             {
                 form.Show();
-                var download = form.MainMenu.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Download");
+                var download = form.MainMenu.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "下载");
                 foreach (ToolStripItem item in download.DropDownItems)
                 {
                     item.PerformClick();
                 }
 
-                Assert.Equal(Enum.GetNames(typeof(DownloadType)), download.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
+                Assert.Equal(Enum.GetValues(typeof(DownloadType)).Cast<Enum>().Select(EnumHelper.GetEnumItemText), download.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
                 Assert.Equal(download.DropDownItems.Count, form.Errors.Count);
                 Assert.All(form.Errors, ex =>
                 {

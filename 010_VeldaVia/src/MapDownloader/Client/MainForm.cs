@@ -21,11 +21,11 @@ namespace VeldaVia.MapDownloader.Client
 
         public MainForm()
         {
-            Text = "VeldaVia Map Downloader";
+            Text = "地图下载器";
             Width = 640;
             Height = 200;
             var area = new FlowLayoutPanel { Dock = DockStyle.Fill };
-            foreach (var (label, box) in new[] { ("West", AreaLeft), ("North", AreaTop), ("East", AreaRight), ("South", AreaBottom) })
+            foreach (var (label, box) in new[] { ("西", AreaLeft), ("北", AreaTop), ("东", AreaRight), ("南", AreaBottom) })
             {
                 area.Controls.Add(new Label { Text = label, AutoSize = true, Margin = new Padding(3, 6, 0, 0) });
                 area.Controls.Add(box);
@@ -33,10 +33,10 @@ namespace VeldaVia.MapDownloader.Client
             Controls.Add(area);
             Controls.Add(MainMenu);
             MainMenu.Items.Add(DownloadMenu());
-            MainMenu.Items.Add(new ToolStripMenuItem("Region map", null, (sender, e) => OpenRegionMap()));
-            MainMenu.Items.Add(JobMenu("Account", ("Log in", () => OpenDialog(new LoginForm())), ("Change password", () => OpenDialog(new ChangePasswordForm())),
-                ("Forgotten password", () => OpenDialog(new ForgetPasswordForm())), ("VIP recharge", () => OpenDialog(new RechargeForm()))));
-            MainMenu.Items.Add(JobMenu("Install", ("Map browser", () => Common.InstallMapBrowser(this)), ("3D map browser", () => Common.InstallMap3DBrowser(this)),
+            MainMenu.Items.Add(new ToolStripMenuItem("行政区划地图", null, (sender, e) => OpenRegionMap()));
+            MainMenu.Items.Add(JobMenu("账号", ("登录", () => OpenDialog(new LoginForm())), ("修改密码", () => OpenDialog(new ChangePasswordForm())),
+                ("忘记密码", () => OpenDialog(new ForgetPasswordForm())), ("VIP充值", () => OpenDialog(new RechargeForm()))));
+            MainMenu.Items.Add(JobMenu("安装", ("地图浏览器", () => Common.InstallMapBrowser(this)), ("三维地图浏览器", () => Common.InstallMap3DBrowser(this)),
                 (".NET 4.8", () => Common.InstallDotNet48(this))));
             MainMenuStrip = MainMenu;
         }
@@ -46,10 +46,10 @@ namespace VeldaVia.MapDownloader.Client
         /// </summary>
         private ToolStripMenuItem DownloadMenu()
         {
-            var menu = new ToolStripMenuItem("Download");
+            var menu = new ToolStripMenuItem("下载");
             foreach (DownloadType type in Enum.GetValues(typeof(DownloadType)))
             {
-                menu.DropDownItems.Add(type.ToString(), null, (sender, e) => OpenDownloadCfgForm(type));
+                menu.DropDownItems.Add(EnumHelper.GetEnumItemText(type), null, (sender, e) => OpenDownloadCfgForm(type));
             }
             return menu;
         }
@@ -71,13 +71,12 @@ namespace VeldaVia.MapDownloader.Client
         }
 
         /// <summary>
-        /// Opens the region map (MapControl) in its own window. The control's constructor asks ClientCommon,
-        /// which refuses our build (its licence check; under Mono, which has no WPF, loading ClientContext
-        /// fails first): then no window opens and the reason is shown.
+        /// 在单独的窗口中打开行政区划地图（MapControl）。控件的构造函数询问 ClientCommon，其校验拒绝本程序
+        /// （在没有 WPF 的 Mono 下，加载 ClientContext 先已失败）：此时不打开窗口，只显示原因。
         /// </summary>
         internal void OpenRegionMap()
         {
-            var window = new Form { Text = "Region map", Width = 1000, Height = 700 };
+            var window = new Form { Text = "行政区划地图", Width = 1000, Height = 700 };
             try
             {
                 window.Controls.Add(new VeldaVia.Controls.MapControl { Dock = DockStyle.Fill });
