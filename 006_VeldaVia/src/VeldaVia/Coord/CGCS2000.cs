@@ -24,10 +24,13 @@ namespace VeldaVia.Coord
             get { return Coord.CoordinateSystemName.CGCS2000; }
         }
 
+        /// <summary>转国测局或百度坐标所用的WGS84坐标系（偏移不依赖其状态，各点共用）</summary>
+        private static readonly WGS84 OffsetSource = new WGS84();
+
         /// <summary>转为国测局或百度坐标时与WGS84相同</summary>
         public override Point TransCoord(ICoordinateSystem TargetCS, Point Point)
         {
-            return TargetCS is GCJ02 || TargetCS is BD09 ? new WGS84().TransCoord(TargetCS, Point) : base.TransCoord(TargetCS, Point);
+            return TargetCS is GCJ02 || TargetCS is BD09 ? OffsetSource.TransCoord(TargetCS, Point) : base.TransCoord(TargetCS, Point);
         }
     }
 }
