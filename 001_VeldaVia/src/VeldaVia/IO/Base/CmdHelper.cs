@@ -29,8 +29,9 @@ namespace VeldaVia.IO.Base
 				process.StartInfo.Arguments = arguments;
 				currentProcess = process;
 				process.Start();
+				System.Threading.Tasks.Task<string> errorTask = process.StandardError.ReadToEndAsync();
 				string text = process.StandardOutput.ReadToEnd();
-				string text2 = process.StandardError.ReadToEnd();
+				string text2 = errorTask.Result;
 				process.WaitForExit();
 				process.Close();
 				currentProcess = null;
@@ -102,9 +103,9 @@ namespace VeldaVia.IO.Base
 		{
 			// The first and last characters are dropped, so fileName must be wrapped, for example
 			// in quotes, and be at least two characters long. For "\"C:\\t\\a.exe\"" the result is
-			// C:\t\a.exe and processName is a.exe.
+			// C:\t\a.exe and processName is a.
 			string path = fileName.Substring(1, fileName.Length - 2);
-			processName = System.IO.Path.GetFileName(path);
+			processName = System.IO.Path.GetFileNameWithoutExtension(path);
 			RunCmd(string.Format(Fh7uyS2Qsu4s6UwdLh.w2xPw6SeFOVOdvdtCD.psaWU6K38(108), fileName, args), out output);
 		}
 
