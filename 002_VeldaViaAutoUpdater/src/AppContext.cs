@@ -21,10 +21,10 @@ namespace VeldaVia.AutoUpdater {
                     var remoteUrl = "http://203.0.113.10:8081/client/";
 
                     // 如果主线不通 使用备线
-                    if(GetWebStatusCode(remoteUrl) != "OK") {
+                    if(GetWebStatusCode(remoteUrl) != "200") {
 
                         remoteUrl = "http://203.0.113.11:8081/client/";
-                        if (GetWebStatusCode(remoteUrl) != "OK") {
+                        if (GetWebStatusCode(remoteUrl) != "200") {
                             remoteUrl = RemoteUrlBak;
                         }
                     }
@@ -41,7 +41,7 @@ namespace VeldaVia.AutoUpdater {
             get {
                 if (string.IsNullOrEmpty(_remoteUrlBak)) {
                     string remoteUrl = "http://backup.example/client/";
-                    if (GetWebStatusCode(remoteUrl) != "OK") {
+                    if (GetWebStatusCode(remoteUrl) != "200") {
                         remoteUrl = "http://203.0.113.12:8080/client/";
                     }
                     _remoteUrlBak = remoteUrl;
