@@ -400,12 +400,12 @@ namespace VeldaVia.IO
 			bool flag;
 			do
 			{
-				// The upper bound of Next is exclusive, so each channel is 0..254. Example:
+				// The upper bound of Next is exclusive, so each channel is 0..255. Example:
 				// (100,150,200) gives luma 29.9 + 88.05 + 22.8 = 140.75.
-				num = random.Next(0, 255);
-				num2 = random.Next(0, 255);
-				num3 = random.Next(0, 255);
-				num4 = 0.299 * num + 0.587 * num2 + 0.114 * num3;
+				num = random.Next(0, 256);
+				num2 = random.Next(0, 256);
+				num3 = random.Next(0, 256);
+				num4 = (299 * num + 587 * num2 + 114 * num3) / 1000.0;
 				flag = (num4 >= start && num4 <= end);
 			}
 			while (!flag);
