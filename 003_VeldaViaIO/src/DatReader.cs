@@ -45,7 +45,7 @@ namespace VeldaVia.IO
                     string[] contents = line.Split(new char[] { ',', '，', '、', '\t', ';', '；' });
                     ///如果长度为1尝试按空格再拆分一次
                     if (contents.Length == 1)
-                        contents = line.Split(new char[] { ' ' });
+                        contents = line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                     for (int i = 0; i < contents.Length; i++)
                         contents[i] = contents[i].Replace("\"", "");//去掉多余的"号
                     ///5列才是符合格式的数据  点号,CODE,X,Y,H
