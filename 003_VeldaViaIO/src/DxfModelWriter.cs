@@ -214,11 +214,9 @@ namespace VeldaVia.IO
                     att.Height *= geoToProjScale;
                 }
             }
-            // The insertion point is read from the translation column of the first block insertion
-            // matrix, not from InsertionPoint; this assumes the matrix array has at least one
-            // element.
-            var matrixs = entity.BlockInsertionTransformations;
-            Point3D inserPoint = new Point3D(matrixs[0, 0].M03, matrixs[0, 0].M13, matrixs[0, 0].M23);
+            // The stored InsertionPoint is converted, because the translation column of the block
+            // insertion matrix also carries the scaled block base-point offset.
+            Point3D inserPoint = entity.InsertionPoint;
             inserPoint = ConvertPoint(inserPoint);
             entity.InsertionPoint = inserPoint;
             // Attribute positions are converted separately from the insert, because they are
@@ -257,12 +255,16 @@ namespace VeldaVia.IO
             {
                 entity.Vertices[i] = ConvertDxfVertex2D(entity.Vertices[i]);
             }
-            // Widths are scaled only for projected to geographic; a geographic to projected
-            // conversion leaves DefaultStartWidth and DefaultEndWidth unchanged.
+            // Widths are scaled in both directions, like the other sizes.
             if (_isProjToGeo)
             {
                 entity.DefaultStartWidth *= projToGeoScale;
                 entity.DefaultEndWidth *= projToGeoScale;
+            }
+            else if (_isGeoToProj)
+            {
+                entity.DefaultStartWidth *= geoToProjScale;
+                entity.DefaultEndWidth *= geoToProjScale;
             }
         }
         void SetEntity(DxfPolyline3D entity)
@@ -314,6 +316,11 @@ namespace VeldaVia.IO
             {
                 entity.DefaultStartWidth *= projToGeoScale;
                 entity.DefaultEndWidth *= projToGeoScale;
+            }
+            else if (_isGeoToProj)
+            {
+                entity.DefaultStartWidth *= geoToProjScale;
+                entity.DefaultEndWidth *= geoToProjScale;
             }
         }
         void SetEntity(DxfPolyline3DSpline entity)
@@ -368,11 +375,13 @@ namespace VeldaVia.IO
                 // The reference rectangle height is scaled together with the text height so that
                 // the wrapping box matches the scaled text.
                 entity.ReferenceRectangleHeight *= projToGeoScale;
+                entity.ReferenceRectangleWidth *= projToGeoScale;
             }
             else if (_isGeoToProj)
             {
                 entity.Height *= geoToProjScale;
                 entity.ReferenceRectangleHeight *= geoToProjScale;
+                entity.ReferenceRectangleWidth *= geoToProjScale;
             }
         }
         public void SetEntity(DxfLine entity)
@@ -389,15 +398,17 @@ namespace VeldaVia.IO
         }
         public void SetEntity(DxfXLine entity)
         {
-            entity.StartPoint = ConvertPoint(entity.StartPoint);
-            // Direction is a vector but is passed through the full coordinate transform like a
-            // position, not scaled.
-            entity.Direction = ConvertVertex(entity.Direction);
+            Point3D start = entity.StartPoint;
+            entity.StartPoint = ConvertPoint(start);
+            // Direction is a vector, so it is taken from the converted point one step along it,
+            // relative to the converted start point.
+            entity.Direction = ConvertPoint(start + entity.Direction) - entity.StartPoint;
         }
         public void SetEntity(DxfRay entity)
         {
-            entity.StartPoint = ConvertPoint(entity.StartPoint);
-            entity.Direction = ConvertVertex(entity.Direction);
+            Point3D start = entity.StartPoint;
+            entity.StartPoint = ConvertPoint(start);
+            entity.Direction = ConvertPoint(start + entity.Direction) - entity.StartPoint;
         }
         public void SetEntity(DxfLeader entity)
         {
@@ -414,10 +425,12 @@ namespace VeldaVia.IO
             {
                 foreach (DxfLwPolyline.Vertex vertex in entity.Vertices)
                     ConvertVertex(vertex);
-                // ConstantWidth is scaled only for projected to geographic, the same as the
-                // per-vertex widths in ConvertVertex.
+                // ConstantWidth is scaled in both directions, the same as the per-vertex widths
+                // in ConvertVertex.
                 if (_isProjToGeo)
                     entity.ConstantWidth *= projToGeoScale;
+                else if (_isGeoToProj)
+                    entity.ConstantWidth *= geoToProjScale;
             }
         }
         public void SetEntity(DxfPoint entity)
@@ -467,6 +480,11 @@ namespace VeldaVia.IO
                 pt.StartWidth *= projToGeoScale;
                 pt.EndWidth *= projToGeoScale;
             }
+            else if (_isGeoToProj)
+            {
+                pt.StartWidth *= geoToProjScale;
+                pt.EndWidth *= geoToProjScale;
+            }
             return pt;
         }
         DxfVertex3D ConvertDxfVertex3D(DxfVertex3D pt)
@@ -498,12 +516,16 @@ namespace VeldaVia.IO
                 pt.StartWidth *= projToGeoScale;
                 pt.EndWidth *= projToGeoScale;
             }
+            else if (_isGeoToProj)
+            {
+                pt.StartWidth *= geoToProjScale;
+                pt.EndWidth *= geoToProjScale;
+            }
             pt.X = x;
             pt.Y = y;
         }
         /// <summary>
-        /// Used for direction vectors: the vector components go through the same transform as a
-        /// point.
+        /// The vector components go through the same transform as a point.
         /// </summary>
         Vector3D ConvertVertex(Vector3D pt)
         {

@@ -399,6 +399,8 @@ namespace WW.Cad.Model.Entities
         public double Height { get; set; }
 
         public double ReferenceRectangleHeight { get; set; }
+
+        public double ReferenceRectangleWidth { get; set; }
     }
 
     public class DxfSpline : DxfEntity

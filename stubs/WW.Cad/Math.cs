@@ -31,6 +31,16 @@ namespace WW.Math
         }
 
         public Point3D(Vector3D v) : this(v.X, v.Y, v.Z) { }
+
+        public static Point3D operator +(Point3D p, Vector3D v)
+        {
+            return new Point3D(p.X + v.X, p.Y + v.Y, p.Z + v.Z);
+        }
+
+        public static Vector3D operator -(Point3D a, Point3D b)
+        {
+            return new Vector3D(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
+        }
     }
 
     public struct Vector2D
