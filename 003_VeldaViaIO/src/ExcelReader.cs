@@ -39,6 +39,7 @@ namespace VeldaVia.IO
             }
             FeatureLayer fl = new FeatureLayer(Path.GetFileNameWithoutExtension(filePath));
             List<Point> points = new List<Point>();
+            List<DataRow> pointRows = new List<DataRow>();
             foreach (DataRow dr in dt.Rows)
             {
                 now++;
@@ -132,6 +133,7 @@ namespace VeldaVia.IO
 
                             Point p = new Point(no, x, y, z);
                             points.Add(p);
+                            pointRows.Add(dr);
                         }
                         catch
                         {
@@ -168,19 +170,18 @@ namespace VeldaVia.IO
                     }
                 }
 
+                int pointIndex = 0;
                 foreach (Point p in points)
                 {
                     AttributesTable attributes = new AttributesTable();
                     attributes.AddAttribute("NO", p.NO);
                     if (dt.Columns.Count > 4)
                     {
-                        // The row is found through the point's position in the list, which matches
-                        // dt.Rows only when no earlier row was skipped. IndexOf also compares by
-                        // equality, so an equal earlier point returns that point's index.
-                        int index = points.IndexOf(p);
+                        // The row is the data row the point was read from, recorded alongside it.
+                        DataRow row = pointRows[pointIndex++];
                         for (int i = 4; i < dt.Columns.Count; i++)
                         {
-                            attributes.AddAttribute(dt.Columns[i].ColumnName, dt.Rows[index][i]);
+                            attributes.AddAttribute(dt.Columns[i].ColumnName, row[i]);
                         }
                     }
                     fl.AddFeature(new Feature(p, attributes));
