@@ -93,6 +93,7 @@ namespace VeldaVia.IO
                 }
 
 
+                var layerStartIndex = featureIndex;
                 foreach (var feature in layer.Features)
                 {
                     featureIndex++;
@@ -112,12 +113,12 @@ namespace VeldaVia.IO
                                 WritePoint(dtData, feature.Geometry as IPoint, featureIndex.ToString(), feature, layer.Fields); break;
                             case OgcGeometryType.MultiPoint:
                                 WriteMultiPoint(dtData, feature, layer.Fields);
-                                if (layer.Features.Length != featureIndex)//不是最后要素就插入空行
+                                if (layer.Features.Length != featureIndex - layerStartIndex)//不是最后要素就插入空行
                                     AddEmptyLine(dtData);
                                 break;
                             case OgcGeometryType.LineString:
                                 WriteLineString(dtData, (object)feature.Geometry as ILineString, feature, layer.Fields);
-                                if (layer.Features.Length != featureIndex)
+                                if (layer.Features.Length != featureIndex - layerStartIndex)
                                     AddEmptyLine(dtData);
                                 break;
                             case OgcGeometryType.MultiLineString:
@@ -129,12 +130,12 @@ namespace VeldaVia.IO
                                 break;
                             case OgcGeometryType.Polygon:
                                 WritePolygon(dtData, feature.Geometry as IPolygon, feature, layer.Fields);
-                                if (layer.Features.Length != featureIndex)
+                                if (layer.Features.Length != featureIndex - layerStartIndex)
                                     AddEmptyLine(dtData);
                                 break;
                             case OgcGeometryType.MultiPolygon:
                                 WriteMultiPolygon(dtData, feature, layer.Fields);
-                                if (layer.Features.Length != featureIndex)
+                                if (layer.Features.Length != featureIndex - layerStartIndex)
                                     AddEmptyLine(dtData);
                                 break;
                         }
