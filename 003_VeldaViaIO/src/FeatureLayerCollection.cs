@@ -491,9 +491,10 @@ namespace VeldaVia.IO
             var polygons = new List<GeoAPI.Geometries.IPolygon>();
             foreach (GeoAPI.Geometries.IPolygon polygon in multiPolygon.Geometries)
             {
-                // A part that comes back null is added as is, so the multipolygon can hold null
-                // members.
-                polygons.Add(TransPolygon(polygon, coordTrans));
+                // A part that comes back null is left out of the multipolygon.
+                var transPolygon = TransPolygon(polygon, coordTrans);
+                if (transPolygon != null)
+                    polygons.Add(transPolygon);
             }
 
             return new NetTopologySuite.Geometries.MultiPolygon(polygons.ToArray());
@@ -555,9 +556,11 @@ namespace VeldaVia.IO
             var lineStrings = new List<GeoAPI.Geometries.ILineString>();
             foreach (GeoAPI.Geometries.ILineString line in multiLineString.Geometries)
             {
-                // TransLineString returns null for parts with fewer than two coordinates, and that
-                // null is kept in the array passed to MultiLineString.
-                lineStrings.Add(TransLineString(line, coordTrans));
+                // TransLineString returns null for parts with fewer than two coordinates, and such
+                // parts are left out of the array passed to MultiLineString.
+                var transLine = TransLineString(line, coordTrans);
+                if (transLine != null)
+                    lineStrings.Add(transLine);
             }
 
             return new NetTopologySuite.Geometries.MultiLineString(lineStrings.ToArray());
