@@ -196,7 +196,7 @@ namespace VeldaVia.IO.Format
         {
             // Paths that this check treats as connection strings are logged without the path text,
             // so credentials never reach the read or write logs.
-            if(!path.Contains(":")&&path.ToLower().Replace("password=","").Contains("password="))
+            if(!path.Contains(":")&&path.ToLower().Contains("password="))
                 return true;
             return false;
         }
@@ -256,7 +256,7 @@ namespace VeldaVia.IO.Format
                             string layerName = string.Empty;
                             if (FeatureLayerCollection.FeatureLayers.Count > 0)
                                 layerName = FeatureLayerCollection.FeatureLayers[0].LayerName;
-                            else
+                            else if (FeatureLayerCollectionTemp.FeatureLayers.Count > 0)
                                 layerName = FeatureLayerCollectionTemp.FeatureLayers[0].LayerName;
                             FeatureLayerCollectionTemp.FeatureLayers.ForEach(fl => fl.LayerName = layerName);
                         }
