@@ -76,7 +76,7 @@ namespace GisDxfExport
                     catch (Exception er)
                     {
                         var featurekeyattr = GetKeyFeatureAttribute(feature);
-                        this.Logs.AddLog(layerName, featurekeyattr, "Handle geometry type: " + feature.Geometry.OgcGeometryType.ToString() + " .", er, LogLevel.Error);
+                        this.Logs.AddLog(layerName, featurekeyattr, "Handle geometry type: " + feature.Geometry?.OgcGeometryType.ToString() + " .", er, LogLevel.Error);
                         continue;
                     }
 
@@ -289,6 +289,7 @@ namespace GisDxfExport
                     if (entity != null)
                     {
                         newentities.Add(entity);
+                        newentities.AddRange(CreateHoles(feature.Geometry as NetTopologySuite.Geometries.Polygon));
                     }
                     break;
                 case OgcGeometryType.MultiPolygon:
@@ -359,7 +360,7 @@ namespace GisDxfExport
             {
                 return null;
             }
-            var entity = new DxfText(text, new Point3D( geometry.X, geometry.Y, geometry.Z));
+            var entity = new DxfText(text, new Point3D( geometry.X, geometry.Y, double.IsNaN(geometry.Z) ? 0 : geometry.Z));
             return entity;
         }
         private DxfEntity CreatetLineStringEntity(IFeature feature)
@@ -431,6 +432,7 @@ namespace GisDxfExport
                 if (poly != null)
                 {
                     entities.Add(poly);
+                    entities.AddRange(this.CreateHoles(geo));
                 }
             }
             return entities;
@@ -447,7 +449,7 @@ namespace GisDxfExport
                 return null;
             }
             var poly = new DxfLwPolyline();
-            foreach (var point in geometry.Coordinates)
+            foreach (var point in geometry.ExteriorRing.Coordinates)
             {
                 poly.Vertices.Add(point.X, point.Y);
             }
@@ -455,6 +457,26 @@ namespace GisDxfExport
             // represents an area.
             poly.Closed = true;
             return poly;
+        }
+
+        private List<DxfEntity> CreateHoles(NetTopologySuite.Geometries.Polygon geometry)
+        {
+            var holes = new List<DxfEntity>();
+            if (geometry == null)
+            {
+                return holes;
+            }
+            foreach (var ring in geometry.InteriorRings)
+            {
+                var hole = new DxfLwPolyline();
+                foreach (var point in ring.Coordinates)
+                {
+                    hole.Vertices.Add(point.X, point.Y);
+                }
+                hole.Closed = true;
+                holes.Add(hole);
+            }
+            return holes;
         }
     
     }
