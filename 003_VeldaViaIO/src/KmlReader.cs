@@ -82,9 +82,12 @@ namespace VeldaVia.IO
                     {
                         var doc = new System.Xml.XmlDocument();
                         doc.Load(filePath);
-                        // This rewrites the source file in place with the standard KML namespace,
-                        // so SharpKml will recognise its elements when the file is loaded below.
-                        SetXmlnsToKml(doc, filePath);
+                        // A copy with the standard KML namespace is written to a temporary file and
+                        // filePath is redirected to it, so SharpKml will recognise its elements when
+                        // the file is loaded below.
+                        var tempPath = Path.GetTempFileName();
+                        SetXmlnsToKml(doc, tempPath);
+                        filePath = tempPath;
                     }
                     catch
                     {
@@ -133,7 +136,7 @@ namespace VeldaVia.IO
         private static void SetXmlnsToKml(XmlDocument settingDoc,string filePath)
         {
 
-            // When the document begins with an XML declaration, the second child node is treated
+            // When the document begins with an XML declaration, the document element is treated
             // as the root element. The namespace is then forced on that element and, if it already
             // declares one, on its first child as well.
             var nod = settingDoc.FirstChild;
@@ -142,7 +145,7 @@ namespace VeldaVia.IO
                 if (nod.NodeType == XmlNodeType.XmlDeclaration)
                 {
                     if (settingDoc.ChildNodes.Count >= 1)
-                        nod = settingDoc.ChildNodes[1];
+                        nod = settingDoc.DocumentElement;
                 }
                 var prexAtt = "xmlns";
                 var kmlStr = "http://www.opengis.net/kml/2.2";
@@ -175,10 +178,9 @@ namespace VeldaVia.IO
         {
             if (coll != null)
             {
-                var noNameFls = coll.FeatureLayers.Where(m => string.IsNullOrWhiteSpace(m.LayerName));
-                // The query is re-evaluated on every Count and ElementAt call. Naming a layer
-                // removes it from the unnamed set, so the loop can stop before every unnamed layer
-                // has been given a name.
+                var noNameFls = coll.FeatureLayers.Where(m => string.IsNullOrWhiteSpace(m.LayerName)).ToList();
+                // The unnamed layers are collected once, so naming a layer does not change the set
+                // and every unnamed layer is given a name.
                 for (int i = 0; i < noNameFls.Count(); i++)
                 {
                     var n = noNameFls.ElementAt(i);
@@ -355,7 +357,8 @@ namespace VeldaVia.IO
                 {
                     // Extended data entries are added by their own names, after Name and
                     // Description.
-                    attTable.AddAttribute(data.Name, data.Value);
+                    if (!attTable.Exists(data.Name))
+                        attTable.AddAttribute(data.Name, data.Value);
                 }
             }
 
