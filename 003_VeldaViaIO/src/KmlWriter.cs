@@ -112,8 +112,8 @@ namespace VeldaVia.IO
 					try
 					{
 						ExtendedData extendedData = null;
-						// One ExtendedData instance is built per feature and shared by every
-						// placemark that feature's multi-part geometry produces.
+						// One ExtendedData instance is built per feature; each placemark that
+						// feature's multi-part geometry produces gets its own copy of it.
 						if (Settings.Default.IsWriteExtendedData) extendedData = new ExtendedData();
 						string description = null;
 						var dict = new Dictionary<string, object>();
@@ -248,7 +248,7 @@ namespace VeldaVia.IO
 			if (multiPoint == null) return;
 			foreach (IPoint point in multiPoint.Geometries)
 			{
-				WritePoint(root, point, null, description, extendedData);
+				WritePoint(root, point, null, description, extendedData == null ? null : extendedData.Clone());
 			}
 		}
 
@@ -283,7 +283,7 @@ namespace VeldaVia.IO
 			if (multiLine == null) return;
 			foreach (ILineString line in multiLine.Geometries)
 			{
-				WriteLineString(root, line, description, extendedData);
+				WriteLineString(root, line, description, extendedData == null ? null : extendedData.Clone());
 			}
 		}
 
@@ -291,9 +291,8 @@ namespace VeldaVia.IO
 		{
 			if (polygon == null) return;
 			var coordinates = new CoordinateCollection();
-			// All of the polygon's coordinates, holes included, go into one outer ring; inner
-			// boundaries are not written as separate rings.
-			foreach (var coord in polygon.Coordinates)
+			// The shell goes into the outer ring; each hole is written as its own inner boundary.
+			foreach (var coord in polygon.ExteriorRing.Coordinates)
 			{
 				if (double.IsNaN(coord.Z)) coord.Z = 0;
 				coordinates.Add(new Vector(coord.Y, coord.X, coord.Z));
@@ -305,6 +304,19 @@ namespace VeldaVia.IO
 
 			var polygon2 = new SharpKml.Dom.Polygon();
 			polygon2.OuterBoundary = outerBoundary;
+			foreach (var hole in polygon.InteriorRings)
+			{
+				var innerCoordinates = new CoordinateCollection();
+				foreach (var coord in hole.Coordinates)
+				{
+					if (double.IsNaN(coord.Z)) coord.Z = 0;
+					innerCoordinates.Add(new Vector(coord.Y, coord.X, coord.Z));
+				}
+				var innerBoundary = new InnerBoundary();
+				innerBoundary.LinearRing = new LinearRing();
+				innerBoundary.LinearRing.Coordinates = innerCoordinates;
+				polygon2.AddInnerBoundary(innerBoundary);
+			}
 			// Extrude only changes rendering when the altitude mode is not clamped to ground.
 			polygon2.Extrude = true;
 
@@ -327,7 +339,7 @@ namespace VeldaVia.IO
 			if (multiPolygon == null) return;
 			foreach (IPolygon polygon in multiPolygon.Geometries)
 			{
-				WritePolygon(root, polygon, description, extendedData);
+				WritePolygon(root, polygon, description, extendedData == null ? null : extendedData.Clone());
 			}
 		}
 
