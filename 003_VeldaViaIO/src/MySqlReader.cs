@@ -137,11 +137,14 @@ namespace VeldaVia.IO
                             }
                             else if (isXY)
                             {
-                                // This is a direct unboxing cast. The X and Y values must come
-                                // back as double, or the exception aborts the rest of this table.
-                                var x = (double)dr[X];
-                                var y = (double)dr[Y];
-                                geometry = new NetTopologySuite.Geometries.Point(x, y);
+                                // X and Y may come back as any numeric type. A row whose X or Y
+                                // is missing keeps a null geometry and is dropped below.
+                                if (dr[X] != null && dr[X] != DBNull.Value && dr[Y] != null && dr[Y] != DBNull.Value)
+                                {
+                                    var x = Convert.ToDouble(dr[X]);
+                                    var y = Convert.ToDouble(dr[Y]);
+                                    geometry = new NetTopologySuite.Geometries.Point(x, y);
+                                }
                             }
 
                             if (geometry == null) continue;
@@ -236,7 +239,7 @@ namespace VeldaVia.IO
                         fieldNames.Add(string.Format(@"ST_AsText({0}) as {0}", C.ColumnName, C.ColumnName));//加入geometry类型的要素
                     }
                     else
-                        fieldNames.Add(column.ColumnName);
+                        fieldNames.Add("`" + column.ColumnName + "`");
                 }
 
                 string geoType = "未解析";//默认未找到几何类型
@@ -251,9 +254,15 @@ namespace VeldaVia.IO
                     var dr = dt[0];
                     if (dr.ContainsKey(C.ColumnName))
                     {
-                        // Unlike Read, a parse exception here is not caught, so it ends the whole
-                        // listing.
-                        IGeometry geo = reader.Read(dr[C.ColumnName].ToString()); //如果这里解析出错，好像会中断读取列表
+                        // As in Read, a parse failure here is caught and the default is kept.
+                        IGeometry geo = null;
+                        try
+                        {
+                            geo = reader.Read(dr[C.ColumnName].ToString());
+                        }
+                        catch
+                        {
+                        }
                         if (geo != null)
                         {
                             geoType = geo.GeometryType;
