@@ -116,9 +116,10 @@ namespace VeldaVia.IO
                         dic.Add("geom", geom);
                         foreach (string name in feature.Attributes.GetNames())
                         {
-                            // This matches GetColumns, which drops any field named geom, so the
-                            // geometry value added above is not overwritten.
-                            if (name.Equals("geom",StringComparison.OrdinalIgnoreCase))
+                            // This matches GetColumns, which drops any field named geom or id, so
+                            // the geometry and id values added above are not overwritten.
+                            if (name.Equals("geom",StringComparison.OrdinalIgnoreCase)
+                                || name.Equals("id", StringComparison.OrdinalIgnoreCase))
                             {
                                 continue;
                             }
@@ -134,7 +135,7 @@ namespace VeldaVia.IO
                             dic.Add(name, value);
                         }
                         dicList.Add(dic);
-                        if (batchCount == 100)
+                        if (batchCount >= 100)
                         {
                             BatchInsert(dataBaseClassHelper, featurelayer, tableName, dicList);
                             dicList.Clear();
