@@ -109,7 +109,7 @@ namespace VeldaVia.IO
                             if (item.TypeName == "geometry")
                             {
                                 //geometry to wkt
-                                returnFileds.Add(string.Format("ST_AsEWKT({0}) as {0}", geometryColumn.ColumnName, geometryColumn.ColumnName));
+                                returnFileds.Add(string.Format("ST_AsEWKT(\"{0}\") as \"{0}\"", geometryColumn.ColumnName, geometryColumn.ColumnName));
                             }
                             else
                             {
@@ -163,12 +163,16 @@ namespace VeldaVia.IO
                             else if (isGeometryLayer)
                             {
                                 // Point layers read coordinates from the X and Y fields found by
-                                // IsGeometryLayer. The direct cast requires both values to be
-                                // boxed doubles; a null or other numeric type throws, which
-                                // abandons the rest of this layer through the outer catch.
-                                var vX = (double)item[xName];
-                                var vY = (double)item[yName];
-                                geometry = new Point(vX, vY);
+                                // IsGeometryLayer. Any numeric value is converted to double; a
+                                // row with a null coordinate gets no geometry.
+                                var oX = item[xName];
+                                var oY = item[yName];
+                                if (oX != null && oX != DBNull.Value && oY != null && oY != DBNull.Value)
+                                {
+                                    var vX = Convert.ToDouble(oX);
+                                    var vY = Convert.ToDouble(oY);
+                                    geometry = new Point(vX, vY);
+                                }
                             }
                             // Rows without a usable geometry are dropped, so a layer's feature
                             // count can be lower than its row count.
@@ -280,7 +284,7 @@ namespace VeldaVia.IO
                     {
                         if (item.TypeName == "geometry")
                         {
-                            returnFileds.Add(string.Format("ST_AsEWKT({0}) as {0}", geometryColumn.ColumnName, geometryColumn.ColumnName));
+                            returnFileds.Add(string.Format("ST_AsEWKT(\"{0}\") as \"{0}\"", geometryColumn.ColumnName, geometryColumn.ColumnName));
                         }
                         else
                             returnFileds.Add("\"" + item.ColumnName + "\"");
@@ -299,9 +303,15 @@ namespace VeldaVia.IO
                         var item = items[0];
                         if (item.ContainsKey(geometryColumn.ColumnName))
                         {
-                            // Unlike Read, a parse error here is not caught and propagates out,
-                            // ending the whole call.
-                            IGeometry geometry = reader.Read(item[geometryColumn.ColumnName].ToString());
+                            // As in Read, a parse error here is caught and "unknown" is kept.
+                            IGeometry geometry = null;
+                            try
+                            {
+                                geometry = reader.Read(item[geometryColumn.ColumnName].ToString());
+                            }
+                            catch
+                            {
+                            }
                             if (geometry != null)
                             {
                                 geoType = geometry.GeometryType;
