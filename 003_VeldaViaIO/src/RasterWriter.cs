@@ -333,6 +333,12 @@ namespace VeldaVia.IO
 
                                         // Each palette index is looked up in the colour table;
                                         // c1..c4 are written as the R, G, B and A bytes.
+                                        if (srcColorTable == null)
+                                        {
+                                            rBuffer[k] = gBuffer[k] = bBuffer[k] = e;
+                                            aBuffer[k] = 255;
+                                            continue;
+                                        }
                                         var c = srcColorTable.GetColorEntry(e);
 
                                         rBuffer[k] = (byte)(c.c1);
@@ -343,7 +349,7 @@ namespace VeldaVia.IO
                                         c.Dispose();
                                     }
 
-                                    srcColorTable.Dispose();
+                                    if (srcColorTable != null) srcColorTable.Dispose();
 
                                     dstDataset.GetRasterBand(1).WriteRaster(xOff0, yOff0, blockXSize, blockYSize, rBuffer, blockXSize, blockYSize, 0, 0);
                                     dstDataset.GetRasterBand(2).WriteRaster(xOff0, yOff0, blockXSize, blockYSize, gBuffer, blockXSize, blockYSize, 0, 0);
@@ -455,13 +461,12 @@ namespace VeldaVia.IO
             }
             catch (Exception ex)
             {
+                if (dstDataset != null) dstDataset.Dispose();
                 throw ex;
             }
             finally
             {
-                // Disposing in finally closes the returned dataset as well, so callers receive an
-                // object that is already closed.
-                if (dstDataset != null) dstDataset.Dispose();
+                // Only the source is closed here; the caller owns the returned dataset.
 
                 if (srcDataset != null) srcDataset.Dispose();
             }
@@ -777,7 +782,6 @@ namespace VeldaVia.IO
 
             int srcYSizeAll = 0;
             int dstBandCount = 0;
-            List<OSGeo.GDAL.Dataset> olDataset = new List<Dataset>();
             foreach (var item in dicSourceRasters)
             {
                 OSGeo.GDAL.Dataset sourceRaster = item.Key;
@@ -786,8 +790,7 @@ namespace VeldaVia.IO
                 int srcXSize = sourceRaster.RasterXSize; ;
                 int srcYSize = sourceRaster.RasterYSize;
 
-                // Every source's height is added to the progress denominator here, even sources
-                // that are removed later.
+                // Every source's height is added to the progress denominator here.
                 srcYSizeAll += srcYSize;
 
                 int srcBandCount = sourceRaster.RasterCount;
@@ -800,13 +803,6 @@ namespace VeldaVia.IO
                 Point rightUpPoint = new Point(sourceGeoTrans[0] + sourceGeoTrans[1] * srcXSize, sourceGeoTrans[3], 0d);
                 Point leftDownPoint = new Point(sourceGeoTrans[0], sourceGeoTrans[3] + sourceGeoTrans[5] * srcYSize, 0d);
                 Point rightDownPoint = new Point(sourceGeoTrans[0] + sourceGeoTrans[1] * srcXSize + sourceGeoTrans[2] * srcYSize, sourceGeoTrans[3] + sourceGeoTrans[4] * srcXSize + sourceGeoTrans[5] * srcYSize, 0d);
-                // Any source with a corner coordinate below zero is excluded from the extent and
-                // removed from the mosaic.
-                if (leftUpPoint.X < 0 || leftUpPoint.Y < 0 || rightUpPoint.X < 0 || rightUpPoint.Y < 0 || leftDownPoint.X < 0 || leftDownPoint.Y < 0 || rightDownPoint.X < 0 || rightDownPoint.Y < 0)
-                {
-                    olDataset.Add(sourceRaster);
-                    continue;
-                }
 
                 lefts.Add(leftUpPoint.X);
                 lefts.Add(rightUpPoint.X);
@@ -819,10 +815,6 @@ namespace VeldaVia.IO
                 broadths.Add(sourceGeoTrans[1]);
                 heights.Add(Math.Abs(sourceGeoTrans[5]));
             }
-            // Sources are removed after the loop because a dictionary cannot be changed while it
-            // is being enumerated.
-            olDataset.ForEach(sourceRaster => dicSourceRasters.Remove(sourceRaster));
-
 
             double dstLeft = lefts.Min();
             double dstUp = ups.Max();
@@ -1000,12 +992,12 @@ namespace VeldaVia.IO
             }
             catch (Exception ex)
             {
+                if (dstDataset != null) ((MajorObject)dstDataset).Dispose();
                 throw ex;
             }
             finally
             {
-                // The returned mosaic is disposed here, before the caller receives it.
-                if (dstDataset != null) ((MajorObject)dstDataset).Dispose();
+                // The caller owns the returned mosaic.
             }
         }
 
