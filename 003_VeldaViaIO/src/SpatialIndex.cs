@@ -39,10 +39,12 @@ namespace VeldaVia.IO
         }
 
         public SpatialIndex(List<FeatureModel> entities)
+            : this(entities, 4, 4, 4)
         {
-            IndexX = 4;
-            IndexY = 4;
-            MaxLevel = 4;
+        }
+
+        private void BuildIndex(List<FeatureModel> entities)
+        {
             ParentSpatialIndex = new SpatialIndexModel();
             // The extent must exist before InitIndex divides it. An empty or null list gives a
             // null extent, and SetSubIndex would then throw.
@@ -52,9 +54,8 @@ namespace VeldaVia.IO
             ParentSpatialIndex.Level = 0;
             ParentSpatialIndex.Row = 0;
             ParentSpatialIndex.Column = 0;
-            // The whole tree is built here, before the maxLevel and indexX/indexY overloads assign
-            // their values. Those overloads therefore always build a 4x4 grid four levels deep,
-            // and their own arguments change only the depth test used afterwards.
+            // The whole tree is built here, after the constructors have assigned the grid size
+            // and maximum level, so those values shape the cells and the depth test alike.
             InitIndex(ParentSpatialIndex);
         }
 
@@ -90,17 +91,17 @@ namespace VeldaVia.IO
         /// <param name="entities"></param>
         /// <param name="maxLevel"></param>
         public SpatialIndex(List<FeatureModel> entities, int maxLevel)
-            : this(entities)
+            : this(entities, 4, 4, maxLevel)
         {
             MaxLevel = maxLevel;
         }
 
         public SpatialIndex(List<FeatureModel> entities, int indexX, int indexY, int maxLevel)
-            : this(entities)
         {
             IndexY = indexY;
             IndexX = indexX;
             MaxLevel = maxLevel;
+            BuildIndex(entities);
         }
 
         /// <summary>
