@@ -130,11 +130,14 @@ namespace VeldaVia.IO
                             }
                             else if (isGeometryLayer)
                             {
-                                // These casts throw unless the stored values are already double,
-                                // and that aborts the whole layer through the outer catch.
-                                double x = (double)feat[xColumn];
-                                double y = (double)feat[yColumn];
-                                geom = new Point(x, y);
+                                // Any numeric value is converted to double; a null X or Y
+                                // leaves geom null, so the row is dropped.
+                                if (feat[xColumn] != null && !(feat[xColumn] is DBNull) && feat[yColumn] != null && !(feat[yColumn] is DBNull))
+                                {
+                                    double x = Convert.ToDouble(feat[xColumn]);
+                                    double y = Convert.ToDouble(feat[yColumn]);
+                                    geom = new Point(x, y);
+                                }
                             }
 
 
@@ -247,9 +250,16 @@ namespace VeldaVia.IO
                         Dictionary<string, object> feat = featDs[0];
                         if (feat.ContainsKey(dbcolumn.ColumnName))
                         {
-                            // Unlike Read, a parse failure here is not caught and ends the whole
-                            // call.
-                            IGeometry geom = reader.Read(feat[dbcolumn.ColumnName].ToString());
+                            // As in Read, a parse failure here is caught and the default label is
+                            // kept.
+                            IGeometry geom = null;
+                            try
+                            {
+                                geom = reader.Read(feat[dbcolumn.ColumnName].ToString());
+                            }
+                            catch
+                            {
+                            }
                             if (geom != null)
                             {
                                 geometryType = geom.GeometryType;
