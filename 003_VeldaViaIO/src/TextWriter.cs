@@ -3,6 +3,7 @@ using VeldaVia.Coord;
 using NetTopologySuite.Geometries;
 using System;
 using System.IO;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -99,7 +100,7 @@ namespace VeldaVia.IO
                 using (StreamWriter sw = new StreamWriter(layerPath, false, System.Text.Encoding.Default))
                 {
                     // The same header is written in both the text and CSV forms.
-                    string record = @"No,X,Y,Z,FeatureID";
+                    string record = @"No,X,Y,Z";
                     sw.WriteLine(record); // 表头
                     int layerFeatureNum = 0; // 本图层内的要素序号
                     foreach (var feature in featureLayer.Features)
@@ -198,7 +199,7 @@ namespace VeldaVia.IO
                 if (!string.IsNullOrWhiteSpace(p.NO)) pointNO = p.NO;
             }
 
-            sw.WriteLine(pointNO + @"," + point.X.ToString() + @"," + point.Y.ToString() + @"," + point.Z.ToString() + valueStrings);
+            sw.WriteLine(pointNO + @"," + point.X.ToString(CultureInfo.InvariantCulture) + @"," + point.Y.ToString(CultureInfo.InvariantCulture) + @"," + point.Z.ToString(CultureInfo.InvariantCulture) + valueStrings);
         }
 
         /// <summary>
@@ -235,7 +236,7 @@ namespace VeldaVia.IO
             {
                 no++;
                 if (double.IsNaN(coordinate.Z)) coordinate.Z = 0;
-                sw.WriteLine(no.ToString() + @"," + coordinate.X.ToString() + @"," + coordinate.Y.ToString() + @"," + coordinate.Z.ToString() + valueStrings);
+                sw.WriteLine(no.ToString() + @"," + coordinate.X.ToString(CultureInfo.InvariantCulture) + @"," + coordinate.Y.ToString(CultureInfo.InvariantCulture) + @"," + coordinate.Z.ToString(CultureInfo.InvariantCulture) + valueStrings);
             }
         }
 
@@ -272,7 +273,7 @@ namespace VeldaVia.IO
             {
                 no++;
                 if (double.IsNaN(coordinate.Z)) coordinate.Z = 0;
-                sw.WriteLine(no.ToString() + @"," + coordinate.X.ToString() + @"," + coordinate.Y.ToString() + @"," + coordinate.Z.ToString() + valueStrings);
+                sw.WriteLine(no.ToString() + @"," + coordinate.X.ToString(CultureInfo.InvariantCulture) + @"," + coordinate.Y.ToString(CultureInfo.InvariantCulture) + @"," + coordinate.Z.ToString(CultureInfo.InvariantCulture) + valueStrings);
             }
         }
 
