@@ -61,8 +61,8 @@ namespace VeldaVia.IO
                 else
                 {
                     // fileName is computed but not used afterwards; a path without a backslash
-                    // makes Remove throw here, outside the try block.
-                    fileName = filePath.Remove(filePath.LastIndexOf(@"\"));
+                    // leaves it empty.
+                    fileName = filePath.LastIndexOf(@"\") >= 0 ? filePath.Remove(filePath.LastIndexOf(@"\")) : string.Empty;
                     _filePath = filePath;
                 }
                 // Progress runs from 0 to 1 for each layer; layer index and count are always
@@ -74,12 +74,12 @@ namespace VeldaVia.IO
                 {
                     NetTopologySuite.Features.FeatureCollection collection = new NetTopologySuite.Features.FeatureCollection(new Collection<IFeature>(featureLayer.Features));
                     File.WriteAllText(_filePath, writer.Write(collection));
+                    featureLayer.SavePath = _filePath;
                 }
                 catch (Exception exp)
                 {
                     _logs.AddLog("TopoJSON 文件写出出现错误", exp, LogLevel.Error);
                 }
-                featureLayer.SavePath = _filePath;
                 _logs.AddLog("结束 TopoJSON 文件写出：" + _filePath, LogLevel.Middle);
 
                 if (Progress != null) Progress(_filePath, new ProgressEventArgs(1, 0, 0));
