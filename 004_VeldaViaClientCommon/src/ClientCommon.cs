@@ -890,14 +890,22 @@ namespace VeldaVia.Client.Common
 		private static bool PingMethod(string host)
 		{
 			bool result = false;
-			Ping pingSender = new Ping();
-			// Ping.Send throws PingException when the host name cannot be resolved, rather than
-			// returning a failed status.
-			PingReply reply = pingSender.Send(host, 120);
-			//判断状态
-			if (reply.Status == IPStatus.Success)
+			try
 			{
-				result = true;
+				using (Ping pingSender = new Ping())
+				{
+					// Ping.Send throws PingException when the host name cannot be resolved, rather than
+					// returning a failed status.
+					PingReply reply = pingSender.Send(host, 120);
+					//判断状态
+					if (reply.Status == IPStatus.Success)
+					{
+						result = true;
+					}
+				}
+			}
+			catch (PingException)
+			{
 			}
 			return result;
 		}
@@ -1378,7 +1386,7 @@ namespace VeldaVia.Client.Common
         {
             // A trailing dot is rejected before the pattern runs.
             if(email.EndsWith(".")) return false;
-            string sPattern = @"^([\w-\.]+)@((?=\w*-)^[-]?[-0-9a-z]+[-]?\.)+[a-z\-]{1,}$";   //正则表达式 
+            string sPattern = @"^([\w-\.]+)@([-]?[-0-9a-z]+[-]?\.)+[a-z\-]{1,}$";   //正则表达式 
             Regex rer = new Regex(sPattern);
             Match m = rer.Match(email);
             return m.Success;
