@@ -383,7 +383,7 @@ namespace VeldaVia.Client.Common {
             get {
                 string path = string.Empty;
                 try {
-                    path = Environment.ExpandEnvironmentVariables(@"%ProgramW6432%");
+                    path = Environment.GetEnvironmentVariable("ProgramW6432");
                 }
                 catch {
                 }
@@ -398,7 +398,7 @@ namespace VeldaVia.Client.Common {
             get {
                 string path = string.Empty;
                 try {
-                    path = Environment.ExpandEnvironmentVariables(@"%ProgramFiles(x86)%");
+                    path = Environment.GetEnvironmentVariable("ProgramFiles(x86)");
                 }
                 catch {
                 }
