@@ -149,13 +149,13 @@ namespace VeldaVia.Client.Common
             {
                 return new AsyncRelayCommand(() =>
                 {
-                    //清空登陆状态
-                    ClientContext.TokenID = null;
                     //退出登录
                     StringBuilder sb = new StringBuilder();
-                    // The token is cleared first, and the result is not checked, so logout
+                    // The token is cleared after the request, and the result is not checked, so logout
                     // finishes locally even if the request fails.
                     JsonResponse jsonResponse = ClientCommon.PostDataAddToken(sb.ToString(), ClientContext.LogoutURL, null);
+                    //清空登陆状态
+                    ClientContext.TokenID = null;
                     // Keeps only the email so the login form can be prefilled, and drops the
                     // password.
                     UserModel.Default = new UserModel() { Email = UserModel.Default.Email, Password = null };
@@ -175,9 +175,9 @@ namespace VeldaVia.Client.Common
                     win.DataContext = new MemberRechargeViewModel(_productName, 3);
                     win.Owner = AppContext.MemberUserInfoWindow;
                     win.ShowDialog();
-                    // Re-fetches the user after the top-up window closes so a new expiry can be
-                    // picked up.
-                    User = ClientCommon.GetUser(AppContext.MemberUserInfoWindow, _productName, ClientContext.CallExeVersion.ToString());
+                    // Re-fetches the user after the top-up window closes so a new expiry and
+                    // level can be picked up.
+                    LoadedCommand.Execute(null);
                 });
             }
         }
