@@ -109,6 +109,8 @@ namespace VeldaVia.Client.Common
         {
             try
             {
+                if (e.Error != null)
+                    throw e.Error;
                 if (e.Cancelled == false)
                 {
                     if (!string.IsNullOrWhiteSpace(filePath) && System.IO.File.Exists(filePath))
@@ -133,12 +135,13 @@ namespace VeldaVia.Client.Common
             }
             catch (Exception ex)
             {
-                RadMessageBoxHelper.Show(this, ex.Message, null, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                this.Dispatcher.Invoke(new Action(() =>
+                    RadMessageBoxHelper.Show(this, ex.Message, null, MessageBoxButton.OK, MessageBoxImage.Asterisk)));
             }
 
             this.Dispatcher.Invoke(new Action(() =>
             {
-                IsCancelled = e.Cancelled;
+                IsCancelled = e.Cancelled || e.Error != null;
                 this.Close();
             }));
         }
