@@ -58,6 +58,8 @@ namespace VeldaVia.Client.Common
         /// </summary>
         private Dictionary<ConvertCoinPrice, QRCodeModel> dic = new Dictionary<ConvertCoinPrice, QRCodeModel>();
 
+        private readonly object _qrLock = new object();
+
         public RechargeViewModel(ProductName productName)
         {
             this._productName = productName;
@@ -610,46 +612,51 @@ namespace VeldaVia.Client.Common
         
         private void SetQRPrice()
         {
-            // The price is hidden while the QR is fetched, so an old price never shows next to a
-            // new package's code.
-            IsPayPriceVisibility = Visibility.Collapsed;
-
-            QRCodeModel model = null;
-
-            // Only the first selection of a package calls the server. The pay confirmation relies
-            // on the entry added here.
-            if (dic.ContainsKey(_currentConvertCoinPrice))
+            lock (_qrLock)
             {
-                model = dic[_currentConvertCoinPrice];
-            }
-            else
-            {
-                model = GetQR(_currentConvertCoinPrice);
-                if (model == null)
+                ConvertCoinPrice current = _currentConvertCoinPrice;
+
+                // The price is hidden while the QR is fetched, so an old price never shows next to a
+                // new package's code.
+                IsPayPriceVisibility = Visibility.Collapsed;
+
+                QRCodeModel model = null;
+
+                // Only the first selection of a package calls the server. The pay confirmation relies
+                // on the entry added here.
+                if (dic.ContainsKey(current))
                 {
-                    RadMessageBoxHelper.Show(AppContext.RechargeWindow, "未能获取支付二维码，请隔几分钟在试！", null, MessageBoxButton.OK, MessageBoxImage.Asterisk);
-                    // A failed QR fetch ends the dialog with a true result after the message is
-                    // shown.
-                    this.DialogResult = true;
+                    model = dic[current];
                 }
-                // The entry is added even when model is null. Later selections of this package
-                // then find the key and skip both the request and the QR display.
-                dic.Add(_currentConvertCoinPrice, model);
-            }
-
-            if (model != null)
-            {
-                if (!string.IsNullOrEmpty(model.qr))
-                    QRCodeImage = ClientCommon.GeneratorQRCode(model.qr);
                 else
-                    QRCodeImage = null;
+                {
+                    model = GetQR(current);
+                    if (model == null)
+                    {
+                        RadMessageBoxHelper.Show(AppContext.RechargeWindow, "未能获取支付二维码，请隔几分钟在试！", null, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                        // A failed QR fetch ends the dialog with a true result after the message is
+                        // shown.
+                        this.DialogResult = true;
+                    }
+                    // The entry is added even when model is null. Later selections of this package
+                    // then find the key and skip both the request and the QR display.
+                    dic.Add(current, model);
+                }
 
-                // pay_price is a string in hundredths, so a dot goes before the last two digits:
-                // "1990" becomes "19.90". With two characters or fewer, PayPrice keeps its
-                // previous value.
-                if (model.pay_price.Length > 2)
-                    PayPrice = model.pay_price.Insert(model.pay_price.Length - 2, ".");
-                IsPayPriceVisibility = Visibility.Visible;
+                if (model != null)
+                {
+                    if (!string.IsNullOrEmpty(model.qr))
+                        QRCodeImage = ClientCommon.GeneratorQRCode(model.qr);
+                    else
+                        QRCodeImage = null;
+
+                    // pay_price is a string in hundredths, so a dot goes before the last two digits:
+                    // "1990" becomes "19.90". With two characters or fewer, PayPrice keeps its
+                    // previous value.
+                    if (model.pay_price.Length > 2)
+                        PayPrice = model.pay_price.Insert(model.pay_price.Length - 2, ".");
+                    IsPayPriceVisibility = Visibility.Visible;
+                }
             }
         }
 
