@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using NetTopologySuite.Geometries;
 using System.Runtime.CompilerServices;
@@ -22,9 +23,9 @@ namespace VeldaVia.Controls {
 
         // Pieces without exactly one space, such as doubled spaces, are silently dropped.
         if (pointVal.Length == 2) {
-          // double.Parse uses the current culture, so decimal separators depend on the machine's
-          // locale.
-          Coordinate point = new Coordinate(double.Parse(pointVal[0]), double.Parse(pointVal[1]));
+          // double.Parse uses the invariant culture, so decimal separators do not depend on the
+          // machine's locale.
+          Coordinate point = new Coordinate(double.Parse(pointVal[0], CultureInfo.InvariantCulture), double.Parse(pointVal[1], CultureInfo.InvariantCulture));
 
           vertexs.Add(point);
         }
