@@ -125,6 +125,7 @@ namespace VeldaVia.Controls
 
             var quFeatureLayer = new FeatureLayer(piecearea.Name + "-区");
             ClientCommon.AddFields(quFeatureLayer);
+            Invoke(new Action(() => { piecearea.ParentTown = (pieceareaNode.Parent.Tag as City).Name; }));
             quFeatureLayer.AddFeature(ClientCommon.GetPieceareaFeature(piecearea));
             flc.FeatureLayers.Add(quFeatureLayer);
 
@@ -247,8 +248,8 @@ namespace VeldaVia.Controls
         private void saveFileWorker_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
             // Only tree levels 1 to 4 export; level 0 (the country root) or any deeper level
-            // matches no case and leaves flc as it was, so the completed handler then writes the
-            // previous export's collection.
+            // matches no case and leaves flc null, so the completed handler writes nothing.
+            flc = null;
             switch (_currentAreaNode.Level)
             {
                 case 1:
@@ -280,9 +281,14 @@ namespace VeldaVia.Controls
         {
             advTreeChina.Enabled = true;
             lblTip.Visible = false;
+            if (e.Error != null)
+            {
+                MessageBox.Show(e.Error.Message, "提示");
+                return;
+            }
             // _extension is checked again because the field is shared with the building download
             // path, which also ends through a completed handler.
-            if (!string.IsNullOrWhiteSpace(_extension))
+            if (!string.IsNullOrWhiteSpace(_extension) && flc != null)
             {
                 bool saveSucceed = false;
 
@@ -548,7 +554,7 @@ namespace VeldaVia.Controls
             bool downloadCount;
             DownloadDoWork(out province, out city, out piecearea, out downloadCount);
             // GetBuildings is called only when all three levels come back set, so a selection
-            // above district level downloads nothing and flc keeps its earlier value.
+            // above district level downloads nothing and flc stays null.
             if (province != null && city != null && piecearea != null)
             {
                 flc = ClientCommon.GetBuildings(VeldaVia.Client.Common.ProductName.VIPArea, province, city, piecearea, downloadCount);
