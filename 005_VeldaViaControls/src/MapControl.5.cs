@@ -489,6 +489,13 @@ namespace VeldaVia.Controls
         /// <param name="e"></param>
         private void downloadVectorsWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                advTreeChina.Enabled = true;
+                lblTip.Visible = false;
+                MessageBox.Show(e.Error.Message, "地图下载");
+                return;
+            }
             DownloadCompleted();
         }
 
@@ -506,6 +513,7 @@ namespace VeldaVia.Controls
             province = null;
             city = null;
             piecearea = null;
+            flc = null;
 
             //获取当前选中的地图范围
             switch (_currentAreaNode.Level)
