@@ -57,9 +57,9 @@ namespace VeldaVia.Controls
                 // DefaultDataManager, every later data load reports through this status strip.
                 DataManager.DefaultDataManager.ProgressHandler = spatialStatusStrip1;
             }
-            // The shared, exported Shell is replaced by this control's ParentForm every time a
+            // The shared, exported Shell is replaced by this control every time a
             // MapControl is built.
-            Shell = ParentForm;
+            Shell = this;
 
             // Extensions are loaded only after the progress handler is in place, so any extension
             // that reads DataManager.DefaultDataManager.ProgressHandler while loading finds the
