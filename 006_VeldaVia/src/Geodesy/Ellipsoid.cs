@@ -31,7 +31,7 @@ internal class Ellipsoid
     /// <param name="semiMajorAxis">长轴 a</param>
     /// <param name="f">扁率 1/f</param>
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public Ellipsoid(Double semiMajorAxis, Double f) { SetSemiMajorAxis(semiMajorAxis); SetInverseFlattening(f); }
+    public Ellipsoid(Double semiMajorAxis, Double f) { SetSemiMajorAxis(semiMajorAxis); SetInverseFlattening(f); SetSemiMinorAxis(semiMajorAxis * (1 - (f > 1 ? 1 / f : f))); }
 
     #region 辅助属性。名称，a, f, b, e, e1, e2
 
