@@ -363,12 +363,13 @@ namespace ProjectedCoordinates
                 centralMeridian, TargetMeridian);
 
             Point pnt = new Point(newX2, newY2);
-            // The result gets a shallow copy of this system with only the central meridian
+            // The result gets a shallow copy of this system with the central and target meridians
             // replaced. It shares the geodetic system, tie points and fitted transform with the
-            // original, and keeps the old target meridian.
+            // original.
             ProjectedCoordinateSystem nCoord = (ProjectedCoordinateSystem)this.MemberwiseClone();
 
             nCoord.SetCentralMeridian(centralMeridian);
+            nCoord.SetTargetMeridian(TargetMeridian);
             pnt.SetCoordinateSystem(nCoord);
 
             return pnt;
