@@ -75,9 +75,10 @@ namespace VeldaVia.Coord.Ellipsoid
         {
             get
             {
-                // First eccentricity squared, e² = (a² − b²)/a², taken from the two axes rather
-                // than from the flattening, so SemiMinorAxis must be set to match.
-                return (SemiMajorAxis * SemiMajorAxis - SemiMinorAxis * SemiMinorAxis) / (SemiMajorAxis * SemiMajorAxis);
+                // First eccentricity squared, e² = (a² − b²)/a², taken from the two axes; when
+                // SemiMinorAxis is not set, b is derived from the flattening.
+                double b = MinorAxisOrDerived();
+                return (SemiMajorAxis * SemiMajorAxis - b * b) / (SemiMajorAxis * SemiMajorAxis);
             }
         }
         /// <summary>
@@ -87,10 +88,19 @@ namespace VeldaVia.Coord.Ellipsoid
         {
             get
             {
-                // Second eccentricity squared, e'² = (a² − b²)/b²; it divides by b², so
-                // SemiMinorAxis must be non-zero.
-                return (SemiMajorAxis * SemiMajorAxis - SemiMinorAxis * SemiMinorAxis) / (SemiMinorAxis * SemiMinorAxis);
+                // Second eccentricity squared, e'² = (a² − b²)/b²; when SemiMinorAxis is not
+                // set, b is derived from the flattening.
+                double b = MinorAxisOrDerived();
+                return (SemiMajorAxis * SemiMajorAxis - b * b) / (b * b);
             }
+        }
+
+        private double MinorAxisOrDerived()
+        {
+            if (SemiMinorAxis != 0)
+                return SemiMinorAxis;
+            double f = InverseFlattening > 1 ? 1 / InverseFlattening : InverseFlattening;
+            return SemiMajorAxis * (1 - f);
         }
 
         /// <summary>
