@@ -114,7 +114,7 @@ namespace VeldaVia.Coord
             else if (TargetCS is ProjectedCoordinateSystem)
             {
                 _coordTrans.TransCoord(Point.X, Point.Y, Point.Z, out var x_geograph, out var y_geograph, out var z_geograph);
-                (Ellipsoid as GaussProject).GaussPrjCalculate(x_geograph, y_geograph, out var x, out var y, (TargetCS as ProjectedCoordinateSystem).ZoneWide, (TargetCS as ProjectedCoordinateSystem).Meridian);
+                ((TargetCS as ProjectedCoordinateSystem).GeographicCoordinate.Ellipsoid as GaussProject).GaussPrjCalculate(x_geograph, y_geograph, out var x, out var y, (TargetCS as ProjectedCoordinateSystem).ZoneWide, (TargetCS as ProjectedCoordinateSystem).Meridian);
                 point = new Point(x, y, z_geograph);
             }
             else
