@@ -108,8 +108,8 @@ namespace VeldaVia.Coord.Internal
                                 {
                                     string tmpPath = Path.Combine(Path.GetTempPath(), resName);
                                     string tempFile = Path.Combine(tmpPath, asmName + eTx3cVImML9DIa6P9h.etN7ru9NaY2PIZ7XEE.ejmAsiCMZ(3366));
-                                    // An existing file at this path is reused as is and is never
-                                    // rewritten from the resource.
+                                    // An existing file at this path is never rewritten from the
+                                    // resource; it is loaded only when its bytes match the resource.
                                     if (!File.Exists(tempFile))
                                     {
                                         Directory.CreateDirectory(Path.GetDirectoryName(tempFile));
@@ -117,7 +117,12 @@ namespace VeldaVia.Coord.Internal
                                         fsTmp.Write(data, 0, data.Length);
                                         fsTmp.Close();
                                     }
-                                    rtn = Assembly.LoadFile(tempFile);
+                                    using (FileStream fsCheck = new FileStream(tempFile, FileMode.Open, FileAccess.Read, FileShare.Read))
+                                    {
+                                        if (!SameContent(fsCheck, data))
+                                            return null;
+                                        rtn = Assembly.LoadFile(tempFile);
+                                    }
                                     resolvedAssemblies.Add(name, rtn);
                                 }
                                 else
@@ -146,6 +151,24 @@ namespace VeldaVia.Coord.Internal
                 s1 = s1.Substring(0, idx);
 
             return s1;
+        }
+        static bool SameContent(Stream s, byte[] data)
+        {
+            if (s.Length != data.Length)
+                return false;
+            byte[] buf = new byte[data.Length];
+            int read = 0;
+            while (read < buf.Length)
+            {
+                int n = s.Read(buf, read, buf.Length - read);
+                if (n <= 0)
+                    return false;
+                read += n;
+            }
+            for (int i = 0; i < data.Length; i++)
+                if (buf[i] != data[i])
+                    return false;
+            return true;
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public EmbeddedAssemblyResolver() { }
