@@ -112,9 +112,9 @@ namespace VeldaVia.Coord
             if (double.IsNaN(Point.Z)) Point.Z = 0.0;
             Point newPoint = new Point(gcjX, gcjY, Point.Z);
 
-            // Geographic targets are handled directly through the offset functions. Projected
-            // targets go to the base transform with the unprojected point, and no offset
-            // correction is applied on that path.
+            // Geographic targets are handled directly through the offset functions. Mercator
+            // targets go to the base transform with the metres, which it unprojects and offsets
+            // itself; other projected targets get the unprojected point, with no offset correction.
             if (TargetCS is GeographicCoordinateSystem)
             {
                 if (GeographicCoordinate is GCJ02)
@@ -138,7 +138,7 @@ namespace VeldaVia.Coord
                 newPoint.Z = Point.Z;
                 return newPoint;
             }
-            else return base.TransCoord(TargetCS, newPoint);
+            else return base.TransCoord(TargetCS, TargetCS is Mercator || TargetCS is MercatorBD09 ? Point : newPoint);
         }
     }
 }

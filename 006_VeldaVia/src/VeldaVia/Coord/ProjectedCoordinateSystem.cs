@@ -82,13 +82,13 @@ namespace VeldaVia.Coord
                     (GeographicCoordinate.Ellipsoid is Coord.Ellipsoid.WGS84 && targetGeographicCoordinateSystem.Ellipsoid is Coord.Ellipsoid.CGCS2000) ||
                     (GeographicCoordinate.Ellipsoid is Coord.Ellipsoid.CGCS2000 && targetGeographicCoordinateSystem.Ellipsoid is Coord.Ellipsoid.WGS84))
                 {
-                    return GaussPrjInvCalculate(Point);
+                    return this is Mercator ? TransGeographicCoord(Point) : GaussPrjInvCalculate(Point);
                 }
             }
 
             // The parameters are cached after the first call and are not recomputed for a
             // different TargetCS.
-            if (_coordTrans == null)
+            if (_coordTrans == null && !(this is Mercator && (TargetCS is Mercator || TargetCS is MercatorBD09)))
             {
                 CalTransParam(TargetCS);
             }
