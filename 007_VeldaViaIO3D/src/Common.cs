@@ -108,9 +108,9 @@ namespace VeldaVia.IO._3D
             }
             var exportFormat = context.GetSupportedExportFormats().FirstOrDefault(m => m.FileExtension.Equals(exportFormatId.ToLower()));
             if(exportFormat == null) { return false; }
-            // The temp file goes at the root of the input's drive with a random name. The output
+            // The temp file goes in the output's folder with a random name. The output
             // is replaced only after a successful export.
-            var tempFilename = Path.ChangeExtension(Path.Combine(Path.GetPathRoot(inputFilename), Path.GetRandomFileName()), exportFormatId);
+            var tempFilename = Path.ChangeExtension(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(outputFilename)), Path.GetRandomFileName()), exportFormatId);
             var ok = context.ExportFile(scene, tempFilename, exportFormat.FormatId);
 
             if (!File.Exists(tempFilename)) { return false; }
@@ -145,7 +145,7 @@ namespace VeldaVia.IO._3D
             // Assimp's "glb2" id with the "bv" suffix is used for both results. Plain glTF is
             // derived from this GLB afterwards.
             var exportFormat = "glb2";
-            var tempFilename = Path.ChangeExtension(Path.Combine(Path.GetPathRoot(gltfFilePath), Path.GetRandomFileName()), exportFormat);
+            var tempFilename = Path.ChangeExtension(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(gltfFilePath)), Path.GetRandomFileName()), exportFormat);
             var newTempFilename = Path.ChangeExtension(tempFilename, "gltf");
             var ok = context.ExportFile(scene, tempFilename, exportFormat+"bv");//Assimp的GLB强制使用了Binary模式，所以这里使用了bv增加压缩
             if(!File.Exists(tempFilename)) { return false; }
