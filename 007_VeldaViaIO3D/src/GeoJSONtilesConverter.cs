@@ -487,11 +487,10 @@ namespace VeldaVia.IO._3D
             //属性值一样吗
             var attrValues1 = feature.Attributes.GetValues();
             var attrValues2 = queryFeature.Attributes.GetValues();
-            // Values are checked as sets without their names, so swapping values between two
-            // attributes still counts as equal.
-            foreach (var value in attrValues1)
+            // Each value is compared with the value of the same name in the other feature.
+            foreach (var name in attrNames1)
             {
-                if (!attrValues2.Contains(value))
+                if (!object.Equals(feature.Attributes[name], queryFeature.Attributes[name]))
                 {
                     equalornot = false;
                     return equalornot;
