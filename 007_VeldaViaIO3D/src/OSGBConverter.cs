@@ -63,10 +63,14 @@ namespace VeldaVia.IO._3D
             // where convert.bat and objtranslate.exe are looked up.
             CmdHelper.RunCmd(string.Format("cd /d {0}Obj2Osgb", AppDomain.CurrentDomain.BaseDirectory), cmdstring);
             string muvFile = Path.ChangeExtension(outputFile, ".mvt");
-            // A second pass writes a rotated copy to a .mvt file beside the output; that file is
-            // deleted straight after.
-            string cmdstring2 = string.Format("objtranslate.exe \"{0}\" \"{1}\" -r 0 0 -90", this.filePath, muvFile);
+            // A second pass writes a rotated copy of the output to a .mvt file beside it; that copy
+            // then replaces the output and is deleted.
+            string cmdstring2 = string.Format("objtranslate.exe \"{0}\" \"{1}\" -r 0 0 -90", outputFile, muvFile);
             CmdHelper.RunCmd(string.Format("cd /d {0}Obj2Osgb", AppDomain.CurrentDomain.BaseDirectory), cmdstring2);
+            if (File.Exists(muvFile) && new FileInfo(muvFile).Length > 0)
+            {
+                File.Copy(muvFile, outputFile, true);
+            }
             File.Delete(muvFile);
             // Success depends only on the obj output being present and non-empty.
             return File.Exists(outputFile) && new FileInfo(outputFile).Length > 0;
