@@ -48,8 +48,9 @@ namespace VeldaVia.IO._3D
         /// <param name="exportFormatId">exportFormatId</param>
         public bool Convert(string shpFilePath, string heightFieldName, string outputFilename, string exportFormatId)
         {
-            // Changing filePath here does not reset the cached featureLayer.
+            // Changing filePath here also resets the cached featureLayer.
             this.filePath = shpFilePath;
+            this.featureLayer = null;
             return Convert(heightFieldName, outputFilename, exportFormatId);
         }
 
@@ -246,8 +247,12 @@ namespace VeldaVia.IO._3D
                 tempDataTable.Add(row);
             }
             // The index is taken before the new column is added, so it still points at the floor
-            // field; a missing field gives -1 and the row lookup fails.
+            // field; a missing field gives -1 and throws before the dbf is rewritten.
             var floorfieldIndex = new List<DbaseFieldDescriptor>(dbaseHeader.Fields).FindIndex(m => m.Name == floorFieldName);
+            if (floorfieldIndex < 0)
+            {
+                throw new ArgumentException("The floor field does not exist!", nameof(floorFieldName));
+            }
             using (DbaseFileWriter writer = new DbaseFileWriter(dbfFilePath))
             {
                 dbaseHeader.AddColumn(heightFieldName, 'N', 18, 3);
