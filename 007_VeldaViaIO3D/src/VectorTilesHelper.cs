@@ -115,8 +115,7 @@ namespace VeldaVia.IO._3D
             SQLiteHelper.SetConnectionString = $@"Data Source={mbtiles};Version=3;";
 
             // InitDB runs through the helper's own connections before this connection opens. Its
-            // metadata inserts run on every call, so a second run against the same file can fail
-            // on unique(name).
+            // metadata inserts run on every call and skip names that are already present.
             InitDB();
             //单线程
             SQLiteConnection sqllit = new SQLiteConnection($@"Data Source={mbtiles}");
@@ -144,11 +143,11 @@ namespace VeldaVia.IO._3D
                     byte[] data = File.ReadAllBytes(filename);
                     string sql = $@"INSERT INTO tiles (zoom_level,tile_column,tile_row,tile_data) VALUES(@zoom_level,@tile_column,@tile_row,@tile_data)";
                     // GetColRowZoom returns {row, col, zoom}, so rzxy[0] is the file name and
-                    // rzxy[2] is the top folder. Binding them here as zoom_level and tile_row
-                    // reverses what MBTiles2FolderTiles writes.
-                    SQLiteParameter[] parameters = { new SQLiteParameter("@zoom_level", rzxy[0]),
+                    // rzxy[2] is the top folder. Binding them here as tile_row and zoom_level
+                    // matches what MBTiles2FolderTiles writes.
+                    SQLiteParameter[] parameters = { new SQLiteParameter("@zoom_level", rzxy[2]),
                         new SQLiteParameter("@tile_column", rzxy[1]),
-                        new SQLiteParameter("@tile_row", rzxy[2]),
+                        new SQLiteParameter("@tile_row", rzxy[0]),
                         new SQLiteParameter("@tile_data", data),
                     };
                     SQLiteHelper.ExecuteNonQuery(trans, CommandType.Text, sql, parameters);
@@ -238,9 +237,9 @@ namespace VeldaVia.IO._3D
                 int row = Convert.ToInt32(reader["tile_row"]);
                 int col = Convert.ToInt32(reader["tile_column"]);
                 Byte[] b = (Byte[])reader["tile_data"];
-                // Row is passed where GetPBFTiles passes the column, so tiles from the database
-                // are keyed with x and y swapped compared with the folder reader.
-                Tile tile = new Tile(row, col, zoomlevel);
+                // Column is passed as x and row as y, as GetPBFTiles does, so tiles from the
+                // database are keyed the same way as from the folder reader.
+                Tile tile = new Tile(col, row, zoomlevel);
                 using (MemoryStream file = new MemoryStream(b))
                 {
                     var vectorTile = new MapboxTileReader().Read(file, new Tile(tile.Id));
@@ -318,7 +317,7 @@ namespace VeldaVia.IO._3D
             SQLiteHelper.ExecuteNonQuery(CommandType.Text, sql);
 
             // 写入作者信息
-            sql = $@"insert into metadata (name,value) 
+            sql = $@"insert or ignore into metadata (name,value) 
                     values('agent','Author:Sample Author;Email:author@mail.example');";
             SQLiteHelper.ExecuteNonQuery(CommandType.Text, sql);
 
@@ -331,16 +330,16 @@ namespace VeldaVia.IO._3D
             SQLiteHelper.ExecuteNonQuery(CommandType.Text, sql);
 
             /*必须有为vector类型*/
-            sql = "insert into metadata(name,value) values('bounds','-180,-85.0511,180,85.0511')";//建立全球范围为null取值
+            sql = "insert or ignore into metadata(name,value) values('bounds','-180,-85.0511,180,85.0511')";//建立全球范围为null取值
             SQLiteHelper.ExecuteNonQuery(CommandType.Text, sql);
 
-            sql = "insert into metadata(name,value) values('center','0,0,1')";
+            sql = "insert or ignore into metadata(name,value) values('center','0,0,1')";
             SQLiteHelper.ExecuteNonQuery(CommandType.Text, sql);
 
-            sql = "insert into metadata(name,value) values('description','Transparent For 3DTiles')";
+            sql = "insert or ignore into metadata(name,value) values('description','Transparent For 3DTiles')";
             SQLiteHelper.ExecuteNonQuery(CommandType.Text, sql);
 
-            sql = "insert into metadata(name,value) values('generator','Obj2Tiles')";
+            sql = "insert or ignore into metadata(name,value) values('generator','Obj2Tiles')";
             SQLiteHelper.ExecuteNonQuery(CommandType.Text, sql);
         }
 
