@@ -41,7 +41,7 @@ namespace VeldaVia.IO._3D
         public static bool B3DMModel2GLTF(string b3dmFilePath, string gltfFilePath)
         {
             string output = null;
-            Base.CmdHelper.RunCmd(string.Format("CD/d {0}" + "\n" + "_3DTilesConverter_py2.exe -b3dm23dgltf ({1}) ({2})", AppDomain.CurrentDomain.BaseDirectory, QuoteArg(b3dmFilePath), QuoteArg(gltfFilePath)), ref output);
+            Base.CmdHelper.RunCmd(string.Format("CD/d {0}" + "\n" + "_3DTilesConverter_py2.exe -b3dm23dgltf {1} {2}", AppDomain.CurrentDomain.BaseDirectory, QuoteArg(b3dmFilePath), QuoteArg(gltfFilePath)), ref output);
             // Success here comes from parsing the command's output text rather than from checking
             // for an output file.
             bool f = Common.ParseOutput(output);
