@@ -71,7 +71,7 @@ namespace DatabaseSchema
             string sql_exec_column = @"SELECT cols.TABLE_NAME,
  cols.COLUMN_NAME
 FROM  INFORMATION_SCHEMA.TABLE_CONSTRAINTS AS cons INNER JOIN
- INFORMATION_SCHEMA.KEY_COLUMN_USAGE AS cols ON cons.TABLE_NAME = cols.TABLE_NAME
+ INFORMATION_SCHEMA.KEY_COLUMN_USAGE AS cols ON cons.CONSTRAINT_NAME = cols.CONSTRAINT_NAME AND cons.TABLE_NAME = cols.TABLE_NAME
 WHERE(cons.CONSTRAINT_TYPE = 'PRIMARY KEY') ";
 
             if (!string.IsNullOrWhiteSpace(dbName))
@@ -142,6 +142,7 @@ WHERE(cons.CONSTRAINT_TYPE = 'PRIMARY KEY') ";
                 }
             }
 
+            selectConnection.Close();
             return tables;
         }
         /// <summary>
@@ -157,9 +158,10 @@ WHERE(cons.CONSTRAINT_TYPE = 'PRIMARY KEY') ";
             }
 
             List<Column> cols = new List<Column>();
+            DbConnection selectConnection = null;
             try
             {
-                DbConnection selectConnection = DBClassHelper.OpenConnect(CurrConnectionString, SqlHelperFactory.GetSqlPrividerTypeName(CurrProviderType));
+                selectConnection = DBClassHelper.OpenConnect(CurrConnectionString, SqlHelperFactory.GetSqlPrividerTypeName(CurrProviderType));
 
                 string escapedTableName = tableName.Replace("'", "''");
                 string sql = string.Format("EXEC SP_COLUMNS {0};", "N'" + escapedTableName + "'");
@@ -168,7 +170,7 @@ WHERE(cons.CONSTRAINT_TYPE = 'PRIMARY KEY') ";
 
                 if (dt == null || dt.Rows.Count == 0)
                 {
-                    sql = string.Format(@"select a.name as column_name,b.name as type_name,COLUMNPROPERTY(a.id,a.name,'PRECISION') as length_num,COLUMNPROPERTY(a.id,a.name,'Scale') as precisix,a.isnullable as notnulls 
+                    sql = string.Format(@"select a.name as column_name,b.name as type_name,COLUMNPROPERTY(a.id,a.name,'PRECISION') as [precision],COLUMNPROPERTY(a.id,a.name,'Scale') as [scale],a.isnullable as [nullable],'' as [remarks] 
 from syscolumns a left join systypes b on a.xtype=b.xusertype
 inner join sysobjects d on a.id=d.id
 where d.name ='{0}' ", escapedTableName);
@@ -184,10 +186,10 @@ where d.name ='{0}' ", escapedTableName);
                             ColumnName = dr["column_name"].ToString(),
                             TableName = dr["column_name"].ToString(),
                             TypeName = dr["type_name"].ToString(),
-                            Label = dr["label_col"].ToString(),
-                            Precision = int.Parse(dr["precisix"].ToString()),
-                            Scale = byte.Parse(dr["scale"].ToString()),
-                            IsNull = bool.Parse(dr["isnull"].ToString())
+                            Label = dr["remarks"].ToString(),
+                            Precision = dr["precision"] == DBNull.Value ? 0 : Convert.ToInt32(dr["precision"]),
+                            Scale = dr["scale"] == DBNull.Value ? (byte)0 : Convert.ToByte(dr["scale"]),
+                            IsNull = dr["nullable"] != DBNull.Value && Convert.ToInt32(dr["nullable"]) != 0
                         };
                         if (keyFieldByTable.ContainsKey(tableName) && keyFieldByTable[tableName] == c.ColumnName)
                             c.IsPrimaryKey = true;
@@ -198,7 +200,13 @@ where d.name ='{0}' ", escapedTableName);
             }
             catch
             {
+                throw;
                 
+            }
+            finally
+            {
+                if (selectConnection != null)
+                    selectConnection.Close();
             }
             return cols;
             
