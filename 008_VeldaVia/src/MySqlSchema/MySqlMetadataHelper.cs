@@ -132,6 +132,7 @@ namespace MySqlSchema
                     res.Add(tableName);
                 }
             }
+            con.Close();
             return res;
         }
         internal override List<Column> GetColumnList(string tableName)
@@ -167,6 +168,7 @@ namespace MySqlSchema
                     res.Add(item);
                 }
             }
+            con.Close();
             return res;
         }
         internal override FilterQueryResult QueryWithCount(QueryPageFilter cmd)
