@@ -258,13 +258,14 @@ namespace OleDbAccess
         /// </summary>
         public static DataSet FillDataSet(out string errorMessage, string sql, string connectionString = "", params OleDbParameter[] cmdParams)
         {
-            // Null on failure; the connection is left to the adapter's handling after Fill.
+            // Null on failure; the connection is closed after Fill, on success and on failure.
             DataSet ds = null;
             errorMessage = string.Empty;
+            OleDbConnection conn = null;
             try
             {
                 if (string.IsNullOrEmpty(connectionString)) connectionString = ConnectionString;
-                OleDbConnection conn = new OleDbConnection(connectionString);
+                conn = new OleDbConnection(connectionString);
                 conn.Open();
                 OleDbCommand cmd = new OleDbCommand();
                 cmd.Connection = conn;
@@ -282,6 +283,10 @@ namespace OleDbAccess
             catch (Exception ex)
             {
                 errorMessage = ex.Message;
+            }
+            finally
+            {
+                if (conn != null) conn.Close();
             }
             return ds;
         }
@@ -318,7 +323,7 @@ namespace OleDbAccess
             // Null becomes an empty quoted name, e.g. "".
             string quotedTableName = QuoteIdentifier(tableName);
             // The library value has single quotes doubled, so O'x becomes 'O''x'.
-            DataTable dt = FillDataTable(out errorMessage, @"select count(*) from " + quotedTableName + @" where LIB = " + quotedTableName + @" and DATALIBNAME = '" + (lib ?? string.Empty).Replace("'", "''") + "'", connectionString);
+            DataTable dt = FillDataTable(out errorMessage, @"select count(*) from " + quotedTableName + @" where LIB = '" + (tableName ?? string.Empty).Replace("'", "''") + @"' and DATALIBNAME = '" + (lib ?? string.Empty).Replace("'", "''") + "'", connectionString);
             if (dt != null && dt.Rows.Count > 0)
             {
                 // A count that cannot be parsed throws here rather than returning 0.
@@ -450,9 +455,10 @@ namespace OleDbAccess
             int updatedRows = 0;
             errorMessage = string.Empty;
             if (string.IsNullOrEmpty(connectionString)) connectionString = ConnectionString;
+            OleDbConnection conn = null;
             try
             {
-                OleDbConnection conn = new OleDbConnection(connectionString);
+                conn = new OleDbConnection(connectionString);
                 if (conn.State != ConnectionState.Open) conn.Open();
                 // The condition 1=2 returns no rows, so only the table's column schema is fetched
                 // for the builder.
@@ -468,6 +474,10 @@ namespace OleDbAccess
             {
                 errorMessage = ex.Message;
                 updatedRows = -1;
+            }
+            finally
+            {
+                if (conn != null) conn.Close();
             }
             // False when no row changed as well as on failure.
             return updatedRows > 0;
