@@ -39,6 +39,7 @@ internal class OracleDataClassHelper : DataClassHelperBase {
         base.keyFieldByTable = new Dictionary<string, string>();
         base.tableNameMap = new Dictionary<string, string>();
         base.tableColumnMap = new Dictionary<string, List<Column>>();
+        base.tableFieldMap = new Dictionary<string, Dictionary<string, string>>();
         DbConnection connection = DBClassHelper.OpenConnect(base.CurrConnectionString, SqlHelperFactory.GetSqlPrividerTypeName(base.CurrProviderType));
         string tableQuery = string.Format(StringResources.StringTable.BNaRPkHTEZ(5266), this.connectionProperties[StringResources.StringTable.BNaRPkHTEZ(5384)]);
         if (!string.IsNullOrWhiteSpace(tableName)) {
@@ -107,6 +108,7 @@ internal class OracleDataClassHelper : DataClassHelperBase {
                 tableNames.Add(name);
             }
         }
+        connection.Close();
         return tableNames;
     }
 
@@ -137,6 +139,7 @@ internal class OracleDataClassHelper : DataClassHelperBase {
                 columns.Add(column);
             }
         }
+        connection.Close();
         return columns;
     }
 
