@@ -173,7 +173,7 @@ namespace VeldaVia.IO.DataBase
                 }
                 delQuary.AddColumn(kv.Key, kv.Value);
             }
-            return delQuary.BuildDropTableScript();
+            return "DELETE FROM " + this.TableName + " WHERE " + new SqlValueFormatting.SqlValueLiteral(sql.KeyFieldName, sql.Fields[sql.KeyFieldName], CurrProviderType).ComparisonSql();
         }
 
 
@@ -195,9 +195,9 @@ namespace VeldaVia.IO.DataBase
                 int max = filters.PageSize * (filters.PageIndex - 1);
                 if (max < 0)
                     max = 0;
-                strSQL = "SELECT TOP " + filters.PageSize.ToString() + strReturnFields + " FROM "
+                strSQL = "SELECT TOP " + filters.PageSize.ToString() + " " + strReturnFields + " FROM "
                     + TableName + " WHERE  ID NOT IN (SELECT TOP " + max.ToString()
-                      + " ID  FROM  " + TableName + " WHERE " + strFlterObj + strAsc + ")";
+                      + " ID  FROM  " + TableName + " WHERE " + strFlterObj + strAsc + ") AND " + strFlterObj;
             }
             else
             {
@@ -242,7 +242,7 @@ namespace VeldaVia.IO.DataBase
                 int startRow = filters.PageSize * (filters.PageIndex - 1);
                 if (startRow < 0)
                     startRow = 0;
-                strSQL = "SELECT top " + filters.PageSize.ToString() + strReturnFields + " from  "
+                strSQL = "SELECT top " + filters.PageSize.ToString() + " " + strReturnFields + " from  "
                     + TableName + "  where ID not in (select top " + startRow.ToString()
                     + " ID from  " + TableName
                     + " where " + strFlterObj + strAsc + ") and " + strFlterObj + strAsc;
@@ -341,8 +341,6 @@ namespace VeldaVia.IO.DataBase
         /// <returns></returns>
         internal virtual string FormatSqlValue(object fieldValue)
         {
-            if (QueryPageFilter.IsNumeric(fieldValue))
-                throw new Exception("非法参数，请检查！");
             if (fieldValue is string)
             {
                 string resultValue = fieldValue.ToString();
@@ -785,6 +783,7 @@ namespace VeldaVia.IO.DataBase
             string tableName = type.Name;
 
             List<string> filterSlqList = GetDelSqlList(tableName, Ids);
+            ExecuteSqlList(filterSlqList);
         }
 
         public void DeleteObjects(QueryPageFilter filters)
@@ -1399,7 +1398,7 @@ namespace VeldaVia.IO.DataBase
                     if (c.TypeName == "text" && string.IsNullOrEmpty(precision))
                         precision = "(max)";
                     string isnull = c.IsNull ? "  NULL" : " NOT NULL";
-                    string sqlField = string.Format("{0} {1} {2}{3}",tableName, c.ColumnName,c.TypeName,precision,isnull);
+                    string sqlField = string.Format("alter table {0} add {1} {2}{3}{4}",tableName, c.ColumnName,c.TypeName,precision,isnull);
                     string sqlSN = string.Format("insert into dGSystemObjectName([Object],[Type],[Key],[Label],[Name],[IsHidden],[ModifyTime]) Values('{0}','Field','{2}','{1}','{2}',0,getdate())", tableName, c.Label, c.ColumnName);
                     sb.AppendLine(sqlField);
                     sbSN.AppendLine(sqlSN);
@@ -1451,23 +1450,23 @@ alter table `{0}`
    add constraint PK_{1} primary key (`{1}`);
 
 insert into dGSystemObjectName([Object],[Type],[Key],[Label],[Name],[IsHidden],[ModifyTime])
-   Values({0},'Table',{0},{0},{0},0,getdate())", tableName, primary.ColumnName));
+   Values('{0}','Table','{0}','{0}','{0}',0,getdate())", tableName, primary.ColumnName));
                 else if(CurrProviderType == SqlProviderType.PostgreSqlClient)
                     sb.AppendLine(string.Format(@"ALTER TABLE {0} add CONSTRAINT PK_{1} PRIMARY KEY ({1});
 
 INSERT INTO dGSystemObjectName([Object],[Type],[Key],[Label],[Name],[IsHidden],[ModifyTime])
-   Values({0},'Table',{0},{0},{0},0,getdate())", tableName, primary.ColumnName));
+   Values('{0}','Table','{0}','{0}','{0}',0,getdate())", tableName, primary.ColumnName));
                 else
                     sb.AppendLine(string.Format(@"
 alter table {0}  
    add constraint PK_{1} primary key ({1});
 
 insert into dGSystemObjectName([Object],[Type],[Key],[Label],[Name],[IsHidden],[ModifyTime])
-   Values({0},'Table',{0},{0},{0},0,getdate())", tableName, primary.ColumnName));
+   Values('{0}','Table','{0}','{0}','{0}',0,getdate())", tableName, primary.ColumnName));
                     
             }
 
-            sql = sb.ToString();
+            sql = sb.ToString() + sbSN.ToString();
             if (!string.IsNullOrEmpty(sql))
             {
                 DbConnection conn = DBClassHelper.OpenConnect(CurrConnectionString,
@@ -1632,7 +1631,7 @@ insert into dGSystemObjectName([Object],[Type],[Key],[Label],[Name],[IsHidden],[
                     break;
                 case "blob":
                    
-                    result = "System.Byte";
+                    result = "System.Byte[]";
                     break;
 
                 default:

@@ -42,8 +42,7 @@ namespace VeldaVia.IO.DataBase
         }
 
         /// <summary>
-        /// True for a number written as a string; the SQL builders refuse such a filter value
-        /// (a number is passed as a number).
+        /// True for a number written as a string.
         /// </summary>
         public static bool IsNumeric(object value)
         {
