@@ -135,6 +135,7 @@ namespace VeldaVia.IO.DataBase {
                     tableNames.Add(name);
                 }
             }
+            connection.Close();
             return tableNames;
         }
 
@@ -173,6 +174,7 @@ namespace VeldaVia.IO.DataBase {
                     columns.Add(column);
                 }
             }
+            connection.Close();
             return columns;
         }
 
