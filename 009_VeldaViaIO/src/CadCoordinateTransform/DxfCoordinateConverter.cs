@@ -214,11 +214,9 @@ namespace CadCoordinateTransform
                 }
             }
 
-            // The insertion point is rebuilt from the translation column (M03, M13, M23) of the
-            // first cell of the block insertion grid, so the reprojected point is where the block
-            // actually lands rather than the stored InsertionPoint value.
-            Matrix4D[,] matrix = a.BlockInsertionTransformations;
-            Point3D pp = new Point3D(matrix[0, 0].M03, matrix[0, 0].M13, matrix[0, 0].M23);
+            // The stored InsertionPoint value is reprojected, because the translation column of
+            // the block insertion grid also carries the scaled block base-point offset.
+            Point3D pp = a.InsertionPoint;
             pp = TransformPoint(pp);
             a.InsertionPoint = pp;
 
@@ -241,18 +239,20 @@ namespace CadCoordinateTransform
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void ConvertSolid(DxfSolid a)
         {
-            foreach (Point3D p in a.Points)
+            List<Point3D> points = new List<Point3D>(a.Points);
+            for (int i = 0; i < points.Count; i++)
             {
-                TransformPoint(p);
+                a.Points[i] = TransformPoint(points[i]);
             }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void Convert3DFace(Dxf3DFace a)
         {
-            foreach (Point3D p in a.Points)
+            List<Point3D> points = new List<Point3D>(a.Points);
+            for (int i = 0; i < points.Count; i++)
             {
-                TransformPoint(p);
+                a.Points[i] = TransformPoint(points[i]);
             }
         }
 
@@ -263,11 +263,16 @@ namespace CadCoordinateTransform
             {
                 a.Vertices[i] = TransformVertex2D(a.Vertices[i]);
             }
-            // Default widths are rescaled only for plan-to-sphere.
+            // Default widths are rescaled in both directions.
             if (planToSphere)
             {
                 a.DefaultStartWidth *= planToSphereScale;
                 a.DefaultEndWidth *= planToSphereScale;
+            }
+            else if (sphereToPlane)
+            {
+                a.DefaultStartWidth *= sphereToPlaneScale;
+                a.DefaultEndWidth *= sphereToPlaneScale;
             }
         }
 
@@ -324,12 +329,16 @@ namespace CadCoordinateTransform
             {
                 a.ApproximationPoints[i] = TransformVertex2D(a.ApproximationPoints[i]);
             }
-            // As in the 2D polyline, default widths are rescaled only in the plan-to-sphere
-            // direction.
+            // As in the 2D polyline, default widths are rescaled in both directions.
             if (planToSphere)
             {
                 a.DefaultStartWidth *= planToSphereScale;
                 a.DefaultEndWidth *= planToSphereScale;
+            }
+            else if (sphereToPlane)
+            {
+                a.DefaultStartWidth *= sphereToPlaneScale;
+                a.DefaultEndWidth *= sphereToPlaneScale;
             }
         }
 
@@ -385,17 +394,19 @@ namespace CadCoordinateTransform
         public void ConvertMText(DxfMText a)
         {
             a.InsertionPoint = TransformPoint(a.InsertionPoint);
-            // The reference rectangle height is scaled with the text height so that the wrapping
-            // box keeps its proportion to the text.
+            // The reference rectangle height and width are scaled with the text height so that
+            // the wrapping box keeps its proportion to the text.
             if (planToSphere)
             {
                 a.Height *= planToSphereScale;
                 a.ReferenceRectangleHeight *= planToSphereScale;
+                a.ReferenceRectangleWidth *= planToSphereScale;
             }
             else if (sphereToPlane)
             {
                 a.Height *= sphereToPlaneScale;
                 a.ReferenceRectangleHeight *= sphereToPlaneScale;
+                a.ReferenceRectangleWidth *= sphereToPlaneScale;
             }
         }
 
@@ -418,17 +429,19 @@ namespace CadCoordinateTransform
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void ConvertXLine(DxfXLine a)
         {
-            a.StartPoint = TransformPoint(a.StartPoint);
-            // The direction is passed through the same coordinate transformation as a position,
-            // not through a separate vector rule.
-            a.Direction = TransformVector(a.Direction);
+            Point3D start = a.StartPoint;
+            a.StartPoint = TransformPoint(start);
+            // The direction is taken from the reprojected start point to the reprojected point one
+            // direction step ahead of it.
+            a.Direction = TransformPoint(start + a.Direction) - a.StartPoint;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void ConvertRay(DxfRay a)
         {
-            a.StartPoint = TransformPoint(a.StartPoint);
-            a.Direction = TransformVector(a.Direction);
+            Point3D start = a.StartPoint;
+            a.StartPoint = TransformPoint(start);
+            a.Direction = TransformPoint(start + a.Direction) - a.StartPoint;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -437,8 +450,9 @@ namespace CadCoordinateTransform
             // A null leader is ignored instead of throwing.
             if (a != null)
             {
-                foreach (Point3D p in a.Vertices)
-                    TransformPoint(p);
+                List<Point3D> points = new List<Point3D>(a.Vertices);
+                for (int i = 0; i < points.Count; i++)
+                    a.Vertices[i] = TransformPoint(points[i]);
             }
         }
 
@@ -450,9 +464,11 @@ namespace CadCoordinateTransform
                 foreach (DxfLwPolyline.Vertex v in a.Vertices)
                     TransformLwVertex(v);
 
-                // Constant width is rescaled only for plan-to-sphere.
+                // Constant width is rescaled in both directions.
                 if (planToSphere)
                     a.ConstantWidth *= planToSphereScale;
+                else if (sphereToPlane)
+                    a.ConstantWidth *= sphereToPlaneScale;
             }
         }
 
@@ -505,11 +521,16 @@ namespace CadCoordinateTransform
             coordTrans.TransCoord(p.X, p.Y, 0, out x, out y, out z);
             p.X = x;
             p.Y = y;
-            // Vertex widths are rescaled here only for plan-to-sphere.
+            // Vertex widths are rescaled here in both directions.
             if (planToSphere)
             {
                 p.StartWidth *= planToSphereScale;
                 p.EndWidth *= planToSphereScale;
+            }
+            else if (sphereToPlane)
+            {
+                p.StartWidth *= sphereToPlaneScale;
+                p.EndWidth *= sphereToPlaneScale;
             }
             return p;
         }
@@ -547,6 +568,11 @@ namespace CadCoordinateTransform
             {
                 p.StartWidth *= planToSphereScale;
                 p.EndWidth *= planToSphereScale;
+            }
+            else if (sphereToPlane)
+            {
+                p.StartWidth *= sphereToPlaneScale;
+                p.EndWidth *= sphereToPlaneScale;
             }
             p.X = x;
             p.Y = y;
