@@ -509,6 +509,8 @@ namespace Conversion
             {
                 entity.Vertices.Add(tmpcoord.X, tmpcoord.Y);
             }
+            if (elevation.HasValue)
+                entity.Elevation = elevation.Value;
             return entity;
         }
 
@@ -598,6 +600,8 @@ namespace Conversion
             // Ring coordinates already repeat the first point at the end; setting Closed as well
             // draws a closing segment of zero length.
             external.Closed = true;
+            if (elevation.HasValue)
+                external.Elevation = elevation.Value;
             return external;
         }
      
