@@ -43,7 +43,7 @@ namespace VeldaVia.IO
 						this.Progress(filePath, new ProgressEventArgs(num / num4, 0, 0, null));
 					}
 					string text = streamReader.ReadLine();
-					string[] array = text.Replace(",", "").Split(new char[]
+					string[] array = text.Split(new char[]
 					{
 						',',
 						' ',
