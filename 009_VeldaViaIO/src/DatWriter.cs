@@ -4,6 +4,7 @@ using NetTopologySuite.Features;
 using NetTopologySuite.Geometries;
 using NetTopologySuite.IO;
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -166,9 +167,9 @@ namespace VeldaVia.IO
                 if (!String.IsNullOrWhiteSpace(point.NO))
                     uid = point.NO;
             }
-            // Numbers use ToString with the current culture, so a comma decimal separator would
-            // clash with the field delimiter.
-            sw.WriteLine(uid + "," + geo.X.ToString() + "," + geo.Y.ToString() + "," + geo.Z.ToString());
+            // Numbers use ToString with the invariant culture, so the decimal separator never
+            // clashes with the field delimiter.
+            sw.WriteLine(uid + "," + geo.X.ToString(CultureInfo.InvariantCulture) + "," + geo.Y.ToString(CultureInfo.InvariantCulture) + "," + geo.Z.ToString(CultureInfo.InvariantCulture));
 
         }
 
@@ -212,7 +213,7 @@ namespace VeldaVia.IO
                     // This replaces NaN Z on the geometry's own coordinate, not on a copy.
                     coordinate.Z = 0;
                 }
-                sw.WriteLine(count.ToString() + "," + coordinate.X.ToString() + "," + coordinate.Y.ToString() + "," + coordinate.Z.ToString());
+                sw.WriteLine(count.ToString() + "," + coordinate.X.ToString(CultureInfo.InvariantCulture) + "," + coordinate.Y.ToString(CultureInfo.InvariantCulture) + "," + coordinate.Z.ToString(CultureInfo.InvariantCulture));
             }
         }
 
@@ -243,7 +244,7 @@ namespace VeldaVia.IO
                 {
                     coordinate.Z = 0;
                 }
-                sw.WriteLine(count.ToString() + "," + coordinate.X.ToString() + "," + coordinate.Y.ToString() + "," + coordinate.Z.ToString());
+                sw.WriteLine(count.ToString() + "," + coordinate.X.ToString(CultureInfo.InvariantCulture) + "," + coordinate.Y.ToString(CultureInfo.InvariantCulture) + "," + coordinate.Z.ToString(CultureInfo.InvariantCulture));
             }
 
         }
