@@ -425,11 +425,12 @@ namespace VeldaVia.IO
             // Each member is converted on its own, and the results are gathered in the same order.
             foreach (NetTopologySuite.Geometries.Polygon polygon in geometry.Geometries)
             {
-                geometries.Add(Transform(polygon, coordTrans));
+                var target = Transform(polygon, coordTrans);
+                if (target != null) geometries.Add(target);
             }
 
-            // The new multi geometry has the same member count as the source, one converted member
-            // per original.
+            // The new multi geometry holds one converted member per original whose conversion
+            // succeeded; members that failed are left out.
             return new NetTopologySuite.Geometries.MultiPolygon(geometries.ToArray());
         }
 
@@ -491,7 +492,8 @@ namespace VeldaVia.IO
 
             foreach (NetTopologySuite.Geometries.LineString lineString in geometry.Geometries)
             {
-                geometries.Add(Transform(lineString, coordTrans));
+                var target = Transform(lineString, coordTrans);
+                if (target != null) geometries.Add(target);
             }
 
             return new NetTopologySuite.Geometries.MultiLineString(geometries.ToArray());
