@@ -53,7 +53,7 @@ namespace VeldaVia.IO
             // When the target is an existing folder, the file is named after the collection; the
             // base Write has already rejected a blank collection name in that case.
             if (Directory.Exists(filePath))
-                filePath = Path.Combine(filePath, featureLayerCollection.Name + ".dxf");
+                filePath = Path.Combine(filePath, featureLayerCollection.Name + ".jpg");
             // Kept so the exporter's progress events, which carry no path, can be reported against
             // this file.
             currentFilePath = filePath;
