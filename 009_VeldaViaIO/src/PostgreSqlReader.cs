@@ -123,7 +123,7 @@ namespace VeldaVia.IO
                                 // Geometry columns get no attribute field.
                                 if (curCol.TypeName == "geometry")
                                 {
-                                    readCols.Add(string.Format("St_AsText(\"{0}\") as {0}", geomCol.ColumnName));
+                                    readCols.Add(string.Format("St_AsText(\"{0}\") as \"{0}\"", geomCol.ColumnName));
                                     continue;
                                 }
 
@@ -175,11 +175,12 @@ namespace VeldaVia.IO
                                 }
                                 else if (isXY)
                                 {
-                                    // The direct cast requires the X/Y values to arrive boxed as
-                                    // double. Any other numeric type or a DB null throws, and the
-                                    // outer catch abandons the whole layer.
-                                    var x = (double)record[xCol];
-                                    var y = (double)record[yCol];
+                                    // X/Y values of any numeric type are converted to double. A row
+                                    // with a null coordinate is dropped.
+                                    if (record[xCol] == null || record[xCol] is DBNull || record[yCol] == null || record[yCol] is DBNull)
+                                        continue;
+                                    var x = Convert.ToDouble(record[xCol]);
+                                    var y = Convert.ToDouble(record[yCol]);
 
                                     geo = new Point(x, y);
                                 }
@@ -293,7 +294,7 @@ namespace VeldaVia.IO
                     {
                         if (curCol.TypeName == "geometry")
                         {
-                            readCols.Add(string.Format("St_AsText(\"{0}\") as {0}", geomCol.ColumnName));
+                            readCols.Add(string.Format("St_AsText(\"{0}\") as \"{0}\"", geomCol.ColumnName));
                             continue;
                         }
 
@@ -304,8 +305,7 @@ namespace VeldaVia.IO
                     //通过一条记录来判断是否是空间数据
                     qf = QueryPageFilter.Create(curLayerName);
                     // Only the first row is sampled. An empty table, or a first row with NULL or
-                    // unparsable geometry, gives an empty type string or an exception, because
-                    // Read is not wrapped here.
+                    // unparsable geometry, gives an empty type string.
                     qf.IsReturnFirst = true;
                     qf.ReturnFieldNames = readCols.ToArray();
                     Dictionary<string, object>[] records = db.GetQueryResultN(qf);
@@ -315,11 +315,16 @@ namespace VeldaVia.IO
                         Dictionary<string, object> record = records[0];
                         if (record.ContainsKey(geomCol.ColumnName))
                         {
-                            var geo = reader.Read(record[geomCol.ColumnName].ToString());
-                            if (geo != null)
+                            try
                             {
-                                type = geo.GeometryType;
+                                var geo = reader.Read(record[geomCol.ColumnName].ToString());
+                                if (geo != null)
+                                {
+                                    type = geo.GeometryType;
+                                }
                             }
+                            catch
+                            { }
                         }
                     }
                     dicInfo.Add(curLayerName, new KeyValuePair<string, int>(type, totalCount));
