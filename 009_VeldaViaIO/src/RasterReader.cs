@@ -36,10 +36,12 @@ namespace VeldaVia.IO
         {
             try
             {
-                Dataset dataset = Gdal.Open(filePath, Access.GA_ReadOnly);
-                string projInfo = dataset.GetProjection();
-                if (!string.IsNullOrWhiteSpace(projInfo))
-                    _info = CoordinateSystemWktReader.Parse(projInfo);
+                using (Dataset dataset = Gdal.Open(filePath, Access.GA_ReadOnly))
+                {
+                    string projInfo = dataset.GetProjection();
+                    if (!string.IsNullOrWhiteSpace(projInfo))
+                        _info = CoordinateSystemWktReader.Parse(projInfo);
+                }
             }
             catch (System.Exception e)
             {
