@@ -127,12 +127,15 @@ namespace VeldaVia.IO
                                     }
                                     else if (xyCol)
                                     {
-                                        // This cast only works when the column holds a boxed
-                                        // double. A null or any other numeric type throws here,
-                                        // and the outer catch then abandons the whole table.
-                                        double x = (double)row[XColName], y = (double)row[YColName];
+                                        // Any numeric value is converted to double. A null cell
+                                        // leaves geo null, so the row is dropped.
+                                        object xVal = row[XColName], yVal = row[YColName];
+                                        if (xVal != null && yVal != null && !(xVal is DBNull) && !(yVal is DBNull))
+                                        {
+                                            double x = Convert.ToDouble(xVal), y = Convert.ToDouble(yVal);
 
-                                        geo = new Point(x, y);
+                                            geo = new Point(x, y);
+                                        }
                                     }
                                     if (geo == null)
                                     {
@@ -233,7 +236,14 @@ namespace VeldaVia.IO
                         var geoValue = geoValues[0];
                         if (geoValue.ContainsKey(geoCol.ColumnName))
                         {
-                            var geometry = reader.Read(geoValue[geoCol.ColumnName].ToString());
+                            Geometry geometry = null;
+                            try
+                            {
+                                geometry = reader.Read(geoValue[geoCol.ColumnName].ToString());
+                            }
+                            catch
+                            {
+                            }
                             if (geometry != null)
                             {
                                 geoType = geometry.GeometryType;
