@@ -375,7 +375,7 @@ namespace VeldaVia.IO
 						// feature, including ones skipped for a null geometry or dropped by the
 						// catch below, so a batch can hold fewer than 100 rows. It is reset only
 						// here.
-						if (num3 == 100)
+						if (num3 >= 100)
 						{
 							WriteBatch(sqlDataClassHelper, featureLayer, text, dicList);
 							dicList.Clear();
