@@ -203,10 +203,11 @@ namespace VeldaVia.IO
                     return "nvarchar";
                 case "System.Int16":
                 case "System.Int32":
-                case "System.Int64":
                 case "System.Byte":
-                    // Every integer width, including Int64 and Byte, maps to int.
+                    // Int16, Int32 and Byte map to int.
                     return "int";
+                case "System.Int64":
+                    return "bigint";
                 case "System.Single":
                 case "System.Double":
                 case "System.Decimal":
