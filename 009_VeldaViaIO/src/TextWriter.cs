@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 using System.Text;
 
 using NetTopologySuite.Geometries;
@@ -93,7 +94,7 @@ namespace VeldaVia.IO
                 // Each layer file is overwritten, not appended to.
                 using (StreamWriter sw = new StreamWriter(fileName, false, Encoding.Default))
                 {
-                    string title = "LayerName, FeatureID, GeometryType, X, Y, Z";
+                    string title = "No, X, Y, Z";
                     sw.WriteLine(title);
 
                     foreach (var feature in layer.Features)
@@ -181,7 +182,7 @@ namespace VeldaVia.IO
                 if (!string.IsNullOrWhiteSpace(point3d.NO)) no = point3d.NO;
             }
 
-            sw.WriteLine(no + ", " + point.X.ToString() + ", " + point.Y.ToString() + ", " + z.ToString() + fields);
+            sw.WriteLine(no + ", " + point.X.ToString(CultureInfo.InvariantCulture) + ", " + point.Y.ToString(CultureInfo.InvariantCulture) + ", " + z.ToString(CultureInfo.InvariantCulture) + fields);
         }
 
         void WriteMultiPoint(StreamWriter sw, IFeature feature, string no, string fields)
@@ -204,7 +205,7 @@ namespace VeldaVia.IO
                 itemNo++;
                 // Rows are numbered from 1 within each line; NaN Z is written as 0.
                 double z = Double.IsNaN(coord.Z) ? 0 : coord.Z;
-                sw.WriteLine(itemNo.ToString() + ", " + coord.X.ToString() + ", " + coord.Y.ToString() + ", " + z.ToString() + fields);
+                sw.WriteLine(itemNo.ToString() + ", " + coord.X.ToString(CultureInfo.InvariantCulture) + ", " + coord.Y.ToString(CultureInfo.InvariantCulture) + ", " + z.ToString(CultureInfo.InvariantCulture) + fields);
             }
         }
 
@@ -229,7 +230,7 @@ namespace VeldaVia.IO
             {
                 itemNo++;
                 double z = Double.IsNaN(coord.Z) ? 0 : coord.Z;
-                sw.WriteLine(itemNo.ToString() + ", " + coord.X.ToString() + ", " + coord.Y.ToString() + ", " + z.ToString() + fields);
+                sw.WriteLine(itemNo.ToString() + ", " + coord.X.ToString(CultureInfo.InvariantCulture) + ", " + coord.Y.ToString(CultureInfo.InvariantCulture) + ", " + z.ToString(CultureInfo.InvariantCulture) + fields);
             }
         }
 
