@@ -246,10 +246,10 @@ namespace VeldaVia.IO
                bitmask = 128;
                for (int k = 0; k < cwidth; k++)
                {
-                   // Sums bytes 1 to 3 of each 4-byte pixel, so cvalue ranges from 0 to 765. For
+                   // Sums bytes 0 to 2 (blue, green, red) of each 4-byte pixel, so cvalue ranges from 0 to 765. For
                    // example, 200+200+200 = 600 is above 500, so the bit is set and the pixel
                    // takes palette entry 1 (white in the default 1bpp palette).
-                   cvalue = ivalues[sourceposition + 1] + ivalues[sourceposition + 2] + ivalues[sourceposition + 3];
+                   cvalue = ivalues[sourceposition] + ivalues[sourceposition + 1] + ivalues[sourceposition + 2];
                    if (cvalue > brightlim) bitloc += (byte)bitmask;
 
                    if (bitmask == 1)
