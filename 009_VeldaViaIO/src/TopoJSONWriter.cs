@@ -67,9 +67,10 @@ namespace VeldaVia.IO
                 }
                 else
                 {
-                    // A path without ".json" makes LastIndexOf return -1 and Remove throw;
+                    // A path without ".json" is kept whole as fileName;
                     // fileName is never used after this.
-                    fileName = filePath.Remove(filePath.LastIndexOf(".json"));
+                    int extIndex = filePath.LastIndexOf(".json", StringComparison.OrdinalIgnoreCase);
+                    fileName = extIndex >= 0 ? filePath.Remove(extIndex) : filePath;
                     this.progressFileName = filePath; //for Progress Event
                 }
                 // Only start (0) and end (1) progress are raised per layer; TopoJSON gives no
@@ -82,12 +83,13 @@ namespace VeldaVia.IO
                     // logged.
                     var fc = new FeatureCollection(new Collection<IFeature>((IList<IFeature>)fl.Features));
                     File.WriteAllText(this.progressFileName, topoJson.Write(fc));
+
+                    // SavePath and the completion message are set only when the write above succeeded.
+                    fl.SavePath = this.progressFileName;
+                    _logs.AddLog("生成TopoJSON文件完成，文件名称 = " + this.progressFileName, LogLevel.Info);
                 }
                 catch (Exception ex) { _logs.AddLog("读取数据错误，请联系AHTE公司, 软件开发商。", ex, LogLevel.Warning); }
 
-                // SavePath and the completion message are set even when the write above failed.
-                fl.SavePath = this.progressFileName;
-                _logs.AddLog("生成TopoJSON文件完成，文件名称 = " + this.progressFileName, LogLevel.Info);
                 if (this.Progress != null) this.Progress(this.progressFileName, new ProgressEventArgs(1, 0, 0, null));
             }
             return featureLayerCollection;
