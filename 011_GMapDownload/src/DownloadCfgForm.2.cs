@@ -565,12 +565,17 @@ namespace GMapDownload
                 // Wrapping the list in a new BindingList and reassigning DataSource makes the grid
                 // show the current contents of downloadLevelCfgs.
                 var downloadLevelCfgList = new BindingList<DownloadLevelCfg>(downloadLevelCfgs);
-                // This sets control properties from the DoWork handler, which does not run on the
-                // UI thread when started through RunWorkerAsync.
-                dataGridViewLevel.DataSource = downloadLevelCfgList;
-                // OK is enabled only after every level row has been built. If an exception occurs,
-                // it stays as it was.
-                buttonOK.Enabled = true;
+                // The DoWork handler does not run on the UI thread when started through
+                // RunWorkerAsync, so once the form has a handle control properties are set through
+                // Invoke; before that they are set directly.
+                MethodInvoker showLevels = () =>
+                {
+                    dataGridViewLevel.DataSource = downloadLevelCfgList;
+                    // OK is enabled only after every level row has been built. If an exception
+                    // occurs, it stays as it was.
+                    buttonOK.Enabled = true;
+                };
+                if (this.InvokeRequired) this.Invoke(showLevels); else showLevels();
             }
             catch (Exception ex)
             {
