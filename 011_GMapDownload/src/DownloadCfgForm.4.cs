@@ -60,7 +60,7 @@ namespace GMapDownload
                 if (Directory.Exists(savepath) && Directory.GetFileSystemEntries(savepath).Length > 0)
                 {
                     DialogResult result = MessageBox.Show("本地数据目录中已下载了一部分数据，是否跳过这些数据断点下载？如果选择不跳过，文件夹：" + savepath + " 里的历史文件将被删除", "接图软件", MessageBoxButtons.YesNoCancel);
-                    if (result == DialogResult.No)
+                    if (result == DialogResult.Yes)
                     {
                         IsSkipWhenFileExist = true;
                     }
