@@ -208,8 +208,8 @@ namespace GMapDownload
             for (int i = 0; i < drivers.Length; i++)
             {
                 // GetPathRoot returns a value such as "C:\", which is the same form DriveInfo.Name
-                // uses, so a plain string comparison matches the drive.
-                if (drivers[i].Name == path)
+                // uses, so a case-insensitive string comparison matches the drive.
+                if (string.Equals(drivers[i].Name, path, StringComparison.OrdinalIgnoreCase))
                 {
                     return drivers[i].TotalFreeSpace > limit;
                 }
@@ -303,7 +303,7 @@ namespace GMapDownload
                     // FindIndex returns -1 when no Code matches, and that clears the selection.
                     if (provinces != null && provinces.Count > 1)
                     {
-                        cbProvince.SelectedIndex = provinces.FindIndex((x) => x.Code.Equals(value.Code));
+                        cbProvince.SelectedIndex = provinces.FindIndex((x) => x.Code != null && x.Code.Equals(value.Code));
                     }
                 }
                 // The same province is pushed to every panel, so switching DownloadType later
