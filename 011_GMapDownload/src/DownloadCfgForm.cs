@@ -466,7 +466,7 @@ namespace GMapDownload
         {
             get
             {
-                return (KeyValuePair<string, string>)this.cbxCoordSys.SelectedItem; 
+                return (KeyValuePair<string, string>?)this.cbxCoordSys.SelectedItem; 
             }
             set
             {
@@ -511,7 +511,7 @@ namespace GMapDownload
         {
             get
             {
-                return (KeyValuePair<string, string>)  this.cbxCoordSysRegion.SelectedItem;
+                return (KeyValuePair<string, string>?)  this.cbxCoordSysRegion.SelectedItem;
             }
             set
             {
