@@ -91,6 +91,7 @@ namespace GMapDownload
                                 StartInfo = { RedirectStandardOutput = true, FileName = fileName, CreateNoWindow = true, UseShellExecute = false }
                             };
                             p.Start();
+                            p.StandardOutput.ReadToEnd();
                             p.WaitForExit();
                         }
                         else if (fileExtension.Equals(Localization.TextResources.GetString(13776), StringComparison.OrdinalIgnoreCase))
