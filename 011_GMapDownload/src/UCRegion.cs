@@ -209,7 +209,7 @@ namespace GMapDownload
         /// </summary>
         private void LoadCities()
         {
-            if (cbCity.DataSource == null && provinces != null)
+            if (cbCity.DataSource == null && provinces != null && cbProvince.SelectedIndex > -1)
             {
                 Province province = provinces[cbProvince.SelectedIndex];
                 cities = ClientCommon.GetCities(province);
