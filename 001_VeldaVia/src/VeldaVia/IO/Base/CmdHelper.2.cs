@@ -49,8 +49,9 @@ namespace VeldaVia.IO.Base
                 //启动线程
                 writeoutput.Start();
                 //从输出流取得命令执行结果
+                System.Threading.Tasks.Task<string> errTask = writeoutput.StandardError.ReadToEndAsync();
                 string str = writeoutput.StandardOutput.ReadToEnd();
-                string stre = writeoutput.StandardError.ReadToEnd();
+                string stre = errTask.Result;
                 writeoutput.WaitForExit();
                 writeoutput.Close();
 
@@ -138,7 +139,7 @@ namespace VeldaVia.IO.Base
         public static void RunCmd(string fileName, string args, out string output)
         {
             string s = fileName.Substring(1, fileName.Length - 2);
-            _exeFileName = Path.GetFileName(s);
+            _exeFileName = Path.GetFileNameWithoutExtension(s);
             RunCmd(string.Format("\"{0}\\{1}\"", fileName, args), out output);
         }
 
