@@ -97,7 +97,8 @@ namespace AssemblyResolution
 								}
 								// When loading from bytes fails, the bytes are written once to a
 								// per-resource folder under the temp path and loaded from that
-								// file; an existing file there is reused unchanged.
+								// file; an existing file there is loaded only when its bytes match
+								// the resource.
 								if (loadFailed)
 								{
 									string tempFolder = Path.Combine(Path.GetTempPath(), name);
@@ -109,7 +110,14 @@ namespace AssemblyResolution
 										fileStream.Write(rawAssembly, 0, rawAssembly.Length);
 										fileStream.Close();
 									}
-									loadedAssembly = Assembly.LoadFile(path);
+									using (FileStream checkStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+									{
+										if (!SameContent(checkStream, rawAssembly))
+										{
+											return null;
+										}
+										loadedAssembly = Assembly.LoadFile(path);
+									}
 									// Cached under the full requested name, so a repeat request
 									// for that exact name skips the lookup.
 									loadedAssemblies.Add(fullName, loadedAssembly);
@@ -157,6 +165,33 @@ namespace AssemblyResolution
 				text = text.Substring(0, commaIndex);
 			}
 			return text;
+		}
+
+		private static bool SameContent(Stream stream, byte[] data)
+		{
+			if (stream.Length != data.Length)
+			{
+				return false;
+			}
+			byte[] buffer = new byte[data.Length];
+			int read = 0;
+			while (read < buffer.Length)
+			{
+				int count = stream.Read(buffer, read, buffer.Length - read);
+				if (count <= 0)
+				{
+					return false;
+				}
+				read += count;
+			}
+			for (int i = 0; i < data.Length; i++)
+			{
+				if (buffer[i] != data[i])
+				{
+					return false;
+				}
+			}
+			return true;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
