@@ -101,7 +101,7 @@ namespace VeldaVia.IO
                         // empty string when it has no attributes.
                         string fig = GetFeatureID(feature);
 
-                        _logs.AddLog(layerName, fig, "输出 " + feature.Geometry.OgcGeometryType.ToString() + " 失败", ex, LogLevel.Info);
+                        _logs.AddLog(layerName, fig, "输出 " + feature.Geometry?.OgcGeometryType.ToString() + " 失败", ex, LogLevel.Info);
                         continue;
                     }
                     // If attaching attributes throws partway, the entities are still added below,

@@ -107,7 +107,7 @@ namespace Conversion
                     catch (Exception ex)
                     {
                         string firstattribute = getFirstAttribute(tmpfeature);
-                        logs.AddLog(layerName, firstattribute, Settings.Default.UnspportedFeatureError1 + tmpfeature.Geometry.OgcGeometryType.ToString()
+                        logs.AddLog(layerName, firstattribute, Settings.Default.UnspportedFeatureError1 + tmpfeature.Geometry?.OgcGeometryType.ToString()
                                + Settings.Default.UnspportedFeatureError2, ex, LogLevel.Error);
                         continue;
                     }
