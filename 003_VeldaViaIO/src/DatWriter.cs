@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using VeldaVia.Coord;
@@ -142,8 +143,9 @@ namespace VeldaVia.IO
                     pointNO = p.NO;
             }
             // Output has the five columns the DAT reader reads: number, an empty code, X, Y and
-            // height; numbers use the current culture format.
-            sw.WriteLine(pointNO + ",," + point.X.ToString() + "," + point.Y.ToString() + "," + z.ToString());
+            // height; numbers use the invariant culture format, so a decimal comma never clashes
+            // with the field delimiter.
+            sw.WriteLine(pointNO + ",," + point.X.ToString(CultureInfo.InvariantCulture) + "," + point.Y.ToString(CultureInfo.InvariantCulture) + "," + z.ToString(CultureInfo.InvariantCulture));
         }
         /// <summary>
         /// 写MultiPoint
@@ -175,7 +177,7 @@ namespace VeldaVia.IO
                 index++;
                 // Coordinates are numbered from 1 within each line, and a NaN height is written as 0.
                 double z = double.IsNaN(coordinate.Z) ? 0 : coordinate.Z;
-                sw.WriteLine(index.ToString() + ",," + coordinate.X.ToString() + "," + coordinate.Y.ToString() + "," + z.ToString());
+                sw.WriteLine(index.ToString() + ",," + coordinate.X.ToString(CultureInfo.InvariantCulture) + "," + coordinate.Y.ToString(CultureInfo.InvariantCulture) + "," + z.ToString(CultureInfo.InvariantCulture));
             }
         }
         /// <summary>
@@ -206,7 +208,7 @@ namespace VeldaVia.IO
             {
                 index++;
                 double z = double.IsNaN(coordinate.Z) ? 0 : coordinate.Z;
-                sw.WriteLine(index.ToString() + ",," + coordinate.X.ToString() + "," + coordinate.Y.ToString() + "," + z.ToString());
+                sw.WriteLine(index.ToString() + ",," + coordinate.X.ToString(CultureInfo.InvariantCulture) + "," + coordinate.Y.ToString(CultureInfo.InvariantCulture) + "," + z.ToString(CultureInfo.InvariantCulture));
             }
         }
         /// <summary>
