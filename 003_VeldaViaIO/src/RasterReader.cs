@@ -39,10 +39,12 @@ namespace VeldaVia.IO
             try
             {
                 Gdal.AllRegister();
-                Dataset ds = Gdal.Open(filePath, Access.GA_ReadOnly);
-                var prj = ds.GetProjection();
-                if (!string.IsNullOrWhiteSpace(prj))
-                    _info = ProjNet.IO.CoordinateSystems.CoordinateSystemWktReader.Parse(prj);
+                using (Dataset ds = Gdal.Open(filePath, Access.GA_ReadOnly))
+                {
+                    var prj = ds.GetProjection();
+                    if (!string.IsNullOrWhiteSpace(prj))
+                        _info = ProjNet.IO.CoordinateSystems.CoordinateSystemWktReader.Parse(prj);
+                }
             }
             catch (Exception ex)
             {
