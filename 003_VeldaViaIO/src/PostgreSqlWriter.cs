@@ -148,7 +148,7 @@ namespace VeldaVia.IO
                         dicList.Add(dic);
                         // Rows go out in batches of 100; the remainder, including an empty list,
                         // is flushed after the loop.
-                        if (count == 100)
+                        if (count >= 100)
                         {
                             BatchInsert(dataBaseClassHelper, featureLayer, tableName, dicList);
                             dicList.Clear();

@@ -131,7 +131,7 @@ namespace VeldaVia.IO
 						
                         // The batch is flushed at 100 queued features; pos is reset here, and the
                         // tail is flushed after the loop.
-                        if(pos == 100)
+                        if(pos >= 100)
                         {
                             Insert(dataBaseHelper, layerItem, tableName, keyValueList);
                             keyValueList.Clear();
