@@ -112,9 +112,9 @@ namespace VeldaVia.Client.Common {
             get {
                 if (string.IsNullOrEmpty(_remoteUrl)) {
                     var url = "https://api.geo-service.example/";
-                    if (ClientCommon.GetWebStatusCode(url, 1000) != "OK") {
+                    if (ClientCommon.GetWebStatusCode(url, 1000) != "200") {
                         url = "https://api2.geo-service.example/";
-                        if (ClientCommon.GetWebStatusCode(url, 1000) != "OK") url = RemoteUrlBak;
+                        if (ClientCommon.GetWebStatusCode(url, 1000) != "200") url = RemoteUrlBak;
                     }
                     _remoteUrl = url;
                 }
@@ -126,7 +126,7 @@ namespace VeldaVia.Client.Common {
             get {
                 if (string.IsNullOrEmpty(_remoteUrlBak)) {
                     var url = "http://api.geo-backup.example/";
-                    if (ClientCommon.GetWebStatusCode(url, 1000) != "OK") {
+                    if (ClientCommon.GetWebStatusCode(url, 1000) != "200") {
                         url = "http://api2.geo-backup.example/";
                     }
                     _remoteUrlBak = url;
@@ -299,7 +299,7 @@ namespace VeldaVia.Client.Common {
         public static string ACE_x86_DownloadURL {
             get {
                 var url = "https://download.microsoft.com/download/f/5/0/f5036699-7818-43b7-8aaa-1f84a4b0c096/AccessDatabaseEngine.exe";
-                if (ClientCommon.GetWebStatusCode(url, 1000) != "OK") url = RemoteUrl + "/soft/geoconversion/microsoft_access_database_engine_x86.zip";
+                if (ClientCommon.GetWebStatusCode(url, 1000) != "200") url = RemoteUrl + "/soft/geoconversion/microsoft_access_database_engine_x86.zip";
                 return url;
             }
         }
@@ -309,7 +309,7 @@ namespace VeldaVia.Client.Common {
         public static string ACE_x64_DownloadURL {
             get {
                 var url = "https://download.microsoft.com/download/f/5/0/f5036699-7818-43b7-8aaa-1f84a4b0c096/AccessDatabaseEngine_X64.exe";
-                if (ClientCommon.GetWebStatusCode(url, 1000) != "OK") url = RemoteUrl + "/soft/geoconversion/microsoft_access_database_engine_x64.zip";
+                if (ClientCommon.GetWebStatusCode(url, 1000) != "200") url = RemoteUrl + "/soft/geoconversion/microsoft_access_database_engine_x64.zip";
                 return url;
             }
         }
@@ -319,7 +319,7 @@ namespace VeldaVia.Client.Common {
         public static string VC_x86_DownloadURL {
             get {
                 var url = "https://download.microsoft.com/download/2/E/6/2E61CFA4-993B-4DD4-91DA-3737CD5CD6E3/vcredist_x86.exe";
-                if (ClientCommon.GetWebStatusCode(url, 1000) != "OK") url = RemoteUrl + "/soft/geoconversion/VisualCPlus_13_x86.zip";
+                if (ClientCommon.GetWebStatusCode(url, 1000) != "200") url = RemoteUrl + "/soft/geoconversion/VisualCPlus_13_x86.zip";
                 return url;
             }
         }
@@ -329,7 +329,7 @@ namespace VeldaVia.Client.Common {
         public static string VC_x64_DownloadURL {
             get {
                 var url = "https://download.microsoft.com/download/2/E/6/2E61CFA4-993B-4DD4-91DA-3737CD5CD6E3/vcredist_x64.exe";
-                if (ClientCommon.GetWebStatusCode(url, 1000) != "OK") url = RemoteUrl + "/soft/geoconversion/VisualCPlus_13_x64.zip";
+                if (ClientCommon.GetWebStatusCode(url, 1000) != "200") url = RemoteUrl + "/soft/geoconversion/VisualCPlus_13_x64.zip";
                 return url;
             }
         }
@@ -343,7 +343,7 @@ namespace VeldaVia.Client.Common {
         public static string NDP40_KB2468871_x86_DownloadURL {
             get {
                 var url = "https://download.microsoft.com/download/0/A/A/0AAABDA8-08C2-419D-A8F0-8B5161D15E30/WindowsXP-KB2468871-v3-x86.exe";
-                if (ClientCommon.GetWebStatusCode(url, 1000) != "OK") url = RemoteUrl + "/soft/geoconversion/WindowsXP-KB2468871-v3-x86.zip";
+                if (ClientCommon.GetWebStatusCode(url, 1000) != "200") url = RemoteUrl + "/soft/geoconversion/WindowsXP-KB2468871-v3-x86.zip";
                 return url;
             }
         }
@@ -353,7 +353,7 @@ namespace VeldaVia.Client.Common {
         public static string NDP40_KB2468871_x64_DownloadURL {
             get {
                 var url = "https://download.microsoft.com/download/0/A/A/0AAABDA8-08C2-419D-A8F0-8B5161D15E30/WindowsXP-KB2468871-v3-x64.exe";
-                if (ClientCommon.GetWebStatusCode(url, 1000) != "OK") url = RemoteUrl + "/soft/geoconversion/WindowsXP-KB2468871-v3-x64.zip";
+                if (ClientCommon.GetWebStatusCode(url, 1000) != "200") url = RemoteUrl + "/soft/geoconversion/WindowsXP-KB2468871-v3-x64.zip";
                 return url;
             }
         }
