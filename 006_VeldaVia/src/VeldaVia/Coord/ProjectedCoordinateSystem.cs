@@ -260,9 +260,10 @@ namespace VeldaVia.Coord
             var point = new Point(Gauss_X, Gauss_Y, Point.Z);
 
             // The shallow clone shares GeographicCoordinate and cached transform state with this
-            // instance. Only ZoneWide is updated; Meridian keeps the source value.
+            // instance. ZoneWide and Meridian are updated to the target zone.
             var projectedCS = (ProjectedCoordinateSystem)MemberwiseClone();
             projectedCS.ZoneWide = TargetZoneWide;
+            projectedCS.Meridian = TargetMeridian;
             point.CoordinateSystem = projectedCS;
             return point;
         }
