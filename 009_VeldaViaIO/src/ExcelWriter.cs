@@ -123,6 +123,7 @@ namespace VeldaVia.IO
                     table.Columns.Add(new DataColumn(f.Name, f.Type));
                 }
                 //要素
+                float layerStart = current;
                 foreach (IFeature item in layer.Features)
                 {
                     // This counter runs over every feature of every layer, not per layer. It feeds
@@ -146,14 +147,13 @@ namespace VeldaVia.IO
                             break;
                         case OgcGeometryType.MultiPoint:
                             WithMultiPoint(table, item, layer.Fields);
-                            // A separator row follows the feature unless the running count equals
-                            // this layer's feature count.
-                            if (layer.Features.Length != current)
+                            // A separator row follows the feature unless it is this layer's last.
+                            if (layer.Features.Length != current - layerStart)
                                 WithEmpty(table);
                             break;
                         case OgcGeometryType.LineString:
                             WithLineString(table, item.Geometry as LineString, item, layer.Fields);
-                            if (layer.Features.Length != current)
+                            if (layer.Features.Length != current - layerStart)
                                 WithEmpty(table);
                             break;
                         case OgcGeometryType.MultiLineString:
@@ -164,12 +164,12 @@ namespace VeldaVia.IO
                             break;
                         case OgcGeometryType.Polygon:
                             WithPolygon(table, item.Geometry as Polygon, item, layer.Fields);
-                            if (layer.Features.Length != current)
+                            if (layer.Features.Length != current - layerStart)
                                 WithEmpty(table);
                             break;
                         case OgcGeometryType.MultiPolygon:
                             WithMultiPolygon(table, item, layer.Fields);
-                            if (layer.Features.Length != current)
+                            if (layer.Features.Length != current - layerStart)
                                 WithEmpty(table);
                             break;
                     }
