@@ -123,12 +123,12 @@ namespace VeldaVia.IO
             var root = doc.FirstChild;
             if (root != null)
             {
-                // When the document starts with an XML declaration, the element that follows it is
+                // When the document starts with an XML declaration, the document element is
                 // treated as the root.
                 if (root.NodeType == XmlNodeType.XmlDeclaration)
                 {
                     if (doc.ChildNodes.Count < 1) return;
-                    root = doc.ChildNodes[1];
+                    root = doc.DocumentElement;
                 }
                 // The root element, and its first child if that child declares a default
                 // namespace, are forced onto the KML 2.2 namespace before SharpKml parses the

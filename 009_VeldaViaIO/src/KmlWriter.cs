@@ -255,9 +255,9 @@ namespace VeldaVia.IO
             //遍历几何要素点
             foreach (Point geomPoint in multiPoint.Geometries)
             {
-                // Every part gets its own placemark sharing the same description and ExtendedData
-                // instance.
-                DrawPoint(folder, geomPoint, null, desc, extendedData);
+                // Every part gets its own placemark with the same description and its own copy of
+                // the ExtendedData.
+                DrawPoint(folder, geomPoint, null, desc, extendedData?.Clone());
             }
         }
 
@@ -309,7 +309,7 @@ namespace VeldaVia.IO
                 return;
             foreach (LineString line in mutileLine.Geometries)
             {
-                DrawLineString(folder, line, desc, extendedData);
+                DrawLineString(folder, line, desc, extendedData?.Clone());
             }
         }
 
@@ -378,7 +378,7 @@ namespace VeldaVia.IO
             foreach (Polygon polygon in multiPolygon.Geometries)
             {
                 // Each polygon part becomes a separate placemark rather than one MultiGeometry.
-                DrawPolygon(folder, polygon, desc, extendedData);
+                DrawPolygon(folder, polygon, desc, extendedData?.Clone());
             }
         }
     }

@@ -6,6 +6,10 @@ namespace SharpKml.Dom
 {
     public abstract class Element
     {
+        internal virtual Element CopyElement()
+        {
+            return (Element)MemberwiseClone();
+        }
     }
 
     public class Kml : Element
@@ -67,6 +71,14 @@ namespace SharpKml.Dom
         public void AddData(Data value)
         {
             data.Add(value);
+        }
+
+        internal override Element CopyElement()
+        {
+            var copy = new ExtendedData();
+            foreach (var d in data)
+                copy.AddData((Data)d.CopyElement());
+            return copy;
         }
     }
 
