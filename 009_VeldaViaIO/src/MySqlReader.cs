@@ -147,12 +147,14 @@ namespace VeldaVia.IO
                                 }
                                 else if (hasXY)
                                 {
-                                    // The casts assume the driver returns double; a decimal, float
-                                    // or DBNull value throws and the outer catch abandons the
-                                    // whole table.
-                                    double x = (double)recordDic[xColumn];
-                                    double y = (double)recordDic[yColumn];
-                                    geo = new Point(x, y);
+                                    // Any numeric value is converted to double; a null X or Y
+                                    // leaves geo null and the record is dropped below.
+                                    if (recordDic[xColumn] != null && !(recordDic[xColumn] is DBNull) && recordDic[yColumn] != null && !(recordDic[yColumn] is DBNull))
+                                    {
+                                        double x = Convert.ToDouble(recordDic[xColumn]);
+                                        double y = Convert.ToDouble(recordDic[yColumn]);
+                                        geo = new Point(x, y);
+                                    }
                                 }
 
                                 // Records without a geometry are never added as features.
@@ -251,8 +253,8 @@ namespace VeldaVia.IO
                         }
                         else
                         {
-                            // Names are not back-quoted here, unlike in Read.
-                            fieldDescripters.Add(column.ColumnName);
+                            // Back-quoted as in Read, so reserved words are accepted.
+                            fieldDescripters.Add("`" + column.ColumnName + "`");
                         }
                     }
 
@@ -272,9 +274,15 @@ namespace VeldaVia.IO
 
                         if (recordDic.ContainsKey(wktColumn.ColumnName))
                         {
-                            // No catch here: invalid WKT in the first row throws out of the whole
-                            // method.
-                            Geometry geo = reader.Read(recordDic[wktColumn.ColumnName].ToString());
+                            // Invalid or null WKT in the first row keeps "No", as in Read.
+                            Geometry geo = null;
+                            try
+                            {
+                                geo = reader.Read(recordDic[wktColumn.ColumnName].ToString());
+                            }
+                            catch
+                            {
+                            }
 
                             if (geo != null)
                             {
