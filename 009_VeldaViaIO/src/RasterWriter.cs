@@ -357,6 +357,14 @@ namespace VeldaVia.IO
                                     for (int i = 0; i < srcData.Length; i++)
                                     {
                                         byte data = srcData[i];
+                                        // A grey image without a colour table keeps its value in
+                                        // the three colour bands and is opaque.
+                                        if (sourceColorTable == null)
+                                        {
+                                            data1[i] = data2[i] = data3[i] = data;
+                                            data4[i] = 255;
+                                            continue;
+                                        }
                                         ColorEntry sourceColorEntry = sourceColorTable.GetColorEntry(data);
                                         data1[i] = (byte)(sourceColorEntry.c1);
                                         data2[i] = (byte)(sourceColorEntry.c2);
@@ -478,13 +486,13 @@ namespace VeldaVia.IO
             }
             catch (Exception ex)
             {
+                if (targetDataset != null)
+                    targetDataset.Dispose();
                 throw ex;
             }
             finally
             {
-                // Both datasets are disposed here on every path, including the successful return.
-                if (targetDataset != null)
-                    targetDataset.Dispose();
+                // Only the source is closed here; the caller owns the returned dataset.
                 if (srcDataset != null)
                     srcDataset.Dispose();
             }
@@ -981,15 +989,12 @@ namespace VeldaVia.IO
             }
             catch (Exception ex)
             {
-                // The rethrow lets the public Merge delete the partial output and retry.
+                // The target is closed and the rethrow lets the public Merge delete the partial
+                // output and retry; on success the caller owns the returned mosaic.
+                targetDataset.Dispose();
                 throw ex;
             }
             #endregion
-            finally
-            {
-                // The target is disposed on every path, including the successful return.
-                targetDataset.Dispose();
-            }
         }
 
         /// <summary>
