@@ -255,9 +255,9 @@ namespace GMapDownload
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void LoadCities()
         {
-            // This expects a province to be selected, since provinces is indexed by
+            // Cities load only when a province is selected, since provinces is indexed by
             // cbProvince.SelectedIndex.
-            if (cbCity.DataSource == null && provinces != null)
+            if (cbCity.DataSource == null && provinces != null && cbProvince.SelectedIndex > -1)
             {
                 Province province = provinces[cbProvince.SelectedIndex];
                 cities = ClientCommon.GetCities(province, null, false);
