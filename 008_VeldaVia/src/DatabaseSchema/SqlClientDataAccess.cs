@@ -257,7 +257,7 @@ where d.name ='{0}' ", escapedTableName);
                 int StartIndex = filter.PageSize * (filter.PageIndex - 1);
                 if (StartIndex < 0)
                     StartIndex = 0;
-                sqlText = "select top " + filter.PageSize.ToString() + topStr + "* from " + filter.TableName + " where ID not in(select top " + StartIndex.ToString()
+                sqlText = "select top " + filter.PageSize.ToString() + " " + topStr + " from " + filter.TableName + " where ID not in(select top " + StartIndex.ToString()
                 + " ID from " + filter.TableName + " where " + strWhere + orderby + ") and " + strWhere + " " + orderby;
             }
             else
