@@ -27,7 +27,7 @@ namespace XuLTgObvUJqDA6dqTB
                     foreach (DataRow row in table.Rows)
                         writer.Write(string.Join("\t", row.ItemArray.Select(FormatField)) + "\n");
                 }
-                MySqlConnectionStringBuilder builder = new MySqlConnectionStringBuilder(connectionString) { AllowLoadLocalInfile = true };
+                MySqlConnectionStringBuilder builder = new MySqlConnectionStringBuilder(connectionString) { AllowLoadLocalInfile = true, AllowUserVariables = true };
                 using (MySqlConnection connection = new MySqlConnection(builder.ConnectionString))
                 {
                     MySql.Data.MySqlClient.MySqlBulkLoader loader = new MySql.Data.MySqlClient.MySqlBulkLoader(connection)
@@ -41,7 +41,17 @@ namespace XuLTgObvUJqDA6dqTB
                         EscapeCharacter = '\\'
                     };
                     foreach (DataColumn column in table.Columns)
-                        loader.Columns.Add("`" + column.ColumnName.Replace("`", "``") + "`");
+                    {
+                        string name = "`" + column.ColumnName.Replace("`", "``") + "`";
+                        // Binary values are written as hex text and turned back into bytes on load.
+                        if (column.DataType == typeof(byte[]))
+                        {
+                            loader.Columns.Add("@b" + column.Ordinal);
+                            loader.Expressions.Add(name + " = UNHEX(@b" + column.Ordinal + ")");
+                        }
+                        else
+                            loader.Columns.Add(name);
+                    }
                     return loader.Load();
                 }
             }
@@ -63,6 +73,8 @@ namespace XuLTgObvUJqDA6dqTB
                 text = ((DateTime)value).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             else if (value is bool)
                 text = (bool)value ? "1" : "0";
+            else if (value is byte[])
+                text = BitConverter.ToString((byte[])value).Replace("-", string.Empty);
             else
                 text = Convert.ToString(value, CultureInfo.InvariantCulture);
             return text.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
