@@ -105,7 +105,7 @@ namespace VeldaVia.Tests.DataBase
                     Filters = new QueryFilterBase[]
                     {
                         new QueryFilter { FieldName = "Name", Sign = SQLSign.Like, Value = "'Neil" },
-                        new QueryFilter { FieldName = "Length", Sign = SQLSign.MoreEqualThan, Value = 5 }
+                        new QueryFilter { FieldName = "Length", Sign = SQLSign.MoreEqualThan, Value = "5" }
                     }
                 }
             };
