@@ -7,6 +7,7 @@ using VeldaVia.IO;
 using VeldaVia.IO.Format;
 using WW.Cad.Model;
 using WW.Cad.Model.Entities;
+using WW.Math;
 using Xunit;
 
 namespace VeldaVia.Tests.IO
@@ -126,6 +127,22 @@ namespace VeldaVia.Tests.IO
             var label = (DxfText)model.Entities[2];
             Assert.Equal(new[] { x, y }, new[] { label.AlignmentPoint1.X, label.AlignmentPoint1.Y });
             Assert.Equal(1.0, label.Height, 9);
+        }
+
+        // A ray's direction is a vector: pointing east along 30°N, it still points east, within the grid
+        // convergence, once projected.
+        [Fact]
+        public void WriteDxfModel_TurnsARayWithTheProjection()
+        {
+            var ray = new DxfRay { StartPoint = new Point3D(117.0, 30.0, 0), Direction = new Vector3D(1, 0, 0) };
+            var model = new DxfModel();
+            model.Entities.Add(ray);
+
+            // The stand-in DXF writer writes no rays, so the converted entity itself is looked at.
+            dxf.WriteDxfModel(PathOf("ray.dxf"), model, GeographicToGaussZone117());
+
+            Assert.InRange(ray.Direction.X, 90000, 100000);
+            Assert.InRange(ray.Direction.Y / ray.Direction.X, -0.02, 0.02);
         }
     }
 }

@@ -30,6 +30,18 @@ namespace VeldaVia.Tests.IO
             Assert.Equal(XYZ(points.Features[1].Geometry.Coordinate), XYZ(again.Features[1].Geometry.Coordinate));
         }
 
+        // Space-separated lines may align their fields with several spaces.
+        [Fact]
+        public void SpaceAlignedLine_IsReadAsAPoint()
+        {
+            string path = PathOf("aligned.dat", "P1  JD   3456.25  1234.5  10.5\n");
+
+            FeatureLayer points = Assert.Single(FileFormatModel.GetFormat(".dat").Read(path).FeatureLayers);
+
+            Assert.Equal("P1", points.Features.Single().Attributes["No"]);
+            Assert.Equal(new[] { 3456.25, 1234.5, 10.5 }, XYZ(points.Features[0].Geometry.Coordinate));
+        }
+
         // Geometries read from 2D formats have no Z; the DAT writer writes 0 for it.
         [Fact]
         public void TwoDimensionalPolygon_WritesAsNumberedVertexes()

@@ -64,6 +64,21 @@ namespace VeldaVia.Tests.IO
             Assert.True(new WKTReader().Read((string)table.Rows[0]["SDE_GEOMETRY"]).EqualsExact(road));
         }
 
+        // Written to a folder, each layer gets its own table, with no blank row after its last line.
+        [Fact]
+        public void LineLayersWrittenToAFolder_EndWithTheirLastVertex()
+        {
+            var collection = new FeatureLayerCollection();
+            collection.FeatureLayers.Add(NewLayer("a", NewFeature(Factory.CreateLineString(new[] { new Coordinate(0, 0), new Coordinate(1, 1) }))));
+            collection.FeatureLayers.Add(NewLayer("b", NewFeature(Factory.CreateLineString(new[] { new Coordinate(2, 2), new Coordinate(3, 3) }))));
+
+            Assert.True(FileFormatModel.GetFormat(".xlsx").Write(Folder, collection));
+
+            foreach (string name in new[] { "a", "b" })
+                using (var excel = new ExcelHelper(PathOf(name + ".xlsx")))
+                    Assert.Equal(2, excel.ExcelToDataTable().Rows.Count);
+        }
+
         // A multipoint's rows are followed by an empty row that the reader skips; later rows, and a row
         // repeating an earlier point, keep their own attributes.
         [Fact]

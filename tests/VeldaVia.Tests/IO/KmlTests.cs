@@ -50,6 +50,21 @@ namespace VeldaVia.Tests.IO
             Assert.Equal(1, lake.NumInteriorRings);
         }
 
+        // A comment between the XML declaration and <kml> is not taken for the root.
+        [Fact]
+        public void Kmz_WithACommentBeforeKml_IsRead()
+        {
+            PathOf("kmz/doc.kml", "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<!-- exported -->\n<kml xmlns=\"http://www.opengis.net/kml/2.2\"><Document><Folder><name>wells</name>"
+                + "<Placemark><name>W1</name><Point><coordinates>116.1,39.2,0</coordinates></Point></Placemark></Folder></Document></kml>");
+            string path = PathOf("wells.kmz");
+            System.IO.Compression.ZipFile.CreateFromDirectory(Path.Combine(Folder, "kmz"), path);
+
+            FeatureLayerCollection read = FileFormatModel.GetFormat(".kmz").Read(path);
+
+            Assert.Equal(new[] { "wells" }, LayerNames(read));
+            Assert.Equal(new[] { 116.1, 39.2, 0 }, XYZ(read.FeatureLayers[0].Features.Single().Geometry.Coordinate));
+        }
+
         // With extended data on, the point's name field is written both as its name and as extended data.
         [Fact]
         public void ExtendedData_ComesBackAsAttributesWithoutLosingNamedPoints()

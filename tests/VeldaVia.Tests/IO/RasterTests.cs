@@ -20,18 +20,18 @@ namespace VeldaVia.Tests.IO
             return (RasterFormatModel)FileFormatModel.GetFormat(extension);
         }
 
-        // A north-up WGS84 GeoTIFF of three equal byte bands made with GDAL, which also writes the world
-        // file beside it (TFW=YES, lower case, the pixel centre as world files have it).
-        private string MakeGeoTiff(string name, double left, double top, double pixelSize, int width, int height, Func<int, int, byte> pixel)
+        // A north-up WGS84 GeoTIFF of equal byte bands (three unless told) made with GDAL, which also writes
+        // the world file beside it (TFW=YES, lower case, the pixel centre as world files have it).
+        private string MakeGeoTiff(string name, double left, double top, double pixelSize, int width, int height, Func<int, int, byte> pixel, int bands = 3)
         {
             string path = PathOf(name);
             Gdal.AllRegister();
-            using (Dataset dataset = Gdal.GetDriverByName("GTiff").Create(path, width, height, 3, DataType.GDT_Byte, new[] { "TFW=YES" }))
+            using (Dataset dataset = Gdal.GetDriverByName("GTiff").Create(path, width, height, bands, DataType.GDT_Byte, new[] { "TFW=YES" }))
             {
                 dataset.SetGeoTransform(new[] { left, pixelSize, 0, top, 0, -pixelSize });
                 dataset.SetProjection(GeographicCoordinateSystem.WGS84.WKT);
-                byte[] pixels = Enumerable.Range(0, 3 * width * height).Select(i => pixel(i % width, i / width % height)).ToArray();
-                dataset.WriteRaster(0, 0, width, height, pixels, width, height, 3, new[] { 1, 2, 3 }, 0, 0, 0);
+                byte[] pixels = Enumerable.Range(0, bands * width * height).Select(i => pixel(i % width, i / width % height)).ToArray();
+                dataset.WriteRaster(0, 0, width, height, pixels, width, height, bands, Enumerable.Range(1, bands).ToArray(), 0, 0, 0);
             }
             return path;
         }
@@ -116,12 +116,8 @@ namespace VeldaVia.Tests.IO
             string source = MakeGeoTiff("dem.tif", 116.0, 40.0, 0.25, 8, 4, (x, y) => x == 2 && y == 1 ? (byte)0 : (byte)(10 * (x + 1) + y));
             string target = PathOf("out/dem.tif");
             RasterFormatModel tif = Format(".tif");
-            var coordTrans = (CoordTrans)FormatterServices.GetUninitializedObject(typeof(CoordTrans));
-            coordTrans.FromCoordinateSystem = CoordinateSystemFactory.CreateCoordinateSystem(CoordinateSystemName.WGS84);
-            coordTrans.ToCoordinateSystem = CoordinateSystemFactory.CreateCoordinateSystem(CoordinateSystemName.Mercator);
-            typeof(CoordTrans).GetProperty("IsToContianProjNO", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(coordTrans, true);
 
-            Assert.True(tif.WriteRaster(target, source, coordTrans));
+            Assert.True(tif.WriteRaster(target, source, WgsToMercator()));
 
             using (Dataset projected = tif.ReadRaster(target))
             {
@@ -132,6 +128,34 @@ namespace VeldaVia.Tests.IO
                 Assert.Equal(new byte[] { 11, 21, 31, 41, 51, 61, 71, 81 }, Row(projected, 1, 1));
             }
             Assert.Equal("13135699.9136063,4721671.57258011", File.ReadAllLines(Path.ChangeExtension(target, ".extent"))[2]);
+        }
+
+        // A grey image without a colour table keeps its grey in the three colour bands, and the dataset
+        // handed back (WritedRaster) is still open.
+        [Fact]
+        public void WriteRaster_ReprojectsAGreyImage_AndHandsBackTheOpenDataset()
+        {
+            string source = MakeGeoTiff("grey.tif", 116.0, 40.0, 0.25, 8, 4, (x, y) => (byte)(10 * (x + 1) + y), 1);
+            RasterFormatModel tif = Format(".tif");
+
+            Assert.True(tif.WriteRaster(PathOf("out/grey.tif"), source, WgsToMercator()));
+
+            using (Dataset projected = tif.WritedRaster)
+            {
+                Assert.Equal(4, projected.RasterCount);
+                Assert.Equal(new byte[] { 11, 21, 31, 41, 51, 61, 71, 81 }, Row(projected, 3, 1));
+            }
+        }
+
+        // Every CoordTrans constructor starts with the licence check, which refuses here; this sets what
+        // the constructor sets after the check.
+        private static CoordTrans WgsToMercator()
+        {
+            var coordTrans = (CoordTrans)FormatterServices.GetUninitializedObject(typeof(CoordTrans));
+            coordTrans.FromCoordinateSystem = CoordinateSystemFactory.CreateCoordinateSystem(CoordinateSystemName.WGS84);
+            coordTrans.ToCoordinateSystem = CoordinateSystemFactory.CreateCoordinateSystem(CoordinateSystemName.Mercator);
+            typeof(CoordTrans).GetProperty("IsToContianProjNO", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(coordTrans, true);
+            return coordTrans;
         }
     }
 }

@@ -1,7 +1,9 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
+using System.Threading;
 using NetTopologySuite.Features;
 using NetTopologySuite.Geometries;
 using VeldaVia.Coord;
@@ -35,6 +37,25 @@ namespace VeldaVia.Tests.IO
             FeatureLayer again = Assert.Single(csvFormat.Read(csv).FeatureLayers);
             Assert.Equal(new[] { "P1", "P2", "3" }, again.Features.Select(f => (string)f.Attributes["NO"]));
             Assert.Equal(XYZ(points.Features[1].Geometry.Coordinate), XYZ(again.Features[1].Geometry.Coordinate));
+        }
+
+        // Under a comma-decimal culture the coordinates are still written with a point, so the columns stay apart.
+        [Fact]
+        public void CsvWrittenUnderACommaDecimalCulture_ReadsBackTheSameCoordinates()
+        {
+            string csv = PathOf("out/wells.csv");
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.True(FileFormatModel.GetFormat(".csv").Write(csv, NewLayer("wells", NewFeature(new GeometryFactory().CreatePoint(new CoordinateZ(116.5, 39.25, 43.5))))));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            Assert.Equal(new[] { 116.5, 39.25, 43.5 }, XYZ(FileFormatModel.GetFormat(".csv").Read(csv).FeatureLayers[0].Features[0].Geometry.Coordinate));
         }
 
         [Theory]

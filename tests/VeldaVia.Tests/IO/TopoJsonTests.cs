@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using NetTopologySuite.Geometries;
 using VeldaVia.IO;
 using VeldaVia.IO.Format;
@@ -39,6 +40,18 @@ namespace VeldaVia.Tests.IO
             string geoJson = PathOf("parcels.geojson");
             Assert.True(FileFormatModel.GetFormat(".geojson").Write(geoJson, read));
             Assert.Contains("116.4074", File.ReadAllText(geoJson));
+        }
+
+        // The extension of the target is recognised whatever its case.
+        [Fact]
+        public void Write_ToAnUpperCaseJsonPath_WritesTheFile()
+        {
+            string path = PathOf("WELLS.JSON");
+
+            Assert.True(new TopoJSONFormatModel().Write(path, NewLayer("wells", NewFeature(Factory.CreatePoint(new Coordinate(116.5, 39.25)), "NAME", "W1"))));
+
+            FeatureLayer wells = Assert.Single(new TopoJSONFormatModel().Read(path).FeatureLayers);
+            Assert.Equal("W1", wells.Features.Single().Attributes["NAME"]);
         }
     }
 }
