@@ -141,6 +141,30 @@ namespace VeldaVia.Tests.Coord
             Near(30.0, wgs84[1], 1e-9);
         }
 
+        // With a zero seven-parameter set, CGCS2000 (117°E, 30°N) on the Beijing 1954 meridian 117° has the
+        // northing of the Krasovsky meridian arc, 3 320 172.407 m (3 320 113.398 m on CGCS2000).
+        [Fact]
+        public void Cgcs2000_ToBeijing54Gauss_ProjectsOnTheKrasovskyEllipsoid()
+        {
+            var coordTrans = Behind(CoordinateSystemName.CGCS2000, null, null, CoordinateSystemName.Beijing54Proj, 3, 117.0, true, false);
+            coordTrans.CoordTransParam = new SevenParameter { Dx = 0, Dy = 0, Dz = 0, Rx = 0, Ry = 0, Rz = 0, K = 0 };
+
+            var projected = Trans(coordTrans, 117.0, 30.0);
+            Near(500000.0, projected[0], 0.001);
+            Near(3320172.407, projected[1], 0.001);
+        }
+
+        // Web Mercator to Web Mercator on GCJ-02 needs no control points: (116.404, 39.915) comes out as
+        // its GCJ-02 point (116.41024449916938, 39.91640428150164), both as R * lon, R * ln(tan(45° + lat / 2)).
+        [Fact]
+        public void Mercator_ToGcj02Mercator_WithoutControlPoints()
+        {
+            var gcj02 = CoordTrans.CreateMercatorCoordinateSystem(CoordinateSystemName.WGS84)
+                .TransCoord(CoordTrans.CreateMercatorCoordinateSystem(CoordinateSystemName.GCJ02), new Point(12958034.006, 4853597.988));
+            Near(12958729.141, gcj02.X, 0.01);
+            Near(4853801.803, gcj02.Y, 0.01);
+        }
+
         // Baidu's band for 30°-45° gives x = 0.00220636496208 + 111320.7020209128 * lon.
         [Fact]
         public void BaiduMercator_ToBd09()

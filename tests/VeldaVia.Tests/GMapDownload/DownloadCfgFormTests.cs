@@ -114,6 +114,17 @@ namespace VeldaVia.Tests.GMapDownload
             }
         }
 
+        // With no coordinate system chosen, the chosen ones read as none.
+        [Fact]
+        public void SelectedCoordSys_WithNoSelection_IsNull()
+        {
+            using (var form = Behind(Beijing, new OpenStreetMapProvider()))
+            {
+                Assert.Null(form.SelectedCoordSys);
+                Assert.Null(form.SelectedCoordSysRegion);
+            }
+        }
+
         // Opening the dialog for one vector layer shows the other-vectors tab with that layer ticked.
         [Fact]
         public void ShowDialog_ForALayer_OpensTheOtherVectorsTabWithTheLayerTicked()
