@@ -49,6 +49,8 @@ namespace VeldaVia.Client.Common
     ConvertCoinPrice month1200;
     List<ConvertCoinPrice> lstPrice;
     Dictionary<ConvertCoinPrice,QRCodeModel> dic;
+
+    readonly object _qrLock = new object();
     #endregion
 
     #region Contructor
@@ -389,41 +391,45 @@ namespace VeldaVia.Client.Common
 
     void SetQRPrice()
     {
-      IsPayPriceVisibility = Visibility.Collapsed;
-      QRCodeModel model = null;
-      // QR results are cached per price object, so switching back to a plan reuses its first code
-      // instead of requesting a new one. The cache lasts only as long as this view model.
-      if (dic.ContainsKey(_currentConvertCoinPrice))
+      lock (_qrLock)
       {
-        model = dic[_currentConvertCoinPrice];
-      }
-      else
-      {
-        model = GetQR(_currentConvertCoinPrice);
-
-        if (model == null)
+        ConvertCoinPrice current = _currentConvertCoinPrice;
+        IsPayPriceVisibility = Visibility.Collapsed;
+        QRCodeModel model = null;
+        // QR results are cached per price object, so switching back to a plan reuses its first code
+        // instead of requesting a new one. The cache lasts only as long as this view model.
+        if (dic.ContainsKey(current))
         {
-          RadMessageBoxHelper.Show(AppContext.MemberRechargeWindow, "获取产品信息出错，请稍后再试！", null, MessageBoxButton.OK, MessageBoxImage.Asterisk);
-          this.DialogResult = true;
+          model = dic[current];
         }
-        // Once an entry is stored, later clicks on the same plan take it from the cache and never
-        // request it again.
-        dic.Add(_currentConvertCoinPrice, model);
-      }
-
-      if (model != null)
-      {
-        if (!string.IsNullOrEmpty(model.qr))
-          QRCodeImage = ClientCommon.GeneratorQRCode(model.qr);
         else
-          QRCodeImage = null;
+        {
+          model = GetQR(current);
 
-        // pay_price is a string in fen. A decimal point is inserted before the last two digits, so
-        // "1990" becomes "19.90". A value of two characters or fewer leaves PayPrice unchanged.
-        if (model.pay_price.Length > 2)
-          PayPrice = model.pay_price.Insert(model.pay_price.Length - 2, ".");
+          if (model == null)
+          {
+            RadMessageBoxHelper.Show(AppContext.MemberRechargeWindow, "获取产品信息出错，请稍后再试！", null, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+            this.DialogResult = true;
+          }
+          // Once an entry is stored, later clicks on the same plan take it from the cache and never
+          // request it again.
+          dic.Add(current, model);
+        }
+
+        if (model != null)
+        {
+          if (!string.IsNullOrEmpty(model.qr))
+            QRCodeImage = ClientCommon.GeneratorQRCode(model.qr);
+          else
+            QRCodeImage = null;
+
+          // pay_price is a string in fen. A decimal point is inserted before the last two digits, so
+          // "1990" becomes "19.90". A value of two characters or fewer leaves PayPrice unchanged.
+          if (model.pay_price.Length > 2)
+            PayPrice = model.pay_price.Insert(model.pay_price.Length - 2, ".");
        
-        IsPayPriceVisibility = Visibility.Visible;
+          IsPayPriceVisibility = Visibility.Visible;
+        }
       }
     }
 
