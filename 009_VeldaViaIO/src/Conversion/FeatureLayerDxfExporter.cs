@@ -107,7 +107,7 @@ namespace Conversion
                     catch (Exception ex)
                     {
                         string firstattribute = getFirstAttribute(tmpfeature);
-                        logs.AddLog(layerName, firstattribute, Settings.Default.UnspportedFeatureError1 + tmpfeature.Geometry.OgcGeometryType.ToString()
+                        logs.AddLog(layerName, firstattribute, Settings.Default.UnspportedFeatureError1 + tmpfeature.Geometry?.OgcGeometryType.ToString()
                                + Settings.Default.UnspportedFeatureError2, ex, LogLevel.Error);
                         continue;
                     }
@@ -509,6 +509,8 @@ namespace Conversion
             {
                 entity.Vertices.Add(tmpcoord.X, tmpcoord.Y);
             }
+            if (elevation.HasValue)
+                entity.Elevation = elevation.Value;
             return entity;
         }
 
@@ -598,6 +600,8 @@ namespace Conversion
             // Ring coordinates already repeat the first point at the end; setting Closed as well
             // draws a closing segment of zero length.
             external.Closed = true;
+            if (elevation.HasValue)
+                external.Elevation = elevation.Value;
             return external;
         }
      

@@ -82,13 +82,13 @@ namespace VeldaVia.Coord
                     (GeographicCoordinate.Ellipsoid is Coord.Ellipsoid.WGS84 && targetGeographicCoordinateSystem.Ellipsoid is Coord.Ellipsoid.CGCS2000) ||
                     (GeographicCoordinate.Ellipsoid is Coord.Ellipsoid.CGCS2000 && targetGeographicCoordinateSystem.Ellipsoid is Coord.Ellipsoid.WGS84))
                 {
-                    return GaussPrjInvCalculate(Point);
+                    return this is Mercator ? TransGeographicCoord(Point) : GaussPrjInvCalculate(Point);
                 }
             }
 
             // The parameters are cached after the first call and are not recomputed for a
             // different TargetCS.
-            if (_coordTrans == null)
+            if (_coordTrans == null && !(this is Mercator && (TargetCS is Mercator || TargetCS is MercatorBD09)))
             {
                 CalTransParam(TargetCS);
             }
@@ -260,9 +260,10 @@ namespace VeldaVia.Coord
             var point = new Point(Gauss_X, Gauss_Y, Point.Z);
 
             // The shallow clone shares GeographicCoordinate and cached transform state with this
-            // instance. Only ZoneWide is updated; Meridian keeps the source value.
+            // instance. ZoneWide and Meridian are updated to the target zone.
             var projectedCS = (ProjectedCoordinateSystem)MemberwiseClone();
             projectedCS.ZoneWide = TargetZoneWide;
+            projectedCS.Meridian = TargetMeridian;
             point.CoordinateSystem = projectedCS;
             return point;
         }
