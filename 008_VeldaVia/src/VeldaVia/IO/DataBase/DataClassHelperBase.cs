@@ -1550,7 +1550,7 @@ insert into dGSystemObjectName([Object],[Type],[Key],[Label],[Name],[IsHidden],[
 
                 if (dt != null && dt.Rows.Count != 0)
                 {
-                    XuLTgObvUJqDA6dqTB.MySqlBulkLoader.lP1Wk6KLRH(CurrConnectionString, dt);
+                    MySqlBulkLoader.Load(CurrConnectionString, dt);
                 }
             }
             conn.Close();

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Text;
 using MySql.Data.MySqlClient;
 
-namespace XuLTgObvUJqDA6dqTB
+namespace VeldaVia.IO.DataBase
 {
     /// <summary>
     /// MySQL 批量插入: the DataTable's rows go to the table of its TableName through LOAD DATA LOCAL
@@ -17,7 +17,7 @@ namespace XuLTgObvUJqDA6dqTB
         /// <summary>
         /// Gives the number of rows loaded.
         /// </summary>
-        internal static int lP1Wk6KLRH(string connectionString, DataTable table)
+        internal static int Load(string connectionString, DataTable table)
         {
             string path = Path.GetTempFileName();
             try
