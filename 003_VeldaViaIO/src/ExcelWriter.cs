@@ -117,7 +117,7 @@ namespace VeldaVia.IO
                                     AddEmptyLine(dtData);
                                 break;
                             case OgcGeometryType.LineString:
-                                WriteLineString(dtData, (object)feature.Geometry as ILineString, feature, layer.Fields);
+                                WriteLineString(dtData, feature.Geometry as ILineString, feature, layer.Fields);
                                 if (layer.Features.Length != featureIndex - layerStartIndex)
                                     AddEmptyLine(dtData);
                                 break;
@@ -164,7 +164,7 @@ namespace VeldaVia.IO
             // Writing 0 changes the source geometry, not just the exported value.
             if (double.IsNaN(point.Z))
                 point.Z = 0;
-            var nttPoint = (object)point as NetTopologySuite.Geometries.Point;
+            var nttPoint = point as NetTopologySuite.Geometries.Point;
             if (nttPoint != null)
             {
                 if (!string.IsNullOrWhiteSpace(nttPoint.NO))

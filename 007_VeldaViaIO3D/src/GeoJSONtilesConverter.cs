@@ -485,8 +485,6 @@ namespace VeldaVia.IO._3D
                 }
             }
             //属性值一样吗
-            var attrValues1 = feature.Attributes.GetValues();
-            var attrValues2 = queryFeature.Attributes.GetValues();
             // Each value is compared with the value of the same name in the other feature.
             foreach (var name in attrNames1)
             {
