@@ -143,11 +143,10 @@ namespace VeldaVia.Client.Common
 			{
 				return new AsyncRelayCommand(() =>
 					{
-						// The token is cleared before the logout post, so the post is sent after
-						// TokenID is already null.
-						ClientContext.TokenID = null;
+						// The token is cleared after the logout post, so the post still carries it.
 						StringBuilder sb = new StringBuilder();
 						JsonResponse response = ClientCommon.PostDataAddToken(sb.ToString(), ClientContext.LogoutURL, null);
+						ClientContext.TokenID = null;
 						// Replaces the shared default user, keeping only the e-mail so it can be
 						// prefilled, and dropping the password.
 						UserModel.Default = new UserModel()
