@@ -638,10 +638,13 @@ namespace VeldaVia.Controls
         {
             try
             {
-                // DoWork runs on a worker thread, but these two lines touch controls directly. The
-                // completed handler later undoes both of them on the UI thread.
-                advTreeChina.Enabled = false;
-                lblTip.Visible = true;
+                // DoWork runs on a worker thread, so these two controls are changed through Invoke.
+                // The completed handler later undoes both of them on the UI thread.
+                this.Invoke(new Action(() =>
+                {
+                    advTreeChina.Enabled = false;
+                    lblTip.Visible = true;
+                }));
                 china = new Country()
                 {
                     Name = "中国"
