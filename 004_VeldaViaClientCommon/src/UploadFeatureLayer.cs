@@ -139,8 +139,8 @@ namespace VeldaVia.Client.Common
         }
 
         /// <summary>
-        /// If the whole batch fails, each row is retried alone and failing rows are dropped without
-        /// notice, so the upload can be partial.
+        /// If the whole batch fails, each row is retried alone; the rows that still fail are
+        /// skipped, and the last of their errors is thrown once every row has been tried.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void BatchInsert(IDataClassHelper dataBaseClassHelper, FeatureLayer featureLayer, string tableName, List<Dictionary<string, object>> dicList)
@@ -151,16 +151,20 @@ namespace VeldaVia.Client.Common
             }
             catch
             {
+                Exception error = null;
                 foreach (Dictionary<string, object> dic in dicList)
                 {
                     try
                     {
                         dataBaseClassHelper.UpdateObjects(tableName, new Dictionary<string, object>[] { dic }, false);
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        error = ex;
                     }
                 }
+                if (error != null)
+                    throw error;
             }
         }
 
