@@ -437,8 +437,8 @@ namespace VeldaVia.Client.Common
     {
       bool isSuccess = false;
       StringBuilder jsonObject = new StringBuilder();
-      jsonObject.Append("{ " + "\"price\"" + ":" + "\"" + convertCoinPrice.Price.ToString());
-      jsonObject.Append(", " + "\"product_name\"" + ":" + "\"" + _productName.ToString());
+      jsonObject.Append("{ " + "\"price\"" + ":" + "\"" + convertCoinPrice.Price.ToString() + "\"");
+      jsonObject.Append(", " + "\"product_name\"" + ":" + "\"" + _productName.ToString() + "\" }");
       var response = ClientCommon.PostDataDecryptAndAutoLogin(AppContext.MemberRechargeWindow,_productName, ClientContext.CallExeVersion.ToString(), jsonObject.ToString(),
                                                               ClientContext.MemberRechargeURL, PostJosnOperation.GetMemberRechargeQRCode);
 
