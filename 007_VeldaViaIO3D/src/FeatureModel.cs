@@ -194,9 +194,9 @@ namespace VeldaVia.IO._3D
                 Envelope envelopeInternal = m.Geom.EnvelopeInternal;
                 if (evp == null)
                 {
-                    // The first envelope is taken by reference, so ExpandToInclude below also
-                    // grows that feature's own cached envelope.
-                    evp = envelopeInternal;
+                    // The first envelope is copied, so ExpandToInclude below leaves that
+                    // feature's own cached envelope as it is.
+                    evp = new Envelope(envelopeInternal);
                 }
 
                 evp.ExpandToInclude(envelopeInternal);
