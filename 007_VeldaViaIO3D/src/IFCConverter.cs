@@ -48,9 +48,9 @@ namespace VeldaVia.IO._3D
                     return ToGLTF(outputFilename);
                 case Schema3D.GLB:
                     return ToGLTF(outputFilename, true);
+                // OBJ, FBX and DAE go through Assimp, which reads the IFC itself; glTF and GLB use
+                // xBIM.
                 case Schema3D.OBJ:
-                    return ToOBJ(outputFilename);
-                // FBX and DAE go through Assimp; the other formats use xBIM or an external tool.
                 case Schema3D.FBX:
                 case Schema3D.DAE:
                     return Common.Model2ModelByAssimp(filename, outputFilename, exportFormatId);
