@@ -64,17 +64,15 @@ namespace SqliteProvider
                     tableNameMap.Add(table, table);
 
                     #region 
-                    // Reads the CREATE statement of each table; the name is quoted the same way as
-                    // above.
-                    string sql2 = @"select sql from sqlite_master where type='table' and tbl_name='" + table.Replace("'", "''") + "'";
+                    // Reads the columns of each table; the name is quoted the same way as above.
+                    string sql2 = @"PRAGMA table_info('" + table.Replace("'", "''") + "')";
                     DataTable dt2 = DBClassHelper.ExecuteQueryToDataTable(sql2, dbConnection);
-                    // DataTable.Select compares case-insensitively by default, so "PRIMARY KEY"
-                    // written in upper case also matches.
-                    DataRow[] drs = dt2.Select("sql Like '%primary key%'");
+                    // pk is the column's place in the primary key, 0 for a column outside it.
+                    DataRow[] drs = dt2.Select("pk = 1");
                     if (drs.Length > 0)
                     {
-                        string str = drs[0]["sql"].ToString();
-                        // Only the first matching row is kept for each table.
+                        string str = drs[0]["name"].ToString();
+                        // Only the first key column is kept for each table.
                         keyFieldByTable.Add(table, str);
                     }
                     else

@@ -62,6 +62,18 @@ namespace VeldaVia.Tests.DataBase
         }
 
         [Fact]
+        public void DeleteObjects_RemovesRowsByPrimaryKey()
+        {
+            helper.UpdateObjects(new object[] { new DbRoad { Id = 1, Name = "Ring", Length = 2.5 }, new DbRoad { Id = 2, Name = "Bridge", Length = 1 } });
+            helper.DeleteObjects<DbRoad>(new object[] { 1L });
+
+            var rows = helper.ExecuteSqlToDataTable("select Id from DbRoad").Rows;
+            Assert.Equal(1, rows.Count);
+            Assert.Equal(2L, rows[0]["Id"]);
+            Assert.True(helper.GetColumnsFromTable("DbRoad")[0].IsPrimaryKey);
+        }
+
+        [Fact]
         public void GetQueryResult_GivesOnePageOfModelsAndTheTotalCount()
         {
             helper.UpdateObjects(Enumerable.Range(1, 7).Select(i => (object)new DbRoad { Id = i, Name = "Road " + i, Length = i }).ToArray());
