@@ -331,7 +331,8 @@ namespace VeldaVia.IO
         {
             var coords = new List<Coordinate>();
             coords.Add(new CoordinateZ(xline.StartPoint.X, xline.StartPoint.Y, xline.StartPoint.Z));
-            coords.Add(new CoordinateZ(xline.Direction.X, xline.Direction.Y, xline.Direction.Z));
+            var end = xline.StartPoint + xline.Direction;
+            coords.Add(new CoordinateZ(end.X, end.Y, end.Z));
             return new LineString(coords.ToArray());
         }
 
@@ -339,7 +340,8 @@ namespace VeldaVia.IO
         {
             var coords = new List<Coordinate>();
             coords.Add(new CoordinateZ(ray.StartPoint.X, ray.StartPoint.Y, ray.StartPoint.Z));
-            coords.Add(new CoordinateZ(ray.Direction.X, ray.Direction.Y, ray.Direction.Z));
+            var end = ray.StartPoint + ray.Direction;
+            coords.Add(new CoordinateZ(end.X, end.Y, end.Z));
             return new LineString(coords.ToArray());
         }
 
@@ -405,13 +407,12 @@ namespace VeldaVia.IO
         private Geometry ReadEllipse(DxfEllipse ellipse, int? precision = null)
         {
             var coords = new List<Coordinate>();
-            // Parameters are truncated to whole degrees, so fractional parts are lost. Swapping
-            // when start > end makes the curve always run upward, which also reverses an arc that
-            // wraps past zero.
+            // Parameters are truncated to whole degrees, so fractional parts are lost. An arc whose
+            // start is above its end runs through zero, so the end is taken a turn on.
             int start = (int)(ellipse.StartParameter * (180 / System.Math.PI));
             int end = (int)(ellipse.EndParameter * (180 / System.Math.PI));
             if (start > end)
-                MathUtil.Swap(ref start, ref end);
+                end += 360;
             double angle = GetAngle(start, end);
             double step = 1;
             // By default one sample per degree; given a precision, the sweep is divided into that
@@ -791,13 +792,13 @@ namespace VeldaVia.IO
                     continue;
                 foreach (var cds in f.Geometry.Coordinates)
                 {
-                    // The insertion point is added after scaling, and the result is then rotated
-                    // about that point by the negated Rotation. The order matters: scaling must
-                    // happen in block space before the offset, or the offset itself would be
-                    // scaled. Coordinates are changed in place, so features of the block are
-                    // altered directly.
-                    cds.X = insert.InsertionPoint.X + cds.X * insert.ScaleFactor.X;
-                    cds.Y = insert.InsertionPoint.Y + cds.Y * insert.ScaleFactor.Y;
+                    // The offset from the block's base point is scaled, the insertion point is
+                    // added, and the result is then rotated about that point by the negated
+                    // Rotation. The order matters: scaling must happen in block space before the
+                    // offset, or the offset itself would be scaled. Coordinates are changed in
+                    // place, so features of the block are altered directly.
+                    cds.X = insert.InsertionPoint.X + (cds.X - insert.Block.BasePoint.X) * insert.ScaleFactor.X;
+                    cds.Y = insert.InsertionPoint.Y + (cds.Y - insert.Block.BasePoint.Y) * insert.ScaleFactor.Y;
 
                     // PointRotate turns by -angle in its own formula, so passing -Rotation yields
                     // a counterclockwise turn by Rotation. Z is dropped here because PointRotate

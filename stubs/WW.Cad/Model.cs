@@ -172,6 +172,9 @@ namespace WW.Cad.Model
     {
         public string Name { get; set; }
 
+        /// <summary>The point of the block that an insert places at its insertion point.</summary>
+        public Point3D BasePoint { get; set; }
+
         public ActiveList<DxfEntity> Entities { get; } = new ActiveList<DxfEntity>();
     }
 

@@ -453,9 +453,10 @@ namespace DxfFeatureConversion
         private LineString ConvertXLine(DxfXLine dxfObj)
         {
             List<Coordinate> coords = new List<Coordinate>();
-            // The second coordinate is the direction vector itself, not a point along it.
+            // The second coordinate is one direction vector along from the start point.
             coords.Add(new CoordinateZ(dxfObj.StartPoint.X, dxfObj.StartPoint.Y, dxfObj.StartPoint.Z));
-            coords.Add(new CoordinateZ(dxfObj.Direction.X, dxfObj.Direction.Y, dxfObj.Direction.Z));
+            var end = dxfObj.StartPoint + dxfObj.Direction;
+            coords.Add(new CoordinateZ(end.X, end.Y, end.Z));
             return new LineString(coords.ToArray());
         }
 
@@ -464,7 +465,8 @@ namespace DxfFeatureConversion
         {
             List<Coordinate> coords = new List<Coordinate>();
             coords.Add(new CoordinateZ(dxfObj.StartPoint.X, dxfObj.StartPoint.Y, dxfObj.StartPoint.Z));
-            coords.Add(new CoordinateZ(dxfObj.Direction.X, dxfObj.Direction.Y, dxfObj.Direction.Z));
+            var end = dxfObj.StartPoint + dxfObj.Direction;
+            coords.Add(new CoordinateZ(end.X, end.Y, end.Z));
             return new LineString(coords.ToArray());
         }
 
@@ -530,11 +532,11 @@ namespace DxfFeatureConversion
 
             var a = (int)(dxfObj.StartParameter * MathUtil.RadiansToDegrees);
             var b = (int)(dxfObj.EndParameter * MathUtil.RadiansToDegrees);
-            // After the swap a ≤ b, so the sweep is simply b − a. The result is a polygon only
-            // when that is exactly 360, meaning a full ellipse.
+            // An arc with a > b runs through zero, so b is taken a turn on and the sweep is b − a.
+            // The result is a polygon only when that is exactly 360, meaning a full ellipse.
             if (a > b)
             {
-                MathUtil.Swap(ref a, ref b);
+                b += 360;
             }
 
 
@@ -792,11 +794,14 @@ namespace DxfFeatureConversion
             var bkfs = this.ConvertEntities(blkEntities);
             foreach (var bkf in bkfs)
             {
-                // 改变要素的坐标
+                // 改变要素的坐标: scaled about the block's base point, then turned counter-clockwise
+                // by Rotation (radians) about the insertion point.
                 foreach (var coord in bkf.Geometry.Coordinates)
                 {
-                    coord.X = dxfObj.InsertionPoint.X + (coord.X) * dxfObj.ScaleFactor.X;
-                    coord.Y = dxfObj.InsertionPoint.Y + (coord.Y) * dxfObj.ScaleFactor.Y;
+                    var x = (coord.X - dxfObj.Block.BasePoint.X) * dxfObj.ScaleFactor.X;
+                    var y = (coord.Y - dxfObj.Block.BasePoint.Y) * dxfObj.ScaleFactor.Y;
+                    coord.X = dxfObj.InsertionPoint.X + x * Math.Cos(dxfObj.Rotation) - y * Math.Sin(dxfObj.Rotation);
+                    coord.Y = dxfObj.InsertionPoint.Y + x * Math.Sin(dxfObj.Rotation) + y * Math.Cos(dxfObj.Rotation);
                 }
             }
             featureList.AddRange(bkfs); // 添加块内对象

@@ -334,7 +334,8 @@ namespace DxfConversion
         {
             List<Coordinate> coords = new List<Coordinate>();
             coords.Add(new CoordinateZ(entity.StartPoint.X, entity.StartPoint.Y, entity.StartPoint.Z));
-            coords.Add(new CoordinateZ(entity.Direction.X, entity.Direction.Y, entity.Direction.Z));
+            Point3D end = entity.StartPoint + entity.Direction;
+            coords.Add(new CoordinateZ(end.X, end.Y, end.Z));
             return new LineString(coords.ToArray());
         }
 
@@ -342,7 +343,8 @@ namespace DxfConversion
         {
             List<Coordinate> coords = new List<Coordinate>();
             coords.Add(new CoordinateZ(entity.StartPoint.X, entity.StartPoint.Y, entity.StartPoint.Z));
-            coords.Add(new CoordinateZ(entity.Direction.X, entity.Direction.Y, entity.Direction.Z));
+            Point3D end = entity.StartPoint + entity.Direction;
+            coords.Add(new CoordinateZ(end.X, end.Y, end.Z));
             return new LineString(coords.ToArray());
         }
 
@@ -417,10 +419,9 @@ namespace DxfConversion
 
             int start = (int)(entity.StartParameter * 180 / Math.PI);
             int end = (int)(entity.EndParameter * 180 / Math.PI);
-            // With the bounds swapped, start is never above end, so the range is simply end -
-            // start here.
+            // An arc whose start is above its end runs through zero, so the end is taken a turn on.
             if (start > end)
-                MathUtil.Swap(ref start, ref end);
+                end += 360;
 
             double arcRange = ArcRange(start, end);
             double step = 1;
@@ -798,12 +799,12 @@ namespace DxfConversion
                 if (feature == null || feature.Geometry == null)
                     continue;
                 // The coordinates of the block features are changed in place. The order matters:
-                // scale about the block origin first, then shift to the insertion point, then
-                // rotate about the insertion point.
+                // scale about the block's base point first, then shift that point to the insertion
+                // point, then rotate about the insertion point.
                 foreach (var vertex in feature.Geometry.Coordinates)
                 {
-                    vertex.X = entity.InsertionPoint.X + vertex.X * entity.ScaleFactor.X;
-                    vertex.Y = entity.InsertionPoint.Y + vertex.Y * entity.ScaleFactor.Y;
+                    vertex.X = entity.InsertionPoint.X + (vertex.X - entity.Block.BasePoint.X) * entity.ScaleFactor.X;
+                    vertex.Y = entity.InsertionPoint.Y + (vertex.Y - entity.Block.BasePoint.Y) * entity.ScaleFactor.Y;
 
                     // Because RotateCoord rotates clockwise for a positive angle, passing
                     // -Rotation turns the geometry counter-clockwise by the insert's rotation.

@@ -1,12 +1,15 @@
+using System;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
+using DxfConversion;
 using NetTopologySuite.Geometries;
 using VeldaVia.Coord;
 using VeldaVia.IO;
 using VeldaVia.IO.Format;
 using WW.Cad.Model;
 using WW.Cad.Model.Entities;
+using WW.Cad.Model.Tables;
 using WW.Math;
 using Xunit;
 
@@ -88,6 +91,56 @@ namespace VeldaVia.Tests.IO
             FeatureLayerCollection read = dxf.Read(mergedPath);
             Assert.Equal(new[] { "roads", "rivers" }, LayerNames(read));
             Assert.Equal(new object[] { 1, 2, 3 }, read.FeatureLayers[0].Features.Select(f => f.Attributes["ID"]));
+        }
+
+        // The stand-in reader reads no lines, inserts or ellipses, so these drawings are built in memory.
+        private static Geometry[] Converted(params DxfEntity[] entities)
+        {
+            var model = new DxfModel();
+            foreach (DxfEntity entity in entities)
+            {
+                entity.Layer = model.Layers[0];
+                model.Entities.Add(entity);
+            }
+            return new DxfToFeatures().BuildFeatureLayers(model).FeatureLayers.SelectMany(l => l.Features).Select(f => f.Geometry).ToArray();
+        }
+
+        // A construction line or ray becomes a segment from its start point one direction vector along.
+        [Fact]
+        public void BuildFeatureLayers_EndsXLinesAndRaysAlongTheirDirection()
+        {
+            Geometry[] lines = Converted(
+                new DxfXLine { StartPoint = new Point3D(5, 5, 0), Direction = new Vector3D(1, 0, 0) },
+                new DxfRay { StartPoint = new Point3D(5, 5, 0), Direction = new Vector3D(0, 1, 0) });
+
+            Assert.Equal(new[] { 6.0, 5.0, 0.0 }, XYZ(lines[0].Coordinates[1]));
+            Assert.Equal(new[] { 5.0, 6.0, 0.0 }, XYZ(lines[1].Coordinates[1]));
+        }
+
+        // The block's base point lands on the insertion point, and the block turns about it.
+        [Fact]
+        public void BuildFeatureLayers_PlacesBlockBasePointAtInsertionPoint()
+        {
+            var block = new DxfBlock { BasePoint = new Point3D(10, 10, 0) };
+            block.Entities.Add(new DxfPoint(11, 10) { Layer = new DxfLayer("0") });
+            var insert = new DxfInsert { Block = block, InsertionPoint = new Point3D(100, 100, 0), Rotation = Math.PI / 2 };
+
+            Coordinate point = Converted(insert).Single().Coordinate;
+
+            Assert.Equal(100.0, point.X, 9);
+            Assert.Equal(101.0, point.Y, 9);
+        }
+
+        // An elliptical arc from 270° to 90° runs through 0°, on the side of the major axis' end point.
+        [Fact]
+        public void BuildFeatureLayers_RunsEllipseArcThroughZero()
+        {
+            var ellipse = new DxfEllipse(new Point3D(0, 0, 0), new Vector3D(2, 0, 0), 0.5) { StartParameter = 1.5 * Math.PI, EndParameter = 0.5 * Math.PI };
+
+            Envelope arc = Converted(ellipse).Single().EnvelopeInternal;
+
+            Assert.InRange(arc.MinX, -0.1, 0.1);
+            Assert.InRange(arc.MaxX, 1.9, 2.0);
         }
 
         // Every CoordTrans constructor starts with the licence check, which refuses here: like the
