@@ -22,8 +22,8 @@ namespace SqlServerTypes
             // fails.
             var nativeBinaryPath = IntPtr.Size > 4 ? Path.Combine(rootApplicationPath, "SqlServerTypes\\x64\\") : Path.Combine(rootApplicationPath, "SqlServerTypes\\x86\\");
 
-            LoadNativeAssembly(nativeBinaryPath, "SqlServerSpatial140.dll");
             LoadNativeAssembly(nativeBinaryPath, "msvcr120.dll");
+            LoadNativeAssembly(nativeBinaryPath, "SqlServerSpatial140.dll");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
