@@ -159,7 +159,7 @@ namespace VeldaVia.IO
                                     // decoded by the NetTopologySuite GDB reader.
                                     geometry = reader.Read(bytes);
                                     if (geometry is MultiPolygon && isShapeType && geometry != null)
-                                        geometry = ((geometry as Polygon).Centroid);
+                                        geometry = ((geometry as MultiPolygon).Centroid);
                                 }
                             }
                             catch (Exception exp)
