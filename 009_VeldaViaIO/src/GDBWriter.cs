@@ -171,16 +171,15 @@ namespace VeldaVia.IO
 
                 foreach (DataTable dataTable in featureLayerCollection.DataTables)
                 {
-                    // Only columns that exist in the created table are copied. The names are
-                    // looked up unchanged in the source row, so sanitized names must match the
-                    // source names.
+                    // Each source column is read by its own name and copied into the created
+                    // column of the sanitized name.
                     DataTable newDT = createDataTable(c, dataTable);
                     foreach (DataRow dataRow in dataTable.Rows)
                     {
                         DataRow newRow = newDT.NewRow();
-                        foreach (DataColumn dataColumn in newDT.Columns)
+                        foreach (DataColumn dataColumn in dataTable.Columns)
                         {
-                            newRow[dataColumn.ColumnName] = dataRow[dataColumn.ColumnName];
+                            newRow[replaceForBidden(dataColumn.ColumnName)] = dataRow[dataColumn.ColumnName];
                         }
                         newDT.Rows.Add(newRow);
                     }
