@@ -96,10 +96,7 @@ namespace VeldaVia.IO
                                     GeometryToTracks(feature).ForEach(route => writer.WriteTrack(route));
                                     break;
                                 case OgcGeometryType.Polygon:
-                                    // Single polygons go straight to PolygonToTrack, so their
-                                    // attributes are not copied onto the track.
-                                    // GeometryToTrackForPolygon would copy them.
-                                    writer.WriteTrack(PolygonToTrack(feature.Geometry as Polygon));
+                                    writer.WriteTrack(GeometryToTrackForPolygon(feature));
                                     break;
                                 case OgcGeometryType.MultiPolygon:
                                     GeometryToTracksForPolygon(feature).ForEach(route => writer.WriteTrack(route));

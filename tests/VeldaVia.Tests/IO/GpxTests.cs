@@ -45,17 +45,21 @@ namespace VeldaVia.Tests.IO
             Assert.Equal(300, again.FeatureLayers[1].Features[1].Geometry.Coordinates[2].Z);
         }
 
-        // The writer names waypoints and tracks from the text field, which the reader keeps as "Nome".
+        // The writer names waypoints and tracks (a polygon's too) from the text field, which the reader keeps as "Nome".
         [Fact]
         public void TextField_BecomesTheGpxName()
         {
+            var factory = new GeometryFactory();
             var collection = new FeatureLayerCollection("sites");
-            collection.FeatureLayers.Add(NewLayer("wells", NewFeature(new GeometryFactory().CreatePoint(new Coordinate(116.4, 39.9)), "TextString", "一号井")));
+            collection.FeatureLayers.Add(NewLayer("wells", NewFeature(factory.CreatePoint(new Coordinate(116.4, 39.9)), "TextString", "一号井")));
+            collection.FeatureLayers.Add(NewLayer("lots", NewFeature(factory.CreatePolygon(new[] { new Coordinate(116, 39), new Coordinate(117, 39), new Coordinate(117, 40), new Coordinate(116, 39) }), "TextString", "一号地")));
             string path = PathOf("sites.gpx");
 
             Assert.True(FileFormatModel.GetFormat(".gpx").Write(path, collection));
 
-            Assert.Equal("一号井", FileFormatModel.GetFormat(".gpx").Read(path).FeatureLayers[0].Features[0].Attributes["Nome"]);
+            FeatureLayerCollection read = FileFormatModel.GetFormat(".gpx").Read(path);
+            Assert.Equal("一号井", read.FeatureLayers[0].Features[0].Attributes["Nome"]);
+            Assert.Equal("一号地", read.FeatureLayers[1].Features[0].Attributes["Nome"]);
         }
     }
 }
