@@ -136,13 +136,14 @@ namespace VeldaVia.IO
         private static void SetXmlnsToKml(XmlDocument settingDoc,string filePath)
         {
 
-            // When the document begins with an XML declaration, the document element is treated
-            // as the root element. The namespace is then forced on that element and, if it already
-            // declares one, on its first child as well.
+            // When the document begins with anything but an element (an XML declaration, a
+            // comment or a doctype), the document element is treated as the root element. The
+            // namespace is then forced on that element and, if it already declares one, on its
+            // first child as well.
             var nod = settingDoc.FirstChild;
             if (nod != null)
             {
-                if (nod.NodeType == XmlNodeType.XmlDeclaration)
+                if (nod.NodeType != XmlNodeType.Element)
                 {
                     if (settingDoc.ChildNodes.Count >= 1)
                         nod = settingDoc.DocumentElement;

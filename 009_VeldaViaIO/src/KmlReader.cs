@@ -123,9 +123,9 @@ namespace VeldaVia.IO
             var root = doc.FirstChild;
             if (root != null)
             {
-                // When the document starts with an XML declaration, the document element is
-                // treated as the root.
-                if (root.NodeType == XmlNodeType.XmlDeclaration)
+                // When the document starts with anything but an element (an XML declaration, a
+                // comment or a doctype), the document element is treated as the root.
+                if (root.NodeType != XmlNodeType.Element)
                 {
                     if (doc.ChildNodes.Count < 1) return;
                     root = doc.DocumentElement;

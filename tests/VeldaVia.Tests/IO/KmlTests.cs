@@ -50,11 +50,13 @@ namespace VeldaVia.Tests.IO
             Assert.Equal(1, lake.NumInteriorRings);
         }
 
-        // A comment between the XML declaration and <kml> is not taken for the root.
-        [Fact]
-        public void Kmz_WithACommentBeforeKml_IsRead()
+        // A comment before <kml>, after the XML declaration or as the first node, is not taken for the root.
+        [Theory]
+        [InlineData("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<!-- exported -->\n")]
+        [InlineData("<!-- exported -->\n")]
+        public void Kmz_WithACommentBeforeKml_IsRead(string prolog)
         {
-            PathOf("kmz/doc.kml", "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<!-- exported -->\n<kml xmlns=\"http://www.opengis.net/kml/2.2\"><Document><Folder><name>wells</name>"
+            PathOf("kmz/doc.kml", prolog + "<kml xmlns=\"http://www.opengis.net/kml/2.2\"><Document><Folder><name>wells</name>"
                 + "<Placemark><name>W1</name><Point><coordinates>116.1,39.2,0</coordinates></Point></Placemark></Folder></Document></kml>");
             string path = PathOf("wells.kmz");
             System.IO.Compression.ZipFile.CreateFromDirectory(Path.Combine(Folder, "kmz"), path);
