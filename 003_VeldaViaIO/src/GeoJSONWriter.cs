@@ -103,16 +103,17 @@ namespace VeldaVia.IO
                 {
                     FeatureCollection featureCollection = new FeatureCollection(new Collection<IFeature>(item.Features));
                     File.WriteAllText(_filePath, geoJsonWriter.Write(featureCollection));
+
+                    // SavePath and the completion log are set only when the write above succeeded.
+                    item.SavePath = _filePath;
+                    _logs.AddLog(StartEvn.Get(10978) + _filePath, LogLevel.Level2);
                 }
                 catch (Exception ex)
                 {
-                    // A failed write is only logged, yet the layer still gets SavePath and the
-                    // completion log and progress below.
+                    // A failed write is only logged; the progress below still reports the layer
+                    // as finished.
                     _logs.AddLog(StartEvn.Get(10962), ex, LogLevel.Level1);
                 }
-
-                item.SavePath = _filePath;
-                _logs.AddLog(StartEvn.Get(10978) + _filePath, LogLevel.Level2);
 
                 if (null != Progress)
                     Progress(_filePath, new ProgressEventArgs(1));

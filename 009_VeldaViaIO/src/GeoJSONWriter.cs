@@ -121,17 +121,16 @@ namespace VeldaVia.IO
                 {
                     var featureCollection = new FeatureCollection(new Collection<IFeature>(feaLayer.Features));
                     System.IO.File.WriteAllText(_path, writer.Write(featureCollection));
+
+                    // SavePath and the success message are set only when the write above succeeded.
+                    feaLayer.SavePath = _path;
+                    _logs.AddLog("已成功输出到[" + _path + "]", LogLevel.Info);
                 }
                 catch (Exception ex)
                 {
                     // A failed write is logged and the loop moves on to the next layer.
                     _logs.AddLog("FeatureLayer 写入失败！", ex, LogLevel.Error);
                 }
-
-                // This runs even when the write above failed, so SavePath is set and success is
-                // logged for layers that were not written.
-                feaLayer.SavePath = _path;
-                _logs.AddLog("已成功输出到[" + _path + "]", LogLevel.Info);
 
                 if (ProgressHandler != null)
                     ProgressHandler(_path, new ProgressEventArgs(1, 0, 0));

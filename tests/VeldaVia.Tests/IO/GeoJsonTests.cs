@@ -36,6 +36,20 @@ namespace VeldaVia.Tests.IO
             Assert.Equal(new[] { typeof(string), typeof(long), typeof(double) }, roads.Fields.Select(f => f.Type));
         }
 
+        // A layer whose file cannot be written gets no save path and no line saying it was written.
+        [Fact]
+        public void Write_IntoAMissingFolder_DoesNotReportTheLayerAsWritten()
+        {
+            var layer = NewLayer("roads", NewFeature(Factory.CreateLineString(new[] { new Coordinate(0, 0), new Coordinate(1, 1) }), "NAME", "G1"));
+            FileFormatModel format = FileFormatModel.GetFormat(".geojson");
+
+            format.Write(Path.Combine(Folder, "missing", "roads.geojson"), layer);
+
+            Assert.Null(format.WritedFeatureLayerCollection.FeatureLayers.Last().SavePath);
+            Assert.Contains(format.WriteLogs, l => l.Level == LogLevel.Error);
+            Assert.DoesNotContain(format.WriteLogs, l => l.Message.StartsWith("已成功输出到"));
+        }
+
         [Fact]
         public void OneFileWithSeveralGeometryTypes_GivesOneLayerPerType()
         {
