@@ -115,7 +115,7 @@ namespace VeldaVia.IO
                     // layer's feature array.
                     dataWriter.Header = WriteDBF(fl);
                     // The cast needs fl.Features to implement IList<IFeature>; if it does not, the
-                    // exception is only logged and the layer is reported as done.
+                    // exception is logged and the layer is not reported as done.
                     dataWriter.Write((IList<IFeature>)fl.Features);
 
                     fl.SavePath = progressFileName;
@@ -129,10 +129,12 @@ namespace VeldaVia.IO
                             sw.Write(coordTrans.ToCoordinateSystem.Info.WKT);
                         }
                     }
+
+                    // The completion message is logged only when the shapefile and its .prj were
+                    // written.
+                    _logs.AddLog("生成Shapefile文件完成，文件名称 = " + progressFileName, LogLevel.Info);
                 }
                 catch (Exception ex) { _logs.AddLog("写入数据错误，请联系AHTE公司, 软件开发商。", ex, LogLevel.Warning); }
-
-                _logs.AddLog("生成Shapefile文件完成，文件名称 = " + progressFileName, LogLevel.Info);
             }
             return featureLayerCollection;
         }

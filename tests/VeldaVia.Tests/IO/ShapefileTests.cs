@@ -71,6 +71,20 @@ namespace VeldaVia.Tests.IO
             Assert.Equal(coordTrans.ToCoordinateSystem.Info.WKT, format.Info.WKT);
         }
 
+        // A layer whose shapefile cannot be written gets no save path and no line saying it was written.
+        [Fact]
+        public void Write_IntoAMissingFolder_DoesNotReportTheLayerAsWritten()
+        {
+            var layer = WithFields(NewLayer("wells", NewFeature(Factory.CreatePoint(new Coordinate(1, 2)), "DEPTH", 12.5)), ("DEPTH", typeof(double)));
+            FileFormatModel format = FileFormatModel.GetFormat(".shp");
+
+            format.Write(Path.Combine(Folder, "missing", "wells.shp"), layer);
+
+            Assert.Null(format.WritedFeatureLayerCollection.FeatureLayers.Last().SavePath);
+            Assert.Contains(format.WriteLogs, l => l.Level == LogLevel.Warning);
+            Assert.DoesNotContain(format.WriteLogs, l => l.Message.StartsWith("生成Shapefile文件完成"));
+        }
+
         // A folder gets a subfolder named after the collection, with one shapefile per layer.
         [Fact]
         public void WriteSeveralLayersIntoAFolder_GivesOneShapefilePerLayer()
