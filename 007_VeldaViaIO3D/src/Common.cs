@@ -23,10 +23,10 @@ namespace VeldaVia.IO._3D
                 gltfPipelinePath = AppDomain.CurrentDomain.BaseDirectory + @"Tools\gltf-transform\win32"
                 ;
             }
-            // The level becomes the position quantization bits; normals, texcoords and generic
-            // attributes stay fixed at 8. Success needs "DONE" in the tool's stdout and a
-            // non-empty output file.
-            string output = RunTool(gltfPipelinePath, "gltf-transform.exe", string.Format("draco {0} {1} --method edgebreaker --encode-speed 0 --decode-speed 0 --quantize-position {2}  --quantize-normal 8 --quantize-texcoord 8 --quantize-generic 8", QuoteArgument(inputFile), QuoteArgument(outputFile), compressionLevel));
+            // The level (1-10, 10 the smallest) sets the encode and decode speed as 10 - level;
+            // positions keep 14 bits, normals, texcoords and generic attributes stay fixed at 8.
+            // Success needs "DONE" in the tool's stdout and a non-empty output file.
+            string output = RunTool(gltfPipelinePath, "gltf-transform.exe", string.Format("draco {0} {1} --method edgebreaker --encode-speed {2} --decode-speed {2} --quantize-position 14  --quantize-normal 8 --quantize-texcoord 8 --quantize-generic 8", QuoteArgument(inputFile), QuoteArgument(outputFile), 10 - compressionLevel));
             return output.Contains("DONE") && File.Exists(outputFile) && new FileInfo(outputFile).Length > 0;
         }
 
