@@ -165,9 +165,11 @@ namespace VeldaVia.IO
                             catch (Exception exp)
                             {
                                 var objectId = -1;
-                                if (reader_feature["OBJECTID"] != null)
+                                // The object id column is the one GDB_GeomColumns names for this table.
+                                var objectIdField = reader_all["ObjectIDField"].ToString();
+                                if (reader_feature[objectIdField] != null)
                                 {
-                                    int.TryParse(reader_feature["OBJECTID"].ToString(), out objectId);
+                                    int.TryParse(reader_feature[objectIdField].ToString(), out objectId);
                                 }
 
                                 if (objectId > -1)
