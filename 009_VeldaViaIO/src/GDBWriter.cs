@@ -241,15 +241,14 @@ namespace VeldaVia.IO
                 if (name.Equals("Shape", StringComparison.OrdinalIgnoreCase) || name.Equals("OID", StringComparison.OrdinalIgnoreCase))
                     continue;
 
-                columnSB.Append("[" + replaceForBidden(name) + "], ");
-                valueSB.Append("@" + replaceForBidden(name) + ", ");
                 object v = feature.Attributes[name];
                 var field = featureLayer.Fields.FirstOrDefault(m => m.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
-                // Attributes without a matching layer field get a column and a placeholder but no
-                // parameter. The placeholder count then differs from the parameter count, and that
-                // row's insert throws.
+                // Attributes without a matching layer field have no column in the table, so, as in
+                // addRow, they are left out; each column then gets its placeholder and parameter.
                 if (field != null)
                 {
+                    columnSB.Append("[" + replaceForBidden(name) + "], ");
+                    valueSB.Append("@" + replaceForBidden(name) + ", ");
                     OleDbType type = getDatabaseType(field.Type);
 
                     OleDbParameter para = new OleDbParameter("@" + replaceForBidden(name), type);
@@ -389,12 +388,11 @@ namespace VeldaVia.IO
                 // Uses the DataColumn seed and step, e.g. seed 1 and step 1 give IDENTITY(1,1).
                 if (column.AutoIncrement)
                     sql += string.Format(" IDENTITY({0},{1})", column.AutoIncrementSeed, column.AutoIncrementStep);
-                // Each key column gets its own PRIMARY KEY clause, so a composite key in the
-                // source DataTable gives more than one such clause.
-                if (dataTable.PrimaryKey.Contains(column))
-                    sql += " PRIMARY KEY";
                 sql += ",";
             }
+            // The key columns, one or several, go into a single PRIMARY KEY clause after the columns.
+            if (dataTable.PrimaryKey.Length > 0)
+                sql += "CONSTRAINT [PrimaryKey] PRIMARY KEY (" + string.Join(", ", dataTable.PrimaryKey.Select(k => "[" + replaceForBidden(k.ColumnName) + "]")) + "),";
             if (!string.IsNullOrWhiteSpace(sql))
                 sql = sql.Remove(sql.Length - 1);
             sql = string.Format("create table [{0}] ({1})", dataTable.TableName, sql);
@@ -410,13 +408,23 @@ namespace VeldaVia.IO
         {
             string sql = "INSERT INTO GDB_GeometryColumns ([FeatureDataset], [FormatVersion], [FeatureClassName], [IsVersioned], [IsAttachmentsEnabled], [FeatureType], [GeometryType], [XMin],[YMin], [XMax], [YMax], [XOrigin], [YOrigin], [XYScale], [ZOrigin], [ZScale], [MOrigin]," +
                          "[MScale], [XYTolerance], [ZTolerance], [MTolerance], [GlobalRecordCount], [LastUpdated])" +
-                         "VALUES (@FeatureClassName,@FormatVersion,@FeatureClassName,@IsVersioned,@IsAttachmentsEnabled,@FeatureType,@GeometryType,@XMin,@YMin,@XMax,@YMax,@XOrigin,@YOrigin,@XYScale,@ZOrigin,@ZScale,@MOrigin,@MScale,@XYTolerance,@ZTolerance,@MTolerance,@GlobalRecordCount,@LastUpdated)";
+                         "VALUES (@FeatureClassName,@FormatVersion,@FeatureClassName,@IsVersioned,@IsAttachmentsEnabled,@FeatureType,@GeometryType,@XMin,@YMin,@XMax,@YMax,NULL,NULL,@XYScale,@ZOrigin,NULL,@MOrigin,NULL,NULL,NULL,NULL,NULL,NULL)";
 
             List<OleDbParameter> parameters = new List<OleDbParameter>();
+            // OleDb binds parameters by position, so they are added in the order of the
+            // placeholders, the layer name twice. The columns left NULL, such as the origins other
+            // than Z and M, the tolerances, the record count and the update time, get no value.
             parameters.Add(new OleDbParameter("@FeatureClassName", featureLayer.LayerName));
-            // Parameters not added here, such as the origins other than Z and M, the tolerances,
-            // the record count and the update time, get no value.
             parameters.Add(new OleDbParameter("@FormatVersion", "100.0.0"));
+            parameters.Add(new OleDbParameter("@FeatureClassName", featureLayer.LayerName));
+            OleDbParameter parameter = new OleDbParameter("@IsVersioned", OleDbType.Integer);
+            parameter.Value = 0;
+            parameters.Add(parameter);
+            parameter = new OleDbParameter("@IsAttachmentsEnabled", OleDbType.Integer);
+            parameter.Value = 0;
+            parameters.Add(parameter);
+            // Feature type 3 is sent for every layer regardless of geometry.
+            parameters.Add(new OleDbParameter("@FeatureType",3));
             parameters.Add(new OleDbParameter("@GeometryType", getGeometryType(featureLayer.GeometryType.Value)));
             if (featureLayer.Extent != null) 
             {
@@ -433,15 +441,7 @@ namespace VeldaVia.IO
                 parameters.Add(new OleDbParameter("@YMax", -1));
             }
               
-            OleDbParameter parameter = new OleDbParameter("@IsVersioned", OleDbType.Integer);
-            parameter.Value = 0;
-            parameters.Add(parameter);
-            parameter = new OleDbParameter("@IsAttachmentsEnabled", OleDbType.Integer);
-            parameter.Value = 0;
-            parameters.Add(parameter);
             parameters.Add(new OleDbParameter("@XYScale", 1000));
-            // Feature type 3 is sent for every layer regardless of geometry.
-            parameters.Add(new OleDbParameter("@FeatureType",3));
             parameter = new OleDbParameter("@ZOrigin", OleDbType.Integer);
             parameter.Value = 0;
             parameters.Add(parameter);
