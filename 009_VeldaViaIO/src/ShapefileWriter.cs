@@ -98,10 +98,10 @@ namespace VeldaVia.IO
                 }
                 else
                 {
-                    // The data writer wants the base name without extension; a path without ".shp"
-                    // makes LastIndexOf return -1 and Remove throw here, outside the try.
-                    fileName = filePath.Remove(filePath.LastIndexOf(".shp"));
-                    progressFileName = filePath; //for Progress Event
+                    // The data writer wants the base name without extension; whatever extension the
+                    // path has (".SHP" or none) is dropped, and the file written is that name plus ".shp".
+                    fileName = Path.ChangeExtension(filePath, null);
+                    progressFileName = fileName + ".shp"; //for Progress Event
                 }
                 _logs.AddLog("开始输出Shapefile 文件，文件名称 = " + progressFileName, LogLevel.Info);
 

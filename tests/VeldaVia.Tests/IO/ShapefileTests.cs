@@ -85,6 +85,22 @@ namespace VeldaVia.Tests.IO
             Assert.DoesNotContain(format.WriteLogs, l => l.Message.StartsWith("生成Shapefile文件完成"));
         }
 
+        // A file path with an upper-case extension, or none, still gets its shapefile, named with ".shp".
+        [Theory]
+        [InlineData("wells.SHP")]
+        [InlineData("wells")]
+        public void Write_ToAPathWithoutLowerCaseShp_WritesTheShapefile(string fileName)
+        {
+            var layer = WithFields(NewLayer("wells", NewFeature(Factory.CreatePoint(new Coordinate(1, 2)), "DEPTH", 12.5)), ("DEPTH", typeof(double)));
+            FileFormatModel format = FileFormatModel.GetFormat(".shp");
+
+            Assert.True(format.Write(PathOf(fileName), layer));
+
+            Assert.Equal(PathOf("wells.shp"), format.WritedFeatureLayerCollection.FeatureLayers.Last().SavePath);
+            FeatureLayerCollection read = format.Read(PathOf("wells.shp"));
+            Assert.Equal(12.5, Assert.Single(read.FeatureLayers).Features[0].Attributes["DEPTH"]);
+        }
+
         // A folder gets a subfolder named after the collection, with one shapefile per layer.
         [Fact]
         public void WriteSeveralLayersIntoAFolder_GivesOneShapefilePerLayer()
