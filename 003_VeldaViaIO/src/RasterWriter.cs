@@ -865,10 +865,11 @@ namespace VeldaVia.IO
 
                     Point point = new Point(sourceGeooTrans[0], sourceGeooTrans[3], 0d);
 
-                    // Offsets are measured in each source's own pixel size and rounded up with
-                    // Ceiling, which assumes all sources share the mosaic resolution.
-                    int xOff = (int)Math.Ceiling((point.X - dstLeft) / sourceGeooTrans[1]);
-                    int yOff = (int)Math.Ceiling((point.Y - dstUp) / sourceGeooTrans[5]);
+                    // Offsets are measured in mosaic pixels and rounded; a source at a coarser
+                    // resolution is scaled by xScale and yScale to the mosaic's finest one.
+                    int xOff = (int)Math.Round((point.X - dstLeft) / dstGeoTrans[1]);
+                    int yOff = (int)Math.Round((point.Y - dstUp) / dstGeoTrans[5]);
+                    double xScale = sourceGeooTrans[1] / dstGeoTrans[1], yScale = sourceGeooTrans[5] / dstGeoTrans[5];
 
                     int[] srcBands = new int[sourceRaster.RasterCount];
                     for (int i = 0; i < sourceRaster.RasterCount; i++)
@@ -890,8 +891,8 @@ namespace VeldaVia.IO
                             // 纵向分块，最后一块尺寸除余当前解析
                             int blockXSize = intersectBlockSize;
                             int blockYSize = intersectBlockSize;
-                            // Blocks are clipped to the mosaic only on the last row or column of
-                            // blocks; interior blocks are not checked against the mosaic edge.
+                            // The last row or column of blocks is cut to the source's edge here; each
+                            // block's window in the mosaic, below, is kept inside the mosaic.
                             if (j + intersectBlockSize > srcYSize)
                             {
                                 blockYSize = srcYSize - j;
@@ -903,21 +904,21 @@ namespace VeldaVia.IO
                                 blockXSize = srcXSize - i;
                                 if (blockXSize > dstXSize - (xOff + i)) blockXSize = dstXSize - (xOff + i);
                             }
+                            // The block's window in the mosaic, in mosaic pixels: from here on blockXSize
+                            // and blockYSize are its size there, and reading the source block into a
+                            // buffer of that size resamples it.
+                            int srcBlockXSize = blockXSize, srcBlockYSize = blockYSize;
+                            int dstX = xOff + (int)Math.Round(i * xScale), dstY = yOff + (int)Math.Round(j * yScale);
+                            blockXSize = Math.Min(xOff + (int)Math.Round((i + srcBlockXSize) * xScale), dstXSize) - dstX;
+                            blockYSize = Math.Min(yOff + (int)Math.Round((j + srcBlockYSize) * yScale), dstYSize) - dstY;
 
                             if (sourceRaster.RasterCount == 1)
                             {
                                 byte[] buffer = new byte[sourceRaster.RasterCount * blockXSize * blockYSize];
 
-                                sourceRaster.ReadRaster(i, j, blockXSize, blockYSize, buffer, blockXSize, blockYSize, sourceRaster.RasterCount, srcBands, 0, 0, 0);
+                                sourceRaster.ReadRaster(i, j, srcBlockXSize, srcBlockYSize, buffer, blockXSize, blockYSize, sourceRaster.RasterCount, srcBands, 0, 0, 0);
 
                                 var srcColorTable = sourceRaster.GetRasterBand(1).GetRasterColorTable();
-                                // A single-band source that has no colour table is skipped block
-                                // by block and never written.
-                                if (srcColorTable == null)
-                                {
-                                    i += intersectBlockSize;
-                                    continue;
-                                }
 
                                 byte[] rBuffer = new byte[blockXSize * blockYSize];
                                 byte[] gBuffer = new byte[blockXSize * blockYSize];
@@ -928,6 +929,14 @@ namespace VeldaVia.IO
                                 {
                                     var e = buffer[k];
 
+                                    // A grey image without a colour table keeps its value in the
+                                    // three colour bands and is opaque.
+                                    if (srcColorTable == null)
+                                    {
+                                        rBuffer[k] = gBuffer[k] = bBuffer[k] = e;
+                                        aBuffer[k] = 255;
+                                        continue;
+                                    }
                                     var c = srcColorTable.GetColorEntry(e);
 
                                     rBuffer[k] = (byte)(c.c1);
@@ -938,21 +947,21 @@ namespace VeldaVia.IO
                                     c.Dispose();
                                 }
 
-                                srcColorTable.Dispose();
+                                if (srcColorTable != null) srcColorTable.Dispose();
 
-                                if (dstBandCount >= 1) dstDataset.GetRasterBand(1).WriteRaster(xOff + i, yOff + j, blockXSize, blockYSize, rBuffer, blockXSize, blockYSize, 0, 0);
-                                if (dstBandCount >= 2) dstDataset.GetRasterBand(2).WriteRaster(xOff + i, yOff + j, blockXSize, blockYSize, gBuffer, blockXSize, blockYSize, 0, 0);
-                                if (dstBandCount >= 3) dstDataset.GetRasterBand(3).WriteRaster(xOff + i, yOff + j, blockXSize, blockYSize, bBuffer, blockXSize, blockYSize, 0, 0);
-                                if (dstBandCount >= 4) dstDataset.GetRasterBand(4).WriteRaster(xOff + i, yOff + j, blockXSize, blockYSize, aBuffer, blockXSize, blockYSize, 0, 0);
+                                if (dstBandCount >= 1) dstDataset.GetRasterBand(1).WriteRaster(dstX, dstY, blockXSize, blockYSize, rBuffer, blockXSize, blockYSize, 0, 0);
+                                if (dstBandCount >= 2) dstDataset.GetRasterBand(2).WriteRaster(dstX, dstY, blockXSize, blockYSize, gBuffer, blockXSize, blockYSize, 0, 0);
+                                if (dstBandCount >= 3) dstDataset.GetRasterBand(3).WriteRaster(dstX, dstY, blockXSize, blockYSize, bBuffer, blockXSize, blockYSize, 0, 0);
+                                if (dstBandCount >= 4) dstDataset.GetRasterBand(4).WriteRaster(dstX, dstY, blockXSize, blockYSize, aBuffer, blockXSize, blockYSize, 0, 0);
                             }
                             else
                             {
                                 foreach (int band in srcBands)
                                 {
                                     byte[] buffer = new byte[blockXSize * blockYSize];
-                                    sourceRaster.GetRasterBand(band).ReadRaster(i, j, blockXSize, blockYSize, buffer, blockXSize, blockYSize, 0, 0);
+                                    sourceRaster.GetRasterBand(band).ReadRaster(i, j, srcBlockXSize, srcBlockYSize, buffer, blockXSize, blockYSize, 0, 0);
 
-                                    dstDataset.GetRasterBand(band).WriteRaster(xOff + i, yOff + j, blockXSize, blockYSize, buffer, blockXSize, blockYSize, 0, 0);
+                                    dstDataset.GetRasterBand(band).WriteRaster(dstX, dstY, blockXSize, blockYSize, buffer, blockXSize, blockYSize, 0, 0);
                                 }
                                 //缺省波段补齐
                                 for (int i0 = sourceRaster.RasterCount + 1; i0 <= dstBandCount; i0++)
@@ -962,7 +971,7 @@ namespace VeldaVia.IO
                                     {
                                         buffer[j0] = 255;
                                     }
-                                    dstDataset.GetRasterBand(i0).WriteRaster(xOff + i, yOff + j, blockXSize, blockYSize, buffer, blockXSize, blockYSize, 0, 0);
+                                    dstDataset.GetRasterBand(i0).WriteRaster(dstX, dstY, blockXSize, blockYSize, buffer, blockXSize, blockYSize, 0, 0);
                                 }
                             }
 

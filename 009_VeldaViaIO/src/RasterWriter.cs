@@ -863,11 +863,11 @@ namespace VeldaVia.IO
                     var srcGeoTransform = pair.Value;
                     //计算待合并影像文件在目标合并文件中的offset
                     Point srcLeftUpPoint = new Point(srcGeoTransform[0], srcGeoTransform[3]);
-                    // Placement uses each source's own resolution, rounded, while the target
-                    // grid uses the finest one. Sources at a coarser resolution are therefore
-                    // placed at their own pixel scale.
-                    int xOffset = (int)Math.Round((srcLeftUpPoint.X - tgtLeft) / srcGeoTransform[1]);
-                    int yOffset = (int)Math.Round((srcLeftUpPoint.Y - tgtDown) / srcGeoTransform[5]);
+                    // Placement is in target pixels, rounded; a source at a coarser resolution is
+                    // scaled by xScale and yScale to the target grid, which uses the finest one.
+                    int xOffset = (int)Math.Round((srcLeftUpPoint.X - tgtLeft) / geotransform[1]);
+                    int yOffset = (int)Math.Round((srcLeftUpPoint.Y - tgtDown) / geotransform[5]);
+                    double xScale = srcGeoTransform[1] / geotransform[1], yScale = srcGeoTransform[5] / geotransform[5];
 
                     //按波段数组
                     int[] bandmap = new int[srcDataset.RasterCount];
@@ -889,8 +889,8 @@ namespace VeldaVia.IO
                         {
                             int spanX = blockSpan;
                             int spanY = blockSpan;
-                            // Only the last partial block is clipped against the target edge. Full
-                            // blocks rely on the source fitting inside the target.
+                            // The last partial block is cut to the source's edge here; its window in
+                            // the target, below, is kept inside the target.
                             if ((ySrc + blockSpan) > srcYSize)
                             {
                                 spanY = srcYSize - ySrc;
@@ -903,18 +903,21 @@ namespace VeldaVia.IO
                                 if (spanX > (tgtXSize - (xOffset + xSrc)))
                                     spanX = tgtXSize - (xOffset + xSrc);
                             }
+                            // The block's window in the target, in target pixels: from here on spanX and
+                            // spanY are its size there, and reading the source block into a buffer of
+                            // that size resamples it.
+                            int srcSpanX = spanX, srcSpanY = spanY;
+                            int tgtX = xOffset + (int)Math.Round(xSrc * xScale), tgtY = yOffset + (int)Math.Round(ySrc * yScale);
+                            spanX = Math.Min(xOffset + (int)Math.Round((xSrc + srcSpanX) * xScale), tgtXSize) - tgtX;
+                            spanY = Math.Min(yOffset + (int)Math.Round((ySrc + srcSpanY) * yScale), tgtYSize) - tgtY;
                             if (srcDataset.RasterCount == 1)
                             {
                                 //原始数据
                                 byte[] srcData = new byte[srcDataset.RasterCount * spanX * spanY];
-                                srcDataset.ReadRaster(xSrc, ySrc, spanX, spanY, srcData, spanX, spanY, srcDataset.RasterCount, bandmap, 0, 0, 0);
+                                srcDataset.ReadRaster(xSrc, ySrc, srcSpanX, srcSpanY, srcData, spanX, spanY, srcDataset.RasterCount, bandmap, 0, 0, 0);
 
                                 //逐像素替换为对应波段色彩值
                                 ColorTable sourceColorTable = srcDataset.GetRasterBand(1).GetRasterColorTable();
-                                // A single-band source without a colour table has that block
-                                // skipped, leaving it zero (blank).
-                                if (sourceColorTable == null)
-                                    continue;
 
                                 byte[] data1 = new byte[spanX * spanY];
                                 byte[] data2 = new byte[spanX * spanY];
@@ -924,6 +927,14 @@ namespace VeldaVia.IO
                                 for (int i = 0; i < srcData.Length; i++)
                                 {
                                     byte data = srcData[i];
+                                    // A grey image without a colour table keeps its value in the
+                                    // three colour bands and is opaque.
+                                    if (sourceColorTable == null)
+                                    {
+                                        data1[i] = data2[i] = data3[i] = data;
+                                        data4[i] = 255;
+                                        continue;
+                                    }
                                     ColorEntry sourceColorEntry = sourceColorTable.GetColorEntry(data);
                                     data1[i] = (byte)(sourceColorEntry.c1);
                                     data2[i] = (byte)(sourceColorEntry.c2);
@@ -932,13 +943,13 @@ namespace VeldaVia.IO
                                 }
 
                                 if (maxBandCount >= 1)
-                                    targetDataset.GetRasterBand(1).WriteRaster(xOffset + xSrc, yOffset + ySrc, spanX, spanY, data1, spanX, spanY, 0, 0);
+                                    targetDataset.GetRasterBand(1).WriteRaster(tgtX, tgtY, spanX, spanY, data1, spanX, spanY, 0, 0);
                                 if (maxBandCount >= 2)
-                                    targetDataset.GetRasterBand(2).WriteRaster(xOffset + xSrc, yOffset + ySrc, spanX, spanY, data2, spanX, spanY, 0, 0);
+                                    targetDataset.GetRasterBand(2).WriteRaster(tgtX, tgtY, spanX, spanY, data2, spanX, spanY, 0, 0);
                                 if (maxBandCount >= 3)
-                                    targetDataset.GetRasterBand(3).WriteRaster(xOffset + xSrc, yOffset + ySrc, spanX, spanY, data3, spanX, spanY, 0, 0);
+                                    targetDataset.GetRasterBand(3).WriteRaster(tgtX, tgtY, spanX, spanY, data3, spanX, spanY, 0, 0);
                                 if (maxBandCount >= 4)
-                                    targetDataset.GetRasterBand(4).WriteRaster(xOffset + xSrc, yOffset + ySrc, spanX, spanY, data4, spanX, spanY, 0, 0);
+                                    targetDataset.GetRasterBand(4).WriteRaster(tgtX, tgtY, spanX, spanY, data4, spanX, spanY, 0, 0);
                             }
                             else
                             {
@@ -946,8 +957,8 @@ namespace VeldaVia.IO
                                 foreach (var b in bandmap)
                                 {
                                     byte[] srcData = new byte[spanX * spanY];
-                                    srcDataset.GetRasterBand(b).ReadRaster(xSrc, ySrc, spanX, spanY, srcData, spanX, spanY, 0, 0);
-                                    targetDataset.GetRasterBand(b).WriteRaster(xOffset + xSrc, yOffset + ySrc, spanX, spanY, srcData, spanX, spanY, 0, 0);
+                                    srcDataset.GetRasterBand(b).ReadRaster(xSrc, ySrc, srcSpanX, srcSpanY, srcData, spanX, spanY, 0, 0);
+                                    targetDataset.GetRasterBand(b).WriteRaster(tgtX, tgtY, spanX, spanY, srcData, spanX, spanY, 0, 0);
                                 }
                                 //farward fillter: fill the rest of bands with no-data
                                 for (int i = srcDataset.RasterCount + 1; i <= maxBandCount; i++)
@@ -957,7 +968,7 @@ namespace VeldaVia.IO
                                     {
                                         srcData[j] = 255;
                                     }
-                                    targetDataset.GetRasterBand(i).WriteRaster(xOffset + xSrc, yOffset + ySrc, spanX, spanY, srcData, spanX, spanY, 0, 0);
+                                    targetDataset.GetRasterBand(i).WriteRaster(tgtX, tgtY, spanX, spanY, srcData, spanX, spanY, 0, 0);
                                 }
                             }
                         }

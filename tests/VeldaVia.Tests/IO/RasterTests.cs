@@ -108,6 +108,25 @@ namespace VeldaVia.Tests.IO
             Assert.Equal(new[] { 0.01, 0, 0, -0.01, 116.005, 39.995 }, WorldFile(Path.ChangeExtension(target, ".tfw")).Select(v => Math.Round(v, 9)));
         }
 
+        // A tile of twice the pixel size is placed and scaled in mosaic pixels: each of its pixels covers
+        // two by two of the mosaic's. The tile is grey, without a colour table, and keeps its grey.
+        [Fact]
+        public void MergeRaster_ScalesACoarserGreyTileToTheMosaicPixels()
+        {
+            string west = MakeGeoTiff("west.tif", 116.0, 40.0, 0.01, 32, 4, (x, y) => 10);
+            string east = MakeGeoTiff("east.tif", 116.32, 40.0, 0.02, 16, 2, (x, y) => (byte)(100 + x), 1);
+            string target = PathOf("out/merged.tif");
+            RasterFormatModel tif = Format(".tif");
+
+            Assert.True(tif.MergeRaster(target, new List<string> { west, east }));
+
+            using (Dataset merged = tif.ReadRaster(target))
+            {
+                Assert.Equal(new[] { 64, 4 }, new[] { merged.RasterXSize, merged.RasterYSize });
+                Assert.Equal(Enumerable.Repeat((byte)10, 32).Concat(Enumerable.Range(0, 32).Select(x => (byte)(100 + x / 2))), Row(merged, 3, 3));
+            }
+        }
+
         // Geographic to projected: the image is placed at its transformed corners, and a no-data pixel with
         // non-blank neighbours gets their average: (21 + 41 + 30 + 32) / 4 = 31.
         [Fact]
