@@ -690,10 +690,10 @@ namespace VeldaVia.IO
                     var l = ReadLine(line as DxfLine);
                     foreach(var c in l.Coordinates)
                     {
-                        // Contains compares coordinates by value, so the shared end of one segment
-                        // and start of the next are kept once. Any repeated vertex is dropped as
-                        // well, including a point the path returns to later.
-                        if (!coords.Contains(c))
+                        // Only a point equal to the last one kept is dropped, so the shared end of
+                        // one segment and start of the next are kept once, while a point the path
+                        // returns to later stays.
+                        if (coords.Count == 0 || !coords[coords.Count - 1].Equals(c))
                             coords.Add(c);
                     }
                 }
@@ -705,17 +705,19 @@ namespace VeldaVia.IO
                     var arc = ReadArcByBulge(line as DxfArc, vertices[i].Bulge);    
                     foreach(var c in arc.Coordinates)
                     {
-                        if (!coords.Contains(c))
+                        if (coords.Count == 0 || !coords[coords.Count - 1].Equals(c))
                             coords.Add(c);
                     }
                 }
             }
 
-            // The first coordinate is appended again because a LinearRing must be closed; fewer
-            // than three distinct points cannot form a ring, so those stay a line.
-            if (coords.Count > 2 && lwPolyline.Closed)
+            // A closed polyline's last segment leads back to its first point; the first coordinate
+            // is appended again only if it did not end there, because a LinearRing must be closed.
+            // Fewer than three distinct points cannot form a ring, so those stay a line.
+            if (coords.Count > 3 && lwPolyline.Closed)
             {
-                coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
+                if (!coords[0].Equals(coords[coords.Count - 1]))
+                    coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
                 return new Polygon(new LinearRing(coords.ToArray()));
             }
             else
@@ -733,7 +735,8 @@ namespace VeldaVia.IO
                 }
             }
 
-            if (spline.ControlPoints != null)
+            // Control points are used only for a spline without fit points, as for its length.
+            if (vertexes.Count == 0 && spline.ControlPoints != null)
             {
                 foreach (WW.Math.Point3D point in spline.ControlPoints)
                 {
@@ -741,8 +744,7 @@ namespace VeldaVia.IO
                 }
             }
 
-            // Degree is capped by the vertex count, so a curve with two points has degree 2. Fit
-            // points and control points are put into one list.
+            // Degree is capped by the vertex count, so a curve with two points has degree 2.
             int degree = 3;
             if (vertexes.Count < degree)
                 degree = vertexes.Count;
@@ -869,8 +871,8 @@ namespace VeldaVia.IO
                 }
             }
 
-            // A single shell takes every hole. With several shells, holes become separate
-            // polygons, since it is not worked out which shell each one belongs to.
+            // A single shell takes every hole. With several shells, each takes the holes inside it,
+            // and a hole inside no shell becomes a polygon of its own.
             if (external.Count == 1)
             {
                 var shell = external[0];
@@ -881,9 +883,9 @@ namespace VeldaVia.IO
                 List<Polygon> polygons = new List<Polygon>();
                 foreach (var ex in external)
                 {
-                    polygons.Add(new Polygon(ex));
+                    polygons.Add(new Polygon(ex, internals.Where(r => new Polygon(ex).Contains(r)).ToArray()));
                 }
-                foreach (var i in internals)
+                foreach (var i in internals.Where(r => !external.Any(o => new Polygon(o).Contains(r))))
                 {
                     polygons.Add(new Polygon(i));
                 }
@@ -1112,9 +1114,12 @@ namespace VeldaVia.IO
                         else if(edge is DxfHatch.BoundaryPath.EllipseEdge)
                         {
                             var ellipseEdge = edge as DxfHatch.BoundaryPath.EllipseEdge;
-                            // Ellipse edges use the entity's default parameters, not the edge's
-                            // start and end.
-                            geo = ReadEllipse(new DxfEllipse(new WW.Math.Point3D(ellipseEdge.Center.X, ellipseEdge.Center.Y, 0), new WW.Math.Vector3D(ellipseEdge.MajorAxisEndPoint.X, ellipseEdge.MajorAxisEndPoint.Y, 0), ellipseEdge.MinorToMajorRatio));
+                            // The edge's start and end become the ellipse's parameters, so a
+                            // partial edge gives only its own arc. Clockwise edges are mirrored and
+                            // swapped as arc edges are, and the points reversed to the edge's direction.
+                            geo = ReadEllipse(new DxfEllipse(new WW.Math.Point3D(ellipseEdge.Center.X, ellipseEdge.Center.Y, 0), new WW.Math.Vector3D(ellipseEdge.MajorAxisEndPoint.X, ellipseEdge.MajorAxisEndPoint.Y, 0), ellipseEdge.MinorToMajorRatio) { StartParameter = ellipseEdge.CounterClockWise ? ellipseEdge.StartAngle : 2 * System.Math.PI - ellipseEdge.EndAngle, EndParameter = ellipseEdge.CounterClockWise ? ellipseEdge.EndAngle : 2 * System.Math.PI - ellipseEdge.StartAngle });
+                            if (geo != null && !ellipseEdge.CounterClockWise)
+                                geo = geo.Reverse();
                         }
                         else if(edge is DxfHatch.BoundaryPath.LineEdge)
                         {
@@ -1186,6 +1191,9 @@ namespace VeldaVia.IO
             {
                 coords.Add(new CoordinateZ(point.X, point.Y, point.Z));
             }
+            // A solid's third and fourth corners are stored crosswise, so the ring runs 1, 2, 4, 3.
+            if (coords.Count == 4)
+                coords.Reverse(2, 2);
 
             // Fewer than three points cannot form a ring; otherwise the ring is closed if needed.
             // The same rule applies to the face and mesh readers below.

@@ -29,11 +29,12 @@ namespace VeldaVia.IO
         {
             // The base call runs first, before the target path is resolved.
             base.Write(filePath, featureLayerCollection, coordTrans);
-            // When the path is an existing directory, the file is named after the collection. For
-            // example, collection "site" written to dir becomes dir\site.dwg. An existing file
-            // with that name is not renamed to avoid it.
+            // When the path is an existing directory, the file is named after the collection, each
+            // character not allowed in a file name made "_". For example, collection "site/a"
+            // written to dir becomes dir\site_a.dwg. An existing file with that name is not renamed
+            // to avoid it.
             if (Directory.Exists(filePath))
-                this._filePath = Path.Combine(filePath, featureLayerCollection.Name + _ext);
+                this._filePath = Path.Combine(filePath, string.Join("_", featureLayerCollection.Name.Split(Path.GetInvalidFileNameChars())) + _ext);
             else
                 this._filePath = filePath;
             

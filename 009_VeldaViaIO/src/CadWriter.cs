@@ -63,11 +63,12 @@ namespace VeldaVia.IO
             // Base validation and setup run before any path is resolved.
             base.Write(filePath, featureLayerCollection, coordTrans);
 
-            // A folder path gets a file named after the collection; an existing file there is
-            // overwritten, unlike the model overload, which picks a unique name.
+            // A folder path gets a file named after the collection, each character not allowed in
+            // a file name made "_"; an existing file there is overwritten, unlike the model
+            // overload, which picks a unique name.
             if (Directory.Exists(filePath))
             {
-                _fullFilePath = Path.Combine(filePath, featureLayerCollection.Name + _fileExtension);
+                _fullFilePath = Path.Combine(filePath, string.Join("_", featureLayerCollection.Name.Split(Path.GetInvalidFileNameChars())) + _fileExtension);
             }
             else
             {

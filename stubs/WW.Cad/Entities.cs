@@ -552,6 +552,12 @@ namespace WW.Cad.Model.Entities
                 public Vector2D MajorAxisEndPoint { get; set; }
 
                 public double MinorToMajorRatio { get; set; }
+
+                public double StartAngle { get; set; }
+
+                public double EndAngle { get; set; }
+
+                public bool CounterClockWise { get; set; }
             }
 
             public class SplineEdge : Edge

@@ -610,9 +610,12 @@ namespace DxfFeatureConversion
             }
             if (precision < 2)
             {
-                // When the arc crosses 0 the span wraps. For example, start 350° and end 10° give
-                // |10 − 350| = 340, then 360 − 340 = 20 segments and 21 points.
+                // One segment per degree and at least 10, so an arc under a degree still gives a
+                // line. When the arc crosses 0 the span wraps. For example, start 350° and end
+                // 10° give |10 − 350| = 340, then 360 − 340 = 20 segments and 21 points.
                 precision = (int)Math.Abs(endAngle * MathUtil.RadiansToDegrees - startAngle * MathUtil.RadiansToDegrees);
+                if (precision < 10)
+                    precision = 10;
                 if (startAngle > endAngle)
                 {
                     precision = 360 - precision;
@@ -758,22 +761,23 @@ namespace DxfFeatureConversion
 		[global::System.Runtime.CompilerServices.MethodImplAttribute(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private LineString ConvertSpline(DxfSpline dxfObj)
         {
-            // Only the fit points feed the curve. The spline's own control points and knots are
-            // not used.
+            // The fit points feed the curve, or the control points when there are no fit points.
+            // The spline's knots are not used.
+            var points = dxfObj.FitPoints.Count > 0 ? dxfObj.FitPoints : dxfObj.ControlPoints;
             var coords = new List<VeldaVia.IO.NurbsVertex>();
-            foreach (var v in dxfObj.FitPoints)
+            foreach (var v in points)
             {
                 coords.Add(new VeldaVia.IO.NurbsVertex(v.X, v.Y, -1));
             }
-            // The degree is capped at the number of fit points. For example, two fit points give
+            // The degree is capped at the number of points. For example, two fit points give
             // degree 2.
             var degree = 3;
             if (coords.Count < degree)
                 degree = coords.Count;
 
             var curve = new VeldaVia.IO.NurbsCurve(coords, degree);
-            var length = this.GetLength(dxfObj.FitPoints);
-            // The segment count comes from the length of the fit-point polyline; see
+            var length = this.GetLength(points);
+            // The segment count comes from the length of the polyline through those points; see
             // GetSegmentCount.
             var pts = curve.PolygonalVertexes((int)this.GetSegmentCount(length));
             var ps = Simplify(pts);
@@ -825,9 +829,9 @@ namespace DxfFeatureConversion
 		private List<Geometry> ConvertHatch(DxfHatch dxfObj)
         {
             var geometies = new List<Geometry>();
-            // Each boundary path gives one geometry. A path with several objects is unioned, and
-            // all coordinates of the union are joined, in the union's order, into one ring closed
-            // by repeating the first coordinate.
+            // Each boundary path gives one geometry. A path with several objects is joined end to
+            // end, each object turned round when its far end lies nearer the last point, into one
+            // ring closed by repeating the first coordinate.
             foreach (var boundaryPath in dxfObj.BoundaryPaths)
             {
                 var geos = this.GetGeometries(boundaryPath.BoundaryObjects);
@@ -835,12 +839,13 @@ namespace DxfFeatureConversion
                 {
                     if (geos.Count > 1)
                     {
-                        Geometry geo = geos[0];
+                        var coords = new List<Coordinate>(geos[0].Coordinates);
                         for (int i = 1; i < geos.Count; i++)
                         {
-                            geo = geo.Union(geos[i]);
+                            var next = geos[i].Coordinates;
+                            var last = coords[coords.Count - 1];
+                            coords.AddRange(last.Distance(next[0]) > last.Distance(next[next.Length - 1]) ? Enumerable.Reverse(next) : next);
                         }
-                        var coords = new List<Coordinate>(geo.Coordinates);
                         coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
                         var lineLoop = new LinearRing(coords.ToArray());
                         geometies.Add(new Polygon(lineLoop));
@@ -864,6 +869,9 @@ namespace DxfFeatureConversion
             {
                 pts.Add(new CoordinateZ(p.X, p.Y, p.Z));
             }
+            // A solid's third and fourth corners are stored crosswise, so the ring runs 1, 2, 4, 3.
+            if (pts.Count == 4)
+                pts.Reverse(2, 2);
             // Fewer than three points give null instead of a polygon.
             if (pts.Count < 3)
                 return null;

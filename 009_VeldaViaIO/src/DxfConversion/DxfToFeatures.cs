@@ -705,10 +705,9 @@ namespace DxfConversion
                     LineString l = LineToGeoJson(pos as DxfLine);
                     foreach (Coordinate c1 in l.Coordinates)
                     {
-                        // Shared endpoints between consecutive segments are skipped here. Any
-                        // coordinate already present anywhere in the list is skipped as well, so a
-                        // path that revisits a point loses that vertex.
-                        if (!coords.Contains(c1))
+                        // Shared endpoints between consecutive segments are skipped here; a point
+                        // that the path revisits later is kept.
+                        if (coords.Count == 0 || !coords[coords.Count - 1].Equals(c1))
                             coords.Add(c1);
                     }
                 }
@@ -718,23 +717,26 @@ namespace DxfConversion
 
                     foreach (Coordinate c2 in a.Coordinates)
                     {
-                        if (!coords.Contains(c2))
+                        if (coords.Count == 0 || !coords[coords.Count - 1].Equals(c2))
                             coords.Add(c2);
                     }
                 }
             }
-            if (coords.Count > 2 && entity.Closed)
+            // The last segment of a closed polyline already ends at the first point, so a ring of
+            // more than two distinct points has more than three coordinates.
+            if (coords.Count > 3 && entity.Closed)
             {
-                // Closing coordinate for the polygon ring.
-                coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
+                // Closing coordinate for the polygon ring, when the segments did not close it.
+                if (!coords[0].Equals(coords[coords.Count - 1]))
+                    coords.Add(new CoordinateZ(coords[0].X, coords[0].Y, coords[0].Z));
                 return new Polygon(new LinearRing(coords.ToArray()));
             }
             return new LineString(coords.ToArray());
         }
 
         /// <summary>
-        /// Fit points and control points are put in one vertex list and passed to NurbsCurve. The
-        /// curve degree is 3, or the vertex count when there are fewer than three vertices.
+        /// The fit points, or the control points of a spline without fit points, are passed to
+        /// NurbsCurve. The curve degree is 3, or the vertex count when there are fewer than three vertices.
         /// </summary>
         private Geometry SplineToGeoJson(DxfSpline entity)
         {
@@ -746,7 +748,7 @@ namespace DxfConversion
                     vertexes.Add(new NurbsVertex(pt.X, pt.Y, -1));
                 }
             }
-            if (entity.ControlPoints != null)
+            if (vertexes.Count == 0 && entity.ControlPoints != null)
             {
                 foreach (Point3D pt in entity.ControlPoints)
                 {
@@ -839,7 +841,8 @@ namespace DxfConversion
 
         /// <summary>
         /// Builds a polygon from hatch boundaries. External loops are made clockwise and become
-        /// shells. Outermost loops are made counter-clockwise and become holes.
+        /// shells. Outermost loops are made counter-clockwise and become holes of the shell that
+        /// contains them.
         /// </summary>
         private Geometry HatchToGeoJson(DxfHatch entity)
         {
@@ -877,11 +880,13 @@ namespace DxfConversion
             else if (outerRings.Count > 1)
             {
                 List<Polygon> polygons = new List<Polygon>();
+                // Each shell takes the holes that lie inside it.
                 foreach (var outerRing in outerRings)
                 {
-                    polygons.Add(new Polygon(outerRing));
+                    polygons.Add(new Polygon(outerRing, innerRings.Where(r => new Polygon(outerRing).Contains(r)).ToArray()));
                 }
-                foreach (var innerRing in innerRings)
+                // An island that lies inside no shell stays a polygon of its own.
+                foreach (var innerRing in innerRings.Where(r => !outerRings.Any(o => new Polygon(o).Contains(r))))
                 {
                     polygons.Add(new Polygon(innerRing));
                 }
@@ -1091,9 +1096,15 @@ namespace DxfConversion
                     else if (edge is DxfHatch.BoundaryPath.EllipseEdge)
                     {
                         var ellipseEdge = edge as DxfHatch.BoundaryPath.EllipseEdge;
-                        // Only the center, axis and ratio are given to the ellipse, so the sweep
-                        // comes from DxfEllipse's default parameters, not the edge's own angles.
-                        geo = EllipseToGeoJson(new DxfEllipse(new Point3D(ellipseEdge.Center.X, ellipseEdge.Center.Y, 0), new Vector3D(ellipseEdge.MajorAxisEndPoint.X, ellipseEdge.MajorAxisEndPoint.Y, 0), ellipseEdge.MinorToMajorRatio));
+                        // The edge's angles are the ellipse's sweep. Clockwise edges are mirrored
+                        // and swapped as arc edges are, and the points reversed back to the edge's
+                        // direction.
+                        DxfEllipse dxfEllipse = new DxfEllipse(new Point3D(ellipseEdge.Center.X, ellipseEdge.Center.Y, 0), new Vector3D(ellipseEdge.MajorAxisEndPoint.X, ellipseEdge.MajorAxisEndPoint.Y, 0), ellipseEdge.MinorToMajorRatio);
+                        dxfEllipse.StartParameter = ellipseEdge.CounterClockWise ? ellipseEdge.StartAngle : 2 * Math.PI - ellipseEdge.EndAngle;
+                        dxfEllipse.EndParameter = ellipseEdge.CounterClockWise ? ellipseEdge.EndAngle : 2 * Math.PI - ellipseEdge.StartAngle;
+                        geo = EllipseToGeoJson(dxfEllipse);
+                        if (geo != null && !ellipseEdge.CounterClockWise)
+                            geo = geo.Reverse();
                     }
                     else if (edge is DxfHatch.BoundaryPath.LineEdge)
                     {
@@ -1146,8 +1157,8 @@ namespace DxfConversion
         }
 
         /// <summary>
-        /// Solids and faces become one closed ring from their corner points. A ring is closed only
-        /// when its first and last points differ.
+        /// Solids and faces become one closed ring from their corner points (a solid's last two
+        /// swapped). A ring is closed only when its first and last points differ.
         /// </summary>
         private Polygon SolidToGeoJson(DxfSolid entity)
         {
@@ -1156,6 +1167,9 @@ namespace DxfConversion
             {
                 coords.Add(new CoordinateZ(vertex.X, vertex.Y, vertex.Z));
             }
+            // A solid's third and fourth corners are stored crosswise, so the ring runs 1, 2, 4, 3.
+            if (coords.Count == 4)
+                coords.Reverse(2, 2);
             if (coords.Count < 3)
                 return null;
             if (!coords[0].Equals(coords[coords.Count - 1]))

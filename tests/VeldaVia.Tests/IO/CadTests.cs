@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using DxfConversion;
+using DxfFeatureConversion;
 using NetTopologySuite.Geometries;
 using VeldaVia.Coord;
 using VeldaVia.IO;
@@ -96,13 +97,7 @@ namespace VeldaVia.Tests.IO
         // The stand-in reader reads no lines, inserts or ellipses, so these drawings are built in memory.
         private static Geometry[] Converted(params DxfEntity[] entities)
         {
-            var model = new DxfModel();
-            foreach (DxfEntity entity in entities)
-            {
-                entity.Layer = model.Layers[0];
-                model.Entities.Add(entity);
-            }
-            return new DxfToFeatures().BuildFeatureLayers(model).FeatureLayers.SelectMany(l => l.Features).Select(f => f.Geometry).ToArray();
+            return new DxfToFeatures().BuildFeatureLayers(ModelOf(entities)).FeatureLayers.SelectMany(l => l.Features).Select(f => f.Geometry).ToArray();
         }
 
         // A construction line or ray becomes a segment from its start point one direction vector along.
@@ -196,6 +191,209 @@ namespace VeldaVia.Tests.IO
 
             Assert.InRange(ray.Direction.X, 90000, 100000);
             Assert.InRange(ray.Direction.Y / ray.Direction.X, -0.02, 0.02);
+        }
+
+        private static DxfLwPolyline LwPolyline(bool closed, params double[] xy)
+        {
+            var polyline = new DxfLwPolyline { Closed = closed };
+            for (int i = 0; i < xy.Length; i += 2)
+                polyline.Vertices.Add(xy[i], xy[i + 1]);
+            return polyline;
+        }
+
+        // A polyline that comes back to a point keeps the second visit; a closed one is closed once.
+        [Fact]
+        public void BuildFeatureLayers_KeepsAPolylineVertexVisitedTwice()
+        {
+            Geometry[] lines = Converted(LwPolyline(false, 0, 0, 10, 0, 10, 10, 0, 0, 0, -10), LwPolyline(true, 0, 0, 10, 0, 10, 10));
+
+            Assert.Equal(new[] { 0.0, 0, 10, 0, 10, 10, 0, 0, 0, -10 }, lines[0].Coordinates.SelectMany(c => new[] { c.X, c.Y }));
+            Assert.Equal(OgcGeometryType.Polygon, lines[1].OgcGeometryType);
+            Assert.Equal(4, lines[1].Coordinates.Length);
+        }
+
+        private static DxfHatch.BoundaryPath Loop(bool external, params double[] xy)
+        {
+            var path = new DxfHatch.BoundaryPath { IsExternal = external, IsOutermost = !external, IsPolyline = true, PolylineData = new DxfHatch.BoundaryPath.Polyline() };
+            for (int i = 0; i < xy.Length; i += 2)
+                path.PolylineData.Vertices.Add(new DxfHatch.BoundaryPath.Polyline.Vertex { X = xy[i], Y = xy[i + 1] });
+            return path;
+        }
+
+        // With two shells, an island is a hole of the shell around it, not a third filled area.
+        [Fact]
+        public void BuildFeatureLayers_PutsHatchIslandsInTheirShell()
+        {
+            var hatch = new DxfHatch();
+            hatch.BoundaryPaths.Add(Loop(true, 0, 0, 10, 0, 10, 10, 0, 10));
+            hatch.BoundaryPaths.Add(Loop(true, 20, 0, 30, 0, 30, 10, 20, 10));
+            hatch.BoundaryPaths.Add(Loop(false, 2, 2, 6, 2, 6, 6, 2, 6));
+
+            Geometry area = Converted(hatch).Single();
+
+            Assert.Equal(184.0, area.Area, 9);
+            Assert.True(area.IsValid);
+            Assert.Equal(184.0, ReadBy003(hatch).Single().Area, 9);
+        }
+
+        // Half an ellipse closed by its axis encloses half the ellipse, whichever way the edge runs: a
+        // clockwise edge stores 360° less its angles.
+        [Fact]
+        public void BuildFeatureLayers_FollowsAnEllipseEdgeFromStartToEnd()
+        {
+            DxfHatch[] hatches = { HalfEllipse(true, 0, Math.PI), HalfEllipse(false, 2 * Math.PI, Math.PI) };
+            // 009's reader, then 003's.
+            Geometry[] halves = Converted(hatches).Concat(ReadBy003(hatches)).ToArray();
+
+            Assert.All(halves, half => Assert.InRange(half.Area, 3.1, Math.PI));
+            Assert.All(halves, half => Assert.True(half.IsValid));
+            // The counter-clockwise edge runs over the top, the clockwise one under the bottom.
+            Assert.Equal(new[] { true, false, true, false }, halves.Select(half => half.Centroid.Y > 0));
+        }
+
+        private static DxfHatch HalfEllipse(bool counterClockWise, double startAngle, double endAngle)
+        {
+            var path = new DxfHatch.BoundaryPath { IsExternal = true };
+            path.Edges.Add(new DxfHatch.BoundaryPath.LineEdge { Start = new Point2D(-2, 0), End = new Point2D(2, 0) });
+            path.Edges.Add(new DxfHatch.BoundaryPath.EllipseEdge { Center = new Point2D(0, 0), MajorAxisEndPoint = new Vector2D(2, 0), MinorToMajorRatio = 0.5, StartAngle = startAngle, EndAngle = endAngle, CounterClockWise = counterClockWise });
+            var hatch = new DxfHatch();
+            hatch.BoundaryPaths.Add(path);
+            return hatch;
+        }
+
+        // A solid's corners are stored 1, 2, 4, 3 round its outline; a triangle repeats its third corner.
+        [Fact]
+        public void BuildFeatureLayers_RingsASolidRoundItsCorners()
+        {
+            var square = new DxfSolid();
+            var triangle = new DxfSolid();
+            foreach (Point3D corner in new[] { new Point3D(0, 0, 0), new Point3D(10, 0, 0), new Point3D(0, 10, 0), new Point3D(10, 10, 0) })
+                square.Points.Add(corner);
+            foreach (Point3D corner in new[] { new Point3D(0, 0, 0), new Point3D(10, 0, 0), new Point3D(0, 10, 0), new Point3D(0, 10, 0) })
+                triangle.Points.Add(corner);
+
+            Assert.Equal(new[] { 100.0, 50.0 }, Converted(square, triangle).Select(solid => solid.Area));
+            Assert.Equal(new[] { 100.0, 50.0 }, ReadBy003(square, triangle).Select(solid => solid.Area));
+            Assert.Equal(new[] { 100.0, 50.0 }, ConvertedBy003(square, triangle).Select(solid => solid.Area));
+        }
+
+        // A folder target names the file after the collection, with what a file name cannot hold made "_".
+        [Fact]
+        public void Write_ToAFolder_NamesTheFileAfterTheCollectionWithoutInvalidCharacters()
+        {
+            var collection = new FeatureLayerCollection { Name = "site/2024" };
+            collection.FeatureLayers.Add(NewLayer("roads", NewFeature(Line(0, 0, 1, 1))));
+
+            Assert.True(dxf.Write(Folder, collection));
+
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(Folder, "site_2024.dxf")));
+        }
+
+        private static DxfModel ModelOf(params DxfEntity[] entities)
+        {
+            var model = new DxfModel();
+            foreach (DxfEntity entity in entities)
+            {
+                entity.Layer = model.Layers[0];
+                model.Entities.Add(entity);
+            }
+            return model;
+        }
+
+        // The reader of 003, reached directly, as its format model is not built.
+        private static Geometry[] ReadBy003(params DxfEntity[] entities)
+        {
+            return new CadReaderHelper().ReadDxfModel(ModelOf(entities)).FeatureLayers.SelectMany(l => l.Features).Select(f => f.Geometry).ToArray();
+        }
+
+        private static Geometry[] ConvertedBy003(params DxfEntity[] entities)
+        {
+            return new DxfFeatureConverter().ConvertLayers(ModelOf(entities)).SelectMany(l => l.Features).Select(f => f.Geometry).ToArray();
+        }
+
+        private static double[] XY(Geometry geometry)
+        {
+            return geometry.Coordinates.SelectMany(c => new[] { c.X, c.Y }).ToArray();
+        }
+
+        // A polyline keeps a vertex it comes back to; a closed one still ends once at its start.
+        [Fact]
+        public void ReadDxfModel_KeepsAPolylinesReturnToAVertex()
+        {
+            var open = new DxfLwPolyline();
+            var closed = new DxfLwPolyline { Closed = true };
+            foreach (DxfLwPolyline polyline in new[] { open, closed })
+            {
+                polyline.Vertices.Add(0, 0);
+                polyline.Vertices.Add(10, 0);
+                polyline.Vertices.Add(10, 10);
+            }
+            open.Vertices.Add(0, 0);
+
+            Geometry[] read = ReadBy003(open, closed);
+
+            Assert.Equal(new[] { 0.0, 0, 10, 0, 10, 10, 0, 0 }, XY(read.Single(g => g is LineString)));
+            Assert.Equal(new[] { 0.0, 0, 10, 0, 10, 10, 0, 0 }, XY(read.Single(g => g is Polygon)));
+        }
+
+        // With fit points the curve follows them alone, not them and the control points one after the other.
+        [Fact]
+        public void ReadDxfModel_DrawsASplineThroughItsFitPointsAlone()
+        {
+            var spline = new DxfSpline();
+            spline.FitPoints.AddRange(new[] { new Point3D(0, 0, 0), new Point3D(5, 5, 0), new Point3D(10, 0, 0) });
+            spline.ControlPoints.AddRange(new[] { new Point3D(0, 0, 0), new Point3D(5, 10, 0), new Point3D(10, 0, 0) });
+
+            // 003's reader, then 009's.
+            foreach (Envelope curve in new[] { ReadBy003(spline).Single(), Converted(spline).Single() }.Select(g => g.EnvelopeInternal))
+            {
+                Assert.Equal(new[] { 0.0, 10.0 }, new[] { curve.MinX, curve.MaxX });
+                Assert.InRange(curve.MaxY, 2.4, 2.5);
+            }
+        }
+
+        // An arc under a degree still gives a line from its start to its end point.
+        [Fact]
+        public void ConvertLayers_KeepsAnArcUnderADegree()
+        {
+            Geometry arc = ConvertedBy003(new DxfArc(new Point3D(0, 0, 0), 100, 0, 0.5 * Math.PI / 180)).Single();
+
+            Assert.Equal(new[] { 100.0, 0.0 }, XY(arc).Take(2));
+            Assert.Equal(100 * Math.Cos(0.5 * Math.PI / 180), arc.Coordinates.Last().X, 9);
+            Assert.Equal(100 * Math.Sin(0.5 * Math.PI / 180), arc.Coordinates.Last().Y, 9);
+        }
+
+        // A spline with control points only is drawn from them.
+        [Fact]
+        public void ConvertLayers_DrawsASplineWithoutFitPointsFromItsControlPoints()
+        {
+            var spline = new DxfSpline();
+            spline.ControlPoints.AddRange(new[] { new Point3D(0, 0, 0), new Point3D(5, 10, 0), new Point3D(10, 0, 0) });
+
+            Geometry curve = ConvertedBy003(spline).Single();
+
+            Assert.Equal(new[] { 0.0, 0.0 }, XY(curve).Take(2));
+            Assert.Equal(10.0, curve.Coordinates.Last().X, 9);
+            Assert.Equal(0.0, curve.Coordinates.Last().Y, 9);
+            Assert.InRange(curve.EnvelopeInternal.MaxY, 4.9, 5.0);
+        }
+
+        // The lines of a hatch boundary are joined end to end, whichever way each one runs.
+        [Fact]
+        public void ConvertLayers_JoinsAHatchBoundaryInPathOrder()
+        {
+            var path = new DxfHatch.BoundaryPath();
+            path.BoundaryObjects.Add(new DxfLine(new Point3D(0, 0, 0), new Point3D(10, 0, 0)));
+            path.BoundaryObjects.Add(new DxfLine(new Point3D(10, 10, 0), new Point3D(10, 0, 0)));
+            path.BoundaryObjects.Add(new DxfLine(new Point3D(10, 10, 0), new Point3D(0, 10, 0)));
+            path.BoundaryObjects.Add(new DxfLine(new Point3D(0, 0, 0), new Point3D(0, 10, 0)));
+            var hatch = new DxfHatch();
+            hatch.BoundaryPaths.Add(path);
+
+            Geometry square = ConvertedBy003(hatch).Single();
+
+            Assert.True(square.IsValid);
+            Assert.Equal(100.0, square.Area, 9);
         }
     }
 }
