@@ -883,9 +883,10 @@ namespace VeldaVia.IO
                 List<Polygon> polygons = new List<Polygon>();
                 foreach (var ex in external)
                 {
-                    polygons.Add(new Polygon(ex, internals.Where(r => new Polygon(ex).Contains(r)).ToArray()));
+                    var shell = new Polygon(ex);
+                    polygons.Add(new Polygon(ex, internals.Where(shell.Contains).ToArray()));
                 }
-                foreach (var i in internals.Where(r => !external.Any(o => new Polygon(o).Contains(r))))
+                foreach (var i in internals.Where(r => !polygons.Any(p => p.Holes.Contains(r))))
                 {
                     polygons.Add(new Polygon(i));
                 }

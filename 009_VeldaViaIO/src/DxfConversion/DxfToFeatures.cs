@@ -883,10 +883,11 @@ namespace DxfConversion
                 // Each shell takes the holes that lie inside it.
                 foreach (var outerRing in outerRings)
                 {
-                    polygons.Add(new Polygon(outerRing, innerRings.Where(r => new Polygon(outerRing).Contains(r)).ToArray()));
+                    Polygon shell = new Polygon(outerRing);
+                    polygons.Add(new Polygon(outerRing, innerRings.Where(shell.Contains).ToArray()));
                 }
-                // An island that lies inside no shell stays a polygon of its own.
-                foreach (var innerRing in innerRings.Where(r => !outerRings.Any(o => new Polygon(o).Contains(r))))
+                // An island that no shell took stays a polygon of its own.
+                foreach (var innerRing in innerRings.Where(r => !polygons.Any(p => p.Holes.Contains(r))))
                 {
                     polygons.Add(new Polygon(innerRing));
                 }

@@ -205,11 +205,13 @@ namespace VeldaVia.Tests.IO
         [Fact]
         public void BuildFeatureLayers_KeepsAPolylineVertexVisitedTwice()
         {
-            Geometry[] lines = Converted(LwPolyline(false, 0, 0, 10, 0, 10, 10, 0, 0, 0, -10), LwPolyline(true, 0, 0, 10, 0, 10, 10));
-
-            Assert.Equal(new[] { 0.0, 0, 10, 0, 10, 10, 0, 0, 0, -10 }, lines[0].Coordinates.SelectMany(c => new[] { c.X, c.Y }));
-            Assert.Equal(OgcGeometryType.Polygon, lines[1].OgcGeometryType);
-            Assert.Equal(4, lines[1].Coordinates.Length);
+            DxfLwPolyline[] polylines = { LwPolyline(false, 0, 0, 10, 0, 10, 10, 0, 0, 0, -10), LwPolyline(true, 0, 0, 10, 0, 10, 10) };
+            // 009's reader, then 003's.
+            foreach (Geometry[] lines in new[] { Converted(polylines), ReadBy003(polylines) })
+            {
+                Assert.Equal(new[] { 0.0, 0, 10, 0, 10, 10, 0, 0, 0, -10 }, XY(lines.Single(g => g is LineString)));
+                Assert.Equal(new[] { 0.0, 0, 10, 0, 10, 10, 0, 0 }, XY(lines.Single(g => g is Polygon)));
+            }
         }
 
         private static DxfHatch.BoundaryPath Loop(bool external, params double[] xy)
@@ -314,26 +316,6 @@ namespace VeldaVia.Tests.IO
         private static double[] XY(Geometry geometry)
         {
             return geometry.Coordinates.SelectMany(c => new[] { c.X, c.Y }).ToArray();
-        }
-
-        // A polyline keeps a vertex it comes back to; a closed one still ends once at its start.
-        [Fact]
-        public void ReadDxfModel_KeepsAPolylinesReturnToAVertex()
-        {
-            var open = new DxfLwPolyline();
-            var closed = new DxfLwPolyline { Closed = true };
-            foreach (DxfLwPolyline polyline in new[] { open, closed })
-            {
-                polyline.Vertices.Add(0, 0);
-                polyline.Vertices.Add(10, 0);
-                polyline.Vertices.Add(10, 10);
-            }
-            open.Vertices.Add(0, 0);
-
-            Geometry[] read = ReadBy003(open, closed);
-
-            Assert.Equal(new[] { 0.0, 0, 10, 0, 10, 10, 0, 0 }, XY(read.Single(g => g is LineString)));
-            Assert.Equal(new[] { 0.0, 0, 10, 0, 10, 10, 0, 0 }, XY(read.Single(g => g is Polygon)));
         }
 
         // With fit points the curve follows them alone, not them and the control points one after the other.
