@@ -121,10 +121,11 @@ namespace VeldaVia.IO.Base
                 }
             };
             p.BeginOutputReadLine();
+            System.Threading.Tasks.Task<string> errTask = p.StandardError.ReadToEndAsync();
             p.WaitForExit();
             if (p.ExitCode != 0)
             {
-                result.Append(p.StandardError.ReadToEnd());
+                result.Append(errTask.Result);
             }
             p.Close();
             output = result.ToString();
@@ -140,7 +141,7 @@ namespace VeldaVia.IO.Base
         {
             string s = fileName.Substring(1, fileName.Length - 2);
             _exeFileName = Path.GetFileNameWithoutExtension(s);
-            RunCmd(string.Format("\"{0}\\{1}\"", fileName, args), out output);
+            RunCmd(string.Format("{0} {1}", fileName, args), out output);
         }
 
         /// <summary>

@@ -89,11 +89,12 @@ namespace VeldaVia.IO.Base
 				}
 			};
 			process.BeginOutputReadLine();
+			System.Threading.Tasks.Task<string> errorTask = process.StandardError.ReadToEndAsync();
 			process.WaitForExit();
 			// Error text is appended only when the exit code is nonzero.
 			if (process.ExitCode != 0)
 			{
-				result.Append(process.StandardError.ReadToEnd());
+				result.Append(errorTask.Result);
 			}
 			process.Close();
 			output = result.ToString();
